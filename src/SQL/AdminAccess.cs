@@ -5,7 +5,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Collections;
 using Entities;
-using Entities.EntitiesUtils;
 using Entities.DomainEntities;
 using FCL;
 using DAL.Interfaces;

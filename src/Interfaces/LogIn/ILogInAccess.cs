@@ -1,4 +1,3 @@
-using Microsoft.Practices.EnterpriseLibrary.Data;
 using Entities.DomainEntities;
 
 namespace DAL.Interfaces.LogIn

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using Microsoft.Practices.EnterpriseLibrary.Data;
 using Entities.DomainEntities;
 using Entities.ViewModelEntities.Favourite;
 using Entities.ViewModelEntities.Support;

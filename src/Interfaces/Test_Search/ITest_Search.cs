@@ -2,7 +2,6 @@ using System.Data.SqlClient;
 
 using System.Data;
 
-using Microsoft.Practices.EnterpriseLibrary.Data;
 namespace DAL.Interfaces.Test_Search
 {
     /// <summary>

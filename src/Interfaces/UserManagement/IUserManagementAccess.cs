@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Data;
 
-using Microsoft.Practices.EnterpriseLibrary.Data;
 using Entities.DomainEntities;
 using Entities.ViewModelEntities;
 namespace DAL.Interfaces.UserManagement

@@ -10,7 +10,6 @@ using Entities.ViewModelEntities;
 using Entities.ViewModelEntities.Campaign;
 using Entities.ViewModelEntities.Favourite;
 using Entities.DomainEntities;
-using Entities.Enumerations;
 using DAL.Interfaces;
 using DAL.Interfaces.Campaign;
 

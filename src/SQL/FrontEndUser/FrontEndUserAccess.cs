@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using Entities;
-using Entities.EntitiesUtils;
 using Entities.DomainEntities;
 using FCL;
 using DAL.Interfaces.FrontEndUser;

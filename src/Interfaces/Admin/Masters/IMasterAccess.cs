@@ -7,7 +7,6 @@ using Entities.ViewModelEntities.Admin.MetaData;
 using Entities.ViewModelEntities.Admin.Department;
 using System.Collections.Generic;
 using System.Data;
-using Entities.ViewModelEntities.Admin.Rights;
 using Entities.ViewModelEntities.Admin.UserGroup;
 using Entities.ViewModelEntities.Admin.OnLineImage;
 using Entities.ViewModelEntities.BusinessUnit;

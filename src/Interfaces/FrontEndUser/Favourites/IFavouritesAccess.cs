@@ -1,6 +1,5 @@
 using System.Data.SqlClient;
 using System.Data;
-using Microsoft.Practices.EnterpriseLibrary.Data;
 using Entities.DomainEntities;
 using Entities.ViewModelEntities.Favourite;
 

@@ -1,5 +1,4 @@
 using System.Data.SqlClient;
-using Microsoft.Practices.EnterpriseLibrary.Data;
 using Entities.DomainEntities;
 
 namespace DAL.Interfaces.FrontEndUser.MyProfile

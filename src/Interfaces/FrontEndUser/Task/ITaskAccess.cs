@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Data.SqlClient;
-using Microsoft.Practices.EnterpriseLibrary.Data;
 using Entities.ViewModelEntities.FrontEndUser.Task;
 using Entities.DomainEntities;
 

@@ -18,6 +18,8 @@ using FCL;
 
 namespace DAL.SQL.Admin.Masters
 {
+    using BusinessUnit = Entities.DomainEntities.BusinessUnit;
+
     /// <summary>
     /// Data access for the admin masters. Each method builds its parameters, opens the connection
     /// and closes it in finally where try/finally is used. The parameter array and reader are

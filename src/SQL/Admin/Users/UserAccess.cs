@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Data;
 using FCL;
 using Entities.DomainEntities;
-using Entities.Mapper;
 using Entities.ViewModelEntities;
 using System.Linq;
 

@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Entities.DomainEntities;
 using Entities.ViewModelEntities.FrontEndUser.Search;
-using Entities.ViewModelEntities.Common;
 using System.Data.SqlClient;
 using System.Data;
 using DAL.Interfaces.FrontEndUser.Document;
 using Entities;
-using Utility;
 using FCL;
 using DAL.Interfaces.FrontEndUser;
 

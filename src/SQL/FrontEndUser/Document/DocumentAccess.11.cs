@@ -4,7 +4,6 @@ using DAL.Interfaces.FrontEndUser.Document;
 using Entities.DomainEntities;
 using FCL;
 using System.Collections.Generic;
-using Entities.ControllEntities;
 
 
 namespace DAL.SQL.FrontEndUser.Document

@@ -9,6 +9,8 @@ using DAL.Interfaces.FrontEndUser.Document;
 using Entities.ViewModelEntities.Exchange;
 namespace DAL.SQL.FrontEndUser.Document
 {
+    using BusinessUnit = Entities.DomainEntities.BusinessUnit;
+
     internal partial class DocumentAccess : SqlHelper, IDocumentAccess
     {
         #region GetDocumentDetailsByID

@@ -334,7 +334,7 @@ namespace DAL.SQL.FrontEndUser.Document
                 @params[2] = new SqlParameter("@RasterImageIds", deleteRasterImgIdStr);
                 @params[3] = new SqlParameter("@VersionNo", objDocInfoDomainEntity.VersionNo);
                 OpenConnection();
-                reader = ExecuteReader(SqlConstants.spGetUploadedImagesByAssetID, @params);
+                reader = (SqlDataReader)ExecuteReader(SqlConstants.spGetUploadedImagesByAssetID, @params);
 
                 // Rows are appended to the existing Files list, so the list must not be null and
                 // repeated calls add duplicates. The reader is not closed explicitly here, so
@@ -372,7 +372,7 @@ namespace DAL.SQL.FrontEndUser.Document
                 @params = new SqlParameter[1];
                 @params[0] = new SqlParameter("@AssetID", objDocInfoDomainEntity.FileDataID);
                 OpenConnection();
-                reader = ExecuteReader(SqlConstants.spGetAssetImagesByAssetID, @params);
+                reader = (SqlDataReader)ExecuteReader(SqlConstants.spGetAssetImagesByAssetID, @params);
                 if (reader.HasRows)
                 {
                     while (reader.Read())
@@ -406,7 +406,7 @@ namespace DAL.SQL.FrontEndUser.Document
                 @params[0] = new SqlParameter("@DraftID", objDocumentEntity.ID);
                 @params[1] = new SqlParameter("@UserID", objDocumentEntity.UserID);
                 OpenConnection();
-                reader = ExecuteReader(SqlConstants.spGetDraftDetailsForEdit, @params);
+                reader = (SqlDataReader)ExecuteReader(SqlConstants.spGetDraftDetailsForEdit, @params);
 
 
                 // Only the first row of the first result set is read. When there is no draft row,
@@ -498,7 +498,7 @@ namespace DAL.SQL.FrontEndUser.Document
                 objNewDocumentDomainEntity.AllApprovers = new List<NewApproverDomainEntity>();
                 objNewDocumentDomainEntity.SelectedApprovers = new List<NewApproverDomainEntity>();
                 OpenConnection();
-                reader = ExecuteReader(SqlConstants.spGetDraftApproversList, @params);
+                reader = (SqlDataReader)ExecuteReader(SqlConstants.spGetDraftApproversList, @params);
 
                 if (reader.HasRows)
                 {
@@ -575,7 +575,7 @@ namespace DAL.SQL.FrontEndUser.Document
                 @params[1] = new SqlParameter("@DocumentTypeID", objDocumentMetadataDomainEntity.DocumentTypeID);
                 @params[2] = new SqlParameter("@DraftID", objDocumentMetadataDomainEntity.ID);
                 
-                reader = ExecuteReader(SqlConstants.spGetDraftMetaDataDetails, @params);
+                reader = (SqlDataReader)ExecuteReader(SqlConstants.spGetDraftMetaDataDetails, @params);
 
                 if (reader.HasRows)
                 {

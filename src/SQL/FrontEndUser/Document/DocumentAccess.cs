@@ -11,16 +11,19 @@ using Entities;
 
 namespace DAL.SQL.FrontEndUser.Document
 {
+    using BusinessUnit = Entities.DomainEntities.BusinessUnit;
+
     /// <summary>
     /// Summary description for DocumentAccess
     /// </summary>
-    internal class DocumentAccess : SqlHelper, IDocumentAccess
+    internal partial class DocumentAccess : SqlHelper, IDocumentAccess
     {
         /// <summary>
         /// These fields are shared by every method and overwritten on each call, so one instance
         /// should serve only one call at a time.
         /// </summary>
         SqlParameter[] Params;
+        SqlParameter[] @params;
         SqlDataReader reader;
         DataSet dataSet;
         DataTable datatable;
@@ -122,7 +125,7 @@ namespace DAL.SQL.FrontEndUser.Document
             {
                 Params = new SqlParameter[1];
                 Params[0] = new SqlParameter("@ExtensionID", ExtensionID);
-                reader = ExecuteReader(SqlConstants.spValidateFileExtension, Params);
+                reader = (SqlDataReader)ExecuteReader(SqlConstants.spValidateFileExtension, Params);
                 if (reader.HasRows)
                 {
                     while (reader.Read())
@@ -273,7 +276,7 @@ namespace DAL.SQL.FrontEndUser.Document
             Params[2] = new SqlParameter("@DepartmentID", int.Parse(DepartmentID));
             Params[3] = new SqlParameter("@DocumentTypeID", int.Parse(DocumentID));
             Params[4] = new SqlParameter("@UserID", int.Parse(UserID));
-            reader = ExecuteReader(SqlConstants.spGetFolderHierarchies, Params);
+            reader = (SqlDataReader)ExecuteReader(SqlConstants.spGetFolderHierarchies, Params);
             if (reader.HasRows)
             {
                 while (reader.Read())
@@ -316,7 +319,7 @@ namespace DAL.SQL.FrontEndUser.Document
                     // FolderID is the value sent as the @IsFirst parameter.
                     Params[2] = new SqlParameter("@IsFirst", objNewDocumentDomainEntity.FolderID);
                     Params[3] = new SqlParameter("@MetadataValueID1", objNewDocumentDomainEntity.MetadataID);
-                    reader = ExecuteReader(SqlConstants.spGetCatalogMetadataList, Params);
+                    reader = (SqlDataReader)ExecuteReader(SqlConstants.spGetCatalogMetadataList, Params);
                     if (reader.HasRows)
                     {
                         while (reader.Read())
@@ -344,7 +347,7 @@ namespace DAL.SQL.FrontEndUser.Document
                     // The metadata type passed here is Dropdown. GetRadioButtonMetaDataList passes
                     // Checkbox to the same procedure.
                     Params[1] = new SqlParameter("@MetadataType", (int)MetadataTypes.Dropdown);
-                    reader = ExecuteReader(SqlConstants.spGetMetadataList, Params);
+                    reader = (SqlDataReader)ExecuteReader(SqlConstants.spGetMetadataList, Params);
                     if (reader.HasRows)
                     {
                         while (reader.Read())
@@ -374,7 +377,7 @@ namespace DAL.SQL.FrontEndUser.Document
                 Params[0] = new SqlParameter("@GroupID", objNewDocumentDomainEntity.CatalogGroupID);
                 Params[1] = new SqlParameter("@CatalogMetadataID", objNewDocumentDomainEntity.ID);
                 Params[2] = new SqlParameter("@MetadataValueID1", objNewDocumentDomainEntity.MetadataID);
-                reader = ExecuteReader(SqlConstants.spGetCatalogMetaDataDropdown, Params);
+                reader = (SqlDataReader)ExecuteReader(SqlConstants.spGetCatalogMetaDataDropdown, Params);
                 if (reader.HasRows)
                 {
                     while (reader.Read())
@@ -403,7 +406,7 @@ namespace DAL.SQL.FrontEndUser.Document
                 Params = new SqlParameter[2];
                 Params[0] = new SqlParameter("@MetadataID", objNewDocumentDomainEntity.ID);
                 Params[1] = new SqlParameter("@MetadataType", (int)MetadataTypes.Checkbox);
-                reader = ExecuteReader(SqlConstants.spGetMetadataList, Params);
+                reader = (SqlDataReader)ExecuteReader(SqlConstants.spGetMetadataList, Params);
                 if (reader.HasRows)
                 {
                     while (reader.Read())
@@ -442,7 +445,7 @@ namespace DAL.SQL.FrontEndUser.Document
                 OpenConnection();
                 // This uses the same procedure as GetPublishedDocumentList. The two methods differ
                 // in which columns they map, so both readers depend on the procedure's column set.
-                reader = ExecuteReader(SqlConstants.GetAllPublishedDocuments, Params);
+                reader = (SqlDataReader)ExecuteReader(SqlConstants.GetAllPublishedDocuments, Params);
                 if (reader.HasRows)
                 {
                     while (reader.Read())
@@ -523,7 +526,7 @@ namespace DAL.SQL.FrontEndUser.Document
                 Params[3] = new SqlParameter("@SortOrder", (objDocument.SortOrder != null) ? (object)objDocument.SortOrder : DBNull.Value);
                 Params[4] = new SqlParameter("@UserID", objDocument.UserId);
                 OpenConnection();
-                reader = ExecuteReader(SqlConstants.GetAllPublishedDocuments, Params);
+                reader = (SqlDataReader)ExecuteReader(SqlConstants.GetAllPublishedDocuments, Params);
                 if (reader.HasRows)
                 {
                     while (reader.Read())
@@ -606,7 +609,7 @@ namespace DAL.SQL.FrontEndUser.Document
                 Params[1] = new SqlParameter("@FolderID", FolderID);
                 Params[0] = new SqlParameter("@DocumentID", DocumentTypeID);
                 OpenConnection();
-                reader = ExecuteReader(SqlConstants.spGetFolderPath, Params);
+                reader = (SqlDataReader)ExecuteReader(SqlConstants.spGetFolderPath, Params);
                 if (reader.HasRows)
                 {
                     while (reader.Read())

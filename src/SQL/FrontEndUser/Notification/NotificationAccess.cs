@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using Entities.ViewModelEntities.Favourite;
 using Entities.ViewModelEntities.FrontEndUser.Notification;
-using Entities.ModelEntities;
 using FCL;
 using System.Data;
 using System.Configuration;

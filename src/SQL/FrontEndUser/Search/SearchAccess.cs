@@ -1,8 +1,5 @@
 using System.Data;
 using System.Data.SqlClient;
-using DAL.SQL.Generics;
-using Entities.FrontEndUser;
-using DAL.Interfaces.FrontEndUser.Login;
 
 namespace DAL.SQL.FrontEndUser.Search 
 {

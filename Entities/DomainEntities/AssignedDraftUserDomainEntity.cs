@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace Entities.DomainEntities
+{
+    public class AssignedDraftUserDomainEntity
+    {
+        public int AssignedDraftUserID { get; set; }
+        public int DraftID { get; set; }
+        public string AssignedTo { get; set; }
+        public string AssingedBy { get; set; }
+        public string Comment { get; set; }
+    }
+}

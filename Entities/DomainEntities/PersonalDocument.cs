@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+
+namespace Entities.DomainEntities
+{
+    public class PersonalDocument
+    {
+        public int UserID { get; set; }
+        public string FriendlyFileName { get; set; }
+        public string PhysicalFileName { get; set; }
+        public DateTime FileExtension { get; set; }
+        public int FileDataID { get; set; }
+        public string Comment { get; set; }
+        public DateTime Description { get; set; }
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+
+namespace Entities.DomainEntities
+{
+    public class RightsInRightTemplate
+    {
+        public int RightTemplateId { get; set; }
+        public int RightId { get; set; }
+        public int BusinessUnitID { get; set; }
+        public int CountryID { get; set; }
+        public int DepartmentID { get; set; }
+        public int DocumentTypeID { get; set; }
+        public int FolderID { get; set; }
+        public bool IsRead { get; set; }
+        public bool IsWrite { get; set; }
+        public int Status { get; set; }
+    }
+}

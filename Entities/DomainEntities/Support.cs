@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+
+namespace Entities.DomainEntities
+{
+    public class Support
+    {
+        public string SubjectName { get; set; }
+        public DateTime Description { get; set; }
+        public string CreatedBy { get; set; }
+        public DateTime CreatedOn { get; set; }
+        public string UpdatedBy { get; set; }
+        public DateTime UpdatedOn { get; set; }
+        public int FileDataId { get; set; }
+        public string FileName { get; set; }
+        public int FileExtensionId { get; set; }
+        public string FileExtensionType { get; set; }
+    }
+}

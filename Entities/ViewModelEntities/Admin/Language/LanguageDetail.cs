@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace Entities.ViewModelEntities.Admin.Language
+{
+    public class LanguageDetail
+    {
+        public int LanguageID { get; set; }
+        public string LanguageName { get; set; }
+        public string LanguageDescription { get; set; }
+        public string CreatedBy { get; set; }
+        public int Status { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+
+namespace Entities.ViewModelEntities.Admin.RightTemplate
+{
+    public class RightTemplateVME
+    {
+        public int RightTemplateId { get; set; }
+        public string TemplateName { get; set; }
+        public string Description { get; set; }
+        public int Status { get; set; }
+        public DateTime CreatedOn { get; set; }
+        public int CreatedBy { get; set; }
+        public DateTime UpdatedOn { get; set; }
+        public int UpdatedBy { get; set; }
+        public int SRNo { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+
+namespace Entities.ViewModelEntities.Favourite
+{
+    public class FavouriteDocuments
+    {
+        public Entities.ViewModelEntities.Favourite.Pagger Pagger { get; set; }
+        public string BreadCrumbString { get; set; }
+        public List<Entities.ViewModelEntities.Favourite.FavDocument> FavDocumentList { get; set; }
+        public List<Entities.ViewModelEntities.Favourite.FavoFolder> FavFolderList { get; set; }
+    }
+}

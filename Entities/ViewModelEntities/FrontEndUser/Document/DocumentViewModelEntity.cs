@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace Entities.ViewModelEntities.FrontEndUser.Document
+{
+    public class DocumentViewModelEntity
+    {
+        public int DocumentID { get; set; }
+        public string PostComment { get; set; }
+        public string UpdatedBy { get; set; }
+        public string UniqueCommentFileName { get; set; }
+        public string PhysicalCommentFileName { get; set; }
+        public string FileExtn { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace Entities.ViewModelEntities
+{
+    public class UserViewModel
+    {
+        public Entities.ViewModelEntities.Favourite.Pagger Pagger { get; set; }
+        public List<Entities.ViewModelEntities.UserManagementViewModelEntities> lstVMUsers { get; set; }
+    }
+}

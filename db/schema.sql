@@ -1,0 +1,1 @@
+-- Tables of the back end, and the empty templates (tt_<Procedure>_<Parameter>) of table-valued parameters.

@@ -1,0 +1,9 @@
+namespace DAL.Interfaces.Region
+{
+    /// <summary>
+    /// Region data access; it declares no queries yet.
+    /// </summary>
+    public interface IRegionAccess
+    {
+    }
+}
