@@ -10,7 +10,7 @@ namespace Entities.DomainEntities
         public int DepartmentID { get; set; }
         public int DocumentTypeID { get; set; }
         public int FolderID { get; set; }
-        public string CreatedBy { get; set; }
+        public int CreatedBy { get; set; }
         public List<Entities.DomainEntities.Hierarchy> Hierarchies { get; set; }
         public List<int> selectedApprovers { get; set; }
     }

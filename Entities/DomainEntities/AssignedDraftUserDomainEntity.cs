@@ -8,7 +8,7 @@ namespace Entities.DomainEntities
         public int AssignedDraftUserID { get; set; }
         public int DraftID { get; set; }
         public string AssignedTo { get; set; }
-        public string AssingedBy { get; set; }
+        public int AssingedBy { get; set; }
         public string Comment { get; set; }
     }
 }

@@ -9,7 +9,7 @@ namespace Entities.DomainEntities
         public string BUName { get; set; }
         public int Status { get; set; }
         public string Description { get; set; }
-        public string CreatedBy { get; set; }
+        public int CreatedBy { get; set; }
         public int[] SelectedCountries { get; set; }
     }
 }

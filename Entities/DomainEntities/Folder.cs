@@ -7,9 +7,9 @@ namespace Entities.DomainEntities
     {
         public int ParentFolderID { get; set; }
         public string FavFolderName { get; set; }
-        public string CreatedBy { get; set; }
+        public int CreatedBy { get; set; }
         public int FolderID { get; set; }
-        public string UpdatedBy { get; set; }
+        public int UpdatedBy { get; set; }
         public string FolderName { get; set; }
         public int UniqueFolderID { get; set; }
         public int UniqueParentFolderID { get; set; }

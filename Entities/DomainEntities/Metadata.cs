@@ -12,7 +12,7 @@ namespace Entities.DomainEntities
         public string MetadataType { get; set; }
         public int Status { get; set; }
         public int DropDownID { get; set; }
-        public string CreatedBy { get; set; }
+        public int CreatedBy { get; set; }
         public List<Entities.DomainEntities.DropdownValueDomainEntity> ListDropDownValue { get; set; }
         public int GroupID { get; set; }
         public string MetadataIdsInGroup { get; set; }

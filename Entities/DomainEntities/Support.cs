@@ -7,9 +7,9 @@ namespace Entities.DomainEntities
     {
         public string SubjectName { get; set; }
         public DateTime Description { get; set; }
-        public string CreatedBy { get; set; }
+        public int CreatedBy { get; set; }
         public DateTime CreatedOn { get; set; }
-        public string UpdatedBy { get; set; }
+        public int UpdatedBy { get; set; }
         public DateTime UpdatedOn { get; set; }
         public int FileDataId { get; set; }
         public string FileName { get; set; }

@@ -11,7 +11,7 @@ namespace Entities.DomainEntities
         public string Address { get; set; }
         public string PhoneNo { get; set; }
         public string EmailID { get; set; }
-        public string CreatedBy { get; set; }
+        public int CreatedBy { get; set; }
         public int UserTypeId { get; set; }
         public string SelectedDateFormat { get; set; }
         public int UserGroupID { get; set; }
@@ -23,6 +23,6 @@ namespace Entities.DomainEntities
         public bool StatusForEdit { get; set; }
         public string UserGroupName { get; set; }
         public int UserGroupType { get; set; }
-        public string UpdatedBy { get; set; }
+        public int UpdatedBy { get; set; }
     }
 }

@@ -10,7 +10,7 @@ namespace Entities.DomainEntities
         public int UserGroupType { get; set; }
         public string Description { get; set; }
         public int Status { get; set; }
-        public string CreatedBy { get; set; }
+        public int CreatedBy { get; set; }
         public List<Entities.DomainEntities.RightsInUserGroup> UserGroupRights { get; set; }
     }
 }

@@ -16,6 +16,6 @@ namespace Entities.ViewModelEntities
         public int Status { get; set; }
         public int RightUserId { get; set; }
         public int RightTemplateId { get; set; }
-        public string CreatedBy { get; set; }
+        public int CreatedBy { get; set; }
     }
 }

@@ -8,7 +8,7 @@ namespace Entities.ViewModelEntities.Admin.Language
         public int LanguageID { get; set; }
         public string LanguageName { get; set; }
         public string LanguageDescription { get; set; }
-        public string CreatedBy { get; set; }
+        public int CreatedBy { get; set; }
         public int Status { get; set; }
     }
 }

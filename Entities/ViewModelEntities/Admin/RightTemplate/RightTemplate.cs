@@ -9,7 +9,7 @@ namespace Entities.ViewModelEntities.Admin.RightTemplate
         public string TemplateName { get; set; }
         public string Description { get; set; }
         public int Status { get; set; }
-        public string CreatedBy { get; set; }
+        public int CreatedBy { get; set; }
         public List<Entities.DomainEntities.RightsInRightTemplate> TemplateRights { get; set; }
     }
 }

@@ -10,7 +10,7 @@ namespace Entities.ViewModelEntities.Admin.Supplier
         public string Description { get; set; }
         public string Address { get; set; }
         public string EmailID { get; set; }
-        public string CreatedBy { get; set; }
+        public int CreatedBy { get; set; }
         public int Status { get; set; }
     }
 }

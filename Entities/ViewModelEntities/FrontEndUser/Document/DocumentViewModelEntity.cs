@@ -7,7 +7,7 @@ namespace Entities.ViewModelEntities.FrontEndUser.Document
     {
         public int DocumentID { get; set; }
         public string PostComment { get; set; }
-        public string UpdatedBy { get; set; }
+        public int UpdatedBy { get; set; }
         public string UniqueCommentFileName { get; set; }
         public string PhysicalCommentFileName { get; set; }
         public string FileExtn { get; set; }

@@ -6,7 +6,7 @@ namespace Entities.ViewModelEntities.FrontEndUser.Search
     public class SearchList
     {
         public List<Entities.ViewModelEntities.FrontEndUser.Search.SearchVMEntity> ListSearch { get; set; }
-        public string CreatedBy { get; set; }
+        public int CreatedBy { get; set; }
         public string CurrentPageIndex { get; set; }
         public int PageSize { get; set; }
         public string SortBy { get; set; }

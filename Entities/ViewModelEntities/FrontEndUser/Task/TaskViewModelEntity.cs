@@ -7,12 +7,12 @@ namespace Entities.ViewModelEntities.FrontEndUser.Task
     {
         public int TaskID { get; set; }
         public int UserId { get; set; }
-        public string SubmitedBy { get; set; }
+        public int SubmitedBy { get; set; }
         public string PostComment { get; set; }
         public string UniqueCommentFileName { get; set; }
         public string PhysicalCommentFileName { get; set; }
         public string FileExtension { get; set; }
-        public string PublishedBy { get; set; }
+        public int PublishedBy { get; set; }
 
         public class TaskItems
         {
