@@ -4,8 +4,16 @@ using Xunit;
 
 namespace Tests
 {
+    [Collection("Database")]
     public class TransactionTests
     {
+        private readonly Database db;
+
+        public TransactionTests(Database db)
+        {
+            this.db = db;
+        }
+
         [Fact]
         public void CommitWithoutBeginThrows()
         {
@@ -13,6 +21,26 @@ namespace Tests
             {
                 var error = Assert.Throws<Exception>(() => factory.CommitTransaction());
                 Assert.Equal("Transaction to commit does not exist.", error.Message);
+            }
+        }
+
+        [Fact]
+        public void RollbackUndoesAWriteAndCommitKeepsIt()
+        {
+            using (var factory = db.Factory())
+            {
+                factory.BeginTransaction();
+                var rolledBack = db.AddUser(factory);
+                factory.RollbackTransaction();
+
+                factory.BeginTransaction();
+                var committed = db.AddUser(factory);
+                factory.CommitTransaction();
+
+                var logIn = factory.GetLogInInterface();
+                Assert.Equal(0, logIn.GetUserID(rolledBack.UserName));
+                Assert.Equal(committed.UserID, logIn.GetUserID(committed.UserName));
+                Assert.False(factory.IsTransactionStarted);
             }
         }
     }
