@@ -6,7 +6,7 @@ namespace Entities.DomainEntities
     public class AssetDomainEntity : Entities.EntitiesBase
     {
         public List<Entities.DomainEntities.AssetDomainEntity> lstAsset { get; set; }
-        public string CurrentPageIndex { get; set; }
+        public int CurrentPageIndex { get; set; }
         public string SortBy { get; set; }
         public string SortOrder { get; set; }
         public string UniqueCampaignName { get; set; }

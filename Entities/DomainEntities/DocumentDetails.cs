@@ -6,7 +6,7 @@ namespace Entities.DomainEntities
     public class DocumentDetails
     {
         public List<Entities.DomainEntities.DocumentDetails> lstDocuments { get; set; }
-        public string CurrentPageIndex { get; set; }
+        public int CurrentPageIndex { get; set; }
         public int PageSize { get; set; }
         public string SortBy { get; set; }
         public string SortOrder { get; set; }

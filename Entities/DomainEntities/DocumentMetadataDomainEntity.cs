@@ -36,11 +36,11 @@ namespace Entities.DomainEntities
         public string TaskName { get; set; }
         public string Comment { get; set; }
         public string FileSize { get; set; }
-        public string FileSizeInKB { get; set; }
+        public decimal FileSizeInKB { get; set; }
         public string Label3Approvers { get; set; }
         public string Label4Approvers { get; set; }
         public string Label5Approvers { get; set; }
-        public DateTime TaskDescription { get; set; }
+        public string TaskDescription { get; set; }
         public string SearchKeywords { get; set; }
         public DateTime ExpiryDate { get; set; }
         public string DraftUsers { get; set; }
@@ -48,7 +48,7 @@ namespace Entities.DomainEntities
         public string DraftUserComment { get; set; }
         public int output { get; set; }
         public int IsAuthorise { get; set; }
-        public string CurrentPageIndex { get; set; }
+        public int CurrentPageIndex { get; set; }
         public int PageSize { get; set; }
         public string BusinessUnitIDs { get; set; }
         public string CountryIDs { get; set; }

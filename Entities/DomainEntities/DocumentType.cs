@@ -13,7 +13,7 @@ namespace Entities.DomainEntities
         public int CreatedBy { get; set; }
         public List<Entities.DomainEntities.DocumentType> lstDocumentTypes { get; set; }
         public string StatusName { get; set; }
-        public string CurrentPageIndex { get; set; }
+        public int CurrentPageIndex { get; set; }
         public int PageSize { get; set; }
         public string SortBy { get; set; }
         public string SortOrder { get; set; }

@@ -7,7 +7,7 @@ namespace Entities.DomainEntities
     {
         public List<Entities.DomainEntities.DropdownValues> Values { get; set; }
         public int DropDownID { get; set; }
-        public string CurrentPageIndex { get; set; }
+        public int CurrentPageIndex { get; set; }
         public int PageSize { get; set; }
         public string SortBy { get; set; }
         public string SortOrder { get; set; }

@@ -21,7 +21,7 @@ namespace Entities.DomainEntities
         public List<Entities.DomainEntities.Hierarchy> lstHierarchy { get; set; }
         public string TypeHirarchy { get; set; }
         public string TypeID { get; set; }
-        public string CurrentPageIndex { get; set; }
+        public int CurrentPageIndex { get; set; }
         public int PageSize { get; set; }
         public string SortBy { get; set; }
         public string SortOrder { get; set; }

@@ -8,12 +8,12 @@ namespace Entities.DomainEntities
         public int CatalogGroupID { get; set; }
         public List<Entities.DomainEntities.Association> Associations { get; set; }
         public string GroupName { get; set; }
-        public DateTime Description { get; set; }
+        public string Description { get; set; }
         public string MetadataInGroup { get; set; }
-        public string Status { get; set; }
+        public int Status { get; set; }
         public int UserID { get; set; }
-        public string MetadataID1 { get; set; }
-        public string MetadataID2 { get; set; }
+        public int MetadataID1 { get; set; }
+        public int MetadataID2 { get; set; }
         public int HasCycle { get; set; }
         public int CatalogMetadataID { get; set; }
         public string MetadataName { get; set; }

@@ -11,6 +11,6 @@ namespace Entities.DomainEntities
         public int GroupID { get; set; }
         public int Sequence { get; set; }
         public int HasNext { get; set; }
-        public string SelectedFormat { get; set; }
+        public int SelectedFormat { get; set; }
     }
 }

@@ -8,9 +8,9 @@ namespace Entities.DomainEntities
         public int UserID { get; set; }
         public string FriendlyFileName { get; set; }
         public string PhysicalFileName { get; set; }
-        public DateTime FileExtension { get; set; }
+        public string FileExtension { get; set; }
         public int FileDataID { get; set; }
         public string Comment { get; set; }
-        public DateTime Description { get; set; }
+        public string Description { get; set; }
     }
 }

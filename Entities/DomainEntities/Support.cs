@@ -6,7 +6,7 @@ namespace Entities.DomainEntities
     public class Support
     {
         public string SubjectName { get; set; }
-        public DateTime Description { get; set; }
+        public string Description { get; set; }
         public int CreatedBy { get; set; }
         public DateTime CreatedOn { get; set; }
         public int UpdatedBy { get; set; }

@@ -8,6 +8,6 @@ namespace Entities.ViewModelEntities.Admin
         public List<Entities.DomainEntities.MetadataDetails> DocumentMetaData { get; set; }
         public int MetaDataID { get; set; }
         public int GroupID { get; set; }
-        public string SelectedFormat { get; set; }
+        public int SelectedFormat { get; set; }
     }
 }

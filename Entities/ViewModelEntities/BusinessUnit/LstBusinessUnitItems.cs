@@ -6,7 +6,7 @@ namespace Entities.ViewModelEntities.BusinessUnit
     public class LstBusinessUnitItems
     {
         public List<Entities.ViewModelEntities.BusinessUnit.BusinessUnitItem> LstBusinessUnitItem { get; set; }
-        public string CurrentPageIndex { get; set; }
+        public int CurrentPageIndex { get; set; }
         public int PageSize { get; set; }
         public string SortBy { get; set; }
         public string SortOrder { get; set; }

@@ -14,6 +14,6 @@ namespace Entities.ViewModelEntities.Favourite
         public int FavFolderId { get; set; }
         public string SearchKeyword { get; set; }
         public int DraftID { get; set; }
-        public string DraftStatus { get; set; }
+        public int DraftStatus { get; set; }
     }
 }

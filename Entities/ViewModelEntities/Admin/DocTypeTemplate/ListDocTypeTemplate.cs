@@ -6,7 +6,7 @@ namespace Entities.ViewModelEntities.Admin.DocTypeTemplate
     public class ListDocTypeTemplate
     {
         public List<Entities.ViewModelEntities.Admin.DocTypeTemplate.DocTypeTemplateVME> DocTypeTemplates { get; set; }
-        public string CurrentPageIndex { get; set; }
+        public int CurrentPageIndex { get; set; }
         public int PageSize { get; set; }
         public string SortBy { get; set; }
         public string SortOrder { get; set; }

@@ -6,7 +6,7 @@ namespace Entities.ViewModelEntities.Admin.MetaData
     public class LstMetaData
     {
         public List<Entities.ViewModelEntities.Admin.MetaData.MetaDataVMEntity> ListMetadata { get; set; }
-        public string CurrentPageIndex { get; set; }
+        public int CurrentPageIndex { get; set; }
         public int PageSize { get; set; }
         public string SortBy { get; set; }
         public string SortOrder { get; set; }

@@ -10,9 +10,9 @@ namespace Entities.ViewModelEntities.FrontEndUser.Alert
         {
             public List<Entities.ViewModelEntities.FrontEndUser.Alert.AlertViewModelEntity.clsAlert> lstAlertNode { get; set; }
             public int UserID { get; set; }
-            public string CurrentPageIndex { get; set; }
+            public int CurrentPageIndex { get; set; }
             public int PageSize { get; set; }
-            public string dayInterval { get; set; }
+            public int dayInterval { get; set; }
             public int TotalRecords { get; set; }
         }
 

@@ -7,7 +7,7 @@ namespace Entities.ViewModelEntities.FrontEndUser.Search
     {
         public List<Entities.ViewModelEntities.FrontEndUser.Search.SearchVMEntity> ListSearch { get; set; }
         public int CreatedBy { get; set; }
-        public string CurrentPageIndex { get; set; }
+        public int CurrentPageIndex { get; set; }
         public int PageSize { get; set; }
         public string SortBy { get; set; }
         public string SortOrder { get; set; }

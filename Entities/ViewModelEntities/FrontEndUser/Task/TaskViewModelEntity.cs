@@ -18,7 +18,7 @@ namespace Entities.ViewModelEntities.FrontEndUser.Task
         {
             public List<Entities.ViewModelEntities.FrontEndUser.Task.TaskViewModelEntity.clsTaskDetail> lstTaskDetailNode { get; set; }
             public int UserID { get; set; }
-            public string PageNo { get; set; }
+            public int PageNo { get; set; }
             public int PageSize { get; set; }
             public string SearchKeyword { get; set; }
             public string SortBy { get; set; }

@@ -20,7 +20,7 @@ namespace Entities.ViewModelEntities.FrontEndUser.UserComment
             public string DocumentID { get; set; }
             public int TotalCount { get; set; }
             public List<Entities.ViewModelEntities.FrontEndUser.UserComment.UserCommentViewEntityModel.clsUserComment> lstUserCommentList { get; set; }
-            public string CurrentPageIndex { get; set; }
+            public int CurrentPageIndex { get; set; }
             public int PageSize { get; set; }
             public string SortBy { get; set; }
             public string SortOrder { get; set; }
