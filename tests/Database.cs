@@ -18,7 +18,8 @@ namespace Tests
         {
             server = new TdsServer.Server("127.0.0.1", 0, "127.0.0.1", 3306);
             server.Start();
-            ConnectionString = $"Server=127.0.0.1,{server.Port};Database=backend;User Id=backend;Password=backend;Encrypt=false";
+            var database = Environment.GetEnvironmentVariable("BACKEND_DATABASE") ?? "backend";
+            ConnectionString = $"Server=127.0.0.1,{server.Port};Database={database};User Id=backend;Password=backend;Encrypt=false";
         }
 
         public string ConnectionString { get; }
