@@ -24,3 +24,148 @@ CREATE TABLE AppUserGroupRights (
     AppRightID INT NOT NULL,
     PRIMARY KEY (UserGroupID, AppRightID)
 );
+
+-- Masters, part 1: languages, countries, suppliers, document types (folders, metadata), metadata
+-- and dropdown values, departments.
+CREATE TABLE Languages (
+    LanguageID INT AUTO_INCREMENT PRIMARY KEY,
+    LanguageName VARCHAR(256) NOT NULL,
+    LanguageDescription VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
+);
+
+CREATE TABLE Countries (
+    CountryID INT AUTO_INCREMENT PRIMARY KEY,
+    CountryName VARCHAR(256) NOT NULL,
+    CountryDescription VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
+);
+
+-- The departments of a country, each link with its own status.
+CREATE TABLE CountryDepartments (
+    CountryID INT NOT NULL,
+    DepartmentID INT NOT NULL,
+    Status INT NOT NULL DEFAULT 1,
+    PRIMARY KEY (CountryID, DepartmentID)
+);
+
+CREATE TABLE Suppliers (
+    SupplierID INT AUTO_INCREMENT PRIMARY KEY,
+    SupplierName VARCHAR(256) NOT NULL,
+    Description VARCHAR(1000),
+    Address VARCHAR(1000),
+    EmailID VARCHAR(256),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
+);
+
+CREATE TABLE DocumentTypes (
+    DocumentTypeID INT AUTO_INCREMENT PRIMARY KEY,
+    DocumentTypeName VARCHAR(256) NOT NULL,
+    Description VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
+);
+
+-- The folder tree of a document type. UniqueFolderID is the caller's key of a folder (unique
+-- across document types); ParentFolderID is the parent's FolderID, NULL for a root folder.
+CREATE TABLE DocumentTypeFolders (
+    FolderID INT AUTO_INCREMENT PRIMARY KEY,
+    DocumentTypeID INT NOT NULL,
+    UniqueFolderID INT NOT NULL,
+    UniqueParentFolderID INT,
+    ParentFolderID INT,
+    FolderName VARCHAR(256) NOT NULL,
+    UNIQUE (DocumentTypeID, UniqueFolderID)
+);
+
+-- Metadata fields. A dropdown field has a DropdownID (its own MetadataID unless given), under
+-- which its values are kept in MetadataDropdownValues.
+CREATE TABLE Metadata (
+    MetadataID INT AUTO_INCREMENT PRIMARY KEY,
+    MetadataName VARCHAR(256) NOT NULL,
+    MetadataType VARCHAR(50),
+    DropdownID INT,
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
+);
+
+CREATE TABLE MetadataDropdownValues (
+    DropDownValueID INT AUTO_INCREMENT PRIMARY KEY,
+    DropdownID INT NOT NULL,
+    `Value` VARCHAR(256),
+    `Text` VARCHAR(256),
+    Description VARCHAR(1000)
+);
+
+-- The metadata fields of a document type (IsCatalog: MetadataID is a catalog metadata).
+CREATE TABLE DocumentTypeMetadata (
+    DocumentTypeID INT NOT NULL,
+    MetadataID INT NOT NULL,
+    IsRequired INT NOT NULL DEFAULT 0,
+    IsCatalog INT NOT NULL DEFAULT 0,
+    PRIMARY KEY (DocumentTypeID, MetadataID, IsCatalog)
+);
+
+CREATE TABLE Departments (
+    DepartmentID INT AUTO_INCREMENT PRIMARY KEY,
+    DepartmentName VARCHAR(256) NOT NULL,
+    DepartmentDescription VARCHAR(1000),
+    BusinessUnitID INT,
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
+);
+
+CREATE TABLE DepartmentDocumentTypes (
+    DepartmentID INT NOT NULL,
+    DocumentTypeID INT NOT NULL,
+    PRIMARY KEY (DepartmentID, DocumentTypeID)
+);
+
+CREATE TABLE tt_spSaveCountry_Departments (
+    DepartmentID INT,
+    Status INT
+);
+
+CREATE TABLE tt_spSaveDocumentType_FoldersInDocumentType (
+    UniqueFolderID INT,
+    UniqueParentFolderID INT,
+    FolderName VARCHAR(256)
+);
+
+CREATE TABLE tt_spSaveDocumentType_MetadataInDocumentType (
+    MetadataID INT,
+    IsRequired INT,
+    IsCatalog INT
+);
+
+CREATE TABLE tt_spSaveMetadata_DropdownValues (
+    DropdownID INT,
+    `Value` VARCHAR(256),
+    `Text` VARCHAR(256),
+    Description VARCHAR(1000)
+);
+
+CREATE TABLE tt_spSaveDepartment_DocumentTypeIDS (
+    DocumentTypeID INT
+);
