@@ -82,19 +82,18 @@ CREATE TABLE DocumentTypes (
 );
 
 -- The folder tree of a document type. UniqueFolderID is the caller's key of a folder (unique
--- across document types); ParentFolderID is the parent's FolderID, NULL for a root folder.
+-- across document types); UniqueParentFolderID is the parent's, NULL for a root folder.
 CREATE TABLE DocumentTypeFolders (
     FolderID INT AUTO_INCREMENT PRIMARY KEY,
     DocumentTypeID INT NOT NULL,
     UniqueFolderID INT NOT NULL,
     UniqueParentFolderID INT,
-    ParentFolderID INT,
     FolderName VARCHAR(256) NOT NULL,
     UNIQUE (DocumentTypeID, UniqueFolderID)
 );
 
--- Metadata fields. A dropdown field has a DropdownID (its own MetadataID unless given), under
--- which its values are kept in MetadataDropdownValues.
+-- Metadata fields. A dropdown field has a DropdownID, under which its values are kept in
+-- MetadataDropdownValues.
 CREATE TABLE Metadata (
     MetadataID INT AUTO_INCREMENT PRIMARY KEY,
     MetadataName VARCHAR(256) NOT NULL,

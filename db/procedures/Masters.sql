@@ -1,7 +1,8 @@
 -- Masters, part 1 (MasterAccess, AdminAccess, DepartmentAccess): languages, countries,
 -- suppliers, document types with folders and metadata, metadata and dropdown values, departments.
--- A save with an ID above 0 edits that row, otherwise it adds one; its last statement is the
--- write of the row itself, so ExecuteNonQuery gives 1 (0 for an unknown ID).
+-- A save with an ID above 0 edits that row, otherwise it adds one. ExecuteNonQuery gives the
+-- rows that the call wrote (MariaDB, like SQL Server, adds up the counts of its statements): 1
+-- for the item itself plus the links written with it, 0 for an unknown ID.
 DELIMITER //
 
 -- One page of a list: p_columns FROM p_from as t, numbered (SrNo) in the order of p_SortBy when
@@ -68,19 +69,19 @@ BEGIN
     DECLARE v_id INT;
     CREATE TEMPORARY TABLE IF NOT EXISTS tvp_Departments LIKE tt_spSaveCountry_Departments;
     IF p_CountryID > 0 THEN
-        SELECT CountryID INTO v_id FROM Countries WHERE CountryID = p_CountryID;
+        SET v_id = (SELECT CountryID FROM Countries WHERE CountryID = p_CountryID);
+        UPDATE Countries SET CountryName = p_CountryName, CountryDescription = p_CountryDescription,
+               Status = p_Status, UpdatedBy = p_UserID, UpdatedOn = NOW()
+        WHERE CountryID = v_id;
     ELSE
-        INSERT INTO Countries (CountryName, CountryDescription, Status, CreatedBy)
-        VALUES (p_CountryName, p_CountryDescription, p_Status, p_UserID);
+        INSERT INTO Countries (CountryName, CountryDescription, Status, CreatedBy, UpdatedBy, UpdatedOn)
+        VALUES (p_CountryName, p_CountryDescription, p_Status, p_UserID, p_UserID, NOW());
         SET v_id = LAST_INSERT_ID();
     END IF;
     INSERT INTO CountryDepartments (CountryID, DepartmentID, Status)
     SELECT v_id, DepartmentID, COALESCE(Status, 1) FROM tvp_Departments
     WHERE v_id IS NOT NULL AND DepartmentID IS NOT NULL
     ON DUPLICATE KEY UPDATE Status = VALUES(Status);
-    UPDATE Countries SET CountryName = p_CountryName, CountryDescription = p_CountryDescription,
-           Status = p_Status, UpdatedBy = p_UserID, UpdatedOn = NOW()
-    WHERE CountryID = v_id;
 END //
 
 CREATE PROCEDURE spGetCountryList(IN p_PageIndex INT, IN p_PageSize INT, IN p_SortBy VARCHAR(100),
@@ -170,30 +171,30 @@ BEGIN
     CREATE TEMPORARY TABLE IF NOT EXISTS tvp_FoldersInDocumentType LIKE tt_spSaveDocumentType_FoldersInDocumentType;
     CREATE TEMPORARY TABLE IF NOT EXISTS tvp_MetadataInDocumentType LIKE tt_spSaveDocumentType_MetadataInDocumentType;
     IF p_DocumentTypeID > 0 THEN
-        SELECT DocumentTypeID INTO v_id FROM DocumentTypes WHERE DocumentTypeID = p_DocumentTypeID;
+        SET v_id = (SELECT DocumentTypeID FROM DocumentTypes WHERE DocumentTypeID = p_DocumentTypeID);
+        UPDATE DocumentTypes SET DocumentTypeName = p_DocumentTypeName, Description = p_Description,
+               Status = p_Status, UpdatedBy = p_CreatedBy, UpdatedOn = NOW()
+        WHERE DocumentTypeID = v_id;
     ELSE
-        INSERT INTO DocumentTypes (DocumentTypeName, Description, Status, CreatedBy)
-        VALUES (p_DocumentTypeName, p_Description, p_Status, p_CreatedBy);
+        INSERT INTO DocumentTypes (DocumentTypeName, Description, Status, CreatedBy, UpdatedBy, UpdatedOn)
+        VALUES (p_DocumentTypeName, p_Description, p_Status, p_CreatedBy, p_CreatedBy, NOW());
         SET v_id = LAST_INSERT_ID();
     END IF;
     DELETE FROM DocumentTypeFolders
     WHERE DocumentTypeID = v_id
-      AND UniqueFolderID NOT IN (SELECT UniqueFolderID FROM tvp_FoldersInDocumentType WHERE UniqueFolderID IS NOT NULL);
+      AND NOT EXISTS (SELECT 1 FROM tvp_FoldersInDocumentType t WHERE t.UniqueFolderID = DocumentTypeFolders.UniqueFolderID);
     INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, UniqueParentFolderID, FolderName)
     SELECT v_id, UniqueFolderID, UniqueParentFolderID, FolderName FROM tvp_FoldersInDocumentType
     WHERE v_id IS NOT NULL
     ON DUPLICATE KEY UPDATE UniqueParentFolderID = VALUES(UniqueParentFolderID), FolderName = VALUES(FolderName);
-    UPDATE DocumentTypeFolders f
-    LEFT JOIN DocumentTypeFolders p ON p.DocumentTypeID = f.DocumentTypeID AND p.UniqueFolderID = f.UniqueParentFolderID
-    SET f.ParentFolderID = p.FolderID
-    WHERE f.DocumentTypeID = v_id;
-    DELETE FROM DocumentTypeMetadata WHERE DocumentTypeID = v_id;
-    INSERT IGNORE INTO DocumentTypeMetadata (DocumentTypeID, MetadataID, IsRequired, IsCatalog)
+    DELETE FROM DocumentTypeMetadata
+    WHERE DocumentTypeID = v_id
+      AND NOT EXISTS (SELECT 1 FROM tvp_MetadataInDocumentType t WHERE t.MetadataID = DocumentTypeMetadata.MetadataID
+                      AND COALESCE(t.IsCatalog, 0) = DocumentTypeMetadata.IsCatalog);
+    INSERT INTO DocumentTypeMetadata (DocumentTypeID, MetadataID, IsRequired, IsCatalog)
     SELECT v_id, MetadataID, COALESCE(IsRequired, 0), COALESCE(IsCatalog, 0) FROM tvp_MetadataInDocumentType
-    WHERE v_id IS NOT NULL AND MetadataID IS NOT NULL;
-    UPDATE DocumentTypes SET DocumentTypeName = p_DocumentTypeName, Description = p_Description,
-           Status = p_Status, UpdatedBy = p_CreatedBy, UpdatedOn = NOW()
-    WHERE DocumentTypeID = v_id;
+    WHERE v_id IS NOT NULL AND MetadataID IS NOT NULL
+    ON DUPLICATE KEY UPDATE IsRequired = VALUES(IsRequired);
 END //
 
 CREATE PROCEDURE spUpdateDocumentType(IN p_DocumentTypeID INT, IN p_DocumentTypeName VARCHAR(256),
@@ -244,9 +245,11 @@ END //
 
 CREATE PROCEDURE spGetFoldersInDocType(IN p_DocumentTypeID INT)
 BEGIN
-    SELECT FolderID, ParentFolderID, UniqueFolderID, FolderName, UniqueParentFolderID
-    FROM DocumentTypeFolders WHERE DocumentTypeID = p_DocumentTypeID
-    ORDER BY FolderID;
+    SELECT f.FolderID, p.FolderID AS ParentFolderID, f.UniqueFolderID, f.FolderName, f.UniqueParentFolderID
+    FROM DocumentTypeFolders f
+    LEFT JOIN DocumentTypeFolders p ON p.DocumentTypeID = f.DocumentTypeID AND p.UniqueFolderID = f.UniqueParentFolderID
+    WHERE f.DocumentTypeID = p_DocumentTypeID
+    ORDER BY f.FolderID;
 END //
 
 CREATE PROCEDURE spGetMaxUniqueFolderIDInDocType()
@@ -283,8 +286,8 @@ BEGIN
 END //
 
 -- Saves a metadata field and its dropdown values (tvp_DropdownValues, the whole set, a value
--- known by its Value). The values go under DropdownID: the one sent, the field's own, or for a
--- field with values but no dropdown yet, its MetadataID.
+-- known by its Value). The values go under DropdownID: the one sent, else the field's own, else
+-- (a field with values but no dropdown yet) a new one.
 CREATE PROCEDURE spSaveMetadata(IN p_MetadataID INT, IN p_MetadataName VARCHAR(256),
     IN p_MetadataType VARCHAR(50), IN p_DropdownID INT, IN p_CreatedBy INT, IN p_Status INT)
 BEGIN
@@ -292,15 +295,21 @@ BEGIN
     DECLARE v_dropdown INT;
     CREATE TEMPORARY TABLE IF NOT EXISTS tvp_DropdownValues LIKE tt_spSaveMetadata_DropdownValues;
     IF p_MetadataID > 0 THEN
-        SELECT MetadataID, DropdownID INTO v_id, v_dropdown FROM Metadata WHERE MetadataID = p_MetadataID;
-    ELSE
-        INSERT INTO Metadata (MetadataName, MetadataType, Status, CreatedBy)
-        VALUES (p_MetadataName, p_MetadataType, p_Status, p_CreatedBy);
-        SET v_id = LAST_INSERT_ID();
+        SET v_id = (SELECT MetadataID FROM Metadata WHERE MetadataID = p_MetadataID);
+        SET v_dropdown = (SELECT DropdownID FROM Metadata WHERE MetadataID = v_id);
     END IF;
-    IF v_id IS NOT NULL THEN
+    IF v_id IS NOT NULL OR NOT p_MetadataID > 0 THEN
         SET v_dropdown = COALESCE(NULLIF(p_DropdownID, 0), v_dropdown,
-                                  IF(EXISTS (SELECT 1 FROM tvp_DropdownValues), v_id, NULL));
+                                  IF(EXISTS (SELECT 1 FROM tvp_DropdownValues),
+                                     (SELECT COALESCE(MAX(DropdownID), 0) + 1 FROM Metadata), NULL));
+    END IF;
+    IF p_MetadataID > 0 THEN
+        UPDATE Metadata SET MetadataName = p_MetadataName, MetadataType = p_MetadataType, DropdownID = v_dropdown,
+               Status = p_Status, UpdatedBy = p_CreatedBy, UpdatedOn = NOW()
+        WHERE MetadataID = v_id;
+    ELSE
+        INSERT INTO Metadata (MetadataName, MetadataType, DropdownID, Status, CreatedBy, UpdatedBy, UpdatedOn)
+        VALUES (p_MetadataName, p_MetadataType, v_dropdown, p_Status, p_CreatedBy, p_CreatedBy, NOW());
     END IF;
     DELETE FROM MetadataDropdownValues
     WHERE DropdownID = v_dropdown
@@ -312,9 +321,6 @@ BEGIN
     SELECT v_dropdown, t.`Value`, t.`Text`, t.Description FROM tvp_DropdownValues t
     WHERE v_dropdown IS NOT NULL
       AND NOT EXISTS (SELECT 1 FROM MetadataDropdownValues d WHERE d.DropdownID = v_dropdown AND d.`Value` <=> t.`Value`);
-    UPDATE Metadata SET MetadataName = p_MetadataName, MetadataType = p_MetadataType, DropdownID = v_dropdown,
-           Status = p_Status, UpdatedBy = p_CreatedBy, UpdatedOn = NOW()
-    WHERE MetadataID = v_id;
 END //
 
 -- The metadata field, then its dropdown values.
@@ -369,18 +375,20 @@ BEGIN
     DECLARE v_id INT;
     CREATE TEMPORARY TABLE IF NOT EXISTS tvp_DocumentTypeIDS LIKE tt_spSaveDepartment_DocumentTypeIDS;
     IF p_DepartmentID > 0 THEN
-        SELECT DepartmentID INTO v_id FROM Departments WHERE DepartmentID = p_DepartmentID;
+        SET v_id = (SELECT DepartmentID FROM Departments WHERE DepartmentID = p_DepartmentID);
+        UPDATE Departments SET DepartmentName = p_DepartmentName, DepartmentDescription = p_Description,
+               Status = p_Status, UpdatedBy = p_CreatedBy, UpdatedOn = NOW()
+        WHERE DepartmentID = v_id;
     ELSE
-        INSERT INTO Departments (DepartmentName, DepartmentDescription, Status, CreatedBy)
-        VALUES (p_DepartmentName, p_Description, p_Status, p_CreatedBy);
+        INSERT INTO Departments (DepartmentName, DepartmentDescription, Status, CreatedBy, UpdatedBy, UpdatedOn)
+        VALUES (p_DepartmentName, p_Description, p_Status, p_CreatedBy, p_CreatedBy, NOW());
         SET v_id = LAST_INSERT_ID();
     END IF;
-    DELETE FROM DepartmentDocumentTypes WHERE DepartmentID = v_id;
+    DELETE FROM DepartmentDocumentTypes
+    WHERE DepartmentID = v_id
+      AND NOT EXISTS (SELECT 1 FROM tvp_DocumentTypeIDS t WHERE t.DocumentTypeID = DepartmentDocumentTypes.DocumentTypeID);
     INSERT IGNORE INTO DepartmentDocumentTypes (DepartmentID, DocumentTypeID)
     SELECT v_id, DocumentTypeID FROM tvp_DocumentTypeIDS WHERE v_id IS NOT NULL AND DocumentTypeID IS NOT NULL;
-    UPDATE Departments SET DepartmentName = p_DepartmentName, DepartmentDescription = p_Description,
-           Status = p_Status, UpdatedBy = p_CreatedBy, UpdatedOn = NOW()
-    WHERE DepartmentID = v_id;
 END //
 
 CREATE PROCEDURE spUpdateDepartment(IN p_DepartmentID INT, IN p_DepartmentName VARCHAR(256), IN p_Status INT,

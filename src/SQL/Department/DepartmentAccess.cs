@@ -83,7 +83,7 @@ namespace DAL.SQL.Department
                 @params[6].Direction = ParameterDirection.Output;
 
                 OpenConnection();
-                ExecuteNonQuery(SqlConstants.USP_InsertDepartment, @params);
+                ExecuteNonQuery(SqlConstants.USP_InsertDepartment, Array.FindAll(@params, p => p != null));
                 // If the procedure leaves @OutResult as NULL, Convert.ToInt32 turns DBNull into an
                 // exception rather than 0.
                 return Convert.ToInt32(@params[6].Value);
