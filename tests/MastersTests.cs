@@ -258,7 +258,8 @@ namespace Tests
                 Assert.Equal(1, m.SaveLanguage(new LanguageDetail { LanguageName = name, Status = 1 }));
                 int id = m.GetLanguageList(new LstLanguageItems { CurrentPageIndex = 1, PageSize = All }).LstLanguageItem.Single(l => l.LanguageName == name).LanguageID;
                 Assert.Equal(1, m.SaveLanguage(new LanguageDetail { LanguageID = id, LanguageName = name + "x", Status = 0, CreatedBy = 3 }));
-                Assert.Equal((name + "x", "", 0), (m.GetLanguage(new LanguageDetail { LanguageID = id }).LanguageName, m.GetLanguage(new LanguageDetail { LanguageID = id }).LanguageDescription, m.GetLanguage(new LanguageDetail { LanguageID = id }).Status));
+                var edited = m.GetLanguage(new LanguageDetail { LanguageID = id });
+                Assert.Equal((name + "x", "", 0), (edited.LanguageName, edited.LanguageDescription, edited.Status));
 
                 Assert.Equal(0, m.SaveLanguage(new LanguageDetail { LanguageID = unknown, LanguageName = "x" }));
                 Assert.Equal(0, m.SaveSupplier(new Supplier { SupplierID = unknown, SupplierName = "x" }));

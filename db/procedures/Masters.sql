@@ -2,7 +2,8 @@
 -- suppliers, document types with folders and metadata, metadata and dropdown values, departments.
 -- A save with an ID above 0 edits that row, otherwise it adds one. ExecuteNonQuery gives the
 -- rows that the call wrote (MariaDB, like SQL Server, adds up the counts of its statements): 1
--- for the item itself plus the links written with it, 0 for an unknown ID.
+-- for the item itself plus the links written with it, 0 for an unknown ID. A save that reads a
+-- tvp_X table makes an empty one when the caller sent no X, and drops it at the end.
 DELIMITER //
 
 -- One page of a list: p_columns FROM p_from as t, numbered (SrNo) in the order of p_SortBy when
@@ -82,6 +83,7 @@ BEGIN
     SELECT v_id, DepartmentID, COALESCE(Status, 1) FROM tvp_Departments
     WHERE v_id IS NOT NULL AND DepartmentID IS NOT NULL
     ON DUPLICATE KEY UPDATE Status = VALUES(Status);
+    DROP TEMPORARY TABLE IF EXISTS tvp_Departments;
 END //
 
 CREATE PROCEDURE spGetCountryList(IN p_PageIndex INT, IN p_PageSize INT, IN p_SortBy VARCHAR(100),
@@ -195,6 +197,7 @@ BEGIN
     SELECT v_id, MetadataID, COALESCE(IsRequired, 0), COALESCE(IsCatalog, 0) FROM tvp_MetadataInDocumentType
     WHERE v_id IS NOT NULL AND MetadataID IS NOT NULL
     ON DUPLICATE KEY UPDATE IsRequired = VALUES(IsRequired);
+    DROP TEMPORARY TABLE IF EXISTS tvp_FoldersInDocumentType, tvp_MetadataInDocumentType;
 END //
 
 CREATE PROCEDURE spUpdateDocumentType(IN p_DocumentTypeID INT, IN p_DocumentTypeName VARCHAR(256),
@@ -321,6 +324,7 @@ BEGIN
     SELECT v_dropdown, t.`Value`, t.`Text`, t.Description FROM tvp_DropdownValues t
     WHERE v_dropdown IS NOT NULL
       AND NOT EXISTS (SELECT 1 FROM MetadataDropdownValues d WHERE d.DropdownID = v_dropdown AND d.`Value` <=> t.`Value`);
+    DROP TEMPORARY TABLE IF EXISTS tvp_DropdownValues;
 END //
 
 -- The metadata field, then its dropdown values.
@@ -389,6 +393,7 @@ BEGIN
       AND NOT EXISTS (SELECT 1 FROM tvp_DocumentTypeIDS t WHERE t.DocumentTypeID = DepartmentDocumentTypes.DocumentTypeID);
     INSERT IGNORE INTO DepartmentDocumentTypes (DepartmentID, DocumentTypeID)
     SELECT v_id, DocumentTypeID FROM tvp_DocumentTypeIDS WHERE v_id IS NOT NULL AND DocumentTypeID IS NOT NULL;
+    DROP TEMPORARY TABLE IF EXISTS tvp_DocumentTypeIDS;
 END //
 
 CREATE PROCEDURE spUpdateDepartment(IN p_DepartmentID INT, IN p_DepartmentName VARCHAR(256), IN p_Status INT,
