@@ -24,3 +24,189 @@ CREATE TABLE AppUserGroupRights (
     AppRightID INT NOT NULL,
     PRIMARY KEY (UserGroupID, AppRightID)
 );
+
+-- Masters part 2: business units, hierarchy approvers, user groups and rights, online image
+-- sizes, catalog metadata and groups. (Countries, Departments, CountryDepartments, DocumentTypes,
+-- DepartmentDocumentTypes and DocumentTypeFolders are part 1's; written here with the columns
+-- the hierarchy needs until part 1's definitions are copied in.)
+CREATE TABLE Countries (
+    CountryID INT AUTO_INCREMENT PRIMARY KEY,
+    CountryName VARCHAR(256) NOT NULL,
+    CountryDescription VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
+);
+
+CREATE TABLE Departments (
+    DepartmentID INT AUTO_INCREMENT PRIMARY KEY,
+    DepartmentName VARCHAR(256) NOT NULL,
+    Status INT NOT NULL DEFAULT 1
+);
+
+-- The departments of each country.
+CREATE TABLE CountryDepartments (
+    CountryID INT NOT NULL,
+    DepartmentID INT NOT NULL,
+    PRIMARY KEY (CountryID, DepartmentID)
+);
+
+CREATE TABLE DocumentTypes (
+    DocumentTypeID INT AUTO_INCREMENT PRIMARY KEY,
+    DocumentTypeName VARCHAR(256) NOT NULL,
+    Status INT NOT NULL DEFAULT 1
+);
+
+CREATE TABLE DepartmentDocumentTypes (
+    DepartmentID INT NOT NULL,
+    DocumentTypeID INT NOT NULL,
+    PRIMARY KEY (DepartmentID, DocumentTypeID)
+);
+
+CREATE TABLE DocumentTypeFolders (
+    FolderID INT AUTO_INCREMENT PRIMARY KEY,
+    DocumentTypeID INT NOT NULL,
+    FolderName VARCHAR(256) NOT NULL,
+    ParentFolderID INT
+);
+
+CREATE TABLE BusinessUnits (
+    BusinessUnitID INT AUTO_INCREMENT PRIMARY KEY,
+    BUName VARCHAR(256) NOT NULL,
+    Description VARCHAR(1000),
+    BUHeadName VARCHAR(256),
+    ContactNo VARCHAR(50),
+    EmailID VARCHAR(256),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE BusinessUnitCountries (
+    BusinessUnitID INT NOT NULL,
+    CountryID INT NOT NULL,
+    PRIMARY KEY (BusinessUnitID, CountryID)
+);
+
+-- The approvers of each hierarchy level; a level below the department is 0 where absent.
+CREATE TABLE HierarchyApprovers (
+    BusinessUnitID INT NOT NULL,
+    CountryID INT NOT NULL,
+    DepartmentID INT NOT NULL,
+    DocumentTypeID INT NOT NULL DEFAULT 0,
+    FolderID INT NOT NULL DEFAULT 0,
+    UserID INT NOT NULL,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    PRIMARY KEY (BusinessUnitID, CountryID, DepartmentID, DocumentTypeID, FolderID, UserID)
+);
+
+CREATE TABLE UserGroups (
+    UserGroupID INT AUTO_INCREMENT PRIMARY KEY,
+    Name VARCHAR(256) NOT NULL,
+    Description VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    UserGroupType INT NOT NULL DEFAULT 0,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- The read and write rights of a user group on hierarchy levels (0 where a level is absent).
+CREATE TABLE UserGroupRights (
+    UserGroupID INT NOT NULL,
+    BUID INT,
+    CountryID INT,
+    DepartmentID INT,
+    DocumentTypeID INT,
+    FolderID INT,
+    IsRead INT NOT NULL DEFAULT 0,
+    IsWrite INT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE AppRights (
+    AppRightID INT AUTO_INCREMENT PRIMARY KEY,
+    AppRightsName VARCHAR(256) NOT NULL
+);
+
+CREATE TABLE OnlineImageSizes (
+    OnlineImageID INT AUTO_INCREMENT PRIMARY KEY,
+    BUID INT NOT NULL,
+    CountryID INT NOT NULL,
+    Height VARCHAR(50),
+    Width VARCHAR(50),
+    ImagePrefix VARCHAR(256)
+);
+
+CREATE TABLE CatalogDropdowns (
+    CatalogDropdownID INT AUTO_INCREMENT PRIMARY KEY,
+    DropDownName VARCHAR(256) NOT NULL
+);
+
+CREATE TABLE CatalogDropdownValues (
+    CatalogDropDownValueID INT AUTO_INCREMENT PRIMARY KEY,
+    CatalogDropdownID INT NOT NULL,
+    Value VARCHAR(256),
+    Text VARCHAR(256),
+    Description VARCHAR(1000)
+);
+
+CREATE TABLE CatalogMetadata (
+    CatalogMetadataID INT AUTO_INCREMENT PRIMARY KEY,
+    MetadataName VARCHAR(256) NOT NULL,
+    MetadataType VARCHAR(50),
+    CatalogDropdownID INT,
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- A catalog group: its catalog metadata in order, MetadataInGroup = "id,id,..." (sequence 1, 2...).
+CREATE TABLE CatalogGroups (
+    GroupID INT AUTO_INCREMENT PRIMARY KEY,
+    GroupName VARCHAR(256) NOT NULL,
+    Description VARCHAR(1000),
+    MetadataInGroup VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- In a group, value MetadataValueID2 of MetadataID2 goes with value MetadataValueID1 of
+-- MetadataID1 (ParentSequence: the values chosen above it).
+CREATE TABLE CatalogAssociations (
+    GroupID INT NOT NULL,
+    MetadataID1 INT NOT NULL,
+    MetadataID2 INT NOT NULL,
+    MetadataValueID1 INT NOT NULL,
+    MetadataValueID2 INT NOT NULL,
+    ParentSequence VARCHAR(1000)
+);
+
+CREATE TABLE tt_spSaveBusinessUnit_CountryIDS (CountryID INT);
+CREATE TABLE tt_spSaveAssignedApprovers_ApproverHierarchies (
+    BusinessUnitID INT, CountryID INT, DepartmentID INT, DocumentTypeID INT, FolderID INT);
+CREATE TABLE tt_spSaveAssignedApprovers_Users (UserID INT);
+CREATE TABLE tt_spSaveUserGroup_RightsInUserGroup (
+    UserGroupID INT, BUID INT, CountryId INT, DepartmentId INT, DocumentTypeId INT, FolderID INT,
+    IsRead INT, IsWrite INT);
+-- The callers build these two tables themselves: (UserGroupID, AppRightID) and
+-- (OnlineImageID, Height, Width, ImagePrefix).
+CREATE TABLE tt_SP_SaveAppUserGroupRights_dtAppUserGrouprights_TVP (UserGroupID INT, AppRightID INT);
+CREATE TABLE tt_spSaveOnLineImageSizes_dtOnLineImagesType (
+    OnlineImageID INT, Height VARCHAR(50), Width VARCHAR(50), ImagePrefix VARCHAR(256));
+CREATE TABLE tt_spEditOnLineImageSizes_dtOnLineImagesType LIKE tt_spSaveOnLineImageSizes_dtOnLineImagesType;
+CREATE TABLE tt_spSaveCatalogMetadata_DropdownValues (
+    DropdownID INT, Value VARCHAR(256), Text VARCHAR(256), Description VARCHAR(1000));
+CREATE TABLE tt_spSaveCatalogGroup_MetadataAssociations (
+    ID INT, MetadataID1 INT, MetadataID2 INT, MetadataValueID1 INT, MetadataValueID2 INT,
+    ParentSequence VARCHAR(1000), IsChecked INT);
