@@ -119,7 +119,7 @@ namespace DAL.SQL.BusinessUnit
                                                               BusinessDescription = dt.Rows[i]["Description"].ToString(),
                                                               Status = Convert.ToInt32(dt.Rows[i]["Status"]),
                                                               BUHeadName = dt.Rows[i]["BUHeadName"].ToString(),
-                                                              BUName = dt.Rows[i]["BUHeadName"].ToString(),
+                                                              BUName = dt.Rows[i]["BUName"].ToString(),
                                                           });
                 }
                 return lstBUItem;
@@ -159,7 +159,7 @@ namespace DAL.SQL.BusinessUnit
                                                               BusinessDescription = dt.Rows[i]["Description"].ToString(),
                                                               Status = Convert.ToInt32(dt.Rows[i]["Status"]),
                                                               BUHeadName = dt.Rows[i]["BUHeadName"].ToString(),
-                                                              BUName = dt.Rows[i]["BUHeadName"].ToString(),
+                                                              BUName = dt.Rows[i]["BUName"].ToString(),
                                                               ContactNo = dt.Rows[i]["ContactNo"].ToString(),
                                                               EmailID = dt.Rows[i]["EmailID"].ToString()
                                                           });
