@@ -2,31 +2,34 @@
 -- user groups and application rights, online image sizes, catalog metadata and groups, checks.
 -- Paged lists: PageIndex counts from 1, a PageSize of 0 or less (or NULL) gives every row; SortBy
 -- names a result column, SortOrder 'DESC' sorts downwards; SrNo numbers the rows in that order and
--- TotalRecords counts them all.
+-- TotalRecords counts them all. A write's count (ExecuteNonQuery) is, as MariaDB reports a CALL,
+-- the sum of the rows that the procedure's statements wrote.
 DELIMITER //
 
 -- ---- business units ----
 
--- New (BusinessUnitID 0) or edit; the unit's countries become those of @CountryIDS. The last
--- statement writes the unit's row, so the count is 1 (0 for an unknown id).
+-- New (BusinessUnitID 0) or edit; the unit's countries become those of @CountryIDS. Count: the
+-- unit's row and its country rows written (0 for an unknown id).
 CREATE PROCEDURE spSaveBusinessUnit(
     IN p_BusinessUnitID INT, IN p_BUName VARCHAR(256), IN p_Status INT,
     IN p_Description VARCHAR(1000), IN p_CreatedBy INT)
 BEGIN
     DECLARE v_id INT DEFAULT p_BusinessUnitID;
     IF COALESCE(v_id, 0) = 0 THEN
-        INSERT INTO BusinessUnits (BUName, CreatedBy) VALUES (p_BUName, p_CreatedBy);
+        INSERT INTO BusinessUnits (BUName, Status, Description, CreatedBy, UpdatedBy)
+        VALUES (p_BUName, p_Status, p_Description, p_CreatedBy, p_CreatedBy);
         SET v_id = LAST_INSERT_ID();
+    ELSE
+        UPDATE BusinessUnits
+        SET BUName = p_BUName, Status = p_Status, Description = p_Description,
+            UpdatedBy = p_CreatedBy, UpdatedOn = NOW()
+        WHERE BusinessUnitID = v_id;
     END IF;
     IF EXISTS (SELECT 1 FROM BusinessUnits WHERE BusinessUnitID = v_id) THEN
         DELETE FROM BusinessUnitCountries WHERE BusinessUnitID = v_id;
         INSERT IGNORE INTO BusinessUnitCountries (BusinessUnitID, CountryID)
         SELECT v_id, CountryID FROM tvp_CountryIDS WHERE CountryID IS NOT NULL;
     END IF;
-    UPDATE BusinessUnits
-    SET BUName = p_BUName, Status = p_Status, Description = p_Description,
-        UpdatedBy = p_CreatedBy, UpdatedOn = NOW()
-    WHERE BusinessUnitID = v_id;
 END //
 
 CREATE PROCEDURE spGetBusinessUnitList(
@@ -152,7 +155,7 @@ BEGIN
 END //
 
 -- The approvers of every level in @ApproverHierarchies become the users in @Users; the count is
--- the approvers written.
+-- the approvers removed and written.
 CREATE PROCEDURE spSaveAssignedApprovers(IN p_CreatedBy INT)
 BEGIN
     DELETE a FROM HierarchyApprovers a
@@ -210,16 +213,22 @@ END //
 
 -- ---- user groups and application rights ----
 
--- New (UserGroupID 0) or edit; the group's rights become those of @RightsInUserGroup. The last
--- statement writes the group's row, so the count is 1 (0 for an unknown id).
+-- New (UserGroupID 0) or edit; the group's rights become those of @RightsInUserGroup. Count: the
+-- group's row and its rights rows written (0 for an unknown id).
 CREATE PROCEDURE spSaveUserGroup(
     IN p_UserGroupID INT, IN p_Name VARCHAR(256), IN p_Description VARCHAR(1000), IN p_Status INT,
     IN p_UserID INT, IN p_UserGroupType INT)
 BEGIN
     DECLARE v_id INT DEFAULT p_UserGroupID;
     IF COALESCE(v_id, 0) = 0 THEN
-        INSERT INTO UserGroups (Name, CreatedBy) VALUES (p_Name, p_UserID);
+        INSERT INTO UserGroups (Name, Description, Status, UserGroupType, CreatedBy, UpdatedBy)
+        VALUES (p_Name, p_Description, p_Status, COALESCE(p_UserGroupType, 0), p_UserID, p_UserID);
         SET v_id = LAST_INSERT_ID();
+    ELSE
+        UPDATE UserGroups
+        SET Name = p_Name, Description = p_Description, Status = p_Status,
+            UserGroupType = COALESCE(p_UserGroupType, 0), UpdatedBy = p_UserID, UpdatedOn = NOW()
+        WHERE UserGroupID = v_id;
     END IF;
     IF EXISTS (SELECT 1 FROM UserGroups WHERE UserGroupID = v_id) THEN
         DELETE FROM UserGroupRights WHERE UserGroupID = v_id;
@@ -229,10 +238,6 @@ BEGIN
                COALESCE(IsRead, 0), COALESCE(IsWrite, 0)
         FROM tvp_RightsInUserGroup;
     END IF;
-    UPDATE UserGroups
-    SET Name = p_Name, Description = p_Description, Status = p_Status,
-        UserGroupType = COALESCE(p_UserGroupType, 0), UpdatedBy = p_UserID, UpdatedOn = NOW()
-    WHERE UserGroupID = v_id;
 END //
 
 -- IsActive 1: active groups only; SearchBy: part of the name or description (NULL: all).
@@ -282,7 +287,7 @@ BEGIN
 END //
 
 -- The rights of every group in the table (UserGroupID, AppRightID) become the table's rows; the
--- count is the rights written.
+-- count is the rights removed and written.
 CREATE PROCEDURE SP_SaveAppUserGroupRights()
 BEGIN
     DELETE FROM AppUserGroupRights
@@ -313,7 +318,7 @@ BEGIN
 END //
 
 -- The pair's sizes become those of the table: sizes not in it are removed, rows without an id
--- are added, and the rest are updated (the count: the sizes updated).
+-- are added, and the rest are updated (the count: the sizes removed, added and updated).
 CREATE PROCEDURE spEditOnLineImageSizes(IN p_BUID INT, IN p_CountryID INT)
 BEGIN
     DELETE FROM OnlineImageSizes
@@ -397,24 +402,34 @@ END //
 
 -- New (CatalogMetadataID 0) or edit. With dropdown values and no CatalogDropdownID, a dropdown
 -- named after the metadata is made; the dropdown's values become those of @DropdownValues by
--- their text (a value kept keeps its id). The last statement writes the metadata's row.
+-- their text (a value kept keeps its id). Count: the rows written (0 for an unknown id).
 CREATE PROCEDURE spSaveCatalogMetadata(
     IN p_CatalogMetadataID INT, IN p_MetadataName VARCHAR(256), IN p_MetadataType VARCHAR(50),
     IN p_CatalogDropdownID INT, IN p_CreatedBy INT, IN p_Status INT)
 BEGIN
-    DECLARE v_id INT DEFAULT p_CatalogMetadataID;
+    DECLARE v_id INT DEFAULT COALESCE(p_CatalogMetadataID, 0);
     DECLARE v_dd INT DEFAULT NULLIF(p_CatalogDropdownID, 0);
-    IF COALESCE(v_id, 0) = 0 THEN
-        INSERT INTO CatalogMetadata (MetadataName, CreatedBy) VALUES (p_MetadataName, p_CreatedBy);
-        SET v_id = LAST_INSERT_ID();
-    ELSEIF v_dd IS NULL THEN
-        SELECT CatalogDropdownID INTO v_dd FROM CatalogMetadata WHERE CatalogMetadataID = v_id;
+    IF v_id <> 0 AND NOT EXISTS (SELECT 1 FROM CatalogMetadata WHERE CatalogMetadataID = v_id) THEN
+        SET v_id = NULL;
+    ELSE
+        IF v_dd IS NULL AND v_id <> 0 THEN
+            SELECT CatalogDropdownID INTO v_dd FROM CatalogMetadata WHERE CatalogMetadataID = v_id;
+        END IF;
+        IF v_dd IS NULL AND EXISTS (SELECT 1 FROM tvp_DropdownValues) THEN
+            INSERT INTO CatalogDropdowns (DropDownName) VALUES (p_MetadataName);
+            SET v_dd = LAST_INSERT_ID();
+        END IF;
+        IF v_id = 0 THEN
+            INSERT INTO CatalogMetadata (MetadataName, MetadataType, CatalogDropdownID, Status, CreatedBy, UpdatedBy)
+            VALUES (p_MetadataName, p_MetadataType, v_dd, p_Status, p_CreatedBy, p_CreatedBy);
+        ELSE
+            UPDATE CatalogMetadata
+            SET MetadataName = p_MetadataName, MetadataType = p_MetadataType, CatalogDropdownID = v_dd,
+                Status = p_Status, UpdatedBy = p_CreatedBy, UpdatedOn = NOW()
+            WHERE CatalogMetadataID = v_id;
+        END IF;
     END IF;
-    IF v_dd IS NULL AND EXISTS (SELECT 1 FROM tvp_DropdownValues) THEN
-        INSERT INTO CatalogDropdowns (DropDownName) VALUES (p_MetadataName);
-        SET v_dd = LAST_INSERT_ID();
-    END IF;
-    IF v_dd IS NOT NULL THEN
+    IF v_id IS NOT NULL AND v_dd IS NOT NULL THEN
         DELETE FROM CatalogDropdownValues
         WHERE CatalogDropdownID = v_dd AND Text NOT IN (SELECT Text FROM tvp_DropdownValues WHERE Text IS NOT NULL);
         UPDATE CatalogDropdownValues v JOIN tvp_DropdownValues t ON t.Text = v.Text
@@ -424,10 +439,6 @@ BEGIN
         SELECT v_dd, Value, Text, Description FROM tvp_DropdownValues t
         WHERE NOT EXISTS (SELECT 1 FROM CatalogDropdownValues v WHERE v.CatalogDropdownID = v_dd AND v.Text = t.Text);
     END IF;
-    UPDATE CatalogMetadata
-    SET MetadataName = p_MetadataName, MetadataType = p_MetadataType, CatalogDropdownID = v_dd,
-        Status = p_Status, UpdatedBy = p_CreatedBy, UpdatedOn = NOW()
-    WHERE CatalogMetadataID = v_id;
 END //
 
 -- The metadata, then the values of its dropdown.
