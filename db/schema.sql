@@ -26,9 +26,9 @@ CREATE TABLE AppUserGroupRights (
 );
 
 -- Masters part 2: business units, hierarchy approvers, user groups and rights, online image
--- sizes, catalog metadata and groups. (Countries, Departments, CountryDepartments, DocumentTypes,
--- DepartmentDocumentTypes and DocumentTypeFolders are part 1's; written here with the columns
--- the hierarchy needs until part 1's definitions are copied in.)
+-- sizes, catalog metadata and groups. The hierarchy reads part 1's tables: Countries,
+-- CountryDepartments, DocumentTypes, DocumentTypeFolders, Departments, DepartmentDocumentTypes are
+-- copied from part 1 as they are.
 CREATE TABLE Countries (
     CountryID INT AUTO_INCREMENT PRIMARY KEY,
     CountryName VARCHAR(256) NOT NULL,
@@ -40,36 +40,52 @@ CREATE TABLE Countries (
     UpdatedOn DATETIME
 );
 
-CREATE TABLE Departments (
-    DepartmentID INT AUTO_INCREMENT PRIMARY KEY,
-    DepartmentName VARCHAR(256) NOT NULL,
-    Status INT NOT NULL DEFAULT 1
-);
-
--- The departments of each country.
+-- The departments of a country, each link with its own status.
 CREATE TABLE CountryDepartments (
     CountryID INT NOT NULL,
     DepartmentID INT NOT NULL,
+    Status INT NOT NULL DEFAULT 1,
     PRIMARY KEY (CountryID, DepartmentID)
 );
 
 CREATE TABLE DocumentTypes (
     DocumentTypeID INT AUTO_INCREMENT PRIMARY KEY,
     DocumentTypeName VARCHAR(256) NOT NULL,
-    Status INT NOT NULL DEFAULT 1
+    Description VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
+);
+
+-- The folder tree of a document type. UniqueFolderID is the caller's key of a folder (unique
+-- across document types); UniqueParentFolderID is the parent's, NULL for a root folder.
+CREATE TABLE DocumentTypeFolders (
+    FolderID INT AUTO_INCREMENT PRIMARY KEY,
+    DocumentTypeID INT NOT NULL,
+    UniqueFolderID INT NOT NULL,
+    UniqueParentFolderID INT,
+    FolderName VARCHAR(256) NOT NULL,
+    UNIQUE (DocumentTypeID, UniqueFolderID)
+);
+
+CREATE TABLE Departments (
+    DepartmentID INT AUTO_INCREMENT PRIMARY KEY,
+    DepartmentName VARCHAR(256) NOT NULL,
+    DepartmentDescription VARCHAR(1000),
+    BusinessUnitID INT,
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
 );
 
 CREATE TABLE DepartmentDocumentTypes (
     DepartmentID INT NOT NULL,
     DocumentTypeID INT NOT NULL,
     PRIMARY KEY (DepartmentID, DocumentTypeID)
-);
-
-CREATE TABLE DocumentTypeFolders (
-    FolderID INT AUTO_INCREMENT PRIMARY KEY,
-    DocumentTypeID INT NOT NULL,
-    FolderName VARCHAR(256) NOT NULL,
-    ParentFolderID INT
 );
 
 CREATE TABLE BusinessUnits (

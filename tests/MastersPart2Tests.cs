@@ -143,7 +143,8 @@ namespace Tests
             Assert.Contains(Master(m => m.GetBusinessUnits()), x => x.BusinessUnitID == id);
         }
 
-        /// <summary>A business unit with one country, department and document type with one folder.</summary>
+        /// <summary>A business unit with one country, department and document type with a folder (FolderID) and
+        /// a folder in it (its id in ParentFolderID).</summary>
         private Hierarchy MakeHierarchy()
         {
             string tag = Unique("");
@@ -152,9 +153,11 @@ namespace Tests
             level.CountryID = Master(m => m.GetCountriesInBusinessUnit(level.BusinessUnitID)).Single().CountryID;
             level.DepartmentID = Scalar("INSERT INTO Departments (DepartmentName) VALUES (@p0); SELECT LAST_INSERT_ID();", "d" + tag);
             level.DocumentTypeID = Scalar("INSERT INTO DocumentTypes (DocumentTypeName) VALUES (@p0); SELECT LAST_INSERT_ID();", "t" + tag);
-            level.FolderID = Scalar("INSERT INTO DocumentTypeFolders (DocumentTypeID, FolderName) VALUES (@p0, @p1); SELECT LAST_INSERT_ID();",
-                level.DocumentTypeID, "f" + tag);
-            Scalar("INSERT INTO CountryDepartments VALUES (@p0, @p1); INSERT INTO DepartmentDocumentTypes VALUES (@p1, @p2); SELECT 0;",
+            level.FolderID = Scalar("INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, FolderName) VALUES (@p0, 1, 'top'); SELECT LAST_INSERT_ID();",
+                level.DocumentTypeID);
+            level.ParentFolderID = Scalar("INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, UniqueParentFolderID, FolderName) " +
+                "VALUES (@p0, 2, 1, 'sub'); SELECT LAST_INSERT_ID();", level.DocumentTypeID);
+            Scalar("INSERT INTO CountryDepartments (CountryID, DepartmentID) VALUES (@p0, @p1); INSERT INTO DepartmentDocumentTypes (DepartmentID, DocumentTypeID) VALUES (@p1, @p2); SELECT 0;",
                 level.CountryID, level.DepartmentID, level.DocumentTypeID);
             return level;
         }
@@ -165,10 +168,9 @@ namespace Tests
             var h = MakeHierarchy();
 
             var rows = Master(m => m.GetHierarchies()).Where(x => x.BusinessUnitID == h.BusinessUnitID).ToList();
-            Assert.Equal(new[] { 0, h.FolderID }, rows.Select(x => x.FolderID));
+            Assert.Equal(new[] { (0, 0, ""), (h.FolderID, 0, "top"), (h.ParentFolderID, h.FolderID, "sub") },
+                rows.Select(x => (x.FolderID, x.ParentFolderID, x.FolderName)));
             Assert.All(rows, x => Assert.Equal((h.CountryID, h.DepartmentID, h.DocumentTypeID), (x.CountryID, x.DepartmentID, x.DocumentTypeID)));
-            Assert.StartsWith("f", rows[1].FolderName);
-            Assert.Equal("", rows[0].FolderName);
 
             var nodes = Master(m => m.GetNewHierarchy());
             Assert.Contains(nodes, n => n.Type == "BusinessUnit" && n.ID == h.BusinessUnitID && n.ParentID == 0);
@@ -176,6 +178,7 @@ namespace Tests
             Assert.Contains(nodes, n => n.Type == "Department" && n.ID == h.DepartmentID && n.ParentID == h.CountryID);
             Assert.Contains(nodes, n => n.Type == "DocumentType" && n.ID == h.DocumentTypeID && n.ParentID == h.DepartmentID);
             Assert.Contains(nodes, n => n.Type == "Folder" && n.ID == h.FolderID && n.ParentID == h.DocumentTypeID);
+            Assert.Contains(nodes, n => n.Type == "Folder" && n.ID == h.ParentFolderID && n.ParentID == h.FolderID);
         }
 
         [Fact]

@@ -172,7 +172,7 @@ BEGIN
 END //
 
 -- The tree as flat rows: one row for each document type of a department of a country of a
--- business unit (folder NULL), and one for each of its folders.
+-- business unit (folder NULL), and one for each of its folders (ParentFolderID NULL at the root).
 CREATE PROCEDURE spGetHierarchiesForAdmin()
 BEGIN
     SELECT b.BusinessUnitID, b.BUName, c.CountryID, c.CountryName, d.DepartmentID, d.DepartmentName,
@@ -184,15 +184,19 @@ BEGIN
     JOIN Departments d ON d.DepartmentID = cd.DepartmentID
     JOIN DepartmentDocumentTypes dt ON dt.DepartmentID = d.DepartmentID
     JOIN DocumentTypes t ON t.DocumentTypeID = dt.DocumentTypeID
-    LEFT JOIN (SELECT NULL AS FolderID, NULL AS FolderName, NULL AS ParentFolderID, NULL AS DocumentTypeID
-               UNION ALL
-               SELECT FolderID, FolderName, ParentFolderID, DocumentTypeID FROM DocumentTypeFolders) f
+    JOIN (SELECT NULL AS FolderID, NULL AS FolderName, NULL AS ParentFolderID, NULL AS DocumentTypeID
+          UNION ALL
+          SELECT f.FolderID, f.FolderName, p.FolderID, f.DocumentTypeID
+          FROM DocumentTypeFolders f
+          LEFT JOIN DocumentTypeFolders p
+            ON p.DocumentTypeID = f.DocumentTypeID AND p.UniqueFolderID = f.UniqueParentFolderID) f
       ON f.DocumentTypeID = t.DocumentTypeID OR f.DocumentTypeID IS NULL
     ORDER BY b.BusinessUnitID, c.CountryID, d.DepartmentID, t.DocumentTypeID, f.FolderID;
 END //
 
 -- The tree as nodes: each business unit (ParentID 0), its countries, their departments, their
--- document types and their folders, each with the id of the node above it.
+-- document types and their folders, each with the id of the node above it (a root folder's is its
+-- document type's).
 CREATE PROCEDURE spGetNewHierarchy()
 BEGIN
     SELECT BusinessUnitID AS ID, BUName AS Name, 'BusinessUnit' AS Type, 0 AS ParentID
@@ -207,8 +211,9 @@ BEGIN
     SELECT t.DocumentTypeID, t.DocumentTypeName, 'DocumentType', dt.DepartmentID
     FROM DepartmentDocumentTypes dt JOIN DocumentTypes t ON t.DocumentTypeID = dt.DocumentTypeID
     UNION ALL
-    SELECT FolderID, FolderName, 'Folder', COALESCE(ParentFolderID, DocumentTypeID)
-    FROM DocumentTypeFolders;
+    SELECT f.FolderID, f.FolderName, 'Folder', COALESCE(p.FolderID, f.DocumentTypeID)
+    FROM DocumentTypeFolders f
+    LEFT JOIN DocumentTypeFolders p ON p.DocumentTypeID = f.DocumentTypeID AND p.UniqueFolderID = f.UniqueParentFolderID;
 END //
 
 -- ---- user groups and application rights ----
