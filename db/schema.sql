@@ -24,3 +24,137 @@ CREATE TABLE AppUserGroupRights (
     AppRightID INT NOT NULL,
     PRIMARY KEY (UserGroupID, AppRightID)
 );
+
+-- Templates: right templates and their rights, document-type templates with their metadata and
+-- folders, department templates with their document types; the master tables they are read
+-- against and assigned into (copied here until the masters areas are merged).
+CREATE TABLE DocumentTypes (
+    DocumentTypeID INT AUTO_INCREMENT PRIMARY KEY,
+    DocumentTypeName VARCHAR(256) NOT NULL,
+    Description VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE Metadata (
+    MetadataID INT AUTO_INCREMENT PRIMARY KEY,
+    MetadataName VARCHAR(256) NOT NULL,
+    MetadataType VARCHAR(50),
+    Status INT NOT NULL DEFAULT 1
+);
+
+CREATE TABLE DocumentTypeMetadata (
+    DocumentTypeID INT NOT NULL,
+    MetadataID INT NOT NULL,
+    IsRequired INT NOT NULL DEFAULT 0,
+    IsCatalog INT NOT NULL DEFAULT 0,
+    PRIMARY KEY (DocumentTypeID, MetadataID)
+);
+
+-- UniqueFolderID is unique across all document types; a root folder has UniqueParentFolderID NULL.
+CREATE TABLE DocumentTypeFolders (
+    FolderID INT AUTO_INCREMENT PRIMARY KEY,
+    DocumentTypeID INT NOT NULL,
+    UniqueFolderID INT NOT NULL,
+    UniqueParentFolderID INT,
+    FolderName VARCHAR(256) NOT NULL
+);
+
+CREATE TABLE Departments (
+    DepartmentID INT AUTO_INCREMENT PRIMARY KEY,
+    DepartmentName VARCHAR(256) NOT NULL,
+    Description VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE DepartmentDocumentTypes (
+    DepartmentID INT NOT NULL,
+    DocumentTypeID INT NOT NULL,
+    PRIMARY KEY (DepartmentID, DocumentTypeID)
+);
+
+CREATE TABLE RightTemplates (
+    RightsTemplateID INT AUTO_INCREMENT PRIMARY KEY,
+    TemplateName VARCHAR(256),
+    Description VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- The rights a right template holds; a NULL id (0 from the caller) means "not set".
+CREATE TABLE RightTemplateRights (
+    RightsTemplateID INT NOT NULL,
+    RightsID INT,
+    BUID INT,
+    CountryID INT,
+    DepartmentID INT,
+    DocumentTypeID INT,
+    FolderID INT,
+    IsRead INT NOT NULL DEFAULT 0,
+    IsWrite INT NOT NULL DEFAULT 0,
+    Status INT NOT NULL DEFAULT 1
+);
+
+CREATE TABLE DocTypeTemplates (
+    DocumentTypeTemplateID INT AUTO_INCREMENT PRIMARY KEY,
+    TemplateName VARCHAR(256),
+    Description VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE DocTypeTemplateMetadata (
+    DocumentTypeTemplateID INT NOT NULL,
+    MetadataID INT NOT NULL,
+    IsRequired INT NOT NULL DEFAULT 0,
+    IsCatalog INT NOT NULL DEFAULT 0
+);
+
+-- Folder ids are the template's own; a root folder has UniqueParentFolderID NULL.
+CREATE TABLE DocTypeTemplateFolders (
+    DocumentTypeTemplateID INT NOT NULL,
+    UniqueFolderID INT NOT NULL,
+    UniqueParentFolderID INT,
+    FolderName VARCHAR(256) NOT NULL
+);
+
+CREATE TABLE DepartmentTemplates (
+    DepartmentTemplateID INT AUTO_INCREMENT PRIMARY KEY,
+    TemplateName VARCHAR(256),
+    Description VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE DepartmentTemplateDocumentTypes (
+    DepartmentTemplateID INT NOT NULL,
+    DocumentTypeID INT NOT NULL
+);
+
+CREATE TABLE tt_spSaveRightTemplate_RightsTemplate (
+    RightsTemplateID INT, RightsID INT, BUID INT, CountryId INT, DepartmentId INT,
+    DocumentTypeId INT, FolderID INT, IsRead INT, IsWrite INT
+);
+CREATE TABLE tt_spSaveDocTypeTemplate_FoldersInDocumentTypeTemplate (
+    UniqueFolderID INT, UniqueParentFolderID INT, FolderName VARCHAR(256)
+);
+CREATE TABLE tt_spSaveDocTypeTemplate_MetadataInDocumentTypeTemplate (
+    MetadataID INT, IsRequired INT, IsCatalog INT
+);
+CREATE TABLE tt_spSaveDepartmentTemplate_DocumentTypeIDS (DocumentTypeID INT);
