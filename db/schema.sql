@@ -27,7 +27,7 @@ CREATE TABLE AppUserGroupRights (
 
 -- Templates: right templates and their rights, document-type templates with their metadata and
 -- folders, department templates with their document types; the master tables they are read
--- against and assigned into (copied here until the masters areas are merged).
+-- against and assigned into are copied from masters part 1 as it defines them.
 CREATE TABLE DocumentTypes (
     DocumentTypeID INT AUTO_INCREMENT PRIMARY KEY,
     DocumentTypeName VARCHAR(256) NOT NULL,
@@ -36,42 +36,54 @@ CREATE TABLE DocumentTypes (
     CreatedBy INT,
     CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     UpdatedBy INT,
-    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    UpdatedOn DATETIME
 );
 
-CREATE TABLE Metadata (
-    MetadataID INT AUTO_INCREMENT PRIMARY KEY,
-    MetadataName VARCHAR(256) NOT NULL,
-    MetadataType VARCHAR(50),
-    Status INT NOT NULL DEFAULT 1
-);
-
-CREATE TABLE DocumentTypeMetadata (
-    DocumentTypeID INT NOT NULL,
-    MetadataID INT NOT NULL,
-    IsRequired INT NOT NULL DEFAULT 0,
-    IsCatalog INT NOT NULL DEFAULT 0,
-    PRIMARY KEY (DocumentTypeID, MetadataID)
-);
-
--- UniqueFolderID is unique across all document types; a root folder has UniqueParentFolderID NULL.
+-- The folder tree of a document type. UniqueFolderID is the caller's key of a folder (unique
+-- across document types); ParentFolderID is the parent's FolderID, NULL for a root folder.
 CREATE TABLE DocumentTypeFolders (
     FolderID INT AUTO_INCREMENT PRIMARY KEY,
     DocumentTypeID INT NOT NULL,
     UniqueFolderID INT NOT NULL,
     UniqueParentFolderID INT,
-    FolderName VARCHAR(256) NOT NULL
+    ParentFolderID INT,
+    FolderName VARCHAR(256) NOT NULL,
+    UNIQUE (DocumentTypeID, UniqueFolderID)
+);
+
+-- Metadata fields. A dropdown field has a DropdownID (its own MetadataID unless given), under
+-- which its values are kept in MetadataDropdownValues.
+CREATE TABLE Metadata (
+    MetadataID INT AUTO_INCREMENT PRIMARY KEY,
+    MetadataName VARCHAR(256) NOT NULL,
+    MetadataType VARCHAR(50),
+    DropdownID INT,
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
+);
+
+-- The metadata fields of a document type (IsCatalog: MetadataID is a catalog metadata).
+CREATE TABLE DocumentTypeMetadata (
+    DocumentTypeID INT NOT NULL,
+    MetadataID INT NOT NULL,
+    IsRequired INT NOT NULL DEFAULT 0,
+    IsCatalog INT NOT NULL DEFAULT 0,
+    PRIMARY KEY (DocumentTypeID, MetadataID, IsCatalog)
 );
 
 CREATE TABLE Departments (
     DepartmentID INT AUTO_INCREMENT PRIMARY KEY,
     DepartmentName VARCHAR(256) NOT NULL,
-    Description VARCHAR(1000),
+    DepartmentDescription VARCHAR(1000),
+    BusinessUnitID INT,
     Status INT NOT NULL DEFAULT 1,
     CreatedBy INT,
     CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     UpdatedBy INT,
-    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    UpdatedOn DATETIME
 );
 
 CREATE TABLE DepartmentDocumentTypes (

@@ -153,12 +153,13 @@ namespace Tests
                     },
                     MetadataInfo = new List<Metadata>
                     {
-                        new Metadata { MetadataID = text, IsMondatory = true, IsCatalog = 1 },
-                        new Metadata { MetadataID = date, IsMondatory = false }
+                        new Metadata { MetadataID = text, IsMondatory = true },
+                        new Metadata { MetadataID = date, IsMondatory = false },
+                        new Metadata { MetadataID = text, IsCatalog = 1 }
                     }
                 };
 
-                Assert.Equal(5, templates.SaveDocTypeTemplate(template));
+                Assert.Equal(6, templates.SaveDocTypeTemplate(template));
                 templates.SaveDocTypeTemplate(new DocTypeTemplate { TemplateName = name + "z", Status = 1, CreatedBy = 7 });
                 var list = templates.GetDocTypeTemplateList(new ListDocTypeTemplate { SearchBy = name, CurrentPageIndex = 1, PageSize = 10, SortBy = "TemplateName" });
                 int id = list.DocTypeTemplates[0].DocTypeTemplateID;
@@ -185,7 +186,9 @@ namespace Tests
                 Assert.Equal(0, templates.ActiveInactiveDocTypeTemplate(new DocTypeTemplate { DocTypeTemplateID = int.MaxValue, Status = 1 }));
 
                 int docType = DocumentType(name + "type");
-                Assert.Equal(5, masters.AssignDocTypeTemplate(new DocumentType { DocumentTypeID = docType, DocTypeTemplateID = id, DocumentTypeName = name + "type", Status = 1, CreatedBy = 7 }));
+                Assert.Equal(7, masters.AssignDocTypeTemplate(new DocumentType { DocumentTypeID = docType, DocTypeTemplateID = id, DocumentTypeName = name + "type", Status = 1, CreatedBy = 7 }));
+                Assert.Equal(7, masters.AssignDocTypeTemplate(new DocumentType { DocTypeTemplateID = id, DocumentTypeName = name + "new", Status = 1, CreatedBy = 7 }));
+                Assert.Equal(0, masters.AssignDocTypeTemplate(new DocumentType { DocTypeTemplateID = int.MaxValue, DocumentTypeName = name + "new", Status = 1 }));
                 Assert.Equal(0, masters.AssignDocTypeTemplate(new DocumentType { DocumentTypeID = docType, DocTypeTemplateID = int.MaxValue, DocumentTypeName = name + "type", Status = 1 }));
                 Assert.Equal(0, masters.AssignDocTypeTemplate(new DocumentType { DocumentTypeID = int.MaxValue, DocTypeTemplateID = id, DocumentTypeName = name + "type", Status = 1 }));
                 Assert.Equal(2, templates.GetFoldersInDocTypeTemplate(id).Count);
@@ -232,6 +235,7 @@ namespace Tests
                 var assign = new DepartmentDetails { DepartmentID = department, SelectedTemplate = id, DepartmentName = name, Status = 1, CreatedBy = 7 };
                 Assert.Equal(3, masters.AssignDepartmentTemplate(assign));
                 Assert.Equal(1, masters.AssignDepartmentTemplate(assign));
+                Assert.Equal(3, masters.AssignDepartmentTemplate(new DepartmentDetails { SelectedTemplate = id, DepartmentName = name + "new", Status = 1, CreatedBy = 7 }));
                 Assert.Equal(0, masters.AssignDepartmentTemplate(new DepartmentDetails { DepartmentID = department, SelectedTemplate = int.MaxValue, DepartmentName = name, Status = 1 }));
             }
         }

@@ -2,8 +2,8 @@
 -- Status 1 is active. Lists take a 1-based PageIndex (below 1 counts as 1; a PageSize of 0 or
 -- less gives every row), SortBy a column of the list, SortOrder "1" or "desc" for descending,
 -- and SearchBy a part of the template name. A save or assign returns what MariaDB (like SQL
--- Server without NOCOUNT) counts for the whole call: the row it creates or updates plus the
--- child rows it removes and adds; 0 for an unknown id, which writes nothing.
+-- Server without NOCOUNT) counts for the whole call: every row it creates, updates or removes
+-- (the template or master row, child rows, links); 0 for an unknown id, which writes nothing.
 DELIMITER //
 
 -- ---- right templates ----
@@ -144,11 +144,12 @@ BEGIN
     ORDER BY TemplateName, DocumentTypeTemplateID;
 END //
 
+-- The metadata fields of the template (the catalog ones are catalog metadata, not here).
 CREATE PROCEDURE spGetMetadataInDocTypeTemplate(IN p_DocumentTypeTemplateID INT)
 BEGIN
     SELECT m.MetadataID, m.MetadataName, m.MetadataType, t.IsRequired, t.IsCatalog
     FROM DocTypeTemplateMetadata t JOIN Metadata m ON m.MetadataID = t.MetadataID
-    WHERE t.DocumentTypeTemplateID = p_DocumentTypeTemplateID
+    WHERE t.DocumentTypeTemplateID = p_DocumentTypeTemplateID AND t.IsCatalog = 0
     ORDER BY m.MetadataName, m.MetadataID;
 END //
 
@@ -161,8 +162,8 @@ END //
 
 -- Creates the document type (DocumentTypeID 0) or updates the given one with the details sent,
 -- then adds the template's metadata it lacks and a copy of the template's folder tree under new
--- UniqueFolderIDs (above the highest one of any document type). An unknown template or document
--- type writes nothing.
+-- UniqueFolderIDs (above the highest one of any document type), linking each copied folder to its
+-- parent's FolderID. An unknown template or document type writes nothing.
 CREATE PROCEDURE spAssignDocumentTypeTemplate(
     IN p_DocumentTypeID INT, IN p_DocumentTypeTemplateID INT, IN p_DocumentTypeName VARCHAR(256),
     IN p_Description VARCHAR(1000), IN p_Status INT, IN p_CreatedBy INT)
@@ -187,11 +188,16 @@ BEGIN
             FROM DocTypeTemplateMetadata t
             WHERE t.DocumentTypeTemplateID = p_DocumentTypeTemplateID
               AND NOT EXISTS (SELECT 1 FROM DocumentTypeMetadata d
-                              WHERE d.DocumentTypeID = v_id AND d.MetadataID = t.MetadataID);
+                              WHERE d.DocumentTypeID = v_id AND d.MetadataID = t.MetadataID
+                                AND d.IsCatalog = t.IsCatalog);
             SET v_base = (SELECT COALESCE(MAX(UniqueFolderID), 0) FROM DocumentTypeFolders);
             INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, UniqueParentFolderID, FolderName)
             SELECT v_id, v_base + UniqueFolderID, v_base + UniqueParentFolderID, FolderName
             FROM DocTypeTemplateFolders WHERE DocumentTypeTemplateID = p_DocumentTypeTemplateID;
+            UPDATE DocumentTypeFolders f
+            JOIN DocumentTypeFolders p ON p.DocumentTypeID = f.DocumentTypeID AND p.UniqueFolderID = f.UniqueParentFolderID
+            SET f.ParentFolderID = p.FolderID
+            WHERE f.DocumentTypeID = v_id AND f.UniqueFolderID > v_base;
         END IF;
     END IF;
 END //
@@ -281,14 +287,14 @@ BEGIN
     DECLARE v_id INT DEFAULT p_DepartmentID;
     IF EXISTS (SELECT 1 FROM DepartmentTemplates WHERE DepartmentTemplateID = p_DepartmentTemplateID) THEN
         IF COALESCE(v_id, 0) = 0 THEN
-            INSERT INTO Departments (DepartmentName, Description, Status, CreatedBy, UpdatedBy)
+            INSERT INTO Departments (DepartmentName, DepartmentDescription, Status, CreatedBy, UpdatedBy)
             VALUES (p_DepartmentName, p_Description, COALESCE(p_Status, 1), p_CreatedBy, p_CreatedBy);
             SET v_id = LAST_INSERT_ID();
         ELSE
             UPDATE Departments
             SET DepartmentName = COALESCE(p_DepartmentName, DepartmentName),
-                Description = COALESCE(p_Description, Description), Status = COALESCE(p_Status, Status),
-                UpdatedBy = p_CreatedBy, UpdatedOn = NOW()
+                DepartmentDescription = COALESCE(p_Description, DepartmentDescription),
+                Status = COALESCE(p_Status, Status), UpdatedBy = p_CreatedBy, UpdatedOn = NOW()
             WHERE DepartmentID = v_id;
         END IF;
         INSERT INTO DepartmentDocumentTypes (DepartmentID, DocumentTypeID)
