@@ -15,7 +15,9 @@ CREATE TABLE Users (
     UserGroupID INT,
     SelectedFormat INT NOT NULL DEFAULT 1,
     CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
 );
 
 -- The application rights that each user group holds.
@@ -23,4 +25,123 @@ CREATE TABLE AppUserGroupRights (
     UserGroupID INT NOT NULL,
     AppRightID INT NOT NULL,
     PRIMARY KEY (UserGroupID, AppRightID)
+);
+
+-- Users: the rights of each user (BU, country, department, document type, folder), the values
+-- of dynamic controls, and the TVP template of SP_SaveUserRights.
+CREATE TABLE UserRights (
+    UserRightID INT AUTO_INCREMENT PRIMARY KEY,
+    UserID INT NOT NULL,
+    BUID INT,
+    CountryID INT,
+    DepartmentID INT,
+    DocumentTypeID INT,
+    FolderID INT,
+    IsRead INT NOT NULL DEFAULT 0,
+    IsWrite INT NOT NULL DEFAULT 0,
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- Filled by inline SQL "Insert into DynamicControl values (a, b)": exactly two columns.
+CREATE TABLE DynamicControl (
+    ControlName VARCHAR(1000),
+    ControlValue VARCHAR(4000)
+);
+
+CREATE TABLE tt_SP_SaveUserRights_dtrights_TVP (
+    UserID INT,
+    BUID INT,
+    CountryID INT,
+    DepartmentID INT,
+    DocumentTypeID INT,
+    FolderID INT,
+    IsRead INT,
+    IsWrite INT
+);
+
+-- Users: copies of tables owned by other areas (masters, templates) that the user procedures
+-- read; the lead unions their columns at merge.
+CREATE TABLE UserGroups (
+    UserGroupID INT AUTO_INCREMENT PRIMARY KEY,
+    Name VARCHAR(256) NOT NULL,
+    Description VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    UserGroupType INT NOT NULL DEFAULT 0,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE BusinessUnits (
+    BusinessUnitID INT AUTO_INCREMENT PRIMARY KEY,
+    BUName VARCHAR(256) NOT NULL,
+    Status INT NOT NULL DEFAULT 1
+);
+
+CREATE TABLE BusinessUnitCountries (
+    BusinessUnitID INT NOT NULL,
+    CountryID INT NOT NULL,
+    PRIMARY KEY (BusinessUnitID, CountryID)
+);
+
+CREATE TABLE Countries (
+    CountryID INT AUTO_INCREMENT PRIMARY KEY,
+    CountryName VARCHAR(256) NOT NULL,
+    Status INT NOT NULL DEFAULT 1
+);
+
+CREATE TABLE CountryDepartments (
+    CountryID INT NOT NULL,
+    DepartmentID INT NOT NULL,
+    Status INT NOT NULL DEFAULT 1,
+    PRIMARY KEY (CountryID, DepartmentID)
+);
+
+CREATE TABLE Departments (
+    DepartmentID INT AUTO_INCREMENT PRIMARY KEY,
+    DepartmentName VARCHAR(256) NOT NULL,
+    Status INT NOT NULL DEFAULT 1
+);
+
+CREATE TABLE DocumentTypes (
+    DocumentTypeID INT AUTO_INCREMENT PRIMARY KEY,
+    DocumentTypeName VARCHAR(256) NOT NULL,
+    Status INT NOT NULL DEFAULT 1
+);
+
+CREATE TABLE DepartmentDocumentTypes (
+    DepartmentID INT NOT NULL,
+    DocumentTypeID INT NOT NULL,
+    PRIMARY KEY (DepartmentID, DocumentTypeID)
+);
+
+CREATE TABLE DocumentTypeFolders (
+    FolderID INT AUTO_INCREMENT PRIMARY KEY,
+    DocumentTypeID INT NOT NULL,
+    UniqueFolderID INT,
+    UniqueParentFolderID INT,
+    FolderName VARCHAR(256) NOT NULL
+);
+
+CREATE TABLE RightTemplates (
+    RightTemplateID INT AUTO_INCREMENT PRIMARY KEY,
+    TemplateName VARCHAR(256) NOT NULL,
+    Description VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE RightTemplateRights (
+    RightTemplateRightID INT AUTO_INCREMENT PRIMARY KEY,
+    RightTemplateID INT NOT NULL,
+    BUID INT,
+    CountryID INT,
+    DepartmentID INT,
+    DocumentTypeID INT,
+    FolderID INT,
+    IsRead INT NOT NULL DEFAULT 0,
+    IsWrite INT NOT NULL DEFAULT 0,
+    Status INT NOT NULL DEFAULT 1
 );

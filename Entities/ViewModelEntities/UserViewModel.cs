@@ -5,7 +5,7 @@ namespace Entities.ViewModelEntities
 {
     public class UserViewModel
     {
-        public Entities.ViewModelEntities.Favourite.Pagger Pagger { get; set; }
+        public Entities.ViewModelEntities.Favourite.Pagger Pagger { get; set; } = new Entities.ViewModelEntities.Favourite.Pagger();
         public List<Entities.ViewModelEntities.UserManagementViewModelEntities> lstVMUsers { get; set; }
     }
 }
