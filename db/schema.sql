@@ -70,13 +70,23 @@ CREATE TABLE UserGroups (
     Status INT NOT NULL DEFAULT 1,
     UserGroupType INT NOT NULL DEFAULT 0,
     CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 
 CREATE TABLE BusinessUnits (
     BusinessUnitID INT AUTO_INCREMENT PRIMARY KEY,
     BUName VARCHAR(256) NOT NULL,
-    Status INT NOT NULL DEFAULT 1
+    Description VARCHAR(1000),
+    BUHeadName VARCHAR(256),
+    ContactNo VARCHAR(50),
+    EmailID VARCHAR(256),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 
 CREATE TABLE BusinessUnitCountries (
@@ -88,9 +98,15 @@ CREATE TABLE BusinessUnitCountries (
 CREATE TABLE Countries (
     CountryID INT AUTO_INCREMENT PRIMARY KEY,
     CountryName VARCHAR(256) NOT NULL,
-    Status INT NOT NULL DEFAULT 1
+    CountryDescription VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
 );
 
+-- The departments of a country, each link with its own status.
 CREATE TABLE CountryDepartments (
     CountryID INT NOT NULL,
     DepartmentID INT NOT NULL,
@@ -101,13 +117,24 @@ CREATE TABLE CountryDepartments (
 CREATE TABLE Departments (
     DepartmentID INT AUTO_INCREMENT PRIMARY KEY,
     DepartmentName VARCHAR(256) NOT NULL,
-    Status INT NOT NULL DEFAULT 1
+    DepartmentDescription VARCHAR(1000),
+    BusinessUnitID INT,
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
 );
 
 CREATE TABLE DocumentTypes (
     DocumentTypeID INT AUTO_INCREMENT PRIMARY KEY,
     DocumentTypeName VARCHAR(256) NOT NULL,
-    Status INT NOT NULL DEFAULT 1
+    Description VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
 );
 
 CREATE TABLE DepartmentDocumentTypes (
@@ -116,26 +143,33 @@ CREATE TABLE DepartmentDocumentTypes (
     PRIMARY KEY (DepartmentID, DocumentTypeID)
 );
 
+-- The folder tree of a document type. UniqueFolderID is the caller's key of a folder (unique
+-- across document types); ParentFolderID is the parent's FolderID, NULL for a root folder.
 CREATE TABLE DocumentTypeFolders (
     FolderID INT AUTO_INCREMENT PRIMARY KEY,
     DocumentTypeID INT NOT NULL,
-    UniqueFolderID INT,
+    UniqueFolderID INT NOT NULL,
     UniqueParentFolderID INT,
-    FolderName VARCHAR(256) NOT NULL
+    ParentFolderID INT,
+    FolderName VARCHAR(256) NOT NULL,
+    UNIQUE (DocumentTypeID, UniqueFolderID)
 );
 
 CREATE TABLE RightTemplates (
-    RightTemplateID INT AUTO_INCREMENT PRIMARY KEY,
-    TemplateName VARCHAR(256) NOT NULL,
+    RightsTemplateID INT AUTO_INCREMENT PRIMARY KEY,
+    TemplateName VARCHAR(256),
     Description VARCHAR(1000),
     Status INT NOT NULL DEFAULT 1,
     CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 
+-- The rights a right template holds; a NULL id (0 from the caller) means "not set".
 CREATE TABLE RightTemplateRights (
-    RightTemplateRightID INT AUTO_INCREMENT PRIMARY KEY,
-    RightTemplateID INT NOT NULL,
+    RightsTemplateID INT NOT NULL,
+    RightsID INT,
     BUID INT,
     CountryID INT,
     DepartmentID INT,

@@ -360,10 +360,10 @@ namespace Tests
                 Assert.Equal($"{b.UserID}:7,8,9,10,11,False,True,1", Show((IList<UserRights>)users.GetUserRigths(b.UserID)));
 
                 int template = Insert("INSERT INTO RightTemplates (TemplateName) VALUES (@p0)", Token());
-                db.Execute("INSERT INTO RightTemplateRights (RightTemplateID, BUID, CountryID, DepartmentID, DocumentTypeID, FolderID, IsRead, IsWrite) VALUES (@t, 2, 3, 4, 5, 6, 1, 1), (@t, 2, 3, NULL, NULL, NULL, 1, 0)",
+                db.Execute("INSERT INTO RightTemplateRights (RightsTemplateID, BUID, CountryID, DepartmentID, DocumentTypeID, FolderID, IsRead, IsWrite) VALUES (@t, 2, 3, 4, 5, 6, 1, 1), (@t, 2, 3, NULL, NULL, NULL, 1, 0)",
                     new SqlParameter("@t", template));
                 Assert.Equal(1 + 2, (int)users.AssignRightsFromRightTemplate(new UserRights { RightUserId = a.UserID, RightTemplateId = template, CreatedBy = 1 }));
-                Assert.Equal($"{a.UserID}:2,3,4,5,6,True,True,1 {a.UserID}:2,3,0,0,0,True,False,1", Show((IList<UserRights>)users.GetUserRigths(a.UserID)));
+                Assert.Equal($"{a.UserID}:2,3,0,0,0,True,False,1 {a.UserID}:2,3,4,5,6,True,True,1", Show((IList<UserRights>)users.GetUserRigths(a.UserID)));
             }
         }
     }

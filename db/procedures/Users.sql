@@ -277,8 +277,8 @@ BEGIN
     SELECT p_UserID, BUID, CountryID, DepartmentID, DocumentTypeID, FolderID, IsRead, IsWrite,
            Status, p_CreatedBy
     FROM RightTemplateRights
-    WHERE RightTemplateID = p_RightTemplateID
-    ORDER BY RightTemplateRightID;
+    WHERE RightsTemplateID = p_RightTemplateID
+    ORDER BY BUID, CountryID, DepartmentID, DocumentTypeID, FolderID;
 END //
 
 DELIMITER ;
