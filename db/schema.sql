@@ -15,7 +15,9 @@ CREATE TABLE Users (
     UserGroupID INT,
     SelectedFormat INT NOT NULL DEFAULT 1,
     CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
 );
 
 -- The application rights that each user group holds.
@@ -390,3 +392,37 @@ CREATE TABLE tt_spSaveDocTypeTemplate_MetadataInDocumentTypeTemplate (
     MetadataID INT, IsRequired INT, IsCatalog INT
 );
 CREATE TABLE tt_spSaveDepartmentTemplate_DocumentTypeIDS (DocumentTypeID INT);
+
+-- Users: the rights of each user (BU, country, department, document type, folder), the values
+-- of dynamic controls, and the TVP template of SP_SaveUserRights.
+CREATE TABLE UserRights (
+    UserRightID INT AUTO_INCREMENT PRIMARY KEY,
+    UserID INT NOT NULL,
+    BUID INT,
+    CountryID INT,
+    DepartmentID INT,
+    DocumentTypeID INT,
+    FolderID INT,
+    IsRead INT NOT NULL DEFAULT 0,
+    IsWrite INT NOT NULL DEFAULT 0,
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- Filled by inline SQL "Insert into DynamicControl values (a, b)": exactly two columns.
+CREATE TABLE DynamicControl (
+    ControlName VARCHAR(1000),
+    ControlValue VARCHAR(4000)
+);
+
+CREATE TABLE tt_SP_SaveUserRights_dtrights_TVP (
+    UserID INT,
+    BUID INT,
+    CountryID INT,
+    DepartmentID INT,
+    DocumentTypeID INT,
+    FolderID INT,
+    IsRead INT,
+    IsWrite INT
+);
