@@ -24,3 +24,366 @@ CREATE TABLE AppUserGroupRights (
     AppRightID INT NOT NULL,
     PRIMARY KEY (UserGroupID, AppRightID)
 );
+
+-- Documents: copies of the master tables that the document jobs read (the masters areas own
+-- them; same names, the lead unions the columns at merge).
+CREATE TABLE Languages (
+    LanguageID INT AUTO_INCREMENT PRIMARY KEY,
+    LanguageName VARCHAR(256) NOT NULL,
+    LanguageDescription VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE Countries (
+    CountryID INT AUTO_INCREMENT PRIMARY KEY,
+    CountryName VARCHAR(256) NOT NULL,
+    CountryDescription VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE Suppliers (
+    SupplierID INT AUTO_INCREMENT PRIMARY KEY,
+    SupplierName VARCHAR(256) NOT NULL,
+    Description VARCHAR(1000),
+    Address VARCHAR(1000),
+    EmailID VARCHAR(256),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE BusinessUnits (
+    BusinessUnitID INT AUTO_INCREMENT PRIMARY KEY,
+    BUName VARCHAR(256) NOT NULL,
+    Description VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- The countries of a business unit.
+CREATE TABLE BusinessUnitCountries (
+    BusinessUnitID INT NOT NULL,
+    CountryID INT NOT NULL,
+    PRIMARY KEY (BusinessUnitID, CountryID)
+);
+
+CREATE TABLE Departments (
+    DepartmentID INT AUTO_INCREMENT PRIMARY KEY,
+    DepartmentName VARCHAR(256) NOT NULL,
+    Description VARCHAR(1000),
+    BusinessUnitID INT,
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- The departments of a country (spSaveCountry's @Departments).
+CREATE TABLE CountryDepartments (
+    CountryID INT NOT NULL,
+    DepartmentID INT NOT NULL,
+    PRIMARY KEY (CountryID, DepartmentID)
+);
+
+CREATE TABLE DocumentTypes (
+    DocumentTypeID INT AUTO_INCREMENT PRIMARY KEY,
+    DocumentTypeName VARCHAR(256) NOT NULL,
+    Description VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- The document types of a department.
+CREATE TABLE DepartmentDocumentTypes (
+    DepartmentID INT NOT NULL,
+    DocumentTypeID INT NOT NULL,
+    PRIMARY KEY (DepartmentID, DocumentTypeID)
+);
+
+-- The folders of a document type; UniqueParentFolderID names the parent's UniqueFolderID
+-- within the same document type (NULL: a top folder).
+CREATE TABLE DocumentTypeFolders (
+    FolderID INT AUTO_INCREMENT PRIMARY KEY,
+    DocumentTypeID INT NOT NULL,
+    UniqueFolderID INT NOT NULL,
+    UniqueParentFolderID INT,
+    FolderName VARCHAR(256) NOT NULL
+);
+
+CREATE TABLE Metadata (
+    MetadataID INT AUTO_INCREMENT PRIMARY KEY,
+    MetadataName VARCHAR(256) NOT NULL,
+    MetadataType VARCHAR(50) NOT NULL,
+    DropdownID INT,
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- The values of a dropdown, radio or checkbox metadata.
+CREATE TABLE MetadataDropdownValues (
+    DropdownValueID INT AUTO_INCREMENT PRIMARY KEY,
+    MetadataID INT NOT NULL,
+    Value INT,
+    Text VARCHAR(256) NOT NULL,
+    Description VARCHAR(1000)
+);
+
+-- The metadata of a document type, in order; GroupID joins the metadata of one catalog group,
+-- whose dropdowns follow each other in Sequence.
+CREATE TABLE DocumentTypeMetadata (
+    DocumentTypeID INT NOT NULL,
+    MetadataID INT NOT NULL,
+    IsRequired INT NOT NULL DEFAULT 0,
+    IsCatalog INT NOT NULL DEFAULT 0,
+    GroupID INT,
+    Sequence INT NOT NULL DEFAULT 0,
+    PRIMARY KEY (DocumentTypeID, MetadataID)
+);
+
+-- Catalog dropdowns: within catalog group GroupID, the values of metadata CatalogMetadataID
+-- that may follow value ParentDropdownValueID chosen in the group's previous dropdown (NULL: the
+-- group's first dropdown).
+CREATE TABLE CatalogGroupValues (
+    GroupID INT NOT NULL,
+    CatalogMetadataID INT NOT NULL,
+    DropdownValueID INT NOT NULL,
+    ParentDropdownValueID INT
+);
+
+CREATE TABLE UserGroups (
+    UserGroupID INT AUTO_INCREMENT PRIMARY KEY,
+    Name VARCHAR(256) NOT NULL,
+    Description VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- The approvers (users) assigned to a place of the hierarchy; NULL DocumentTypeID or FolderID
+-- covers every document type or folder below.
+CREATE TABLE ApproverHierarchies (
+    ApproverHierarchyID INT AUTO_INCREMENT PRIMARY KEY,
+    BusinessUnitID INT NOT NULL,
+    CountryID INT NOT NULL,
+    DepartmentID INT NOT NULL,
+    DocumentTypeID INT,
+    FolderID INT,
+    UserID INT NOT NULL,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE OnlineImageSizes (
+    OnlineImageID INT AUTO_INCREMENT PRIMARY KEY,
+    Height INT NOT NULL,
+    Width INT NOT NULL,
+    ImagePrefix VARCHAR(50),
+    BUID INT,
+    CountryID INT
+);
+
+-- Documents: the documents (assets) and what is saved with them, the approval task that saving
+-- starts, comments; lookups that no job writes (materials, file extensions).
+CREATE TABLE Materials (
+    MaterialID INT AUTO_INCREMENT PRIMARY KEY,
+    MaterialName VARCHAR(256) NOT NULL
+);
+
+-- The file extensions known to the upload; IsAllowed 0 refuses one.
+CREATE TABLE FileExtensions (
+    FileExtensionID INT AUTO_INCREMENT PRIMARY KEY,
+    Extension VARCHAR(20) NOT NULL UNIQUE,
+    IsAllowed INT NOT NULL DEFAULT 1
+);
+
+-- A document. FileDataID (a GUID) names its stored file and is the AssetID the image jobs
+-- take. Status: 0 waiting for approval, 1 published, 2 rejected.
+CREATE TABLE Assets (
+    DocumentID INT AUTO_INCREMENT PRIMARY KEY,
+    FileDataID VARCHAR(64) NOT NULL,
+    AssetNo BIGINT,
+    DocumentName VARCHAR(500),
+    PhysicalFileName VARCHAR(500),
+    ExtensionType VARCHAR(20),
+    FileSize VARCHAR(50),
+    FileSizeInKB DECIMAL(18,2),
+    Description TEXT,
+    SearchKeywords TEXT,
+    BusinessUnitID INT NOT NULL,
+    CountryID INT NOT NULL,
+    DepartmentID INT NOT NULL,
+    DocumentTypeID INT NOT NULL,
+    FolderID INT,
+    VersionNo VARCHAR(10) NOT NULL DEFAULT '1.0',
+    Status INT NOT NULL DEFAULT 0,
+    IsDraft INT NOT NULL DEFAULT 0,
+    IsArchived INT NOT NULL DEFAULT 0,
+    IsActive INT NOT NULL DEFAULT 1,
+    IsDownload INT NOT NULL DEFAULT 1,
+    IsCheckedOut INT NOT NULL DEFAULT 0,
+    CheckedOutBy INT,
+    CheckedOutDate DATETIME,
+    AutoPublishDate DATETIME,
+    ExpiryDate DATETIME,
+    AssetPublicUrl TEXT,
+    RasterPublicUrl TEXT,
+    CreatedBy INT NOT NULL,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    INDEX (FileDataID)
+);
+
+-- Every saved version of a document's file; TaskID is the task that the save started.
+CREATE TABLE AssetVersions (
+    VersionID INT AUTO_INCREMENT PRIMARY KEY,
+    DocumentID INT NOT NULL,
+    TaskID INT,
+    VersionNo VARCHAR(10) NOT NULL,
+    VersionType VARCHAR(20) NOT NULL DEFAULT 'Document',
+    DocumentName VARCHAR(500),
+    PhysicalFileName VARCHAR(500),
+    FileDataID VARCHAR(64),
+    FileExtn VARCHAR(20),
+    FileSize VARCHAR(50),
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- The metadata values of a document; IsUserMetadata 1 for the user's own metadata.
+CREATE TABLE AssetMetadata (
+    AssetMetadataID INT AUTO_INCREMENT PRIMARY KEY,
+    DocumentID INT NOT NULL,
+    MetadataID INT NOT NULL,
+    MetadataValues VARCHAR(4000),
+    MetadataValueID INT,
+    MetadataSourceType VARCHAR(50),
+    CatalogGroupID INT,
+    AssetMetadataLabel VARCHAR(256),
+    IsUserMetadata INT NOT NULL DEFAULT 0
+);
+
+-- Files given as "file" metadata of a document.
+CREATE TABLE AssetFiles (
+    AssetFileID INT AUTO_INCREMENT PRIMARY KEY,
+    DocumentID INT NOT NULL,
+    MetadataID INT,
+    FileName VARCHAR(500),
+    FileID VARCHAR(64),
+    FileExtension VARCHAR(20),
+    FileSize VARCHAR(50)
+);
+
+-- The images of a document; a raster image (a web size of another) has ParentImageID and the
+-- OnlineImageID of its size.
+CREATE TABLE AssetImages (
+    ImageID INT AUTO_INCREMENT PRIMARY KEY,
+    DocumentID INT NOT NULL,
+    ParentImageID INT,
+    OnlineImageID INT,
+    ImageName VARCHAR(500) NOT NULL,
+    FileSize VARCHAR(50),
+    FileExtension VARCHAR(20),
+    IsDefault INT NOT NULL DEFAULT 0,
+    Height INT,
+    Width INT,
+    ImageCategoryID INT,
+    IsActive INT NOT NULL DEFAULT 1,
+    VersionNo VARCHAR(10),
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- The rights of user groups on a document.
+CREATE TABLE AssetAccessRights (
+    DocumentID INT NOT NULL,
+    UserGroupID INT NOT NULL,
+    IsRead INT NOT NULL DEFAULT 0,
+    IsWrite INT NOT NULL DEFAULT 0,
+    IsDownload INT NOT NULL DEFAULT 0,
+    IsComment INT NOT NULL DEFAULT 0,
+    PRIMARY KEY (DocumentID, UserGroupID)
+);
+
+-- The approval task of a saved document. TaskStatusID: 1 pending, 2 approved, 3 rejected.
+-- WorkFlowLevels approval levels, CurrentLevel the level now waiting.
+CREATE TABLE Tasks (
+    TaskID INT AUTO_INCREMENT PRIMARY KEY,
+    DocumentID INT NOT NULL,
+    TaskName VARCHAR(500),
+    TaskDescription VARCHAR(4000),
+    DueDate DATETIME,
+    TaskStatusID INT NOT NULL DEFAULT 1,
+    WorkFlowLevels INT NOT NULL DEFAULT 0,
+    CurrentLevel INT NOT NULL DEFAULT 1,
+    UniqueFlowID VARCHAR(64),
+    VersionNo VARCHAR(10),
+    IsCheckedOut INT NOT NULL DEFAULT 0,
+    CheckedOutBy INT,
+    CheckedOutDate DATETIME,
+    CreatedBy INT NOT NULL,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- The approvers of a task by level. Status: 0 waiting, 1 approved, 2 rejected.
+CREATE TABLE TaskApprovers (
+    TaskApproverID INT AUTO_INCREMENT PRIMARY KEY,
+    TaskID INT NOT NULL,
+    LevelID INT NOT NULL,
+    ApproverID INT NOT NULL,
+    Status INT NOT NULL DEFAULT 0,
+    Comment VARCHAR(4000),
+    ActionOn DATETIME
+);
+
+-- Comments on a document (TaskID set when given on its task).
+CREATE TABLE Comments (
+    CommentID INT AUTO_INCREMENT PRIMARY KEY,
+    DocumentID INT NOT NULL,
+    TaskID INT,
+    Comment VARCHAR(4000),
+    UniqueCommentFileName VARCHAR(500),
+    PhysicalCommentFileName VARCHAR(500),
+    FileExtensionID VARCHAR(20),
+    CreatedBy INT NOT NULL,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- Table-valued parameter templates of the document jobs (columns in the DataTables' order).
+CREATE TABLE tt_spSaveDocumentInfo_Metadata (
+    MetadataID INT, MetadataValues VARCHAR(4000), MetadataValueID VARCHAR(20),
+    MetadataSourceType VARCHAR(50), CatalogGroupID VARCHAR(20), AssetMetadataLabel VARCHAR(256)
+);
+CREATE TABLE tt_spSaveDocumentInfo_UserMetadata (
+    MetadataID INT, MetadataValues VARCHAR(4000), MetadataValueID VARCHAR(20),
+    CatalogGroupID VARCHAR(20), AssetMetadataLabel VARCHAR(256)
+);
+CREATE TABLE tt_spSaveDocumentInfo_FileMetadata (
+    MetadataID INT, FileName VARCHAR(500), FileID VARCHAR(64), FileExtension VARCHAR(20), FileSize VARCHAR(50)
+);
+CREATE TABLE tt_spSaveDocumentInfo_AccessRights (
+    UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT
+);
+CREATE TABLE tt_spSaveDocumentInfo_ImagesInAsset (
+    FileName VARCHAR(500), FileSize VARCHAR(50), FileExtension VARCHAR(20), IsDefault VARCHAR(10),
+    Height VARCHAR(20), Width VARCHAR(20), FileCategory VARCHAR(20), IsActive VARCHAR(10), VersionNo VARCHAR(10)
+);
+CREATE TABLE tt_spSaveImagesInAssetsNew_ImagesInAsset (
+    FileName VARCHAR(500), FileSize VARCHAR(50), FileExtension VARCHAR(20), IsDefault VARCHAR(10),
+    Height VARCHAR(20), Width VARCHAR(20), FileCategory VARCHAR(20), IsActive VARCHAR(10), VersionNo VARCHAR(10)
+);
+CREATE TABLE tt_spSaveRasterImagesInAssets_ImagesInAsset (
+    FileName VARCHAR(500), ParentImageId VARCHAR(20), OnlineImageID VARCHAR(20), Height VARCHAR(20),
+    Width VARCHAR(20), FileSize VARCHAR(50), FileExtension VARCHAR(20), VersionNo VARCHAR(10), IsActive VARCHAR(10)
+);
+CREATE TABLE tt_spSearchAllAssets_Metadata (
+    MetadataID VARCHAR(20), MetadataValues VARCHAR(4000), MetadataValueID VARCHAR(20)
+);
