@@ -2,13 +2,12 @@
 -- saving a document, metadata, images, comments and versions).
 DELIMITER //
 
--- 1 when user p_UserID may read document p_DocumentID: its creator, a member of a group with the
--- read right on it, or anyone when the document names no group at all.
+-- 1 when user p_UserID may read document p_DocumentID: its creator, or a member of a group that
+-- holds the read right on it.
 CREATE FUNCTION fnAssetReadable(p_DocumentID INT, p_UserID INT) RETURNS INT
 READS SQL DATA
 BEGIN
     RETURN EXISTS (SELECT 1 FROM Assets WHERE DocumentID = p_DocumentID AND CreatedBy = p_UserID)
-        OR NOT EXISTS (SELECT 1 FROM AssetAccessRights WHERE DocumentID = p_DocumentID)
         OR EXISTS (SELECT 1 FROM AssetAccessRights r JOIN Users u ON u.UserGroupID = r.UserGroupID
                    WHERE r.DocumentID = p_DocumentID AND u.UserID = p_UserID AND r.IsRead = 1);
 END //
@@ -88,7 +87,7 @@ BEGIN
     DECLARE v_Desc INT DEFAULT UPPER(COALESCE(p_SortOrder, IF(p_SortBy IS NULL OR p_SortBy = '', 'DESC', 'ASC'))) = 'DESC';
     DECLARE v_Page INT DEFAULT GREATEST(COALESCE(p_PageIndex, 1), 1);
     DECLARE v_Size INT DEFAULT COALESCE(NULLIF(p_PageSize, 0), 10);
-    SELECT * FROM (
+    SELECT p.*, p.RowNumber AS SrNo FROM (
         SELECT t.*, ROW_NUMBER() OVER (ORDER BY IF(v_Desc, NULL, t.SortKey) ASC, IF(v_Desc, t.SortKey, NULL) DESC,
                                                 t.DocumentID DESC) AS RowNumber,
                COUNT(*) OVER () AS TotalRecords
