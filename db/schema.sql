@@ -25,15 +25,17 @@ CREATE TABLE AppUserGroupRights (
     PRIMARY KEY (UserGroupID, AppRightID)
 );
 
--- Documents: copies of the master tables that the document jobs read (the masters areas own
--- them; same names, the lead unions the columns at merge).
+-- Documents: copies of the master tables that the document jobs read, as masters parts 1 and 2
+-- define them (the lead unions the columns at merge).
 CREATE TABLE Languages (
     LanguageID INT AUTO_INCREMENT PRIMARY KEY,
     LanguageName VARCHAR(256) NOT NULL,
     LanguageDescription VARCHAR(1000),
     Status INT NOT NULL DEFAULT 1,
     CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
 );
 
 CREATE TABLE Countries (
@@ -42,7 +44,17 @@ CREATE TABLE Countries (
     CountryDescription VARCHAR(1000),
     Status INT NOT NULL DEFAULT 1,
     CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
+);
+
+-- The departments of a country, each link with its own status.
+CREATE TABLE CountryDepartments (
+    CountryID INT NOT NULL,
+    DepartmentID INT NOT NULL,
+    Status INT NOT NULL DEFAULT 1,
+    PRIMARY KEY (CountryID, DepartmentID)
 );
 
 CREATE TABLE Suppliers (
@@ -53,40 +65,9 @@ CREATE TABLE Suppliers (
     EmailID VARCHAR(256),
     Status INT NOT NULL DEFAULT 1,
     CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-);
-
-CREATE TABLE BusinessUnits (
-    BusinessUnitID INT AUTO_INCREMENT PRIMARY KEY,
-    BUName VARCHAR(256) NOT NULL,
-    Description VARCHAR(1000),
-    Status INT NOT NULL DEFAULT 1,
-    CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-);
-
--- The countries of a business unit.
-CREATE TABLE BusinessUnitCountries (
-    BusinessUnitID INT NOT NULL,
-    CountryID INT NOT NULL,
-    PRIMARY KEY (BusinessUnitID, CountryID)
-);
-
-CREATE TABLE Departments (
-    DepartmentID INT AUTO_INCREMENT PRIMARY KEY,
-    DepartmentName VARCHAR(256) NOT NULL,
-    Description VARCHAR(1000),
-    BusinessUnitID INT,
-    Status INT NOT NULL DEFAULT 1,
-    CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-);
-
--- The departments of a country (spSaveCountry's @Departments).
-CREATE TABLE CountryDepartments (
-    CountryID INT NOT NULL,
-    DepartmentID INT NOT NULL,
-    PRIMARY KEY (CountryID, DepartmentID)
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
 );
 
 CREATE TABLE DocumentTypes (
@@ -95,65 +76,102 @@ CREATE TABLE DocumentTypes (
     Description VARCHAR(1000),
     Status INT NOT NULL DEFAULT 1,
     CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
 );
 
--- The document types of a department.
+-- The folder tree of a document type. UniqueFolderID is the caller's key of a folder (unique
+-- across document types); UniqueParentFolderID is the parent's, NULL for a root folder.
+CREATE TABLE DocumentTypeFolders (
+    FolderID INT AUTO_INCREMENT PRIMARY KEY,
+    DocumentTypeID INT NOT NULL,
+    UniqueFolderID INT NOT NULL,
+    UniqueParentFolderID INT,
+    FolderName VARCHAR(256) NOT NULL,
+    UNIQUE (DocumentTypeID, UniqueFolderID)
+);
+
+-- Metadata fields. A dropdown field has a DropdownID, under which its values are kept in
+-- MetadataDropdownValues.
+CREATE TABLE Metadata (
+    MetadataID INT AUTO_INCREMENT PRIMARY KEY,
+    MetadataName VARCHAR(256) NOT NULL,
+    MetadataType VARCHAR(50),
+    DropdownID INT,
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
+);
+
+CREATE TABLE MetadataDropdownValues (
+    DropDownValueID INT AUTO_INCREMENT PRIMARY KEY,
+    DropdownID INT NOT NULL,
+    `Value` VARCHAR(256),
+    `Text` VARCHAR(256),
+    Description VARCHAR(1000)
+);
+
+-- The metadata fields of a document type (IsCatalog: MetadataID is a catalog metadata).
+CREATE TABLE DocumentTypeMetadata (
+    DocumentTypeID INT NOT NULL,
+    MetadataID INT NOT NULL,
+    IsRequired INT NOT NULL DEFAULT 0,
+    IsCatalog INT NOT NULL DEFAULT 0,
+    PRIMARY KEY (DocumentTypeID, MetadataID, IsCatalog)
+);
+
+CREATE TABLE Departments (
+    DepartmentID INT AUTO_INCREMENT PRIMARY KEY,
+    DepartmentName VARCHAR(256) NOT NULL,
+    DepartmentDescription VARCHAR(1000),
+    BusinessUnitID INT,
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
+);
+
 CREATE TABLE DepartmentDocumentTypes (
     DepartmentID INT NOT NULL,
     DocumentTypeID INT NOT NULL,
     PRIMARY KEY (DepartmentID, DocumentTypeID)
 );
 
--- The folders of a document type; UniqueParentFolderID names the parent's UniqueFolderID
--- within the same document type (NULL: a top folder).
-CREATE TABLE DocumentTypeFolders (
-    FolderID INT AUTO_INCREMENT PRIMARY KEY,
-    DocumentTypeID INT NOT NULL,
-    UniqueFolderID INT NOT NULL,
-    UniqueParentFolderID INT,
-    FolderName VARCHAR(256) NOT NULL
-);
-
-CREATE TABLE Metadata (
-    MetadataID INT AUTO_INCREMENT PRIMARY KEY,
-    MetadataName VARCHAR(256) NOT NULL,
-    MetadataType VARCHAR(50) NOT NULL,
-    DropdownID INT,
+CREATE TABLE BusinessUnits (
+    BusinessUnitID INT AUTO_INCREMENT PRIMARY KEY,
+    BUName VARCHAR(256) NOT NULL,
+    Description VARCHAR(1000),
+    BUHeadName VARCHAR(256),
+    ContactNo VARCHAR(50),
+    EmailID VARCHAR(256),
     Status INT NOT NULL DEFAULT 1,
     CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 
--- The values of a dropdown, radio or checkbox metadata.
-CREATE TABLE MetadataDropdownValues (
-    DropdownValueID INT AUTO_INCREMENT PRIMARY KEY,
-    MetadataID INT NOT NULL,
-    Value INT,
-    Text VARCHAR(256) NOT NULL,
-    Description VARCHAR(1000)
+CREATE TABLE BusinessUnitCountries (
+    BusinessUnitID INT NOT NULL,
+    CountryID INT NOT NULL,
+    PRIMARY KEY (BusinessUnitID, CountryID)
 );
 
--- The metadata of a document type, in order; GroupID joins the metadata of one catalog group,
--- whose dropdowns follow each other in Sequence.
-CREATE TABLE DocumentTypeMetadata (
-    DocumentTypeID INT NOT NULL,
-    MetadataID INT NOT NULL,
-    IsRequired INT NOT NULL DEFAULT 0,
-    IsCatalog INT NOT NULL DEFAULT 0,
-    GroupID INT,
-    Sequence INT NOT NULL DEFAULT 0,
-    PRIMARY KEY (DocumentTypeID, MetadataID)
-);
-
--- Catalog dropdowns: within catalog group GroupID, the values of metadata CatalogMetadataID
--- that may follow value ParentDropdownValueID chosen in the group's previous dropdown (NULL: the
--- group's first dropdown).
-CREATE TABLE CatalogGroupValues (
-    GroupID INT NOT NULL,
-    CatalogMetadataID INT NOT NULL,
-    DropdownValueID INT NOT NULL,
-    ParentDropdownValueID INT
+-- The approvers of each hierarchy level; a level below the department is 0 where absent.
+CREATE TABLE HierarchyApprovers (
+    BusinessUnitID INT NOT NULL,
+    CountryID INT NOT NULL,
+    DepartmentID INT NOT NULL,
+    DocumentTypeID INT NOT NULL DEFAULT 0,
+    FolderID INT NOT NULL DEFAULT 0,
+    UserID INT NOT NULL,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    PRIMARY KEY (BusinessUnitID, CountryID, DepartmentID, DocumentTypeID, FolderID, UserID)
 );
 
 CREATE TABLE UserGroups (
@@ -161,31 +179,69 @@ CREATE TABLE UserGroups (
     Name VARCHAR(256) NOT NULL,
     Description VARCHAR(1000),
     Status INT NOT NULL DEFAULT 1,
+    UserGroupType INT NOT NULL DEFAULT 0,
     CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-);
-
--- The approvers (users) assigned to a place of the hierarchy; NULL DocumentTypeID or FolderID
--- covers every document type or folder below.
-CREATE TABLE ApproverHierarchies (
-    ApproverHierarchyID INT AUTO_INCREMENT PRIMARY KEY,
-    BusinessUnitID INT NOT NULL,
-    CountryID INT NOT NULL,
-    DepartmentID INT NOT NULL,
-    DocumentTypeID INT,
-    FolderID INT,
-    UserID INT NOT NULL,
-    CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 
 CREATE TABLE OnlineImageSizes (
     OnlineImageID INT AUTO_INCREMENT PRIMARY KEY,
-    Height INT NOT NULL,
-    Width INT NOT NULL,
-    ImagePrefix VARCHAR(50),
-    BUID INT,
-    CountryID INT
+    BUID INT NOT NULL,
+    CountryID INT NOT NULL,
+    Height VARCHAR(50),
+    Width VARCHAR(50),
+    ImagePrefix VARCHAR(256)
+);
+
+CREATE TABLE CatalogDropdowns (
+    CatalogDropdownID INT AUTO_INCREMENT PRIMARY KEY,
+    DropDownName VARCHAR(256) NOT NULL
+);
+
+CREATE TABLE CatalogDropdownValues (
+    CatalogDropDownValueID INT AUTO_INCREMENT PRIMARY KEY,
+    CatalogDropdownID INT NOT NULL,
+    Value VARCHAR(256),
+    Text VARCHAR(256),
+    Description VARCHAR(1000)
+);
+
+CREATE TABLE CatalogMetadata (
+    CatalogMetadataID INT AUTO_INCREMENT PRIMARY KEY,
+    MetadataName VARCHAR(256) NOT NULL,
+    MetadataType VARCHAR(50),
+    CatalogDropdownID INT,
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- A catalog group: its catalog metadata in order, MetadataInGroup = "id,id,..." (sequence 1, 2...).
+CREATE TABLE CatalogGroups (
+    GroupID INT AUTO_INCREMENT PRIMARY KEY,
+    GroupName VARCHAR(256) NOT NULL,
+    Description VARCHAR(1000),
+    MetadataInGroup VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- In a group, value MetadataValueID2 of MetadataID2 goes with value MetadataValueID1 of
+-- MetadataID1 (ParentSequence: the values chosen above it).
+CREATE TABLE CatalogAssociations (
+    GroupID INT NOT NULL,
+    MetadataID1 INT NOT NULL,
+    MetadataID2 INT NOT NULL,
+    MetadataValueID1 INT NOT NULL,
+    MetadataValueID2 INT NOT NULL,
+    ParentSequence VARCHAR(1000)
 );
 
 -- Documents: the documents (assets) and what is saved with them, the approval task that saving

@@ -48,17 +48,17 @@ namespace Tests
             p.Country = Id("INSERT INTO Countries (CountryName) VALUES (@p0)", "Country " + p.Tag);
             p.Department = Id("INSERT INTO Departments (DepartmentName, BusinessUnitID) VALUES (@p0, @p1)", "Dept " + p.Tag, p.BU);
             p.DocType = Id("INSERT INTO DocumentTypes (DocumentTypeName) VALUES (@p0)", "Type " + p.Tag);
-            db.Execute("INSERT INTO BusinessUnitCountries VALUES (@b, @c); INSERT INTO CountryDepartments VALUES (@c, @d); INSERT INTO DepartmentDocumentTypes VALUES (@d, @t)",
+            db.Execute("INSERT INTO BusinessUnitCountries VALUES (@b, @c); INSERT INTO CountryDepartments (CountryID, DepartmentID) VALUES (@c, @d); INSERT INTO DepartmentDocumentTypes VALUES (@d, @t)",
                 new SqlParameter("@b", p.BU), new SqlParameter("@c", p.Country), new SqlParameter("@d", p.Department), new SqlParameter("@t", p.DocType));
             p.TopFolder = Id("INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, FolderName) VALUES (@p0, 1, 'Top')", p.DocType);
             p.SubFolder = Id("INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, UniqueParentFolderID, FolderName) VALUES (@p0, 2, 1, 'Sub')", p.DocType);
             p.Group = Id("INSERT INTO UserGroups (Name) VALUES (@p0)", "Group " + p.Tag);
-            p.Dropdown = Id("INSERT INTO Metadata (MetadataName, MetadataType) VALUES (@p0, 'Dropdown')", "Colour " + p.Tag);
-            p.Radio = Id("INSERT INTO Metadata (MetadataName, MetadataType) VALUES (@p0, 'Radio')", "Finish " + p.Tag);
+            p.Dropdown = Id("INSERT INTO Metadata (MetadataName, MetadataType, DropdownID) VALUES (@p0, 'Dropdown', @p1)", "Colour " + p.Tag, p.DocType * 2);
+            p.Radio = Id("INSERT INTO Metadata (MetadataName, MetadataType, DropdownID) VALUES (@p0, 'Radio', @p1)", "Finish " + p.Tag, p.DocType * 2 + 1);
             p.Text = Id("INSERT INTO Metadata (MetadataName, MetadataType) VALUES (@p0, 'Textbox')", "Code " + p.Tag);
-            p.DropdownValues = new[] { "Red", "Blue" }.Select(v => Id("INSERT INTO MetadataDropdownValues (MetadataID, Text) VALUES (@p0, @p1)", p.Dropdown, v)).ToArray();
-            p.RadioValues = new[] { "Matt", "Gloss" }.Select((v, i) => Id("INSERT INTO MetadataDropdownValues (MetadataID, Value, Text) VALUES (@p0, @p1, @p2)", p.Radio, i + 10, v)).ToArray();
-            db.Execute("INSERT INTO DocumentTypeMetadata (DocumentTypeID, MetadataID, IsRequired, Sequence) VALUES (@t, @a, 1, 1), (@t, @b, 0, 2), (@t, @c, 0, 3)",
+            p.DropdownValues = new[] { "Red", "Blue" }.Select(v => Id("INSERT INTO MetadataDropdownValues (DropdownID, Text) VALUES (@p0, @p1)", p.DocType * 2, v)).ToArray();
+            p.RadioValues = new[] { "Matt", "Gloss" }.Select((v, i) => Id("INSERT INTO MetadataDropdownValues (DropdownID, Value, Text) VALUES (@p0, @p1, @p2)", p.DocType * 2 + 1, i + 10, v)).ToArray();
+            db.Execute("INSERT INTO DocumentTypeMetadata (DocumentTypeID, MetadataID, IsRequired) VALUES (@t, @a, 1), (@t, @b, 0), (@t, @c, 0)",
                 new SqlParameter("@t", p.DocType), new SqlParameter("@a", p.Dropdown), new SqlParameter("@b", p.Radio), new SqlParameter("@c", p.Text));
             return p;
         }
@@ -92,7 +92,7 @@ namespace Tests
                 var user = db.AddUser(factory, p.Group);
                 var approvers = new[] { db.AddUser(factory), db.AddUser(factory) };
                 foreach (var a in approvers.Concat(new[] { user }))
-                    db.Execute("INSERT INTO ApproverHierarchies (BusinessUnitID, CountryID, DepartmentID, DocumentTypeID, UserID) VALUES (@b, @c, @d, @t, @u)",
+                    db.Execute("INSERT INTO HierarchyApprovers (BusinessUnitID, CountryID, DepartmentID, DocumentTypeID, UserID) VALUES (@b, @c, @d, @t, @u)",
                         new SqlParameter("@b", p.BU), new SqlParameter("@c", p.Country), new SqlParameter("@d", p.Department), new SqlParameter("@t", p.DocType), new SqlParameter("@u", a.UserID));
                 var names = new[] { "Supplier", "Language", "Material" }.ToDictionary(k => k, k => new[] { k + " A " + p.Tag, k + " B " + p.Tag });
                 foreach (var n in names["Supplier"]) Id("INSERT INTO Suppliers (SupplierName) VALUES (@p0)", n);
@@ -132,26 +132,30 @@ namespace Tests
             using (var factory = db.Factory())
             {
                 var p = MakePlace();
-                int group = Math.Abs(Guid.NewGuid().GetHashCode());
-                db.Execute("UPDATE DocumentTypeMetadata SET IsCatalog = 1, GroupID = @g WHERE DocumentTypeID = @t AND MetadataID IN (@a, @b)",
-                    new SqlParameter("@g", group), new SqlParameter("@t", p.DocType), new SqlParameter("@a", p.Dropdown), new SqlParameter("@b", p.Radio));
-                // Red is first; after Red comes Matt, after Blue comes Gloss.
-                db.Execute("INSERT INTO CatalogGroupValues VALUES (@g, @a, @red, NULL), (@g, @b, @matt, @red), (@g, @b, @gloss, @blue)",
-                    new SqlParameter("@g", group), new SqlParameter("@a", p.Dropdown), new SqlParameter("@b", p.Radio), new SqlParameter("@red", p.DropdownValues[0]),
-                    new SqlParameter("@blue", p.DropdownValues[1]), new SqlParameter("@matt", p.RadioValues[0]), new SqlParameter("@gloss", p.RadioValues[1]));
+                int[] dropdowns = { Id("INSERT INTO CatalogDropdowns (DropDownName) VALUES ('Colours')"), Id("INSERT INTO CatalogDropdowns (DropDownName) VALUES ('Finishes')") };
+                int[] values = new[] { (0, "Red"), (0, "Blue"), (1, "Matt"), (1, "Gloss") }
+                    .Select(v => Id("INSERT INTO CatalogDropdownValues (CatalogDropdownID, Text) VALUES (@p0, @p1)", dropdowns[v.Item1], v.Item2)).ToArray();
+                int[] metadata = dropdowns.Select((d, i) => Id("INSERT INTO CatalogMetadata (MetadataName, MetadataType, CatalogDropdownID) VALUES (@p0, 'Dropdown', @p1)", $"Catalog {i} {p.Tag}", d)).ToArray();
+                int group = Id("INSERT INTO CatalogGroups (GroupName, MetadataInGroup) VALUES (@p0, @p1)", p.Tag, $"{metadata[0]},{metadata[1]}");
+                // After Red comes Matt, after Blue comes Gloss.
+                db.Execute("INSERT INTO CatalogAssociations VALUES (@g, @a, @b, @red, @matt, NULL), (@g, @a, @b, @blue, @gloss, NULL); INSERT INTO DocumentTypeMetadata VALUES (@t, @b, 0, 1), (@t, @a, 1, 1)",
+                    new SqlParameter("@g", group), new SqlParameter("@a", metadata[0]), new SqlParameter("@b", metadata[1]), new SqlParameter("@t", p.DocType),
+                    new SqlParameter("@red", values[0]), new SqlParameter("@blue", values[1]), new SqlParameter("@matt", values[2]), new SqlParameter("@gloss", values[3]));
                 var documents = factory.GetDocumentInterface();
 
-                var first = documents.GetDropdownMetaDataList(new NewDocumentDomainEntity { CatalogGroupID = group, ID = p.Dropdown, FolderID = 1 });
-                Assert.Equal(new[] { new DictionaryEntry(p.DropdownValues[0], "Red") }, first.lstMetaData);
+                var first = documents.GetDropdownMetaDataList(new NewDocumentDomainEntity { CatalogGroupID = group, ID = metadata[0], FolderID = 1 });
+                Assert.Equal(new[] { new DictionaryEntry(values[0], "Red"), new DictionaryEntry(values[1], "Blue") }, first.lstMetaData);
                 Assert.Equal(1, first.HasNext);
-                var last = documents.GetDropdownMetaDataList(new NewDocumentDomainEntity { CatalogGroupID = group, ID = p.Radio, MetadataID = p.DropdownValues[1], HasNext = 7 });
-                Assert.Equal(new[] { new DictionaryEntry(p.RadioValues[1], "Gloss") }, last.lstMetaData);
+                var last = documents.GetDropdownMetaDataList(new NewDocumentDomainEntity { CatalogGroupID = group, ID = metadata[1], MetadataID = values[1], HasNext = 7 });
+                Assert.Equal(new[] { new DictionaryEntry(values[3], "Gloss") }, last.lstMetaData);
                 Assert.Equal(0, last.HasNext);
-                var next = documents.GetNextMetaDataDropdown(new NewDocumentDomainEntity { CatalogGroupID = group, ID = p.Radio, MetadataID = p.DropdownValues[0] });
-                Assert.Equal(new[] { new DictionaryEntry(p.RadioValues[0], "Matt") }, next.lstMetaData);
+                var next = documents.GetNextMetaDataDropdown(new NewDocumentDomainEntity { CatalogGroupID = group, ID = metadata[1], MetadataID = values[0] });
+                Assert.Equal(new[] { new DictionaryEntry(values[2], "Matt") }, next.lstMetaData);
 
-                var info = documents.GetMetadataInfoByMetadataId(new DocumentTypeVMEntity { MetaDataID = p.Dropdown, GroupID = group }).DocumentMetaData.Single();
-                Assert.Equal(("Colour " + p.Tag, "Dropdown", group, 1, 1), (info.MetaDataName, info.Metadatatype, info.GroupID, info.Sequence, info.HasNext));
+                var info = documents.GetMetadataInfoByMetadataId(new DocumentTypeVMEntity { MetaDataID = metadata[1], GroupID = group }).DocumentMetaData.Single();
+                Assert.Equal(($"Catalog 1 {p.Tag}", "Dropdown", group, 2, 0), (info.MetaDataName, info.Metadatatype, info.GroupID, info.Sequence, info.HasNext));
+                var loaded = documents.LoadDocumentMetaData(new DocumentMetadataDomainEntity { DocumentTypeID = p.DocType }).DocumentMetaData.Where(m => m.IsCatalog == 1);
+                Assert.Equal(new[] { (metadata[0], group, 1, 1, 1), (metadata[1], group, 2, 0, 0) }, loaded.Select(m => (m.MetadataID, m.GroupID, m.Sequence, m.HasNext, m.IsMandatory)));
             }
         }
 
@@ -248,7 +252,7 @@ namespace Tests
                 var user = db.AddUser(factory, p.Group);
                 var blue = Save(factory, p, user, "Blue one", null, 0, $"dropdown:{p.Dropdown}:Blue:{p.DropdownValues[1]}");
                 Save(factory, p, user, "Red one", null, 0, $"dropdown:{p.Dropdown}:Red:{p.DropdownValues[0]}");
-                int size = Id("INSERT INTO OnlineImageSizes (Height, Width, ImagePrefix, BUID) VALUES (100, 200, 'web_', @p0)", p.BU);
+                int size = Id("INSERT INTO OnlineImageSizes (Height, Width, ImagePrefix, BUID, CountryID) VALUES ('100', '200', 'web_', @p0, @p1)", p.BU, p.Country);
                 var documents = factory.GetDocumentInterface();
                 var search = new DocumentMetadataDomainEntity { UserID = user.UserID, CurrentPageIndex = 1, PageSize = 10, BusinessUnitIDs = p.BU.ToString(), CountryIDs = "0", DepartmentIDs = "0", DocumentTypeIDs = "",
                     MetadaInfoOnPagePost = new List<string> { $"dropdown:{p.Dropdown}:Blue:{p.DropdownValues[1]}", "dropdown:0:Select:0" } };

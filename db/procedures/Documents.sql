@@ -154,38 +154,49 @@ BEGIN
     FROM DocumentTypeFolders WHERE FolderID = p_FolderID AND DocumentTypeID = p_DocumentID;
 END //
 
--- The values of a dropdown, radio or checkbox metadata, in their order.
+-- The values of a dropdown, radio or checkbox metadata (those of its DropdownID), in order.
 CREATE PROCEDURE spGetMetadataList(IN p_MetadataID INT, IN p_MetadataType INT)
 BEGIN
-    SELECT DropdownValueID, Text, COALESCE(Value, DropdownValueID) AS Value
-    FROM MetadataDropdownValues WHERE MetadataID = p_MetadataID
-    ORDER BY DropdownValueID;
+    SELECT v.DropDownValueID AS DropdownValueID, v.Text, CAST(v.Value AS INT) AS Value
+    FROM Metadata m JOIN MetadataDropdownValues v ON v.DropdownID = m.DropdownID
+    WHERE m.MetadataID = p_MetadataID
+    ORDER BY v.DropDownValueID;
 END //
 
--- The values of catalog dropdown p_CatalogMetadataID in group p_GroupID: those that follow value
--- p_MetadataValueID1 of the group's previous dropdown, or the first dropdown's values when no
--- value is given.
+-- The position (from 1) of catalog metadata p_CatalogMetadataID in catalog group p_GroupID, 0
+-- when it is not in the group; p_Next 1 asks instead whether another metadata follows it.
+CREATE FUNCTION fnCatalogPosition(p_GroupID INT, p_CatalogMetadataID INT, p_Next INT) RETURNS INT
+READS SQL DATA
+BEGIN
+    DECLARE v_List VARCHAR(1000);
+    SELECT REPLACE(MetadataInGroup, ' ', '') INTO v_List FROM CatalogGroups WHERE GroupID = p_GroupID;
+    IF p_Next = 1 THEN
+        RETURN FIND_IN_SET(p_CatalogMetadataID, v_List) BETWEEN 1 AND LENGTH(v_List) - LENGTH(REPLACE(v_List, ',', ''));
+    END IF;
+    RETURN COALESCE(FIND_IN_SET(p_CatalogMetadataID, v_List), 0);
+END //
+
+-- The values of catalog metadata p_CatalogMetadataID: with a value p_MetadataValueID1 chosen in
+-- the dropdown above it in group p_GroupID, only the values associated with that one.
 CREATE PROCEDURE spGetCatalogMetaDataDropdown(IN p_GroupID INT, IN p_CatalogMetadataID INT, IN p_MetadataValueID1 INT)
 BEGIN
-    SELECT v.DropdownValueID, v.Text
-    FROM CatalogGroupValues g
-    JOIN MetadataDropdownValues v ON v.DropdownValueID = g.DropdownValueID
-    WHERE g.GroupID = p_GroupID AND g.CatalogMetadataID = p_CatalogMetadataID
-      AND (g.ParentDropdownValueID = p_MetadataValueID1
-           OR (COALESCE(p_MetadataValueID1, 0) = 0 AND g.ParentDropdownValueID IS NULL))
-    ORDER BY v.DropdownValueID;
+    SELECT v.CatalogDropDownValueID AS DropdownValueID, v.Text
+    FROM CatalogMetadata m JOIN CatalogDropdownValues v ON v.CatalogDropdownID = m.CatalogDropdownID
+    WHERE m.CatalogMetadataID = p_CatalogMetadataID
+      AND (COALESCE(p_MetadataValueID1, 0) = 0
+           OR EXISTS (SELECT 1 FROM CatalogAssociations a
+                      WHERE a.GroupID = p_GroupID AND a.MetadataID2 = p_CatalogMetadataID
+                        AND a.MetadataValueID1 = p_MetadataValueID1 AND a.MetadataValueID2 = v.CatalogDropDownValueID))
+    ORDER BY v.CatalogDropDownValueID;
 END //
 
--- As spGetCatalogMetaDataDropdown, then HasNext: 1 when another dropdown follows this one in
--- the group.
+-- As spGetCatalogMetaDataDropdown, then HasNext: 1 when another metadata follows this one in the
+-- group.
 CREATE PROCEDURE spGetCatalogMetadataList(IN p_GroupID INT, IN p_CatalogMetadataID INT, IN p_IsFirst INT,
                                           IN p_MetadataValueID1 INT)
 BEGIN
     CALL spGetCatalogMetaDataDropdown(p_GroupID, p_CatalogMetadataID, p_MetadataValueID1);
-    SELECT EXISTS (SELECT 1 FROM DocumentTypeMetadata n JOIN DocumentTypeMetadata m
-                     ON m.DocumentTypeID = n.DocumentTypeID AND m.GroupID = n.GroupID
-                   WHERE n.GroupID = p_GroupID AND m.MetadataID = p_CatalogMetadataID
-                     AND n.Sequence > m.Sequence) AS HasNext;
+    SELECT fnCatalogPosition(p_GroupID, p_CatalogMetadataID, 1) AS HasNext;
 END //
 
 -- The lists of the new-document form: business units, the unit's countries, the country's
@@ -199,7 +210,7 @@ BEGIN
     WHERE b.BusinessUnitID = p_BusinessUnitID AND c.Status = 1 ORDER BY c.CountryName;
     SELECT d.DepartmentID, d.DepartmentName FROM Departments d
     JOIN CountryDepartments cd ON cd.DepartmentID = d.DepartmentID
-    WHERE cd.CountryID = p_CountryID AND d.Status = 1 ORDER BY d.DepartmentName;
+    WHERE cd.CountryID = p_CountryID AND cd.Status = 1 AND d.Status = 1 ORDER BY d.DepartmentName;
     SELECT t.DocumentTypeID, t.DocumentTypeName FROM DocumentTypes t
     JOIN DepartmentDocumentTypes dd ON dd.DocumentTypeID = t.DocumentTypeID
     WHERE dd.DepartmentID = p_DepartmentID AND t.Status = 1 ORDER BY t.DocumentTypeName;
@@ -230,7 +241,7 @@ CREATE PROCEDURE spGetAllDataByCountryID(IN p_BusinessUnitID INT, IN p_CountryID
 BEGIN
     SELECT d.DepartmentID AS ID, d.DepartmentName AS Name FROM Departments d
     JOIN CountryDepartments cd ON cd.DepartmentID = d.DepartmentID
-    WHERE cd.CountryID = p_CountryID AND d.Status = 1 ORDER BY d.DepartmentName;
+    WHERE cd.CountryID = p_CountryID AND cd.Status = 1 AND d.Status = 1 ORDER BY d.DepartmentName;
 END //
 
 -- The document types of a department.
@@ -257,8 +268,8 @@ BEGIN
     SELECT MaterialID AS ID, MaterialName AS Name FROM Materials ORDER BY MaterialName;
 END //
 
--- The users assigned as approvers to the place (a NULL document type or folder of an
--- assignment covers all), but the asking user; then MaxAllowedLevel: as many levels as there
+-- The users assigned as approvers to the place (document type or folder 0 in an assignment
+-- covers all), but the asking user; then MaxAllowedLevel: as many levels as there
 -- are approvers, at most 5.
 CREATE PROCEDURE spGetAllApprovers(IN p_BusinessUnitID INT, IN p_CountryID INT, IN p_DepartmentID INT,
                                    IN p_documentTypeID INT, IN p_FolderID INT, IN p_UserID INT)
@@ -266,36 +277,53 @@ BEGIN
     SELECT u.UserID AS ApproverID, TRIM(CONCAT_WS(' ', u.FirstName, u.LastName)) AS Name
     FROM Users u
     WHERE u.Status = 1 AND u.UserID <> COALESCE(p_UserID, 0)
-      AND EXISTS (SELECT 1 FROM ApproverHierarchies h
+      AND EXISTS (SELECT 1 FROM HierarchyApprovers h
                   WHERE h.UserID = u.UserID AND h.BusinessUnitID = p_BusinessUnitID AND h.CountryID = p_CountryID
                     AND h.DepartmentID = p_DepartmentID
-                    AND (h.DocumentTypeID IS NULL OR h.DocumentTypeID = p_documentTypeID)
-                    AND (h.FolderID IS NULL OR h.FolderID = p_FolderID))
+                    AND (h.DocumentTypeID = 0 OR h.DocumentTypeID = p_documentTypeID)
+                    AND (h.FolderID = 0 OR h.FolderID = p_FolderID))
     ORDER BY Name, u.UserID;
     SELECT LEAST(COUNT(DISTINCT h.UserID), 5) AS MaxAllowedLevel
-    FROM ApproverHierarchies h JOIN Users u ON u.UserID = h.UserID AND u.Status = 1
+    FROM HierarchyApprovers h JOIN Users u ON u.UserID = h.UserID AND u.Status = 1
     WHERE h.UserID <> COALESCE(p_UserID, 0) AND h.BusinessUnitID = p_BusinessUnitID AND h.CountryID = p_CountryID
       AND h.DepartmentID = p_DepartmentID
-      AND (h.DocumentTypeID IS NULL OR h.DocumentTypeID = p_documentTypeID)
-      AND (h.FolderID IS NULL OR h.FolderID = p_FolderID);
+      AND (h.DocumentTypeID = 0 OR h.DocumentTypeID = p_documentTypeID)
+      AND (h.FolderID = 0 OR h.FolderID = p_FolderID);
 END //
 
 -- ---- metadata ----
 
--- The metadata of a document type in order, with the values saved on the document of task
--- p_TaskID (none for a new document).
+-- The metadata of a document type with the values saved on document p_DocumentID (none when
+-- NULL): its plain metadata, then its catalog metadata by group and position in the group.
+CREATE PROCEDURE spLoadDocumentTypeMetadataValues(IN p_DocumentTypeID INT, IN p_DocumentID INT)
+BEGIN
+    SELECT x.MetadataID, x.MetadataName, x.Metadata_DataType, x.IsRequired,
+           (SELECT am.MetadataValues FROM AssetMetadata am
+            WHERE am.DocumentID = p_DocumentID AND am.MetadataID = x.MetadataID AND am.IsUserMetadata = 0
+              AND (COALESCE(am.CatalogGroupID, 0) > 0) = (x.IsCatalog = 1)
+            ORDER BY am.AssetMetadataID LIMIT 1) AS MetadataValue,
+           x.IsCatalog, x.GroupID, COALESCE(fnCatalogPosition(x.GroupID, x.MetadataID, 0), 0) AS Sequence,
+           COALESCE(fnCatalogPosition(x.GroupID, x.MetadataID, 1), 0) AS has_next
+    FROM (
+        SELECT m.MetadataID, m.MetadataName, m.MetadataType AS Metadata_DataType, dm.IsRequired, dm.IsCatalog,
+               NULL AS GroupID, m.Status
+        FROM DocumentTypeMetadata dm JOIN Metadata m ON m.MetadataID = dm.MetadataID
+        WHERE dm.DocumentTypeID = p_DocumentTypeID AND dm.IsCatalog = 0
+        UNION ALL
+        SELECT c.CatalogMetadataID, c.MetadataName, c.MetadataType, dm.IsRequired, dm.IsCatalog,
+               (SELECT MIN(g.GroupID) FROM CatalogGroups g
+                WHERE FIND_IN_SET(c.CatalogMetadataID, REPLACE(g.MetadataInGroup, ' ', '')) > 0), c.Status
+        FROM DocumentTypeMetadata dm JOIN CatalogMetadata c ON c.CatalogMetadataID = dm.MetadataID
+        WHERE dm.DocumentTypeID = p_DocumentTypeID AND dm.IsCatalog = 1
+    ) x
+    WHERE x.Status = 1
+    ORDER BY x.IsCatalog, x.GroupID, Sequence, x.MetadataID;
+END //
+
+-- The metadata of a document type with the values saved on the document of task p_TaskID.
 CREATE PROCEDURE spLoadDocumentMetaData(IN p_BusinessUnitID INT, IN p_DocumentTypeID INT, IN p_TaskID INT)
 BEGIN
-    SELECT m.MetadataID, m.MetadataName, m.MetadataType AS Metadata_DataType, dm.IsRequired,
-           (SELECT am.MetadataValues FROM AssetMetadata am JOIN Tasks t ON t.DocumentID = am.DocumentID
-            WHERE t.TaskID = p_TaskID AND am.MetadataID = m.MetadataID AND am.IsUserMetadata = 0
-            ORDER BY am.AssetMetadataID LIMIT 1) AS MetadataValue,
-           dm.IsCatalog, dm.GroupID, dm.Sequence,
-           EXISTS (SELECT 1 FROM DocumentTypeMetadata n WHERE n.DocumentTypeID = dm.DocumentTypeID
-                   AND n.GroupID = dm.GroupID AND n.Sequence > dm.Sequence) AS has_next
-    FROM DocumentTypeMetadata dm JOIN Metadata m ON m.MetadataID = dm.MetadataID
-    WHERE dm.DocumentTypeID = p_DocumentTypeID AND m.Status = 1
-    ORDER BY dm.Sequence, m.MetadataID;
+    CALL spLoadDocumentTypeMetadataValues(p_DocumentTypeID, (SELECT DocumentID FROM Tasks WHERE TaskID = p_TaskID));
 END //
 
 -- The same for the search page: the values are those of the document whose FileDataID is
@@ -303,29 +331,23 @@ END //
 CREATE PROCEDURE spLoadDocumentMetaDataForSearch(IN p_BusinessUnitID INT, IN p_DocumentTypeID INT, IN p_TaskID INT,
                                                  IN p_SearchID VARCHAR(64))
 BEGIN
-    SELECT m.MetadataID, m.MetadataName, m.MetadataType AS Metadata_DataType, dm.IsRequired,
-           (SELECT am.MetadataValues FROM AssetMetadata am JOIN Assets a ON a.DocumentID = am.DocumentID
-            WHERE a.FileDataID = p_SearchID AND am.MetadataID = m.MetadataID AND am.IsUserMetadata = 0
-            ORDER BY am.AssetMetadataID LIMIT 1) AS MetadataValue,
-           dm.IsCatalog, dm.GroupID, dm.Sequence,
-           EXISTS (SELECT 1 FROM DocumentTypeMetadata n WHERE n.DocumentTypeID = dm.DocumentTypeID
-                   AND n.GroupID = dm.GroupID AND n.Sequence > dm.Sequence) AS has_next
-    FROM DocumentTypeMetadata dm JOIN Metadata m ON m.MetadataID = dm.MetadataID
-    WHERE dm.DocumentTypeID = p_DocumentTypeID AND m.Status = 1
-    ORDER BY dm.Sequence, m.MetadataID;
+    CALL spLoadDocumentTypeMetadataValues(p_DocumentTypeID,
+        (SELECT MAX(DocumentID) FROM Assets WHERE FileDataID = p_SearchID));
 END //
 
--- A metadata with its place in catalog group p_GroupID.
+-- A catalog metadata with its position in catalog group p_GroupID; with no group, a plain
+-- metadata.
 CREATE PROCEDURE spLoadDocumentMetaData_ForAsset(IN p_metadataId INT, IN p_GroupID INT)
 BEGIN
-    SELECT m.MetadataID, m.MetadataName, m.MetadataType, COALESCE(dm.GroupID, p_GroupID, 0) AS GroupID,
-           COALESCE(dm.Sequence, 0) AS Sequence,
-           EXISTS (SELECT 1 FROM DocumentTypeMetadata n WHERE n.DocumentTypeID = dm.DocumentTypeID
-                   AND n.GroupID = dm.GroupID AND n.Sequence > dm.Sequence) AS has_next
-    FROM Metadata m
-    LEFT JOIN DocumentTypeMetadata dm ON dm.MetadataID = m.MetadataID AND dm.GroupID = p_GroupID
-    WHERE m.MetadataID = p_metadataId
-    LIMIT 1;
+    IF COALESCE(p_GroupID, 0) > 0 THEN
+        SELECT CatalogMetadataID AS MetadataID, MetadataName, MetadataType, p_GroupID AS GroupID,
+               fnCatalogPosition(p_GroupID, CatalogMetadataID, 0) AS Sequence,
+               fnCatalogPosition(p_GroupID, CatalogMetadataID, 1) AS has_next
+        FROM CatalogMetadata WHERE CatalogMetadataID = p_metadataId;
+    ELSE
+        SELECT MetadataID, MetadataName, MetadataType, 0 AS GroupID, 0 AS Sequence, 0 AS has_next
+        FROM Metadata WHERE MetadataID = p_metadataId;
+    END IF;
 END //
 
 -- ---- saving a document ----
@@ -544,9 +566,10 @@ BEGIN
         UPDATE AssetImages SET IsDefault = 0 WHERE DocumentID = v_DocumentID AND ImageID <= v_LastImage;
     END IF;
     SELECT i.ImageID, i.ImageName, i.Height AS OriginalImageHeight, i.Width AS OriginalImageWidth, i.ImageCategoryID,
-           s.Height, s.Width, s.OnlineImageID, s.ImagePrefix AS ImagePreFix, i.VersionNo
+           CAST(s.Height AS INT) AS Height, CAST(s.Width AS INT) AS Width, s.OnlineImageID,
+           s.ImagePrefix AS ImagePreFix, i.VersionNo
     FROM AssetImages i
-    LEFT JOIN OnlineImageSizes s ON (s.BUID IS NULL OR s.BUID = v_BU) AND (s.CountryID IS NULL OR s.CountryID = v_Country)
+    LEFT JOIN OnlineImageSizes s ON s.BUID = v_BU AND s.CountryID = v_Country
     WHERE i.DocumentID = v_DocumentID AND i.ImageID > v_LastImage
     ORDER BY i.ImageID, s.OnlineImageID;
 END //
