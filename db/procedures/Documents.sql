@@ -356,8 +356,8 @@ END //
 -- saves a new version of that task's document (its metadata, files and rights replaced). The
 -- approvers come as comma-separated user ids by level; a document without approvers is
 -- published at once (its task approved) and IsAuthorise is 1, else it waits for approval and
--- IsAuthorise is 0. Ids listed in p_AssetImgIds / p_RasterImgIds remove those images. The last
--- write is the version row, so the count is 1.
+-- IsAuthorise is 0. Ids listed in p_AssetImgIds / p_RasterImgIds remove those images. The count
+-- the caller gets is MariaDB's for the CALL: every row the save wrote.
 CREATE PROCEDURE spSaveDocumentInfo(
     IN p_ActionType VARCHAR(50), IN p_BusinessUnitID INT, IN p_CountryID INT, IN p_DepartmentID INT,
     IN p_DocumentTypeID INT, IN p_FolderID INT, IN p_FileName VARCHAR(500), IN p_WorkFlowLevelID VARCHAR(20),
