@@ -426,3 +426,203 @@ CREATE TABLE tt_SP_SaveUserRights_dtrights_TVP (
     IsRead INT,
     IsWrite INT
 );
+
+-- Documents: the documents (assets) and what is saved with them, the approval task that saving
+-- starts, comments; lookups that no job writes (materials, file extensions).
+CREATE TABLE Materials (
+    MaterialID INT AUTO_INCREMENT PRIMARY KEY,
+    MaterialName VARCHAR(256) NOT NULL
+);
+
+-- The file extensions known to the upload; IsAllowed 0 refuses one.
+CREATE TABLE FileExtensions (
+    FileExtensionID INT AUTO_INCREMENT PRIMARY KEY,
+    Extension VARCHAR(20) NOT NULL UNIQUE,
+    IsAllowed INT NOT NULL DEFAULT 1
+);
+
+-- A document. FileDataID (a GUID) names its stored file and is the AssetID the image jobs
+-- take. Status: 0 waiting for approval, 1 published, 2 rejected.
+CREATE TABLE Assets (
+    DocumentID INT AUTO_INCREMENT PRIMARY KEY,
+    FileDataID VARCHAR(64) NOT NULL,
+    AssetNo BIGINT,
+    DocumentName VARCHAR(500),
+    PhysicalFileName VARCHAR(500),
+    ExtensionType VARCHAR(20),
+    FileSize VARCHAR(50),
+    FileSizeInKB DECIMAL(18,2),
+    Description TEXT,
+    SearchKeywords TEXT,
+    BusinessUnitID INT NOT NULL,
+    CountryID INT NOT NULL,
+    DepartmentID INT NOT NULL,
+    DocumentTypeID INT NOT NULL,
+    FolderID INT,
+    VersionNo VARCHAR(10) NOT NULL DEFAULT '1.0',
+    Status INT NOT NULL DEFAULT 0,
+    IsDraft INT NOT NULL DEFAULT 0,
+    IsArchived INT NOT NULL DEFAULT 0,
+    IsActive INT NOT NULL DEFAULT 1,
+    IsDownload INT NOT NULL DEFAULT 1,
+    IsCheckedOut INT NOT NULL DEFAULT 0,
+    CheckedOutBy INT,
+    CheckedOutDate DATETIME,
+    AutoPublishDate DATETIME,
+    ExpiryDate DATETIME,
+    AssetPublicUrl TEXT,
+    RasterPublicUrl TEXT,
+    CreatedBy INT NOT NULL,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    INDEX (FileDataID)
+);
+
+-- Every saved version of a document's file; TaskID is the task that the save started.
+CREATE TABLE AssetVersions (
+    VersionID INT AUTO_INCREMENT PRIMARY KEY,
+    DocumentID INT NOT NULL,
+    TaskID INT,
+    VersionNo VARCHAR(10) NOT NULL,
+    VersionType VARCHAR(20) NOT NULL DEFAULT 'Document',
+    DocumentName VARCHAR(500),
+    PhysicalFileName VARCHAR(500),
+    FileDataID VARCHAR(64),
+    FileExtn VARCHAR(20),
+    FileSize VARCHAR(50),
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- The metadata values of a document; IsUserMetadata 1 for the user's own metadata.
+CREATE TABLE AssetMetadata (
+    AssetMetadataID INT AUTO_INCREMENT PRIMARY KEY,
+    DocumentID INT NOT NULL,
+    MetadataID INT NOT NULL,
+    MetadataValues VARCHAR(4000),
+    MetadataValueID INT,
+    MetadataSourceType VARCHAR(50),
+    CatalogGroupID INT,
+    AssetMetadataLabel VARCHAR(256),
+    IsUserMetadata INT NOT NULL DEFAULT 0
+);
+
+-- Files given as "file" metadata of a document.
+CREATE TABLE AssetFiles (
+    AssetFileID INT AUTO_INCREMENT PRIMARY KEY,
+    DocumentID INT NOT NULL,
+    MetadataID INT,
+    FileName VARCHAR(500),
+    FileID VARCHAR(64),
+    FileExtension VARCHAR(20),
+    FileSize VARCHAR(50)
+);
+
+-- The images of a document; a raster image (a web size of another) has ParentImageID and the
+-- OnlineImageID of its size.
+CREATE TABLE AssetImages (
+    ImageID INT AUTO_INCREMENT PRIMARY KEY,
+    DocumentID INT NOT NULL,
+    ParentImageID INT,
+    OnlineImageID INT,
+    ImageName VARCHAR(500) NOT NULL,
+    FileSize VARCHAR(50),
+    FileExtension VARCHAR(20),
+    IsDefault INT NOT NULL DEFAULT 0,
+    Height INT,
+    Width INT,
+    ImageCategoryID INT,
+    IsActive INT NOT NULL DEFAULT 1,
+    VersionNo VARCHAR(10),
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- The rights of user groups on a document.
+CREATE TABLE AssetAccessRights (
+    DocumentID INT NOT NULL,
+    UserGroupID INT NOT NULL,
+    IsRead INT NOT NULL DEFAULT 0,
+    IsWrite INT NOT NULL DEFAULT 0,
+    IsDownload INT NOT NULL DEFAULT 0,
+    IsComment INT NOT NULL DEFAULT 0,
+    PRIMARY KEY (DocumentID, UserGroupID)
+);
+
+-- The approval task of a saved document. TaskStatusID: 1 pending, 2 approved, 3 rejected.
+-- WorkFlowLevels approval levels, CurrentLevel the level now waiting.
+CREATE TABLE Tasks (
+    TaskID INT AUTO_INCREMENT PRIMARY KEY,
+    DocumentID INT NOT NULL,
+    TaskName VARCHAR(500),
+    TaskDescription VARCHAR(4000),
+    DueDate DATETIME,
+    TaskStatusID INT NOT NULL DEFAULT 1,
+    WorkFlowLevels INT NOT NULL DEFAULT 0,
+    CurrentLevel INT NOT NULL DEFAULT 1,
+    UniqueFlowID VARCHAR(64),
+    VersionNo VARCHAR(10),
+    IsCheckedOut INT NOT NULL DEFAULT 0,
+    CheckedOutBy INT,
+    CheckedOutDate DATETIME,
+    CreatedBy INT NOT NULL,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- The approvers of a task by level. Status: 0 waiting, 1 approved, 2 rejected.
+CREATE TABLE TaskApprovers (
+    TaskApproverID INT AUTO_INCREMENT PRIMARY KEY,
+    TaskID INT NOT NULL,
+    LevelID INT NOT NULL,
+    ApproverID INT NOT NULL,
+    Status INT NOT NULL DEFAULT 0,
+    Comment VARCHAR(4000),
+    ActionOn DATETIME
+);
+
+-- Comments on a document (TaskID set when given on its task).
+CREATE TABLE Comments (
+    CommentID INT AUTO_INCREMENT PRIMARY KEY,
+    DocumentID INT NOT NULL,
+    TaskID INT,
+    Comment VARCHAR(4000),
+    UniqueCommentFileName VARCHAR(500),
+    PhysicalCommentFileName VARCHAR(500),
+    FileExtensionID VARCHAR(20),
+    CreatedBy INT NOT NULL,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- Table-valued parameter templates of the document jobs (columns in the DataTables' order).
+CREATE TABLE tt_spSaveDocumentInfo_Metadata (
+    MetadataID INT, MetadataValues VARCHAR(4000), MetadataValueID VARCHAR(20),
+    MetadataSourceType VARCHAR(50), CatalogGroupID VARCHAR(20), AssetMetadataLabel VARCHAR(256)
+);
+CREATE TABLE tt_spSaveDocumentInfo_UserMetadata (
+    MetadataID INT, MetadataValues VARCHAR(4000), MetadataValueID VARCHAR(20),
+    CatalogGroupID VARCHAR(20), AssetMetadataLabel VARCHAR(256)
+);
+CREATE TABLE tt_spSaveDocumentInfo_FileMetadata (
+    MetadataID INT, FileName VARCHAR(500), FileID VARCHAR(64), FileExtension VARCHAR(20), FileSize VARCHAR(50)
+);
+CREATE TABLE tt_spSaveDocumentInfo_AccessRights (
+    UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT
+);
+CREATE TABLE tt_spSaveDocumentInfo_ImagesInAsset (
+    FileName VARCHAR(500), FileSize VARCHAR(50), FileExtension VARCHAR(20), IsDefault VARCHAR(10),
+    Height VARCHAR(20), Width VARCHAR(20), FileCategory VARCHAR(20), IsActive VARCHAR(10), VersionNo VARCHAR(10)
+);
+CREATE TABLE tt_spSaveImagesInAssetsNew_ImagesInAsset (
+    FileName VARCHAR(500), FileSize VARCHAR(50), FileExtension VARCHAR(20), IsDefault VARCHAR(10),
+    Height VARCHAR(20), Width VARCHAR(20), FileCategory VARCHAR(20), IsActive VARCHAR(10), VersionNo VARCHAR(10)
+);
+CREATE TABLE tt_spSaveRasterImagesInAssets_ImagesInAsset (
+    FileName VARCHAR(500), ParentImageId VARCHAR(20), OnlineImageID VARCHAR(20), Height VARCHAR(20),
+    Width VARCHAR(20), FileSize VARCHAR(50), FileExtension VARCHAR(20), VersionNo VARCHAR(10), IsActive VARCHAR(10)
+);
+CREATE TABLE tt_spSearchAllAssets_Metadata (
+    MetadataID VARCHAR(20), MetadataValues VARCHAR(4000), MetadataValueID VARCHAR(20)
+);
