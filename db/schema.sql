@@ -25,15 +25,17 @@ CREATE TABLE AppUserGroupRights (
     PRIMARY KEY (UserGroupID, AppRightID)
 );
 
--- Documents: copies of the master tables that the document jobs read (the masters areas own
--- them; same names, the lead unions the columns at merge).
+-- Masters, part 1: languages, countries, suppliers, document types (folders, metadata), metadata
+-- and dropdown values, departments.
 CREATE TABLE Languages (
     LanguageID INT AUTO_INCREMENT PRIMARY KEY,
     LanguageName VARCHAR(256) NOT NULL,
     LanguageDescription VARCHAR(1000),
     Status INT NOT NULL DEFAULT 1,
     CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
 );
 
 CREATE TABLE Countries (
@@ -42,7 +44,17 @@ CREATE TABLE Countries (
     CountryDescription VARCHAR(1000),
     Status INT NOT NULL DEFAULT 1,
     CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
+);
+
+-- The departments of a country, each link with its own status.
+CREATE TABLE CountryDepartments (
+    CountryID INT NOT NULL,
+    DepartmentID INT NOT NULL,
+    Status INT NOT NULL DEFAULT 1,
+    PRIMARY KEY (CountryID, DepartmentID)
 );
 
 CREATE TABLE Suppliers (
@@ -53,8 +65,124 @@ CREATE TABLE Suppliers (
     EmailID VARCHAR(256),
     Status INT NOT NULL DEFAULT 1,
     CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
 );
+
+CREATE TABLE DocumentTypes (
+    DocumentTypeID INT AUTO_INCREMENT PRIMARY KEY,
+    DocumentTypeName VARCHAR(256) NOT NULL,
+    Description VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
+);
+
+-- The folder tree of a document type. UniqueFolderID is the caller's key of a folder (unique
+-- across document types); ParentFolderID is the parent's FolderID, NULL for a root folder.
+CREATE TABLE DocumentTypeFolders (
+    FolderID INT AUTO_INCREMENT PRIMARY KEY,
+    DocumentTypeID INT NOT NULL,
+    UniqueFolderID INT NOT NULL,
+    UniqueParentFolderID INT,
+    ParentFolderID INT,
+    FolderName VARCHAR(256) NOT NULL,
+    BusinessUnitID INT,
+    CountryID INT,
+    DepartmentID INT,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME,
+    UNIQUE (DocumentTypeID, UniqueFolderID)
+);
+
+-- Metadata fields. A dropdown field has a DropdownID (its own MetadataID unless given), under
+-- which its values are kept in MetadataDropdownValues.
+CREATE TABLE Metadata (
+    MetadataID INT AUTO_INCREMENT PRIMARY KEY,
+    MetadataName VARCHAR(256) NOT NULL,
+    MetadataType VARCHAR(50),
+    DropdownID INT,
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
+);
+
+CREATE TABLE MetadataDropdownValues (
+    DropDownValueID INT AUTO_INCREMENT PRIMARY KEY,
+    DropdownID INT NOT NULL,
+    `Value` VARCHAR(256),
+    `Text` VARCHAR(256),
+    Description VARCHAR(1000),
+    MetadataID INT NOT NULL
+);
+
+-- The metadata fields of a document type (IsCatalog: MetadataID is a catalog metadata).
+CREATE TABLE DocumentTypeMetadata (
+    DocumentTypeID INT NOT NULL,
+    MetadataID INT NOT NULL,
+    IsRequired INT NOT NULL DEFAULT 0,
+    IsCatalog INT NOT NULL DEFAULT 0,
+    GroupID INT,
+    Sequence INT NOT NULL DEFAULT 0,
+    PRIMARY KEY (DocumentTypeID, MetadataID, IsCatalog)
+);
+
+CREATE TABLE Departments (
+    DepartmentID INT AUTO_INCREMENT PRIMARY KEY,
+    DepartmentName VARCHAR(256) NOT NULL,
+    DepartmentDescription VARCHAR(1000),
+    BusinessUnitID INT,
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME,
+    Description VARCHAR(1000)
+);
+
+CREATE TABLE DepartmentDocumentTypes (
+    DepartmentID INT NOT NULL,
+    DocumentTypeID INT NOT NULL,
+    PRIMARY KEY (DepartmentID, DocumentTypeID)
+);
+
+CREATE TABLE tt_spSaveCountry_Departments (
+    DepartmentID INT,
+    Status INT
+);
+
+CREATE TABLE tt_spSaveDocumentType_FoldersInDocumentType (
+    UniqueFolderID INT,
+    UniqueParentFolderID INT,
+    FolderName VARCHAR(256)
+);
+
+CREATE TABLE tt_spSaveDocumentType_MetadataInDocumentType (
+    MetadataID INT,
+    IsRequired INT,
+    IsCatalog INT
+);
+
+CREATE TABLE tt_spSaveMetadata_DropdownValues (
+    DropdownID INT,
+    `Value` VARCHAR(256),
+    `Text` VARCHAR(256),
+    Description VARCHAR(1000)
+);
+
+CREATE TABLE tt_spSaveDepartment_DocumentTypeIDS (
+    DocumentTypeID INT
+);
+
+
+
 
 CREATE TABLE BusinessUnits (
     BusinessUnitID INT AUTO_INCREMENT PRIMARY KEY,
@@ -72,87 +200,13 @@ CREATE TABLE BusinessUnitCountries (
     PRIMARY KEY (BusinessUnitID, CountryID)
 );
 
-CREATE TABLE Departments (
-    DepartmentID INT AUTO_INCREMENT PRIMARY KEY,
-    DepartmentName VARCHAR(256) NOT NULL,
-    Description VARCHAR(1000),
-    BusinessUnitID INT,
-    Status INT NOT NULL DEFAULT 1,
-    CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-);
 
--- The departments of a country (spSaveCountry's @Departments).
-CREATE TABLE CountryDepartments (
-    CountryID INT NOT NULL,
-    DepartmentID INT NOT NULL,
-    PRIMARY KEY (CountryID, DepartmentID)
-);
 
-CREATE TABLE DocumentTypes (
-    DocumentTypeID INT AUTO_INCREMENT PRIMARY KEY,
-    DocumentTypeName VARCHAR(256) NOT NULL,
-    Description VARCHAR(1000),
-    Status INT NOT NULL DEFAULT 1,
-    CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-);
 
--- The document types of a department.
-CREATE TABLE DepartmentDocumentTypes (
-    DepartmentID INT NOT NULL,
-    DocumentTypeID INT NOT NULL,
-    PRIMARY KEY (DepartmentID, DocumentTypeID)
-);
 
--- The folders of a document type; UniqueParentFolderID names the parent's UniqueFolderID
--- within the same document type (NULL: a top folder).
-CREATE TABLE DocumentTypeFolders (
-    FolderID INT AUTO_INCREMENT PRIMARY KEY,
-    DocumentTypeID INT NOT NULL,
-    UniqueFolderID INT NOT NULL,
-    UniqueParentFolderID INT,
-    FolderName VARCHAR(256) NOT NULL,
-    ParentFolderID INT,
-    BusinessUnitID INT,
-    CountryID INT,
-    DepartmentID INT,
-    CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
-    UpdatedBy INT,
-    UpdatedOn DATETIME
-);
 
-CREATE TABLE Metadata (
-    MetadataID INT AUTO_INCREMENT PRIMARY KEY,
-    MetadataName VARCHAR(256) NOT NULL,
-    MetadataType VARCHAR(50) NOT NULL,
-    DropdownID INT,
-    Status INT NOT NULL DEFAULT 1,
-    CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-);
 
--- The values of a dropdown, radio or checkbox metadata.
-CREATE TABLE MetadataDropdownValues (
-    DropdownValueID INT AUTO_INCREMENT PRIMARY KEY,
-    MetadataID INT NOT NULL,
-    Value INT,
-    Text VARCHAR(256) NOT NULL,
-    Description VARCHAR(1000)
-);
 
--- The metadata of a document type, in order; GroupID joins the metadata of one catalog group,
--- whose dropdowns follow each other in Sequence.
-CREATE TABLE DocumentTypeMetadata (
-    DocumentTypeID INT NOT NULL,
-    MetadataID INT NOT NULL,
-    IsRequired INT NOT NULL DEFAULT 0,
-    IsCatalog INT NOT NULL DEFAULT 0,
-    GroupID INT,
-    Sequence INT NOT NULL DEFAULT 0,
-    PRIMARY KEY (DocumentTypeID, MetadataID)
-);
 
 -- Catalog dropdowns: within catalog group GroupID, the values of metadata CatalogMetadataID
 -- that may follow value ParentDropdownValueID chosen in the group's previous dropdown (NULL: the
