@@ -305,7 +305,6 @@ CREATE TABLE Assets (
     TaskDueDate DATETIME,
     WorkFlowLevels INT,
     DraftUsers VARCHAR(4000),
-    AssignedTo VARCHAR(4000),
     INDEX (FileDataID)
 );
 
@@ -457,9 +456,9 @@ CREATE TABLE tt_spSearchAllAssets_Metadata (
     MetadataID VARCHAR(20), MetadataValues VARCHAR(4000), MetadataValueID VARCHAR(20)
 );
 
--- DocumentsPart2: drafts are Assets rows with IsDraft 1 (their task name, description, due
--- date, levels, users and assignee on the row); their planned approvers by level, the users
--- they are assigned to, personal documents; the rights of user groups in the hierarchy.
+-- DocumentsPart2: drafts are Assets rows with IsDraft 1 (the task they will start and their
+-- users on the row); their planned approvers by level, the users they are assigned to (the
+-- latest is the assignee), personal documents; the rights of user groups in the hierarchy.
 CREATE TABLE DraftApprovers (
     DraftID INT NOT NULL,
     LevelID INT NOT NULL,

@@ -591,12 +591,11 @@ namespace DAL.SQL.FrontEndUser.Document
         {
             try
             {
-                // This relies on @params already holding earlier slots from the shared field, with
-                // at least thirteen entries.
-                @params[9] = new SqlParameter("@PhysicalFileName", objDocInfoDomainEntity.FileName);
-                @params[10] = new SqlParameter("@FriendlyFileName", objDocInfoDomainEntity.FriendlyFileName);
-                @params[11] = new SqlParameter("@FileExtensionID", objDocInfoDomainEntity.FileExt);
-                @params[12] = new SqlParameter("@FileDataID", objDocInfoDomainEntity.FileDataID);
+                @params = new SqlParameter[4];
+                @params[0] = new SqlParameter("@PhysicalFileName", objDocInfoDomainEntity.FileName);
+                @params[1] = new SqlParameter("@FriendlyFileName", objDocInfoDomainEntity.FriendlyFileName);
+                @params[2] = new SqlParameter("@FileExtensionID", objDocInfoDomainEntity.FileExt);
+                @params[3] = new SqlParameter("@FileDataID", objDocInfoDomainEntity.FileDataID);
 
                 OpenConnection();
                 string Result = (string)ExecuteScalar(SqlConstants.spSaveDocumentInDraft, @params);

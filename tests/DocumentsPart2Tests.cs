@@ -1,0 +1,381 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.Linq;
+using DAL;
+using Entities.DomainEntities;
+using Xunit;
+
+namespace Tests
+{
+    [Collection("Database")]
+    public class DocumentsPart2Tests
+    {
+        private readonly Database db;
+
+        public DocumentsPart2Tests(Database db)
+        {
+            this.db = db;
+        }
+
+        /// <summary>A business unit, country, department and document type, linked, with two metadata of the type.</summary>
+        private class Place
+        {
+            public int BU, Country, Dept, DocType, Meta1, Meta2;
+            public string Name;
+        }
+
+        private object Scalar(string sql, params SqlParameter[] parameters)
+        {
+            using (var connection = new SqlConnection(db.ConnectionString))
+            using (var command = new SqlCommand(sql, connection))
+            {
+                command.Parameters.AddRange(parameters);
+                connection.Open();
+                return command.ExecuteScalar();
+            }
+        }
+
+        private int Insert(string sql, params SqlParameter[] parameters) =>
+            Convert.ToInt32(Scalar(sql + "; SELECT LAST_INSERT_ID();", parameters));
+
+        private Place NewPlace(int? bu = null)
+        {
+            var name = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var n = new SqlParameter("@n", name);
+            var p = new Place { Name = name };
+            p.BU = bu ?? Insert("INSERT INTO BusinessUnits (BUName) VALUES (CONCAT('BU', @n))", n);
+            p.Country = Insert("INSERT INTO Countries (CountryName) VALUES (CONCAT('Country', @n))", new SqlParameter("@n", name));
+            p.Dept = Insert("INSERT INTO Departments (DepartmentName) VALUES (CONCAT('Dept', @n))", new SqlParameter("@n", name));
+            p.DocType = Insert("INSERT INTO DocumentTypes (DocumentTypeName) VALUES (CONCAT('Type', @n))", new SqlParameter("@n", name));
+            p.Meta1 = Insert("INSERT INTO Metadata (MetadataName, MetadataType) VALUES (CONCAT('Colour', @n), 'Text')", new SqlParameter("@n", name));
+            p.Meta2 = Insert("INSERT INTO Metadata (MetadataName, MetadataType) VALUES (CONCAT('Size', @n), 'Text')", new SqlParameter("@n", name));
+            db.Execute("INSERT INTO BusinessUnitCountries VALUES (@b, @c); INSERT INTO CountryDepartments (CountryID, DepartmentID) VALUES (@c, @d); " +
+                       "INSERT INTO DepartmentDocumentTypes VALUES (@d, @t); " +
+                       "INSERT INTO DocumentTypeMetadata (DocumentTypeID, MetadataID, IsRequired, Sequence) VALUES (@t, @m1, 1, 1), (@t, @m2, 0, 2)",
+                       new SqlParameter("@b", p.BU), new SqlParameter("@c", p.Country), new SqlParameter("@d", p.Dept),
+                       new SqlParameter("@t", p.DocType), new SqlParameter("@m1", p.Meta1), new SqlParameter("@m2", p.Meta2));
+            return p;
+        }
+
+        private DocumentMetadataDomainEntity Form(Place p, int userId, string name, int folder = 0) => new DocumentMetadataDomainEntity
+        {
+            BusinessUnitID = p.BU, CountryID = p.Country, DepartmentID = p.Dept, DocumentTypeID = p.DocType, FolderID = folder,
+            FileName = name + ".pdf", FriendlyFileName = name, FileExt = "pdf", FileDataID = Guid.NewGuid().ToString(),
+            UserID = userId, DocumentDescription = "About " + name, FileSize = "2 MB",
+            MetadaInfoOnPagePost = new List<string> { $"text:{p.Meta1}:Red:0:1", $"text:{p.Meta2}:Large:0:1" },
+            UserMetadataInfo = new List<string>(), AccessRights = new List<string>(),
+            AutoPublishDate = new DateTime(2030, 1, 1), ExpiryDate = new DateTime(2031, 2, 3), TaskDueDate = new DateTime(2030, 5, 6),
+            TaskName = "Check " + name, TaskDescription = "Please check", WorkFlowLabels = "1", Label1Approvers = ""
+        };
+
+        /// <summary>Saves a document through SaveDocumentInfo and returns its id and task id.</summary>
+        private (int Document, int Task) SaveDocument(SQLDataAccessFactory factory, DocumentMetadataDomainEntity form)
+        {
+            factory.GetDocumentInterface().SaveDocumentInfo(form);
+            int document = Convert.ToInt32(Scalar("SELECT MAX(DocumentID) FROM Assets WHERE FileDataID = @f", new SqlParameter("@f", form.FileDataID)));
+            int task = Convert.ToInt32(Scalar("SELECT MAX(TaskID) FROM Tasks WHERE DocumentID = @d", new SqlParameter("@d", document)));
+            return (document, task);
+        }
+
+        [Fact]
+        public void DocumentDetailsForEditAndMetadataComeBackAsSaved()
+        {
+            using (var factory = db.Factory())
+            {
+                var place = NewPlace();
+                var owner = db.AddUser(factory);
+                var approver = db.AddUser(factory);
+                var form = Form(place, owner.UserID, "Brochure");
+                form.MetadaInfoOnPagePost.Add($"file:{place.Meta2}:spec.txt:F1:txt:1 KB");
+                form.Label1Approvers = approver.UserID.ToString();
+                var (id, _) = SaveDocument(factory, form);
+                var documents = factory.GetDocumentInterface();
+
+                var details = documents.GetDocumentsDetailsById(new DocumentDetails { DocumentID = id, UserId = owner.UserID });
+                Assert.Equal("Brochure", details.DocumentName);
+                Assert.Equal("Brochure.pdf", details.PhysicalFileName);
+                Assert.Equal("About Brochure", details.DocumentDescription);
+                Assert.Equal("Dept" + place.Name, details.Department.DepartmentName);
+                Assert.Equal("1.0", details.VersionNo);
+                Assert.Equal("Ada Lovelace", details.Owner);
+                Assert.Equal(place.DocType.ToString(), details.DocumentTypeID);
+                Assert.Equal($"BU{place.Name}/Country{place.Name}/Dept{place.Name}/Type{place.Name}", details.FolderHirarchy);
+                Assert.Equal(new[] { "Red", "Large", "spec.txt" }, details.MetadataInfo.Select(m => m.MetadataValue));
+                Assert.Equal("F1", details.MetadataInfo[2].MetadataFileID);
+
+                var edit = documents.GetDocumentDetailsForEdit(new NewDocumentDomainEntity { ID = id, UserID = approver.UserID });
+                Assert.Equal(place.Country, edit.CountryID);
+                Assert.Equal(form.FileDataID, edit.FileDataID);
+                Assert.Equal(1, edit.IsApprover);
+                Assert.Equal(0, documents.GetDocumentDetailsForEdit(new NewDocumentDomainEntity { ID = id, UserID = owner.UserID }).IsApprover);
+
+                var metadata = documents.GetDocumentMetaDataDetails(new DocumentMetadataDomainEntity { DocumentTypeID = place.DocType, ID = id }).DocumentMetaData;
+                Assert.Equal(new[] { place.Meta1, place.Meta2 }, metadata.Select(m => m.MetadataID));
+                Assert.Equal(new[] { "Red", "Large" }, metadata.Select(m => m.CtrlValue));
+                Assert.Equal(new[] { 1, 0 }, metadata.Select(m => m.IsMandatory));
+            }
+        }
+
+        [Fact]
+        public void ImagesOfADocumentComeBackByFileDataTaskAndType()
+        {
+            using (var factory = db.Factory())
+            {
+                var place = NewPlace();
+                var user = db.AddUser(factory);
+                var form = Form(place, user.UserID, "Poster");
+                var (_, task) = SaveDocument(factory, form);
+                var documents = factory.GetDocumentInterface();
+                form.Files = new List<FileInfoDomain>
+                {
+                    new FileInfoDomain { FileName = "front.jpg", Size = "10", FileExtension = "jpg", IsDefault = false, Height = 30, Width = 40, IsActive = true, VersionNo = "1.0" },
+                    new FileInfoDomain { FileName = "back.jpg", Size = "20", FileExtension = "jpg", IsDefault = true, Height = 50, Width = 60, IsActive = true, VersionNo = "1.0" }
+                };
+                form.RasterImages = new List<FileInfoDomain>();
+                documents.SaveAssetImagesNew(form);
+
+                var all = factory.GetDocumentInterface().GetImagesByAssetID(new DocumentMetadataDomainEntity { FileDataID = form.FileDataID, Files = new List<FileInfoDomain>() }).Files;
+                Assert.Equal(new[] { "front.jpg", "back.jpg" }, all.Select(f => f.FileName));
+                var kept = factory.GetDocumentInterface().GetDocumentImages(new DocumentMetadataDomainEntity
+                {
+                    FileDataID = form.FileDataID, VersionNo = "1.0", deleteImgIds = all[0].ImageID + ":0", Files = new List<FileInfoDomain>()
+                }).Files;
+                Assert.Equal(new[] { all[1].ImageID }, kept.Select(f => f.ImageID));
+
+                var byTask = factory.GetDocumentInterface().GetTaskDetailsForEdit(new NewDocumentDomainEntity { ID = task }).Files;
+                Assert.Equal(new[] { "back.jpg", "front.jpg" }, byTask.Select(f => f.FileName));
+                Assert.True(byTask[0].IsDefault);
+                Assert.Equal((50f, 60f, "20"), (byTask[0].Height, byTask[0].Width, byTask[0].Size));
+            }
+        }
+
+        [Fact]
+        public void ApprovalLevelsStoredFileAndAssetNumberOfADocument()
+        {
+            using (var factory = db.Factory())
+            {
+                var place = NewPlace();
+                var owner = db.AddUser(factory);
+                var approver = db.AddUser(factory);
+                var form = Form(place, owner.UserID, "Manual");
+                form.Label1Approvers = approver.UserID.ToString();
+                var (id, task) = SaveDocument(factory, form);
+                db.Execute("UPDATE TaskApprovers SET Status = 1, Comment = 'Fine', ActionOn = NOW() + INTERVAL 1 MINUTE WHERE TaskID = @t",
+                           new SqlParameter("@t", task));
+                var bytes = new byte[] { 0, 1, 2, 250, 255, 7 };
+                db.Execute("UPDATE Assets SET FileData = @b WHERE DocumentID = @d", new SqlParameter("@b", bytes), new SqlParameter("@d", id));
+                var documents = factory.GetDocumentInterface();
+
+                var history = documents.GetTaskApprovalLevelDetaisById(new DocumentDetails { DocumentID = id }).lstWorkflowhistory;
+                Assert.Equal(new[] { "Submitted", "Approved" }, history.Select(h => h.EventType));
+                Assert.All(history, h => Assert.Equal(task, h.TaskId));
+                Assert.Equal("Fine", history[1].Comments);
+                Assert.Equal("Ada Lovelace", history[1].UserName);
+
+                // GetBinaryValue hands back the column serialized by BinaryFormatter: the bytes
+                // stand just before the closing record.
+                var file = documents.ReadDocumentFromDB(new DocumentDetails { DocumentID = id }).fileData;
+                Assert.Equal(bytes, file.Skip(file.Length - 1 - bytes.Length).Take(bytes.Length));
+                Assert.Equal(bytes.Length, BitConverter.ToInt32(file, file.Length - 1 - bytes.Length - 5));
+
+                var number = Scalar("SELECT AssetNo FROM Assets WHERE DocumentID = @d", new SqlParameter("@d", id)).ToString();
+                var asset = documents.GetAssetDetailsByNumber(new NewDocumentDomainEntity { AssetNo = number, UserID = owner.UserID });
+                Assert.Equal(id, asset.ID);
+                Assert.Equal(place.DocType, asset.DocumentTypeID);
+                Assert.Equal("Manual.pdf", asset.FileName);
+                Assert.Contains(asset.lstCountry, e => (int)e.Key == place.Country);
+                Assert.Contains(asset.lstDocumentType, e => (string)e.Value == "Type" + place.Name);
+            }
+        }
+
+        [Fact]
+        public void ADraftIsSavedReadUpdatedAssignedAndDeleted()
+        {
+            using (var factory = db.Factory())
+            {
+                var place = NewPlace();
+                var user = db.AddUser(factory);
+                var approver = db.AddUser(factory);
+                db.Execute("INSERT INTO ApproverHierarchies (BusinessUnitID, CountryID, DepartmentID, UserID) VALUES (@b, @c, @d, @u)",
+                           new SqlParameter("@b", place.BU), new SqlParameter("@c", place.Country), new SqlParameter("@d", place.Dept),
+                           new SqlParameter("@u", approver.UserID));
+                var form = Form(place, user.UserID, "Leaflet");
+                form.TaskDueDateDisplay = "2030-05-06";
+                form.Label2Approvers = approver.UserID.ToString();
+                form.DraftUsers = "";
+                form.AssingedDraftUser = "";
+                factory.GetDocumentInterface().UpdateDraftInfo(form);
+                int draft = Convert.ToInt32(Scalar("SELECT DocumentID FROM Assets WHERE FileDataID = @f AND IsDraft = 1", new SqlParameter("@f", form.FileDataID)));
+                form.FileName = "Leaflet-v2.docx";
+                form.FileExt = "docx";
+                factory.GetDocumentInterface().SaveDocumentInfoAsDraft(form);
+
+                var details = factory.GetDocumentInterface().GetDraftDetailsById(new DocumentDetails { DraftID = draft });
+                Assert.Equal("Leaflet", details.DocumentName);
+                Assert.Equal("docx", details.FileExtn);
+                Assert.Equal(new[] { "Red", "Large" }, details.MetadataInfo.Select(m => m.MetadataValue));
+                Assert.Equal(new DateTime(2031, 2, 3).ToString(), details.ExpiryDate);
+                Assert.EndsWith("Type" + place.Name, details.FolderHirarchy);
+
+                var edit = factory.GetDocumentInterface().GetDraftDetailsForEdit(new NewDocumentDomainEntity { ID = draft, UserID = user.UserID });
+                Assert.Equal("Leaflet-v2.docx", edit.FileName);
+                Assert.Equal("Please check", edit.TaskDescription);
+                Assert.Equal(user.UserID, edit.OwnerID);
+                Assert.Contains(edit.lstBusinessUnit, e => (int)e.Key == place.BU);
+                var metadata = factory.GetDocumentInterface().GetDraftMetaDataDetails(new DocumentMetadataDomainEntity { DocumentTypeID = place.DocType, ID = draft }).DocumentMetaData;
+                Assert.Equal(new[] { "Red", "Large" }, metadata.Select(m => m.CtrlValue));
+                Assert.Equal(1, metadata[0].MetadataSourceType);
+                var approvers = factory.GetDocumentInterface().GetApproversForDraft(new NewDocumentDomainEntity
+                {
+                    ID = draft, BusinessUnitID = place.BU, CountryID = place.Country, DepartmentID = place.Dept, DocumentTypeID = place.DocType
+                });
+                Assert.Equal(new[] { approver.UserID }, approvers.AllApprovers.Select(a => a.ApproverID));
+                Assert.Equal(2, approvers.SelectedApprovers.Single().LevelID);
+                Assert.Equal("Check Leaflet", approvers.TaskName);
+
+                form.ID = draft;
+                form.MetadaInfoOnPagePost = new List<string> { $"text:{place.Meta1}:Blue:0:1" };
+                form.FriendlyFileName = "Leaflet B";
+                factory.GetDocumentInterface().UpdateDraftInfo(form);
+                Assert.Equal(1, factory.GetDocumentInterface().AssignDraftUser(new AssignedDraftUserDomainEntity
+                {
+                    DraftID = draft, AssignedTo = approver.UserName, AssingedBy = user.UserID, Comment = "Your turn"
+                }));
+                details = factory.GetDocumentInterface().GetDraftDetailsById(new DocumentDetails { DraftID = draft });
+                Assert.Equal("Leaflet B", details.DocumentName);
+                Assert.Equal(new[] { "Blue" }, details.MetadataInfo.Select(m => m.MetadataValue));
+                Assert.Equal(approver.UserName, details.AssignedTo);
+                Assert.Equal("Your turn", details.lstExchangeComment.Single().Comment);
+
+                Assert.Equal(1, factory.GetDocumentInterface().DeleteDraftInfo(draft));
+                Assert.Equal(0, factory.GetDocumentInterface().DeleteDraftInfo(draft));
+                Assert.Empty(factory.GetDocumentInterface().GetDraftDetailsById(new DocumentDetails { DraftID = draft }).MetadataInfo);
+            }
+        }
+
+        [Fact]
+        public void EditingADocumentAndItsTaskMakesNewVersions()
+        {
+            using (var factory = db.Factory())
+            {
+                var place = NewPlace();
+                var user = db.AddUser(factory);
+                var approver = db.AddUser(factory);
+                var form = Form(place, user.UserID, "Report");
+                var (id, task) = SaveDocument(factory, form);
+
+                form.ID = id;
+                form.DocumentDescription = "Edited";
+                form.MetadaInfoOnPagePost = new List<string> { $"text:{place.Meta1}:Green:0:2" };
+                form.FilesChanged = "0";
+                Assert.Equal("1.1", factory.GetDocumentInterface().UpdateDocumentInfo(form).VersionNo);
+                form.FilesChanged = "1";
+                Assert.Equal("2.0", factory.GetDocumentInterface().UpdateDocumentInfo(form).VersionNo);
+                var details = factory.GetDocumentInterface().GetDocumentsDetailsById(new DocumentDetails { DocumentID = id, UserId = user.UserID });
+                Assert.Equal("Edited", details.DocumentDescription);
+                Assert.Equal(new[] { "Green" }, details.MetadataInfo.Select(m => m.MetadataValue));
+                Assert.Equal("1.1", factory.GetDocumentInterface().GetDocumentsDetailsById(new DocumentDetails { DocumentID = id, VersionNo = "1.1" }).VersionNo);
+
+                form.ID = task;
+                form.FileName = "Report-final.pdf";
+                form.TaskName = "Check again";
+                form.Label1Approvers = approver.UserID.ToString();
+                form.Label3Approvers = user.UserID.ToString();
+                form.MetadaInfoOnPagePost = new List<string> { $"text:{place.Meta2}:Small:0" };
+                Assert.Equal("3.0", factory.GetDocumentInterface().SaveDocumentInfoInTask(form).VersionNo);
+
+                var edit = factory.GetDocumentInterface().GetTaskDetailsForEdit(new NewDocumentDomainEntity { ID = task });
+                Assert.Equal("Check again", edit.TaskName);
+                Assert.Equal("Report-final.pdf", edit.FileName);
+                Assert.Equal("3.0", edit.VersionNo);
+                Assert.Equal(new DateTime(2030, 5, 6), edit.DueDate);
+                var metadata = factory.GetDocumentInterface().GetTaskMetaDataDetails(new DocumentMetadataDomainEntity { DocumentTypeID = place.DocType, ID = task }).DocumentMetaData;
+                Assert.Equal(new[] { "", "Small" }, metadata.Select(m => m.CtrlValue));
+                var approvers = factory.GetDocumentInterface().GetApproversForTask(new NewDocumentDomainEntity
+                {
+                    ID = task, BusinessUnitID = place.BU, CountryID = place.Country, DepartmentID = place.Dept, DocumentTypeID = place.DocType
+                });
+                Assert.Equal(new[] { (approver.UserID, 1), (user.UserID, 3) }, approvers.SelectedApprovers.Select(a => (a.ApproverID, a.LevelID)));
+                Assert.Equal("Check again", approvers.TaskName);
+                Assert.Equal("Please check", approvers.TaskDescription);
+            }
+        }
+
+        [Fact]
+        public void TheWorkspaceHierarchyComesBackAsATreeAndFoldersAreMadeAndDeleted()
+        {
+            using (var factory = db.Factory())
+            {
+                var place = NewPlace();
+                var second = NewPlace(place.BU);
+                var user = db.AddUser(factory);
+                var documents = factory.GetDocumentInterface();
+                Hierarchy Level(string entity, string names, string ids, int pageSize = 10) => factory.GetDocumentInterface().GetWorkSpaceHierarchy(new Hierarchy
+                {
+                    EntityName = entity, EntityID = 1, TypeHirarchy = names, TypeID = ids, CurrentPageIndex = 1, PageSize = pageSize, UserID = user.UserID
+                });
+                Hierarchy Folder(string name, int parent) => new Hierarchy
+                {
+                    FolderName = name, FolderID = parent, DocumentTypeID = place.DocType, BusinessUnitID = place.BU, CountryID = place.Country,
+                    DepartmentID = place.Dept, CreatedBy = user.UserID
+                };
+                int top = documents.CreateHierarchyFolder(Folder("Top", 0));
+                int sub = factory.GetDocumentInterface().CreateHierarchyFolder(Folder("Sub", top));
+                Assert.Equal(0, factory.GetDocumentInterface().CreateHierarchyFolder(Folder("Sub", top)));
+                var (doc, _) = SaveDocument(factory, Form(place, user.UserID, "Plan", sub));
+                const string names = "BusinessUnitID_CountryID_DepartmentID_DocumentTypeID_FolderID";
+                string path = $"{place.BU}_{place.Country}_{place.Dept}_{place.DocType}";
+
+                var countries = Level("BusinessUnit", names, $"{place.BU}");
+                Assert.Equal(new[] { "Country" + place.Name, "Country" + second.Name }.OrderBy(n => n), countries.lstHierarchy.Select(h => h.EntityName));
+                Assert.All(countries.lstHierarchy, h => Assert.Equal("Country", h.EntityType));
+                Assert.Equal(2, Level("BusinessUnit", names, $"{place.BU}", 1).TotalCount);
+                Assert.Single(Level("BusinessUnit", names, $"{place.BU}", 1).lstHierarchy);
+                Assert.Equal(place.Dept, Level("Country", names, $"{place.BU}_{place.Country}").lstHierarchy.Single().EntityID);
+                Assert.Equal(place.DocType, Level("Department", names, $"{place.BU}_{place.Country}_{place.Dept}").lstHierarchy.Single().EntityID);
+                Assert.Equal(new[] { top }, Level("DocumentType", names, path).lstHierarchy.Select(h => h.EntityID));
+                Assert.Equal(new[] { sub }, Level("Parent", names, $"{path}_{top}").lstHierarchy.Select(h => h.EntityID));
+                var inSub = Level("SubFolder", names, $"{path}_{top}_{sub}").lstHierarchy.Single();
+                Assert.Equal((doc, "Plan", "pdf", "Plan.pdf"), (inSub.EntityID, inSub.EntityName, inSub.EntityType, inSub.PhysicalFileName));
+
+                Assert.Equal(3, factory.GetDocumentInterface().DeleteHierarchyFolder(new Hierarchy { FolderArray = top.ToString(), DocArray = "", UpdatedBy = user.UserID }));
+                Assert.Empty(Level("DocumentType", names, path).lstHierarchy);
+                Assert.Equal(0, factory.GetDocumentInterface().DeleteHierarchyFolder(new Hierarchy { FolderArray = "", DocArray = null }));
+            }
+        }
+
+        [Fact]
+        public void APersonalDocumentIsSaved()
+        {
+            using (var factory = db.Factory())
+            {
+                var user = db.AddUser(factory);
+                var document = new PersonalDocument { UserID = user.UserID, FriendlyFileName = "Notes", PhysicalFileName = "notes.txt", FileExtension = "txt", FileDataID = 42 };
+
+                Assert.Equal(1, factory.GetDocumentInterface().SavePersonalDocument(document));
+                Assert.Equal("notes.txt|txt|42||", Scalar("SELECT CONCAT_WS('|', PhysicalFileName, FileExtension, FileDataID, Comment, Description) FROM PersonalDocuments WHERE UserID = @u AND FriendlyFileName = 'Notes'",
+                                                        new SqlParameter("@u", user.UserID)));
+            }
+        }
+
+        [Fact]
+        public void UnknownIdsGiveNothingBack()
+        {
+            using (var factory = db.Factory())
+            {
+                var documents = factory.GetDocumentInterface();
+                var details = documents.GetDocumentsDetailsById(new DocumentDetails { DocumentID = -5 });
+                Assert.Empty(details.MetadataInfo);
+                Assert.Equal("", details.FolderHirarchy);
+                Assert.Equal("", factory.GetDocumentInterface().GetDraftDetailsById(new DocumentDetails { DraftID = -5 }).FolderHirarchy);
+                Assert.Equal(-1, factory.GetDocumentInterface().GetAssetDetailsByNumber(new NewDocumentDomainEntity { AssetNo = "no-such-number" }).IsRow);
+                Assert.Equal("", factory.GetDocumentInterface().UpdateDocumentInfo(new DocumentMetadataDomainEntity
+                {
+                    ID = -5, MetadaInfoOnPagePost = new List<string>(), ExpiryDate = new DateTime(2030, 1, 1)
+                }).VersionNo);
+                Assert.Equal(7, factory.GetDocumentInterface().ReadDocumentFromDB(new DocumentDetails { DocumentID = -5, fileData = new byte[7] }).fileData.Length);
+            }
+        }
+    }
+}
