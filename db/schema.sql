@@ -190,7 +190,12 @@ CREATE TABLE BusinessUnits (
     Description VARCHAR(1000),
     Status INT NOT NULL DEFAULT 1,
     CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    BUHeadName VARCHAR(256),
+    ContactNo VARCHAR(50),
+    EmailID VARCHAR(256),
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 
 -- The countries of a business unit.
@@ -224,7 +229,10 @@ CREATE TABLE UserGroups (
     Description VARCHAR(1000),
     Status INT NOT NULL DEFAULT 1,
     CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UserGroupType INT NOT NULL DEFAULT 0,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 
 -- The approvers (users) assigned to a place of the hierarchy; NULL DocumentTypeID or FolderID
@@ -249,6 +257,106 @@ CREATE TABLE OnlineImageSizes (
     BUID INT,
     CountryID INT
 );
+
+-- Masters, part 2: business units, approvers, user groups and rights, app rights, online image
+-- sizes, catalog metadata (the tables not defined above).
+-- The approvers of each hierarchy level; a level below the department is 0 where absent.
+CREATE TABLE HierarchyApprovers (
+    BusinessUnitID INT NOT NULL,
+    CountryID INT NOT NULL,
+    DepartmentID INT NOT NULL,
+    DocumentTypeID INT NOT NULL DEFAULT 0,
+    FolderID INT NOT NULL DEFAULT 0,
+    UserID INT NOT NULL,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    PRIMARY KEY (BusinessUnitID, CountryID, DepartmentID, DocumentTypeID, FolderID, UserID)
+);
+
+-- The read and write rights of a user group on hierarchy levels (0 where a level is absent).
+CREATE TABLE UserGroupRights (
+    UserGroupID INT NOT NULL,
+    BUID INT,
+    CountryID INT,
+    DepartmentID INT,
+    DocumentTypeID INT,
+    FolderID INT,
+    IsRead INT NOT NULL DEFAULT 0,
+    IsWrite INT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE AppRights (
+    AppRightID INT AUTO_INCREMENT PRIMARY KEY,
+    AppRightsName VARCHAR(256) NOT NULL
+);
+
+CREATE TABLE CatalogDropdowns (
+    CatalogDropdownID INT AUTO_INCREMENT PRIMARY KEY,
+    DropDownName VARCHAR(256) NOT NULL
+);
+
+CREATE TABLE CatalogDropdownValues (
+    CatalogDropDownValueID INT AUTO_INCREMENT PRIMARY KEY,
+    CatalogDropdownID INT NOT NULL,
+    Value VARCHAR(256),
+    Text VARCHAR(256),
+    Description VARCHAR(1000)
+);
+
+CREATE TABLE CatalogMetadata (
+    CatalogMetadataID INT AUTO_INCREMENT PRIMARY KEY,
+    MetadataName VARCHAR(256) NOT NULL,
+    MetadataType VARCHAR(50),
+    CatalogDropdownID INT,
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- A catalog group: its catalog metadata in order, MetadataInGroup = "id,id,..." (sequence 1, 2...).
+CREATE TABLE CatalogGroups (
+    GroupID INT AUTO_INCREMENT PRIMARY KEY,
+    GroupName VARCHAR(256) NOT NULL,
+    Description VARCHAR(1000),
+    MetadataInGroup VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- In a group, value MetadataValueID2 of MetadataID2 goes with value MetadataValueID1 of
+-- MetadataID1 (ParentSequence: the values chosen above it).
+CREATE TABLE CatalogAssociations (
+    GroupID INT NOT NULL,
+    MetadataID1 INT NOT NULL,
+    MetadataID2 INT NOT NULL,
+    MetadataValueID1 INT NOT NULL,
+    MetadataValueID2 INT NOT NULL,
+    ParentSequence VARCHAR(1000)
+);
+
+CREATE TABLE tt_spSaveBusinessUnit_CountryIDS (CountryID INT);
+CREATE TABLE tt_spSaveAssignedApprovers_ApproverHierarchies (
+    BusinessUnitID INT, CountryID INT, DepartmentID INT, DocumentTypeID INT, FolderID INT);
+CREATE TABLE tt_spSaveAssignedApprovers_Users (UserID INT);
+CREATE TABLE tt_spSaveUserGroup_RightsInUserGroup (
+    UserGroupID INT, BUID INT, CountryId INT, DepartmentId INT, DocumentTypeId INT, FolderID INT,
+    IsRead INT, IsWrite INT);
+-- The callers build these two tables themselves: (UserGroupID, AppRightID) and
+-- (OnlineImageID, Height, Width, ImagePrefix).
+CREATE TABLE tt_SP_SaveAppUserGroupRights_dtAppUserGrouprights_TVP (UserGroupID INT, AppRightID INT);
+CREATE TABLE tt_spSaveOnLineImageSizes_dtOnLineImagesType (
+    OnlineImageID INT, Height VARCHAR(50), Width VARCHAR(50), ImagePrefix VARCHAR(256));
+CREATE TABLE tt_spEditOnLineImageSizes_dtOnLineImagesType LIKE tt_spSaveOnLineImageSizes_dtOnLineImagesType;
+CREATE TABLE tt_spSaveCatalogMetadata_DropdownValues (
+    DropdownID INT, Value VARCHAR(256), Text VARCHAR(256), Description VARCHAR(1000));
+CREATE TABLE tt_spSaveCatalogGroup_MetadataAssociations (
+    ID INT, MetadataID1 INT, MetadataID2 INT, MetadataValueID1 INT, MetadataValueID2 INT,
+    ParentSequence VARCHAR(1000), IsChecked INT);
 
 -- Documents: the documents (assets) and what is saved with them, the approval task that saving
 -- starts, comments; lookups that no job writes (materials, file extensions).
@@ -485,16 +593,6 @@ CREATE TABLE PersonalDocuments (
     IsActive INT NOT NULL DEFAULT 1,
     CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-);
-CREATE TABLE UserGroupRights (
-    UserGroupID INT NOT NULL,
-    BusinessUnitID INT,
-    CountryID INT,
-    DepartmentID INT,
-    DocumentTypeID INT,
-    FolderID INT,
-    IsRead INT NOT NULL DEFAULT 0,
-    IsWrite INT NOT NULL DEFAULT 0
 );
 
 -- DocumentsPart2 table-valued parameter templates.

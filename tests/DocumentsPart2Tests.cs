@@ -309,7 +309,15 @@ namespace Tests
             {
                 var place = NewPlace();
                 var second = NewPlace(place.BU);
-                var user = db.AddUser(factory);
+                var group = "group" + place.Name;
+                factory.GetMasterInterface().SaveUserGroup(new UserGroup
+                {
+                    Name = group, Status = 1, UserGroupRights = new List<RightsInUserGroup>
+                    {
+                        new RightsInUserGroup { BusinessUnitID = place.BU, CountryID = place.Country, DepartmentID = place.Dept, DocumentTypeID = place.DocType, IsRead = true, IsWrite = true }
+                    }
+                });
+                var user = db.AddUser(factory, Convert.ToInt32(Scalar("SELECT UserGroupID FROM UserGroups WHERE Name = @n", new SqlParameter("@n", group))));
                 var documents = factory.GetDocumentInterface();
                 Hierarchy Level(string entity, string names, string ids, int pageSize = 10) => factory.GetDocumentInterface().GetWorkSpaceHierarchy(new Hierarchy
                 {
@@ -334,10 +342,13 @@ namespace Tests
                 Assert.Single(Level("BusinessUnit", names, $"{place.BU}", 1).lstHierarchy);
                 Assert.Equal(place.Dept, Level("Country", names, $"{place.BU}_{place.Country}").lstHierarchy.Single().EntityID);
                 Assert.Equal(place.DocType, Level("Department", names, $"{place.BU}_{place.Country}_{place.Dept}").lstHierarchy.Single().EntityID);
-                Assert.Equal(new[] { top }, Level("DocumentType", names, path).lstHierarchy.Select(h => h.EntityID));
+                var inType = Level("DocumentType", names, path);
+                Assert.Equal(new[] { top }, inType.lstHierarchy.Select(h => h.EntityID));
+                Assert.Equal((1, 1), (inType.IsWrite, inType.IsRead));
+                Assert.Equal(0, Level("DocumentType", names, $"{second.BU}_{second.Country}_{second.Dept}_{second.DocType}").IsWrite);
                 Assert.Equal(new[] { sub }, Level("Parent", names, $"{path}_{top}").lstHierarchy.Select(h => h.EntityID));
                 var inSub = Level("SubFolder", names, $"{path}_{top}_{sub}").lstHierarchy.Single();
-                Assert.Equal((doc, "Plan", "pdf", "Plan.pdf"), (inSub.EntityID, inSub.EntityName, inSub.EntityType, inSub.PhysicalFileName));
+                Assert.Equal((doc, "Plan", "pdf", "Plan.pdf", 1), (inSub.EntityID, inSub.EntityName, inSub.EntityType, inSub.PhysicalFileName, inSub.IsReadRight));
 
                 Assert.Equal(3, factory.GetDocumentInterface().DeleteHierarchyFolder(new Hierarchy { FolderArray = top.ToString(), DocArray = "", UpdatedBy = user.UserID }));
                 Assert.Empty(Level("DocumentType", names, path).lstHierarchy);

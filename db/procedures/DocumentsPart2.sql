@@ -433,10 +433,10 @@ BEGIN
     SELECT MAX(g.IsWrite) AS IsWrite, MAX(g.IsRead) AS IsRead
     FROM UserGroupRights g
     WHERE g.UserGroupID = v_group
-      AND (g.BusinessUnitID IS NULL OR g.BusinessUnitID = p_BusinessUnitID)
-      AND (g.CountryID IS NULL OR g.CountryID = p_CountryID)
-      AND (g.DepartmentID IS NULL OR g.DepartmentID = p_DepartmentID)
-      AND (g.DocumentTypeID IS NULL OR g.DocumentTypeID = p_DocumentTypeID)
+      AND (COALESCE(g.BUID, 0) = 0 OR g.BUID = p_BusinessUnitID)
+      AND (COALESCE(g.CountryID, 0) = 0 OR g.CountryID = p_CountryID)
+      AND (COALESCE(g.DepartmentID, 0) = 0 OR g.DepartmentID = p_DepartmentID)
+      AND (COALESCE(g.DocumentTypeID, 0) = 0 OR g.DocumentTypeID = p_DocumentTypeID)
       AND (COALESCE(g.FolderID, 0) = 0 OR g.FolderID = p_FolderID);
 END //
 
@@ -690,8 +690,8 @@ BEGIN
       AND EXISTS (SELECT 1 FROM ApproverHierarchies h
                   WHERE h.UserID = u.UserID AND h.BusinessUnitID = p_BusinessUnitID AND h.CountryID = p_CountryID
                     AND h.DepartmentID = p_DepartmentID
-                    AND (h.DocumentTypeID IS NULL OR h.DocumentTypeID = p_DocumentTypeID)
-                    AND (h.FolderID IS NULL OR h.FolderID = p_FolderID))
+                    AND (COALESCE(h.DocumentTypeID, 0) = 0 OR h.DocumentTypeID = p_DocumentTypeID)
+                    AND (COALESCE(h.FolderID, 0) = 0 OR h.FolderID = p_FolderID))
     ORDER BY Name, u.UserID;
 END //
 
