@@ -119,8 +119,7 @@ CREATE TABLE MetadataDropdownValues (
     DropdownID INT NOT NULL,
     `Value` VARCHAR(256),
     `Text` VARCHAR(256),
-    Description VARCHAR(1000),
-    MetadataID INT NOT NULL
+    Description VARCHAR(1000)
 );
 
 -- The metadata fields of a document type (IsCatalog: MetadataID is a catalog metadata).
@@ -129,8 +128,6 @@ CREATE TABLE DocumentTypeMetadata (
     MetadataID INT NOT NULL,
     IsRequired INT NOT NULL DEFAULT 0,
     IsCatalog INT NOT NULL DEFAULT 0,
-    GroupID INT,
-    Sequence INT NOT NULL DEFAULT 0,
     PRIMARY KEY (DocumentTypeID, MetadataID, IsCatalog)
 );
 
@@ -143,8 +140,7 @@ CREATE TABLE Departments (
     CreatedBy INT,
     CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     UpdatedBy INT,
-    UpdatedOn DATETIME,
-    Description VARCHAR(1000)
+    UpdatedOn DATETIME
 );
 
 CREATE TABLE DepartmentDocumentTypes (
@@ -213,16 +209,6 @@ CREATE TABLE BusinessUnitCountries (
 
 
 
--- Catalog dropdowns: within catalog group GroupID, the values of metadata CatalogMetadataID
--- that may follow value ParentDropdownValueID chosen in the group's previous dropdown (NULL: the
--- group's first dropdown).
-CREATE TABLE CatalogGroupValues (
-    GroupID INT NOT NULL,
-    CatalogMetadataID INT NOT NULL,
-    DropdownValueID INT NOT NULL,
-    ParentDropdownValueID INT
-);
-
 CREATE TABLE UserGroups (
     UserGroupID INT AUTO_INCREMENT PRIMARY KEY,
     Name VARCHAR(256) NOT NULL,
@@ -233,20 +219,6 @@ CREATE TABLE UserGroups (
     UserGroupType INT NOT NULL DEFAULT 0,
     UpdatedBy INT,
     UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-);
-
--- The approvers (users) assigned to a place of the hierarchy; NULL DocumentTypeID or FolderID
--- covers every document type or folder below.
-CREATE TABLE ApproverHierarchies (
-    ApproverHierarchyID INT AUTO_INCREMENT PRIMARY KEY,
-    BusinessUnitID INT NOT NULL,
-    CountryID INT NOT NULL,
-    DepartmentID INT NOT NULL,
-    DocumentTypeID INT,
-    FolderID INT,
-    UserID INT NOT NULL,
-    CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 
 CREATE TABLE OnlineImageSizes (

@@ -52,7 +52,7 @@ namespace Tests
             p.Meta2 = Insert("INSERT INTO Metadata (MetadataName, MetadataType) VALUES (CONCAT('Size', @n), 'Text')", new SqlParameter("@n", name));
             db.Execute("INSERT INTO BusinessUnitCountries VALUES (@b, @c); INSERT INTO CountryDepartments (CountryID, DepartmentID) VALUES (@c, @d); " +
                        "INSERT INTO DepartmentDocumentTypes VALUES (@d, @t); " +
-                       "INSERT INTO DocumentTypeMetadata (DocumentTypeID, MetadataID, IsRequired, Sequence) VALUES (@t, @m1, 1, 1), (@t, @m2, 0, 2)",
+                       "INSERT INTO DocumentTypeMetadata (DocumentTypeID, MetadataID, IsRequired) VALUES (@t, @m1, 1), (@t, @m2, 0)",
                        new SqlParameter("@b", p.BU), new SqlParameter("@c", p.Country), new SqlParameter("@d", p.Dept),
                        new SqlParameter("@t", p.DocType), new SqlParameter("@m1", p.Meta1), new SqlParameter("@m2", p.Meta2));
             return p;
@@ -197,9 +197,11 @@ namespace Tests
                 var place = NewPlace();
                 var user = db.AddUser(factory);
                 var approver = db.AddUser(factory);
-                db.Execute("INSERT INTO ApproverHierarchies (BusinessUnitID, CountryID, DepartmentID, UserID) VALUES (@b, @c, @d, @u)",
-                           new SqlParameter("@b", place.BU), new SqlParameter("@c", place.Country), new SqlParameter("@d", place.Dept),
-                           new SqlParameter("@u", approver.UserID));
+                factory.GetMasterInterface().SaveAssignedApprovers(new Approver
+                {
+                    CreatedBy = user.UserID, selectedApprovers = new List<int> { approver.UserID },
+                    Hierarchies = new List<Hierarchy> { new Hierarchy { BusinessUnitID = place.BU, CountryID = place.Country, DepartmentID = place.Dept } }
+                });
                 var form = Form(place, user.UserID, "Leaflet");
                 form.TaskDueDateDisplay = "2030-05-06";
                 form.Label2Approvers = approver.UserID.ToString();
