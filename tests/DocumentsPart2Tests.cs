@@ -321,9 +321,10 @@ namespace Tests
                 });
                 var user = db.AddUser(factory, Convert.ToInt32(Scalar("SELECT UserGroupID FROM UserGroups WHERE Name = @n", new SqlParameter("@n", group))));
                 var documents = factory.GetDocumentInterface();
-                Hierarchy Level(string entity, string names, string ids, int pageSize = 10) => factory.GetDocumentInterface().GetWorkSpaceHierarchy(new Hierarchy
+                Hierarchy Level(string entity, string names, string ids, int pageSize = 10, int page = 1, string order = "ASC") => factory.GetDocumentInterface().GetWorkSpaceHierarchy(new Hierarchy
                 {
-                    EntityName = entity, EntityID = 1, TypeHirarchy = names, TypeID = ids, CurrentPageIndex = 1, PageSize = pageSize, UserID = user.UserID
+                    EntityName = entity, EntityID = 1, TypeHirarchy = names, TypeID = ids, CurrentPageIndex = page, PageSize = pageSize,
+                    SortBy = "EntityName", SortOrder = order, UserID = user.UserID
                 });
                 Hierarchy Folder(string name, int parent) => new Hierarchy
                 {
@@ -340,8 +341,11 @@ namespace Tests
                 var countries = Level("BusinessUnit", names, $"{place.BU}");
                 Assert.Equal(new[] { "Country" + place.Name, "Country" + second.Name }.OrderBy(n => n), countries.lstHierarchy.Select(h => h.EntityName));
                 Assert.All(countries.lstHierarchy, h => Assert.Equal("Country", h.EntityType));
-                Assert.Equal(2, Level("BusinessUnit", names, $"{place.BU}", 1).TotalCount);
-                Assert.Single(Level("BusinessUnit", names, $"{place.BU}", 1).lstHierarchy);
+                var secondPage = Level("BusinessUnit", names, $"{place.BU}", 1, 2);
+                Assert.Equal(2, secondPage.TotalCount);
+                Assert.Equal(countries.lstHierarchy[1].EntityID, secondPage.lstHierarchy.Single().EntityID);
+                Assert.Equal(countries.lstHierarchy.Select(h => h.EntityID).Reverse(),
+                             Level("BusinessUnit", names, $"{place.BU}", order: "DESC").lstHierarchy.Select(h => h.EntityID));
                 Assert.Equal(place.Dept, Level("Country", names, $"{place.BU}_{place.Country}").lstHierarchy.Single().EntityID);
                 Assert.Equal(place.DocType, Level("Department", names, $"{place.BU}_{place.Country}_{place.Dept}").lstHierarchy.Single().EntityID);
                 var inType = Level("DocumentType", names, path);

@@ -306,9 +306,9 @@ END //
 
 -- ---- an asset by its number ----
 
--- The document with that number, then the lists of its edit form: business units, the
--- countries of its business unit, the departments of its country, the document types of its
--- department, the user groups.
+-- The document with that number (Type: its status, 0 waiting, 1 published, 2 rejected), then
+-- the lists of its edit form: business units, the countries of its business unit, the
+-- departments of its country, the document types of its department, the user groups.
 CREATE PROCEDURE spGetAssetDetailByNumber(IN p_AssetNo VARCHAR(50), IN p_UserID INT)
 BEGIN
     DECLARE v_doc, v_bu, v_country, v_dept INT;
@@ -699,7 +699,7 @@ BEGIN
     WHERE a.DocumentID = p_DraftID AND a.IsDraft = 1 AND a.IsActive = 1
     ORDER BY am.IsUserMetadata, am.AssetMetadataID;
 
-    SELECT u.DraftID AS AssetID, u.Comment, u.AssignedOn AS CreatedDate, u.AssignedBy AS CreatedBy,
+    SELECT u.DraftID AS AssetID, u.Comment, u.AssignedOn AS CreatedDate, COALESCE(u.AssignedBy, 0) AS CreatedBy,
            fnDocUserName(u.AssignedBy) AS CreatedByUserName
     FROM AssignedDraftUsers u
     WHERE u.DraftID = p_DraftID AND COALESCE(u.Comment, '') <> ''
