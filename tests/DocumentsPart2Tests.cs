@@ -36,25 +36,29 @@ namespace Tests
             }
         }
 
-        private int Insert(string sql, params SqlParameter[] parameters) =>
-            Convert.ToInt32(Scalar(sql + "; SELECT LAST_INSERT_ID();", parameters));
+        private int Id(string sql, string name) => Convert.ToInt32(Scalar(sql, new SqlParameter("@n", name)));
 
-        private Place NewPlace(int? bu = null)
+        /// <summary>Makes a place through the master jobs; its business unit also holds the other country given.</summary>
+        private Place NewPlace(SQLDataAccessFactory factory, int otherCountry = 0)
         {
-            var name = Guid.NewGuid().ToString("N").Substring(0, 8);
-            var n = new SqlParameter("@n", name);
-            var p = new Place { Name = name };
-            p.BU = bu ?? Insert("INSERT INTO BusinessUnits (BUName) VALUES (CONCAT('BU', @n))", n);
-            p.Country = Insert("INSERT INTO Countries (CountryName) VALUES (CONCAT('Country', @n))", new SqlParameter("@n", name));
-            p.Dept = Insert("INSERT INTO Departments (DepartmentName) VALUES (CONCAT('Dept', @n))", new SqlParameter("@n", name));
-            p.DocType = Insert("INSERT INTO DocumentTypes (DocumentTypeName) VALUES (CONCAT('Type', @n))", new SqlParameter("@n", name));
-            p.Meta1 = Insert("INSERT INTO Metadata (MetadataName, MetadataType) VALUES (CONCAT('Colour', @n), 'Text')", new SqlParameter("@n", name));
-            p.Meta2 = Insert("INSERT INTO Metadata (MetadataName, MetadataType) VALUES (CONCAT('Size', @n), 'Text')", new SqlParameter("@n", name));
-            db.Execute("INSERT INTO BusinessUnitCountries VALUES (@b, @c); INSERT INTO CountryDepartments (CountryID, DepartmentID) VALUES (@c, @d); " +
-                       "INSERT INTO DepartmentDocumentTypes VALUES (@d, @t); " +
-                       "INSERT INTO DocumentTypeMetadata (DocumentTypeID, MetadataID, IsRequired) VALUES (@t, @m1, 1), (@t, @m2, 0)",
-                       new SqlParameter("@b", p.BU), new SqlParameter("@c", p.Country), new SqlParameter("@d", p.Dept),
-                       new SqlParameter("@t", p.DocType), new SqlParameter("@m1", p.Meta1), new SqlParameter("@m2", p.Meta2));
+            var p = new Place { Name = Guid.NewGuid().ToString("N").Substring(0, 8) };
+            var masters = factory.GetMasterInterface();
+            foreach (var m in new[] { "Colour", "Size" })
+                masters.SaveDocumentTypeMetadata(new Metadata { MetadataName = m + p.Name, MetadataType = "Text", Status = 1, CreatedBy = 1, ListDropDownValue = new List<DropdownValueDomainEntity>() });
+            p.Meta1 = Id("SELECT MetadataID FROM Metadata WHERE MetadataName = @n", "Colour" + p.Name);
+            p.Meta2 = Id("SELECT MetadataID FROM Metadata WHERE MetadataName = @n", "Size" + p.Name);
+            masters.SaveDocumentType(new DocumentType
+            {
+                DocumentTypeName = "Type" + p.Name, Status = 1, CreatedBy = 1, Folders = new List<Folder>(),
+                MetadataInfo = new List<Metadata> { new Metadata { MetadataID = p.Meta1, IsMondatory = true }, new Metadata { MetadataID = p.Meta2 } }
+            });
+            p.DocType = Id("SELECT DocumentTypeID FROM DocumentTypes WHERE DocumentTypeName = @n", "Type" + p.Name);
+            masters.SaveDepartment(new DepartmentDetails { DepartmentName = "Dept" + p.Name, Status = 1, CreatedBy = 1, SelectedDocTypes = new[] { p.DocType } });
+            p.Dept = Id("SELECT DepartmentID FROM Departments WHERE DepartmentName = @n", "Dept" + p.Name);
+            masters.SaveCountry(new CountryDetails { CountryName = "Country" + p.Name, Status = 1, CreatedBy = 1, ListDetartments = new List<DepartmentDetails> { new DepartmentDetails { DepartmentID = p.Dept, Status = 1 } } });
+            p.Country = Id("SELECT CountryID FROM Countries WHERE CountryName = @n", "Country" + p.Name);
+            masters.SaveBusinessUnit(new BusinessUnit { BUName = "BU" + p.Name, Status = 1, CreatedBy = 1, SelectedCountries = otherCountry > 0 ? new[] { p.Country, otherCountry } : new[] { p.Country } });
+            p.BU = Id("SELECT BusinessUnitID FROM BusinessUnits WHERE BUName = @n", "BU" + p.Name);
             return p;
         }
 
@@ -83,7 +87,7 @@ namespace Tests
         {
             using (var factory = db.Factory())
             {
-                var place = NewPlace();
+                var place = NewPlace(factory);
                 var owner = db.AddUser(factory);
                 var approver = db.AddUser(factory);
                 var form = Form(place, owner.UserID, "Brochure");
@@ -122,7 +126,7 @@ namespace Tests
         {
             using (var factory = db.Factory())
             {
-                var place = NewPlace();
+                var place = NewPlace(factory);
                 var user = db.AddUser(factory);
                 var form = Form(place, user.UserID, "Poster");
                 var (_, task) = SaveDocument(factory, form);
@@ -155,7 +159,7 @@ namespace Tests
         {
             using (var factory = db.Factory())
             {
-                var place = NewPlace();
+                var place = NewPlace(factory);
                 var owner = db.AddUser(factory);
                 var approver = db.AddUser(factory);
                 var form = Form(place, owner.UserID, "Manual");
@@ -194,7 +198,7 @@ namespace Tests
         {
             using (var factory = db.Factory())
             {
-                var place = NewPlace();
+                var place = NewPlace(factory);
                 var user = db.AddUser(factory);
                 var approver = db.AddUser(factory);
                 factory.GetMasterInterface().SaveAssignedApprovers(new Approver
@@ -261,7 +265,7 @@ namespace Tests
         {
             using (var factory = db.Factory())
             {
-                var place = NewPlace();
+                var place = NewPlace(factory);
                 var user = db.AddUser(factory);
                 var approver = db.AddUser(factory);
                 var form = Form(place, user.UserID, "Report");
@@ -309,8 +313,8 @@ namespace Tests
         {
             using (var factory = db.Factory())
             {
-                var place = NewPlace();
-                var second = NewPlace(place.BU);
+                var second = NewPlace(factory);
+                var place = NewPlace(factory, second.Country);
                 var group = "group" + place.Name;
                 factory.GetMasterInterface().SaveUserGroup(new UserGroup
                 {
