@@ -381,9 +381,11 @@ CREATE PROCEDURE spDocFolderContents(IN p_BusinessUnitID INT, IN p_CountryID INT
                                      IN p_PageSize INT, IN p_SortBy VARCHAR(100), IN p_SortOrder VARCHAR(10),
                                      IN p_UserID INT)
 BEGIN
-    DECLARE v_group INT;
+    DECLARE v_group, v_parentUnique INT;
     DECLARE v_dept, v_type VARCHAR(256);
     SELECT UserGroupID INTO v_group FROM Users WHERE UserID = p_UserID;
+    SELECT UniqueFolderID INTO v_parentUnique FROM DocumentTypeFolders
+    WHERE FolderID = p_FolderID AND DocumentTypeID = p_DocumentTypeID;
     SELECT DepartmentName INTO v_dept FROM Departments WHERE DepartmentID = p_DepartmentID;
     SELECT DocumentTypeName INTO v_type FROM DocumentTypes WHERE DocumentTypeID = p_DocumentTypeID;
     CALL spDocHierarchyStart();
@@ -393,7 +395,7 @@ BEGIN
            v_dept, v_type
     FROM DocumentTypeFolders f
     WHERE f.DocumentTypeID = p_DocumentTypeID
-      AND COALESCE(f.ParentFolderID, 0) = COALESCE(p_FolderID, 0)
+      AND f.UniqueParentFolderID <=> v_parentUnique
       AND (f.BusinessUnitID IS NULL OR f.BusinessUnitID = p_BusinessUnitID)
       AND (f.CountryID IS NULL OR f.CountryID = p_CountryID)
       AND (f.DepartmentID IS NULL OR f.DepartmentID = p_DepartmentID);
@@ -492,16 +494,16 @@ BEGIN
     SELECT UniqueFolderID INTO v_parentUnique FROM DocumentTypeFolders
     WHERE FolderID = p_FolderID AND DocumentTypeID = p_DocumentID;
     IF EXISTS (SELECT 1 FROM DocumentTypeFolders f
-               WHERE f.DocumentTypeID = p_DocumentID AND COALESCE(f.ParentFolderID, 0) = COALESCE(p_FolderID, 0)
+               WHERE f.DocumentTypeID = p_DocumentID AND f.UniqueParentFolderID <=> v_parentUnique
                  AND f.FolderName = TRIM(p_FolderName)
                  AND (f.BusinessUnitID IS NULL OR f.BusinessUnitID = p_BusinessUnitID)
                  AND (f.CountryID IS NULL OR f.CountryID = p_CountryID)
                  AND (f.DepartmentID IS NULL OR f.DepartmentID = p_DepartmentID)) THEN
         SELECT 0 AS FolderID;
     ELSE
-        INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, UniqueParentFolderID, ParentFolderID, FolderName,
+        INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, UniqueParentFolderID, FolderName,
                                          BusinessUnitID, CountryID, DepartmentID, CreatedBy)
-        SELECT p_DocumentID, COALESCE(MAX(UniqueFolderID), 0) + 1, v_parentUnique, NULLIF(p_FolderID, 0), TRIM(p_FolderName),
+        SELECT p_DocumentID, COALESCE(MAX(UniqueFolderID), 0) + 1, v_parentUnique, TRIM(p_FolderName),
                p_BusinessUnitID, p_CountryID, p_DepartmentID, p_UserID
         FROM DocumentTypeFolders;
         SELECT LAST_INSERT_ID() AS FolderID;
@@ -518,10 +520,11 @@ BEGIN
     CREATE TEMPORARY TABLE tmp_delfolders (FolderID INT PRIMARY KEY);
     INSERT INTO tmp_delfolders
     WITH RECURSIVE tree AS (
-        SELECT FolderID FROM DocumentTypeFolders
+        SELECT FolderID, DocumentTypeID, UniqueFolderID FROM DocumentTypeFolders
         WHERE FIND_IN_SET(FolderID, REPLACE(COALESCE(p_FolderArray, ''), ' ', '')) > 0
         UNION
-        SELECT f.FolderID FROM DocumentTypeFolders f JOIN tree t ON f.ParentFolderID = t.FolderID)
+        SELECT f.FolderID, f.DocumentTypeID, f.UniqueFolderID FROM DocumentTypeFolders f
+        JOIN tree t ON f.DocumentTypeID = t.DocumentTypeID AND f.UniqueParentFolderID = t.UniqueFolderID)
     SELECT FolderID FROM tree;
 
     UPDATE Assets SET IsActive = 0, UpdatedBy = p_UserId, UpdatedOn = NOW()
