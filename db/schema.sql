@@ -91,6 +91,13 @@ CREATE TABLE DocumentTypeFolders (
     UniqueFolderID INT NOT NULL,
     UniqueParentFolderID INT,
     FolderName VARCHAR(256) NOT NULL,
+    BusinessUnitID INT,
+    CountryID INT,
+    DepartmentID INT,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME,
     UNIQUE (DocumentTypeID, UniqueFolderID)
 );
 
@@ -476,6 +483,12 @@ CREATE TABLE Assets (
     CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     UpdatedBy INT,
     UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    FileData LONGBLOB,
+    TaskName VARCHAR(500),
+    TaskDescription VARCHAR(4000),
+    TaskDueDate DATETIME,
+    WorkFlowLevels INT,
+    DraftUsers VARCHAR(4000),
     INDEX (FileDataID)
 );
 
@@ -625,4 +638,73 @@ CREATE TABLE tt_spSaveRasterImagesInAssets_ImagesInAsset (
 );
 CREATE TABLE tt_spSearchAllAssets_Metadata (
     MetadataID VARCHAR(20), MetadataValues VARCHAR(4000), MetadataValueID VARCHAR(20)
+);
+
+-- DocumentsPart2: drafts are Assets rows with IsDraft 1 (the task they will start and their
+-- users on the row); their planned approvers by level, the users they are assigned to (the
+-- latest is the assignee), personal documents; the rights of user groups in the hierarchy.
+CREATE TABLE DraftApprovers (
+    DraftID INT NOT NULL,
+    LevelID INT NOT NULL,
+    UserID INT NOT NULL,
+    PRIMARY KEY (DraftID, LevelID, UserID)
+);
+
+CREATE TABLE AssignedDraftUsers (
+    AssignedDraftUserID INT AUTO_INCREMENT PRIMARY KEY,
+    DraftID INT NOT NULL,
+    AssignedTo VARCHAR(256),
+    AssignedBy INT,
+    Comment TEXT,
+    AssignedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE PersonalDocuments (
+    PersonalDocumentID INT AUTO_INCREMENT PRIMARY KEY,
+    UserID INT NOT NULL,
+    FriendlyFileName VARCHAR(512),
+    PhysicalFileName VARCHAR(512),
+    FileExtension VARCHAR(50),
+    FileDataID INT,
+    Comment TEXT,
+    Description TEXT,
+    IsActive INT NOT NULL DEFAULT 1,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- DocumentsPart2 table-valued parameter templates.
+CREATE TABLE tt_spUpdateDocumentInfo_Metadata (
+    MetadataID INT, MetadataValues TEXT, MetadataValueID VARCHAR(50), MetadataSourceType VARCHAR(50),
+    CatalogGroupID VARCHAR(50), AssetMetadataLabel VARCHAR(256)
+);
+
+CREATE TABLE tt_spUpdateDocumentInfo_AccessRights (
+    UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT
+);
+
+CREATE TABLE tt_spUpdateDocumentInfoInTask_Metadata (
+    MetadataID INT, MetadataValues TEXT, MetadataValueID VARCHAR(50), CatalogGroupID VARCHAR(50)
+);
+
+CREATE TABLE tt_spUpdateDocumentInfoInTask_AccessRights (
+    UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT
+);
+
+CREATE TABLE tt_spUpdateDraftInfo_Metadata (
+    MetadataID INT, MetadataValues TEXT, MetadataValueID VARCHAR(50), MetadataSourceType VARCHAR(50),
+    CatalogGroupID VARCHAR(50), AssetMetadataLabel VARCHAR(256)
+);
+
+CREATE TABLE tt_spUpdateDraftInfo_FileMetadata (
+    MetadataID INT, FileName VARCHAR(512), FileID VARCHAR(100), FileExtension VARCHAR(50), FileSize VARCHAR(50)
+);
+
+CREATE TABLE tt_spUpdateDraftInfo_UserMetadata (
+    MetadataID INT, MetadataValues TEXT, MetadataValueID VARCHAR(50), CatalogGroupID VARCHAR(50),
+    AssetMetadataLabel VARCHAR(256)
+);
+
+CREATE TABLE tt_spUpdateDraftInfo_AccessRights (
+    UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT
 );
