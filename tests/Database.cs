@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.Linq;
 using DAL;
+using DAL.Interfaces.Admin.Masters;
 using Entities.DomainEntities;
+using Entities.ViewModelEntities.Admin.Country;
 using Xunit;
 
 namespace Tests
@@ -45,6 +49,55 @@ namespace Tests
             };
             user.UserID = factory.GetUserInterface().AddADUserIntoDB(user);
             return user;
+        }
+
+        /// <summary>Calls one master job on a factory of its own (some jobs leave their reader open).</summary>
+        public T Master<T>(Func<IMasterAccess, T> job)
+        {
+            using (var factory = Factory()) return job(factory.GetMasterInterface());
+        }
+
+        // Master rows made through IMasterAccess's saves, each returning the new row's id (found
+        // by its name, which the caller makes unique).
+
+        /// <summary>A document type with the folders named: the first a root, the others in it.</summary>
+        public int SaveDocumentType(string name, params string[] folders)
+        {
+            int top = Master(m => m.GetMaxUniqueFolderIDInDocType());
+            Master(m => m.SaveDocumentType(new DocumentType
+            {
+                DocumentTypeName = name, Description = "about " + name, Status = 1, CreatedBy = 1,
+                Folders = folders.Select((f, i) => new Folder { UniqueFolderID = top + 1 + i, UniqueParentFolderID = i == 0 ? 0 : top + 1, FolderName = f }).ToList()
+            }));
+            return Master(m => m.GetDocumentTypes(new DocumentType())).lstDocumentTypes.Single(t => t.DocumentTypeName == name).DocumentTypeID;
+        }
+
+        public int SaveMetadata(string name, string type)
+        {
+            Master(m => m.SaveDocumentTypeMetadata(new Metadata { MetadataName = name, MetadataType = type, Status = 1, CreatedBy = 1 }));
+            return Master(m => m.GetMetaDataList(null, false)).Single(x => x.MetadataName == name).MetadataID;
+        }
+
+        public int SaveDepartment(string name, params int[] docTypes)
+        {
+            Master(m => m.SaveDepartment(new DepartmentDetails { DepartmentName = name, Description = "about " + name, Status = 1, CreatedBy = 1, SelectedDocTypes = docTypes }));
+            return Master(m => m.GetDepartment(0)).Single(d => d.DepartmentName == name).DepartmentID;
+        }
+
+        public int SaveCountry(string name, params int[] departments)
+        {
+            Master(m => m.SaveCountry(new CountryDetails
+            {
+                CountryName = name, CountryDescription = "desc", Status = 1, CreatedBy = 1,
+                ListDetartments = departments.Select(d => new DepartmentDetails { DepartmentID = d, Status = 1 }).ToList()
+            }));
+            return Master(m => m.GetCountryList(new ListCountryItems { CurrentPageIndex = 1, PageSize = 0 })).ListCountryItem.Single(c => c.CountryName == name).CountryID;
+        }
+
+        public int SaveBusinessUnit(string name, params int[] countries)
+        {
+            Master(m => m.SaveBusinessUnit(new BusinessUnit { BUName = name, Description = "about " + name, Status = 1, CreatedBy = 1, SelectedCountries = countries }));
+            return Master(m => m.GetBusinessUnits()).Single(b => b.BUName == name).BusinessUnitID;
         }
 
         /// <summary>

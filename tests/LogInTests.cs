@@ -87,7 +87,12 @@ namespace Tests
             using (var factory = db.Factory())
             {
                 int group = System.Math.Abs(System.Guid.NewGuid().GetHashCode());
-                db.Execute("INSERT INTO AppUserGroupRights (UserGroupID, AppRightID) VALUES (@g, 7), (@g, 3)", new SqlParameter("@g", group));
+                var rights = new System.Data.DataTable();
+                rights.Columns.Add("UserGroupID", typeof(int));
+                rights.Columns.Add("AppRightID", typeof(int));
+                rights.Rows.Add(group, 7);
+                rights.Rows.Add(group, 3);
+                db.Master(m => m.SaveAppUserGroupRights(rights));
                 var user = db.AddUser(factory, group);
                 var logIn = factory.GetLogInInterface();
 

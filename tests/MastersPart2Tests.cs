@@ -36,14 +36,8 @@ namespace Tests
             }
         }
 
-        private int Country(string name) =>
-            Scalar("INSERT INTO Countries (CountryName, CountryDescription) VALUES (@p0, 'desc'); SELECT LAST_INSERT_ID();", name);
-
         /// <summary>Calls one job on a factory of its own (some jobs leave their reader open).</summary>
-        private T Master<T>(Func<IMasterAccess, T> job)
-        {
-            using (var factory = db.Factory()) return job(factory.GetMasterInterface());
-        }
+        private T Master<T>(Func<IMasterAccess, T> job) => db.Master(job);
 
         private int SaveBusinessUnit(int id, string name, params int[] countries) =>
             Master(m => m.SaveBusinessUnit(new BusinessUnit
@@ -63,7 +57,7 @@ namespace Tests
         public void BusinessUnitsAreSavedWithTheirCountriesListedAndRead()
         {
             string a = Unique("bu"), b = Unique("bu");
-            int c1 = Country(Unique("c")), c2 = Country(Unique("c")), c3 = Country(Unique("c"));
+            int c1 = db.SaveCountry(Unique("c")), c2 = db.SaveCountry(Unique("c")), c3 = db.SaveCountry(Unique("c"));
 
             // The count is every row written: the unit and its countries.
             Assert.Equal(3, SaveBusinessUnit(0, a, c1, c2));
@@ -88,7 +82,7 @@ namespace Tests
         public void EditingABusinessUnitReplacesItsCountriesAndAnUnknownIdSavesNothing()
         {
             string name = Unique("bu");
-            int c1 = Country(Unique("c")), c2 = Country(Unique("c"));
+            int c1 = db.SaveCountry(Unique("c")), c2 = db.SaveCountry(Unique("c"));
             SaveBusinessUnit(0, name, c1);
             int id = NewestBusinessUnits()[0].BusinessUnitID;
 
@@ -148,17 +142,13 @@ namespace Tests
         private Hierarchy MakeHierarchy()
         {
             string tag = Unique("");
-            SaveBusinessUnit(0, "bu" + tag, Country("c" + tag));
-            var level = new Hierarchy { BusinessUnitID = NewestBusinessUnits()[0].BusinessUnitID };
-            level.CountryID = Master(m => m.GetCountriesInBusinessUnit(level.BusinessUnitID)).Single().CountryID;
-            level.DepartmentID = Scalar("INSERT INTO Departments (DepartmentName) VALUES (@p0); SELECT LAST_INSERT_ID();", "d" + tag);
-            level.DocumentTypeID = Scalar("INSERT INTO DocumentTypes (DocumentTypeName) VALUES (@p0); SELECT LAST_INSERT_ID();", "t" + tag);
-            level.FolderID = Scalar("INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, FolderName) VALUES (@p0, 1, 'top'); SELECT LAST_INSERT_ID();",
-                level.DocumentTypeID);
-            level.ParentFolderID = Scalar("INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, UniqueParentFolderID, FolderName) " +
-                "VALUES (@p0, 2, 1, 'sub'); SELECT LAST_INSERT_ID();", level.DocumentTypeID);
-            Scalar("INSERT INTO CountryDepartments (CountryID, DepartmentID) VALUES (@p0, @p1); INSERT INTO DepartmentDocumentTypes (DepartmentID, DocumentTypeID) VALUES (@p1, @p2); SELECT 0;",
-                level.CountryID, level.DepartmentID, level.DocumentTypeID);
+            var level = new Hierarchy { DocumentTypeID = db.SaveDocumentType("t" + tag, "top", "sub") };
+            var folders = Master(m => m.GetFoldersInDocType(level.DocumentTypeID));
+            (level.FolderID, level.ParentFolderID) = (folders[0].FolderID, folders[1].FolderID);
+            level.DepartmentID = db.SaveDepartment("d" + tag, level.DocumentTypeID);
+            level.CountryID = db.SaveCountry("c" + tag, level.DepartmentID);
+            SaveBusinessUnit(0, "bu" + tag, level.CountryID);
+            level.BusinessUnitID = NewestBusinessUnits()[0].BusinessUnitID;
             return level;
         }
 
@@ -318,7 +308,7 @@ namespace Tests
         public void OnlineImageSizesAreSavedEditedListedAndChecked()
         {
             string bu = Unique("bu"), country = Unique("c");
-            var pair = new InputParam { CountryID = Country(country) };
+            var pair = new InputParam { CountryID = db.SaveCountry(country) };
             SaveBusinessUnit(0, bu, pair.CountryID);
             pair.BUID = NewestBusinessUnits()[0].BusinessUnitID;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 using System.Linq;
 using Entities.DomainEntities;
 using Entities.ViewModelEntities.Admin.DepartmentTemplate;
@@ -21,24 +20,6 @@ namespace Tests
         }
 
         private static string Unique() => "tpl" + Guid.NewGuid().ToString("N");
-
-        /// <summary>Inserts a row that no job of this branch writes and returns its new id.</summary>
-        private int Insert(string sql, params SqlParameter[] parameters)
-        {
-            using (var connection = new SqlConnection(db.ConnectionString))
-            using (var command = new SqlCommand(sql + "; SELECT LAST_INSERT_ID()", connection))
-            {
-                command.Parameters.AddRange(parameters);
-                connection.Open();
-                return Convert.ToInt32(command.ExecuteScalar());
-            }
-        }
-
-        private int DocumentType(string name) =>
-            Insert("INSERT INTO DocumentTypes (DocumentTypeName, Description) VALUES (@n, 'd')", new SqlParameter("@n", name));
-
-        private int MetadataField(string name, string type) =>
-            Insert("INSERT INTO Metadata (MetadataName, MetadataType) VALUES (@n, @t)", new SqlParameter("@n", name), new SqlParameter("@t", type));
 
         private static RightTemplate NewRightTemplate(string name, int id = 0) => new RightTemplate
         {
@@ -141,7 +122,7 @@ namespace Tests
                 var templates = factory.GetTemplateInterface();
                 var masters = factory.GetMasterInterface();
                 string name = Unique();
-                int text = MetadataField(name + "m1", "Text"), date = MetadataField(name + "m2", "Date");
+                int text = db.SaveMetadata(name + "m1", "Text"), date = db.SaveMetadata(name + "m2", "Date");
                 var template = new DocTypeTemplate
                 {
                     TemplateName = name, Description = "doc template", Status = 1, CreatedBy = 7,
@@ -185,9 +166,14 @@ namespace Tests
                 Assert.Contains(masters.GetAllActiveDocTypeTemplates(), t => t.DocTypeTemplateID == id);
                 Assert.Equal(0, templates.ActiveInactiveDocTypeTemplate(new DocTypeTemplate { DocTypeTemplateID = int.MaxValue, Status = 1 }));
 
-                int docType = DocumentType(name + "type");
-                Assert.Equal(7, masters.AssignDocTypeTemplate(new DocumentType { DocumentTypeID = docType, DocTypeTemplateID = id, DocumentTypeName = name + "type", Status = 1, CreatedBy = 7 }));
-                Assert.Equal(7, masters.AssignDocTypeTemplate(new DocumentType { DocTypeTemplateID = id, DocumentTypeName = name + "new", Status = 1, CreatedBy = 7 }));
+                int docType = db.SaveDocumentType(name + "type");
+                // The document type, its 3 metadata rows and its 2 folders (the blank one is not saved).
+                Assert.Equal(6, masters.AssignDocTypeTemplate(new DocumentType { DocumentTypeID = docType, DocTypeTemplateID = id, DocumentTypeName = name + "type", Status = 1, CreatedBy = 7 }));
+                var copied = masters.GetFoldersInDocType(docType);
+                Assert.Equal(new[] { ("Root", 0), ("Child", copied[0].FolderID) }, copied.Select(f => (f.FolderName, f.ParentFolderID)));
+                Assert.Equal(copied[0].UniqueFolderID, copied[1].UniqueParentFolderID);
+                Assert.Equal(new[] { (text, true), (date, false) }, masters.GetMetadataInDocType(docType).Select(m => (m.MetadataID, m.IsMondatory)));
+                Assert.Equal(6, masters.AssignDocTypeTemplate(new DocumentType { DocTypeTemplateID = id, DocumentTypeName = name + "new", Status = 1, CreatedBy = 7 }));
                 Assert.Equal(0, masters.AssignDocTypeTemplate(new DocumentType { DocTypeTemplateID = int.MaxValue, DocumentTypeName = name + "new", Status = 1 }));
                 Assert.Equal(0, masters.AssignDocTypeTemplate(new DocumentType { DocumentTypeID = docType, DocTypeTemplateID = int.MaxValue, DocumentTypeName = name + "type", Status = 1 }));
                 Assert.Equal(0, masters.AssignDocTypeTemplate(new DocumentType { DocumentTypeID = int.MaxValue, DocTypeTemplateID = id, DocumentTypeName = name + "type", Status = 1 }));
@@ -203,7 +189,7 @@ namespace Tests
                 var templates = factory.GetTemplateInterface();
                 var masters = factory.GetMasterInterface();
                 string name = Unique();
-                int first = DocumentType(name + "1"), second = DocumentType(name + "2"), other = DocumentType(name + "3");
+                int first = db.SaveDocumentType(name + "1"), second = db.SaveDocumentType(name + "2"), other = db.SaveDocumentType(name + "3");
 
                 Assert.Equal(3, templates.SaveDepartmentTemplate(new DepartmentTemplate { TemplateName = name, Description = "dept", Status = 1, CreatedBy = 7, DocTypeIDs = $"{first},, {second}," }));
                 templates.SaveDepartmentTemplate(new DepartmentTemplate { TemplateName = name + "z", Status = 0, CreatedBy = 7, DocTypeIDs = "" });
@@ -231,9 +217,10 @@ namespace Tests
                 Assert.Equal(5, templates.SaveDepartmentTemplate(new DepartmentTemplate { DepartmentTemplateID = id, TemplateName = name, Status = 1, CreatedBy = 7, DocTypeIDs = $"{second},{other}" }));
                 Assert.Equal(new[] { second, other }, templates.GetDocTypesInDeptTemplate(id).Select(d => d.DocumentTypeID));
 
-                int department = Insert("INSERT INTO Departments (DepartmentName) VALUES (@n)", new SqlParameter("@n", name));
+                int department = db.SaveDepartment(name);
                 var assign = new DepartmentDetails { DepartmentID = department, SelectedTemplate = id, DepartmentName = name, Status = 1, CreatedBy = 7 };
                 Assert.Equal(3, masters.AssignDepartmentTemplate(assign));
+                Assert.Equal(new[] { second, other }, masters.GetDocTypesInDepartment(department).Select(d => d.DocumentTypeID));
                 Assert.Equal(1, masters.AssignDepartmentTemplate(assign));
                 Assert.Equal(3, masters.AssignDepartmentTemplate(new DepartmentDetails { SelectedTemplate = id, DepartmentName = name + "new", Status = 1, CreatedBy = 7 }));
                 Assert.Equal(0, masters.AssignDepartmentTemplate(new DepartmentDetails { DepartmentID = department, SelectedTemplate = int.MaxValue, DepartmentName = name, Status = 1 }));

@@ -7,6 +7,7 @@ using DAL;
 using DAL.SQL.Admin.Users;
 using Entities.DomainEntities;
 using Entities.ViewModelEntities;
+using Entities.ViewModelEntities.Admin.RightTemplate;
 using Xunit;
 
 namespace Tests
@@ -51,9 +52,9 @@ namespace Tests
             }
         }
 
-        /// <summary>Inserts a row (no job writes it here) and returns its new id.</summary>
-        private int Insert(string sql, params object[] values) =>
-            Convert.ToInt32(Scalar(sql + "; SELECT LAST_INSERT_ID()", values));
+        /// <summary>Saves a user group through IMasterAccess.</summary>
+        private void SaveUserGroup(string name, int type, int status = 1) =>
+            db.Master(m => m.SaveUserGroup(new UserGroup { Name = name, UserGroupType = type, Status = status, CreatedBy = 1 }));
 
         private static DataTable Rights(params int[][] rows)
         {
@@ -70,20 +71,12 @@ namespace Tests
         /// <summary>A business unit with a country, a department in it and two document types in that, each with folders.</summary>
         private (int bu, int country, int dept, int docA, int docB, int root, int child, int other) Hierarchy(string name)
         {
-            int bu = Insert("INSERT INTO BusinessUnits (BUName) VALUES (@p0)", "BU" + name);
-            int country = Insert("INSERT INTO Countries (CountryName) VALUES (@p0)", "C" + name);
-            int dept = Insert("INSERT INTO Departments (DepartmentName) VALUES (@p0)", "D" + name);
-            int docA = Insert("INSERT INTO DocumentTypes (DocumentTypeName) VALUES (@p0)", "A" + name);
-            int docB = Insert("INSERT INTO DocumentTypes (DocumentTypeName) VALUES (@p0)", "B" + name);
-            db.Execute("INSERT INTO BusinessUnitCountries VALUES (@b, @c); INSERT INTO CountryDepartments (CountryID, DepartmentID) VALUES (@c, @d);" +
-                       "INSERT INTO DepartmentDocumentTypes VALUES (@d, @x), (@d, @y)",
-                new SqlParameter("@b", bu), new SqlParameter("@c", country), new SqlParameter("@d", dept),
-                new SqlParameter("@x", docA), new SqlParameter("@y", docB));
-            int u = Number() / 2;
-            string folder = "INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, UniqueParentFolderID, FolderName) VALUES (@p0, @p1, @p2, @p3)";
-            int root = Insert(folder, docA, u, DBNull.Value, "Root");
-            int child = Insert(folder, docA, u + 1, u, "Child");
-            int other = Insert(folder, docB, u + 2, DBNull.Value, "Other");
+            int docA = db.SaveDocumentType("A" + name, "Root", "Child"), docB = db.SaveDocumentType("B" + name, "Other");
+            int dept = db.SaveDepartment("D" + name, docA, docB);
+            int country = db.SaveCountry("C" + name, dept);
+            int bu = db.SaveBusinessUnit("BU" + name, country);
+            var folders = db.Master(m => m.GetFoldersInDocType(docA));
+            int root = folders[0].FolderID, child = folders[1].FolderID, other = db.Master(m => m.GetFoldersInDocType(docB)).Single().FolderID;
             return (bu, country, dept, docA, docB, root, child, other);
         }
 
@@ -141,7 +134,8 @@ namespace Tests
             using (var f = db.Factory())
             {
                 int type = Number();
-                int group = Insert("INSERT INTO UserGroups (Name, UserGroupType) VALUES (@p0, @p1)", "Editors", type);
+                SaveUserGroup("Editors", type);
+                int group = f.GetUserInterface().GetUserGroupbyUserType(type).Single().UserGroupId;
                 var user = Add(f, "Carl", "Admin");
                 var other = Add(f, "Olga", "Admin");
                 var users = f.GetUserInterface();
@@ -291,8 +285,8 @@ namespace Tests
             using (var f = db.Factory())
             {
                 int type = Number();
-                db.Execute("INSERT INTO UserGroups (Name, UserGroupType, Status) VALUES ('Readers', @t, 1), ('Authors', @t, 1), ('Old', @t, 0), ('Other', @o, 1)",
-                    new SqlParameter("@t", type), new SqlParameter("@o", type - 1));
+                foreach (var (name, t, status) in new[] { ("Readers", type, 1), ("Authors", type, 1), ("Old", type, 0), ("Other", type - 1, 1) })
+                    SaveUserGroup(name, t, status);
 
                 var groups = f.GetUserInterface().GetUserGroupbyUserType(type);
 
@@ -359,9 +353,14 @@ namespace Tests
                 Assert.Equal($"{a.UserID}:1,2,3,4,0,False,True,1", Show((IList<UserRights>)users.GetUserRigths(a.UserID)));
                 Assert.Equal($"{b.UserID}:7,8,9,10,11,False,True,1", Show((IList<UserRights>)users.GetUserRigths(b.UserID)));
 
-                int template = Insert("INSERT INTO RightTemplates (TemplateName) VALUES (@p0)", Token());
-                db.Execute("INSERT INTO RightTemplateRights (RightsTemplateID, BUID, CountryID, DepartmentID, DocumentTypeID, FolderID, IsRead, IsWrite) VALUES (@t, 2, 3, 4, 5, 6, 1, 1), (@t, 2, 3, NULL, NULL, NULL, 1, 0)",
-                    new SqlParameter("@t", template));
+                var templates = f.GetTemplateInterface();
+                string templateName = Token();
+                templates.SaveRightTemplate(new RightTemplate { TemplateName = templateName, Status = 1, CreatedBy = 1, TemplateRights = new List<RightsInRightTemplate>
+                {
+                    new RightsInRightTemplate { BusinessUnitID = 2, CountryID = 3, DepartmentID = 4, DocumentTypeID = 5, FolderID = 6, IsRead = true, IsWrite = true },
+                    new RightsInRightTemplate { BusinessUnitID = 2, CountryID = 3, IsRead = true }
+                } });
+                int template = templates.GetRightTemplateList(new ListRightTemplate { SearchBy = templateName, CurrentPageIndex = 1, PageSize = 10 }).RightTemplates.Single().RightTemplateId;
                 Assert.Equal(1 + 2, (int)users.AssignRightsFromRightTemplate(new UserRights { RightUserId = a.UserID, RightTemplateId = template, CreatedBy = 1 }));
                 Assert.Equal($"{a.UserID}:2,3,0,0,0,True,False,1 {a.UserID}:2,3,4,5,6,True,True,1", Show((IList<UserRights>)users.GetUserRigths(a.UserID)));
             }

@@ -172,8 +172,8 @@ BEGIN
     DECLARE v_base INT;
     IF EXISTS (SELECT 1 FROM DocTypeTemplates WHERE DocumentTypeTemplateID = p_DocumentTypeTemplateID) THEN
         IF COALESCE(v_id, 0) = 0 THEN
-            INSERT INTO DocumentTypes (DocumentTypeName, Description, Status, CreatedBy, UpdatedBy)
-            VALUES (p_DocumentTypeName, p_Description, COALESCE(p_Status, 1), p_CreatedBy, p_CreatedBy);
+            INSERT INTO DocumentTypes (DocumentTypeName, Description, Status, CreatedBy, UpdatedBy, UpdatedOn)
+            VALUES (p_DocumentTypeName, p_Description, COALESCE(p_Status, 1), p_CreatedBy, p_CreatedBy, NOW());
             SET v_id = LAST_INSERT_ID();
         ELSE
             UPDATE DocumentTypes
@@ -283,8 +283,8 @@ BEGIN
     DECLARE v_id INT DEFAULT p_DepartmentID;
     IF EXISTS (SELECT 1 FROM DepartmentTemplates WHERE DepartmentTemplateID = p_DepartmentTemplateID) THEN
         IF COALESCE(v_id, 0) = 0 THEN
-            INSERT INTO Departments (DepartmentName, DepartmentDescription, Status, CreatedBy, UpdatedBy)
-            VALUES (p_DepartmentName, p_Description, COALESCE(p_Status, 1), p_CreatedBy, p_CreatedBy);
+            INSERT INTO Departments (DepartmentName, DepartmentDescription, Status, CreatedBy, UpdatedBy, UpdatedOn)
+            VALUES (p_DepartmentName, p_Description, COALESCE(p_Status, 1), p_CreatedBy, p_CreatedBy, NOW());
             SET v_id = LAST_INSERT_ID();
         ELSE
             UPDATE Departments
