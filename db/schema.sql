@@ -112,6 +112,7 @@ CREATE TABLE DocumentTypeFolders (
     DocumentTypeID INT NOT NULL,
     UniqueFolderID INT NOT NULL,
     UniqueParentFolderID INT,
+    ParentFolderID INT,
     FolderName VARCHAR(256) NOT NULL
 );
 
@@ -296,6 +297,7 @@ CREATE TABLE AssetImages (
     ImageCategoryID INT,
     IsActive INT NOT NULL DEFAULT 1,
     VersionNo VARCHAR(10),
+    PublicUrlCreated INT NOT NULL DEFAULT 0,
     CreatedBy INT,
     CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
@@ -448,6 +450,21 @@ CREATE TABLE CampaignAccessRights (
     IsDownload INT NOT NULL DEFAULT 0,
     IsComment INT NOT NULL DEFAULT 0,
     PRIMARY KEY (CampaignID, UserGroupID)
+);
+
+-- Personal documents (copy of documents part 2's table until its branch is merged).
+CREATE TABLE PersonalDocuments (
+    PersonalDocumentID INT AUTO_INCREMENT PRIMARY KEY,
+    UserID INT NOT NULL,
+    FriendlyFileName VARCHAR(512),
+    PhysicalFileName VARCHAR(512),
+    FileExtension VARCHAR(50),
+    FileDataID INT,
+    Comment TEXT,
+    Description TEXT,
+    IsActive INT NOT NULL DEFAULT 1,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 
 -- Assets shared by one user with others by e-mail (read by IExchangeAccess).

@@ -83,7 +83,10 @@ BEGIN
     SELECT c.CountryID, c.CountryName FROM BusinessUnitCountries bc
     JOIN Countries c ON c.CountryID = bc.CountryID
     WHERE bc.BusinessUnitID = p_BusinessUnitID ORDER BY c.CountryName;
-    SELECT DepartmentID, DepartmentName FROM Departments WHERE CountryID = p_CountryID ORDER BY DepartmentName;
+    SELECT d.DepartmentID, d.DepartmentName FROM CountryDepartments cd
+    JOIN Departments d ON d.DepartmentID = cd.DepartmentID
+    WHERE cd.CountryID = p_CountryID AND (d.BusinessUnitID IS NULL OR d.BusinessUnitID = p_BusinessUnitID)
+    ORDER BY d.DepartmentName;
     SELECT t.DocumentTypeID, t.DocumentTypeName FROM DepartmentDocumentTypes dt
     JOIN DocumentTypes t ON t.DocumentTypeID = dt.DocumentTypeID
     WHERE dt.DepartmentID = p_DepartmentID ORDER BY t.DocumentTypeName;
@@ -110,14 +113,14 @@ END //
 -- The metadata of the document types of the department, with the values the campaign holds.
 CREATE PROCEDURE spLoadCampaignMetaData(IN p_BusinessUnitID INT, IN p_DepartmentID INT, IN p_CampaignID INT)
 BEGIN
-    SELECT m.MetadataID, m.MetadataName, m.Metadata_DataType, MAX(tm.IsRequired) AS IsRequired,
+    SELECT m.MetadataID, m.MetadataName, m.MetadataType AS Metadata_DataType, MAX(tm.IsRequired) AS IsRequired,
            IFNULL(MAX(cm.MetadataValue), '') AS MetadataValue
     FROM DepartmentDocumentTypes dt
     JOIN DocumentTypeMetadata tm ON tm.DocumentTypeID = dt.DocumentTypeID
     JOIN Metadata m ON m.MetadataID = tm.MetadataID
     LEFT JOIN CampaignMetadata cm ON cm.CampaignID = p_CampaignID AND cm.MetadataID = m.MetadataID
     WHERE dt.DepartmentID = p_DepartmentID
-    GROUP BY m.MetadataID, m.MetadataName, m.Metadata_DataType
+    GROUP BY m.MetadataID, m.MetadataName, m.MetadataType
     ORDER BY m.MetadataID;
 END //
 
@@ -141,7 +144,7 @@ BEGIN
     LEFT JOIN Countries n ON n.CountryID = c.CountryID
     LEFT JOIN Departments d ON d.DepartmentID = c.DepartmentID
     WHERE c.CampaignID = v_id;
-    SELECT cm.MetadataID, cm.MetadataValue, m.Metadata_DataType AS MetadataType, m.MetadataName
+    SELECT cm.MetadataID, cm.MetadataValue, m.MetadataType, m.MetadataName
     FROM CampaignMetadata cm JOIN Metadata m ON m.MetadataID = cm.MetadataID
     WHERE cm.CampaignID = v_id ORDER BY cm.MetadataID;
 END //
