@@ -112,7 +112,6 @@ CREATE TABLE DocumentTypeFolders (
     DocumentTypeID INT NOT NULL,
     UniqueFolderID INT NOT NULL,
     UniqueParentFolderID INT,
-    ParentFolderID INT,
     FolderName VARCHAR(256) NOT NULL
 );
 

@@ -2,19 +2,19 @@
 -- rights, exchange users, public URLs, hierarchies and lookups. Lists of ids arrive as text
 -- joined by commas.
 
--- One row per document (draft rows left out) with its default image (the first image marked
--- default, else its first asset image): the asset columns that the asset lists read.
+-- One row per document (drafts left out) with its default image (the first image marked default,
+-- else its first asset image), in the columns that the asset lists read (as spSearchAllAssets).
 CREATE VIEW AssetRows AS
 SELECT a.BusinessUnitID AS BUID, a.CountryID, a.DepartmentID, a.DocumentTypeID, a.DocumentName AS AssetName,
-       a.FileDataID AS AssetID, 0 AS Type, IFNULL(i.ImageID, 0) AS ImageID, i.ImageName, i.FileSize AS ImageSize,
-       IFNULL(e.FileExtensionID, 0) AS ExtensionID, i.FileExtension AS Extension, i.ImageID AS DefaultImageID,
-       a.CreatedOn, a.CreatedBy, a.UpdatedOn, a.UpdatedBy, t.DocumentTypeName, a.AssetNo, a.DocumentID,
-       a.IsDownload AS IsDownLoad, a.IsArchived, a.IsActive, a.VersionNo
+       a.FileDataID AS AssetID, i.ImageCategoryID AS Type, IFNULL(i.ImageID, 0) AS ImageID, i.ImageName,
+       i.FileSize AS ImageSize, IFNULL(x.FileExtensionID, 0) AS ExtensionID, a.ExtensionType AS Extension,
+       i.ImageID AS DefaultImageID, a.CreatedOn, a.CreatedBy, a.UpdatedOn, a.UpdatedBy, t.DocumentTypeName, a.AssetNo,
+       a.DocumentID, a.IsDownload AS IsDownLoad, a.IsArchived, a.IsActive, a.VersionNo, a.Status AS PublishStatus
 FROM Assets a
-LEFT JOIN AssetImages i ON i.ImageID = (SELECT x.ImageID FROM AssetImages x
-                                        WHERE x.DocumentID = a.DocumentID AND x.ParentImageID IS NULL AND x.IsActive = 1
-                                        ORDER BY x.IsDefault DESC, x.ImageID LIMIT 1)
-LEFT JOIN FileExtensions e ON e.Extension = i.FileExtension
+LEFT JOIN AssetImages i ON i.ImageID = (SELECT d.ImageID FROM AssetImages d
+                                        WHERE d.DocumentID = a.DocumentID AND d.ParentImageID IS NULL AND d.IsActive = 1
+                                        ORDER BY d.IsDefault DESC, d.ImageID LIMIT 1)
+LEFT JOIN FileExtensions x ON x.Extension = TRIM(LEADING '.' FROM a.ExtensionType)
 LEFT JOIN DocumentTypes t ON t.DocumentTypeID = a.DocumentTypeID
 WHERE a.IsDraft = 0;
 
@@ -33,7 +33,7 @@ END //
 CREATE PROCEDURE spGetHierarchies(IN p_UserID INT)
 BEGIN
     SELECT b.BusinessUnitID, b.BUName, c.CountryID, c.CountryName, d.DepartmentID, d.DepartmentName,
-           t.DocumentTypeID, t.DocumentTypeName, f.FolderID, f.FolderName, f.ParentFolderID
+           t.DocumentTypeID, t.DocumentTypeName, f.FolderID, f.FolderName, p.FolderID AS ParentFolderID
     FROM BusinessUnits b
     JOIN BusinessUnitCountries bc ON bc.BusinessUnitID = b.BusinessUnitID
     JOIN Countries c ON c.CountryID = bc.CountryID
@@ -42,6 +42,7 @@ BEGIN
     JOIN DepartmentDocumentTypes dt ON dt.DepartmentID = d.DepartmentID
     JOIN DocumentTypes t ON t.DocumentTypeID = dt.DocumentTypeID
     LEFT JOIN DocumentTypeFolders f ON f.DocumentTypeID = t.DocumentTypeID
+    LEFT JOIN DocumentTypeFolders p ON p.DocumentTypeID = f.DocumentTypeID AND p.UniqueFolderID = f.UniqueParentFolderID
     WHERE b.Status = 1 AND c.Status = 1 AND d.Status = 1 AND t.Status = 1
     ORDER BY b.BUName, c.CountryName, d.DepartmentName, t.DocumentTypeName, f.FolderID;
 END //
@@ -149,16 +150,14 @@ BEGIN
     ORDER BY IF(i.ParentImageID IS NULL, i.ImageID, i.ParentImageID), i.ParentImageID IS NOT NULL, i.ImageID;
 END //
 
--- The assets that the user may see: those the user created, those whose rights give the user's
--- group read, and those without any rights set.
+-- One page of the published assets that the user may read (fnAssetReadable), archived or not as
+-- p_IsArchived says, within the unit, country, department and document type lists (empty: any).
 CREATE PROCEDURE spGetAllAssets_Valdetix(IN p_UserID INT, IN p_PageIndex INT, IN p_PageSize INT,
     IN p_SortBy VARCHAR(100), IN p_SortOrder VARCHAR(10), IN p_BUID VARCHAR(4000), IN p_CountryID VARCHAR(4000),
     IN p_DeptID VARCHAR(4000), IN p_DocTypeID VARCHAR(4000), IN p_IsArchived INT)
 BEGIN
     DECLARE v_size INT DEFAULT IF(IFNULL(p_PageSize, 0) > 0, p_PageSize, 2147483647);
     DECLARE v_skip INT DEFAULT GREATEST(IFNULL(p_PageIndex, 1) - 1, 0) * IF(IFNULL(p_PageSize, 0) > 0, p_PageSize, 0);
-    DECLARE v_group INT;
-    SELECT UserGroupID INTO v_group FROM Users WHERE UserID = p_UserID;
     SELECT a.*, COUNT(*) OVER () AS TotalRecords
     FROM AssetRows a
     WHERE a.IsArchived = IFNULL(p_IsArchived, 0)
@@ -166,9 +165,7 @@ BEGIN
       AND (IFNULL(p_CountryID, '') IN ('', '0') OR FIND_IN_SET(a.CountryID, REPLACE(p_CountryID, ' ', '')) > 0)
       AND (IFNULL(p_DeptID, '') IN ('', '0') OR FIND_IN_SET(a.DepartmentID, REPLACE(p_DeptID, ' ', '')) > 0)
       AND (IFNULL(p_DocTypeID, '') IN ('', '0') OR FIND_IN_SET(a.DocumentTypeID, REPLACE(p_DocTypeID, ' ', '')) > 0)
-      AND (a.CreatedBy = p_UserID
-           OR EXISTS (SELECT 1 FROM AssetAccessRights r WHERE r.DocumentID = a.DocumentID AND r.UserGroupID = v_group AND r.IsRead = 1)
-           OR NOT EXISTS (SELECT 1 FROM AssetAccessRights r WHERE r.DocumentID = a.DocumentID))
+      AND a.PublishStatus = 1 AND fnAssetReadable(a.DocumentID, p_UserID) = 1
     ORDER BY
         CASE WHEN UPPER(p_SortOrder) = 'DESC' THEN NULL ELSE CASE p_SortBy WHEN 'AssetName' THEN a.AssetName WHEN 'CreatedOn' THEN a.CreatedOn ELSE a.UpdatedOn END END,
         CASE WHEN UPPER(p_SortOrder) = 'DESC' THEN CASE p_SortBy WHEN 'AssetName' THEN a.AssetName WHEN 'CreatedOn' THEN a.CreatedOn ELSE a.UpdatedOn END END DESC,

@@ -15,7 +15,7 @@ namespace TdsServer
     {
         public const byte IntN = 0x26, BitN = 0x68, DecimalN = 0x6A, NumericN = 0x6C, FltN = 0x6D, DateTimeN = 0x6F, DateTime2N = 0x2A;
         public const byte BigVarBinary = 0xA5, BigVarChar = 0xA7, BigBinary = 0xAD, BigChar = 0xAF;
-        public const byte NVarChar = 0xE7, NChar = 0xEF, Xml = 0xF1, Tvp = 0xF3;
+        public const byte NVarChar = 0xE7, NChar = 0xEF, Xml = 0xF1, Tvp = 0xF3, Guid = 0x24;
 
         public const byte ColMetadata = 0x81, Row = 0xD1, Error = 0xAA, LoginAck = 0xAD, EnvChange = 0xE3;
         public const byte ReturnStatus = 0x79, ReturnValue = 0xAC, Done = 0xFD, DoneProc = 0xFE, DoneInProc = 0xFF;
@@ -79,7 +79,7 @@ namespace TdsServer
             var t = new TypeInfo { Type = Byte() };
             switch (t.Type)
             {
-                case Tds.IntN: case Tds.BitN: case Tds.FltN: case Tds.DateTimeN:
+                case Tds.IntN: case Tds.BitN: case Tds.FltN: case Tds.DateTimeN: case Tds.Guid:
                     t.Length = Byte();
                     break;
                 case Tds.DecimalN: case Tds.NumericN:
@@ -139,6 +139,8 @@ namespace TdsServer
                     }
                 case Tds.BitN:
                     return Byte() == 0 ? DBNull.Value : Byte() != 0;
+                case Tds.Guid:                                                   // uniqueidentifier, as its text
+                    return Byte() == 0 ? DBNull.Value : new System.Guid(Bytes(16)).ToString();
                 case Tds.FltN:
                     switch (Byte())
                     {
