@@ -25,15 +25,17 @@ CREATE TABLE AppUserGroupRights (
     PRIMARY KEY (UserGroupID, AppRightID)
 );
 
--- Documents: copies of the master tables that the document jobs read (the masters areas own
--- them; same names, the lead unions the columns at merge).
+-- Masters, part 1: languages, countries, suppliers, document types (folders, metadata), metadata
+-- and dropdown values, departments.
 CREATE TABLE Languages (
     LanguageID INT AUTO_INCREMENT PRIMARY KEY,
     LanguageName VARCHAR(256) NOT NULL,
     LanguageDescription VARCHAR(1000),
     Status INT NOT NULL DEFAULT 1,
     CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
 );
 
 CREATE TABLE Countries (
@@ -42,7 +44,17 @@ CREATE TABLE Countries (
     CountryDescription VARCHAR(1000),
     Status INT NOT NULL DEFAULT 1,
     CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
+);
+
+-- The departments of a country, each link with its own status.
+CREATE TABLE CountryDepartments (
+    CountryID INT NOT NULL,
+    DepartmentID INT NOT NULL,
+    Status INT NOT NULL DEFAULT 1,
+    PRIMARY KEY (CountryID, DepartmentID)
 );
 
 CREATE TABLE Suppliers (
@@ -53,40 +65,9 @@ CREATE TABLE Suppliers (
     EmailID VARCHAR(256),
     Status INT NOT NULL DEFAULT 1,
     CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-);
-
-CREATE TABLE BusinessUnits (
-    BusinessUnitID INT AUTO_INCREMENT PRIMARY KEY,
-    BUName VARCHAR(256) NOT NULL,
-    Description VARCHAR(1000),
-    Status INT NOT NULL DEFAULT 1,
-    CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-);
-
--- The countries of a business unit.
-CREATE TABLE BusinessUnitCountries (
-    BusinessUnitID INT NOT NULL,
-    CountryID INT NOT NULL,
-    PRIMARY KEY (BusinessUnitID, CountryID)
-);
-
-CREATE TABLE Departments (
-    DepartmentID INT AUTO_INCREMENT PRIMARY KEY,
-    DepartmentName VARCHAR(256) NOT NULL,
-    Description VARCHAR(1000),
-    BusinessUnitID INT,
-    Status INT NOT NULL DEFAULT 1,
-    CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-);
-
--- The departments of a country (spSaveCountry's @Departments).
-CREATE TABLE CountryDepartments (
-    CountryID INT NOT NULL,
-    DepartmentID INT NOT NULL,
-    PRIMARY KEY (CountryID, DepartmentID)
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
 );
 
 CREATE TABLE DocumentTypes (
@@ -95,47 +76,47 @@ CREATE TABLE DocumentTypes (
     Description VARCHAR(1000),
     Status INT NOT NULL DEFAULT 1,
     CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
 );
 
--- The document types of a department.
-CREATE TABLE DepartmentDocumentTypes (
-    DepartmentID INT NOT NULL,
-    DocumentTypeID INT NOT NULL,
-    PRIMARY KEY (DepartmentID, DocumentTypeID)
-);
-
--- The folders of a document type; UniqueParentFolderID names the parent's UniqueFolderID
--- within the same document type (NULL: a top folder).
+-- The folder tree of a document type. UniqueFolderID is the caller's key of a folder (unique
+-- across document types); ParentFolderID is the parent's FolderID, NULL for a root folder.
 CREATE TABLE DocumentTypeFolders (
     FolderID INT AUTO_INCREMENT PRIMARY KEY,
     DocumentTypeID INT NOT NULL,
     UniqueFolderID INT NOT NULL,
     UniqueParentFolderID INT,
-    FolderName VARCHAR(256) NOT NULL
+    ParentFolderID INT,
+    FolderName VARCHAR(256) NOT NULL,
+    UNIQUE (DocumentTypeID, UniqueFolderID)
 );
 
+-- Metadata fields. A dropdown field has a DropdownID (its own MetadataID unless given), under
+-- which its values are kept in MetadataDropdownValues.
 CREATE TABLE Metadata (
     MetadataID INT AUTO_INCREMENT PRIMARY KEY,
     MetadataName VARCHAR(256) NOT NULL,
-    MetadataType VARCHAR(50) NOT NULL,
+    MetadataType VARCHAR(50),
     DropdownID INT,
     Status INT NOT NULL DEFAULT 1,
     CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
 );
 
--- The values of a dropdown, radio or checkbox metadata.
 CREATE TABLE MetadataDropdownValues (
-    DropdownValueID INT AUTO_INCREMENT PRIMARY KEY,
-    MetadataID INT NOT NULL,
-    Value INT,
-    Text VARCHAR(256) NOT NULL,
-    Description VARCHAR(1000)
+    DropDownValueID INT AUTO_INCREMENT PRIMARY KEY,
+    DropdownID INT NOT NULL,
+    `Value` VARCHAR(256),
+    `Text` VARCHAR(256),
+    Description VARCHAR(1000),
+    MetadataID INT
 );
 
--- The metadata of a document type, in order; GroupID joins the metadata of one catalog group,
--- whose dropdowns follow each other in Sequence.
+-- The metadata fields of a document type (IsCatalog: MetadataID is a catalog metadata).
 CREATE TABLE DocumentTypeMetadata (
     DocumentTypeID INT NOT NULL,
     MetadataID INT NOT NULL,
@@ -143,7 +124,75 @@ CREATE TABLE DocumentTypeMetadata (
     IsCatalog INT NOT NULL DEFAULT 0,
     GroupID INT,
     Sequence INT NOT NULL DEFAULT 0,
-    PRIMARY KEY (DocumentTypeID, MetadataID)
+    PRIMARY KEY (DocumentTypeID, MetadataID, IsCatalog)
+);
+
+CREATE TABLE Departments (
+    DepartmentID INT AUTO_INCREMENT PRIMARY KEY,
+    DepartmentName VARCHAR(256) NOT NULL,
+    DepartmentDescription VARCHAR(1000),
+    BusinessUnitID INT,
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME,
+    Description VARCHAR(1000)
+);
+
+CREATE TABLE DepartmentDocumentTypes (
+    DepartmentID INT NOT NULL,
+    DocumentTypeID INT NOT NULL,
+    PRIMARY KEY (DepartmentID, DocumentTypeID)
+);
+
+CREATE TABLE tt_spSaveCountry_Departments (
+    DepartmentID INT,
+    Status INT
+);
+
+CREATE TABLE tt_spSaveDocumentType_FoldersInDocumentType (
+    UniqueFolderID INT,
+    UniqueParentFolderID INT,
+    FolderName VARCHAR(256)
+);
+
+CREATE TABLE tt_spSaveDocumentType_MetadataInDocumentType (
+    MetadataID INT,
+    IsRequired INT,
+    IsCatalog INT
+);
+
+CREATE TABLE tt_spSaveMetadata_DropdownValues (
+    DropdownID INT,
+    `Value` VARCHAR(256),
+    `Text` VARCHAR(256),
+    Description VARCHAR(1000)
+);
+
+CREATE TABLE tt_spSaveDepartment_DocumentTypeIDS (
+    DocumentTypeID INT
+);
+
+CREATE TABLE BusinessUnits (
+    BusinessUnitID INT AUTO_INCREMENT PRIMARY KEY,
+    BUName VARCHAR(256) NOT NULL,
+    Description VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    BUHeadName VARCHAR(256),
+    ContactNo VARCHAR(50),
+    EmailID VARCHAR(256),
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- The countries of a business unit.
+CREATE TABLE BusinessUnitCountries (
+    BusinessUnitID INT NOT NULL,
+    CountryID INT NOT NULL,
+    PRIMARY KEY (BusinessUnitID, CountryID)
 );
 
 -- Catalog dropdowns: within catalog group GroupID, the values of metadata CatalogMetadataID
@@ -162,7 +211,10 @@ CREATE TABLE UserGroups (
     Description VARCHAR(1000),
     Status INT NOT NULL DEFAULT 1,
     CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UserGroupType INT NOT NULL DEFAULT 0,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 
 -- The approvers (users) assigned to a place of the hierarchy; NULL DocumentTypeID or FolderID
@@ -187,6 +239,106 @@ CREATE TABLE OnlineImageSizes (
     BUID INT,
     CountryID INT
 );
+
+-- Masters part 2: business units, hierarchy approvers, user groups and rights, online image
+-- sizes, catalog metadata and groups.
+-- The approvers of each hierarchy level; a level below the department is 0 where absent.
+CREATE TABLE HierarchyApprovers (
+    BusinessUnitID INT NOT NULL,
+    CountryID INT NOT NULL,
+    DepartmentID INT NOT NULL,
+    DocumentTypeID INT NOT NULL DEFAULT 0,
+    FolderID INT NOT NULL DEFAULT 0,
+    UserID INT NOT NULL,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    PRIMARY KEY (BusinessUnitID, CountryID, DepartmentID, DocumentTypeID, FolderID, UserID)
+);
+
+-- The read and write rights of a user group on hierarchy levels (0 where a level is absent).
+CREATE TABLE UserGroupRights (
+    UserGroupID INT NOT NULL,
+    BUID INT,
+    CountryID INT,
+    DepartmentID INT,
+    DocumentTypeID INT,
+    FolderID INT,
+    IsRead INT NOT NULL DEFAULT 0,
+    IsWrite INT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE AppRights (
+    AppRightID INT AUTO_INCREMENT PRIMARY KEY,
+    AppRightsName VARCHAR(256) NOT NULL
+);
+
+CREATE TABLE CatalogDropdowns (
+    CatalogDropdownID INT AUTO_INCREMENT PRIMARY KEY,
+    DropDownName VARCHAR(256) NOT NULL
+);
+
+CREATE TABLE CatalogDropdownValues (
+    CatalogDropDownValueID INT AUTO_INCREMENT PRIMARY KEY,
+    CatalogDropdownID INT NOT NULL,
+    Value VARCHAR(256),
+    Text VARCHAR(256),
+    Description VARCHAR(1000)
+);
+
+CREATE TABLE CatalogMetadata (
+    CatalogMetadataID INT AUTO_INCREMENT PRIMARY KEY,
+    MetadataName VARCHAR(256) NOT NULL,
+    MetadataType VARCHAR(50),
+    CatalogDropdownID INT,
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- A catalog group: its catalog metadata in order, MetadataInGroup = "id,id,..." (sequence 1, 2...).
+CREATE TABLE CatalogGroups (
+    GroupID INT AUTO_INCREMENT PRIMARY KEY,
+    GroupName VARCHAR(256) NOT NULL,
+    Description VARCHAR(1000),
+    MetadataInGroup VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- In a group, value MetadataValueID2 of MetadataID2 goes with value MetadataValueID1 of
+-- MetadataID1 (ParentSequence: the values chosen above it).
+CREATE TABLE CatalogAssociations (
+    GroupID INT NOT NULL,
+    MetadataID1 INT NOT NULL,
+    MetadataID2 INT NOT NULL,
+    MetadataValueID1 INT NOT NULL,
+    MetadataValueID2 INT NOT NULL,
+    ParentSequence VARCHAR(1000)
+);
+
+CREATE TABLE tt_spSaveBusinessUnit_CountryIDS (CountryID INT);
+CREATE TABLE tt_spSaveAssignedApprovers_ApproverHierarchies (
+    BusinessUnitID INT, CountryID INT, DepartmentID INT, DocumentTypeID INT, FolderID INT);
+CREATE TABLE tt_spSaveAssignedApprovers_Users (UserID INT);
+CREATE TABLE tt_spSaveUserGroup_RightsInUserGroup (
+    UserGroupID INT, BUID INT, CountryId INT, DepartmentId INT, DocumentTypeId INT, FolderID INT,
+    IsRead INT, IsWrite INT);
+-- The callers build these two tables themselves: (UserGroupID, AppRightID) and
+-- (OnlineImageID, Height, Width, ImagePrefix).
+CREATE TABLE tt_SP_SaveAppUserGroupRights_dtAppUserGrouprights_TVP (UserGroupID INT, AppRightID INT);
+CREATE TABLE tt_spSaveOnLineImageSizes_dtOnLineImagesType (
+    OnlineImageID INT, Height VARCHAR(50), Width VARCHAR(50), ImagePrefix VARCHAR(256));
+CREATE TABLE tt_spEditOnLineImageSizes_dtOnLineImagesType LIKE tt_spSaveOnLineImageSizes_dtOnLineImagesType;
+CREATE TABLE tt_spSaveCatalogMetadata_DropdownValues (
+    DropdownID INT, Value VARCHAR(256), Text VARCHAR(256), Description VARCHAR(1000));
+CREATE TABLE tt_spSaveCatalogGroup_MetadataAssociations (
+    ID INT, MetadataID1 INT, MetadataID2 INT, MetadataValueID1 INT, MetadataValueID2 INT,
+    ParentSequence VARCHAR(1000), IsChecked INT);
 
 -- Documents: the documents (assets) and what is saved with them, the approval task that saving
 -- starts, comments; lookups that no job writes (materials, file extensions).
