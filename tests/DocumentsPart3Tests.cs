@@ -4,6 +4,9 @@ using System.Data.SqlClient;
 using System.Linq;
 using DAL;
 using Entities.DomainEntities;
+using Entities.ViewModelEntities.Admin.Country;
+using Entities.ViewModelEntities.Admin.Department;
+using Entities.ViewModelEntities.Admin.MetaData;
 using Entities.ViewModelEntities.FrontEndUser.Document;
 using Xunit;
 
@@ -39,21 +42,30 @@ namespace Tests
             }
         }
 
-        private int Insert(string sql, string name) =>
-            Convert.ToInt32(Scalar(sql + "; SELECT LAST_INSERT_ID()", new SqlParameter("@n", name)));
+        private const int All = 100000;
 
+        /// <summary>A master job on a factory of its own (some master gets leave their reader open).</summary>
+        private T M<T>(Func<DAL.Interfaces.Admin.Masters.IMasterAccess, T> call) => Alone(f => call(f.GetMasterInterface()));
+
+        /// <summary>Saves a business unit with a country, department, document type (one folder, one required metadata) and a user group through the master jobs.</summary>
         private Place MakePlace(SQLDataAccessFactory factory)
         {
             var p = new Place { User = db.AddUser(factory), Tag = Guid.NewGuid().ToString("N").Substring(0, 8) };
-            p.BU = Insert("INSERT INTO BusinessUnits (BUName) VALUES (@n)", "BU " + p.Tag);
-            p.Country = Insert("INSERT INTO Countries (CountryName) VALUES (@n)", "Country " + p.Tag);
-            p.Dept = Insert("INSERT INTO Departments (DepartmentName) VALUES (@n)", "Dept " + p.Tag);
-            p.DocType = Insert("INSERT INTO DocumentTypes (DocumentTypeName) VALUES (@n)", "Type " + p.Tag);
-            p.Folder = Insert("INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, FolderName) VALUES (" + p.DocType + ", 1, @n)", "Folder " + p.Tag);
-            p.Metadata = Insert("INSERT INTO Metadata (MetadataName, MetadataType) VALUES (@n, 'Text')", "Colour " + p.Tag);
-            p.Group = Insert("INSERT INTO UserGroups (Name) VALUES (@n)", "Group " + p.Tag);
-            db.Execute($"INSERT INTO BusinessUnitCountries VALUES ({p.BU}, {p.Country}); INSERT INTO CountryDepartments (CountryID, DepartmentID) VALUES ({p.Country}, {p.Dept}); " +
-                       $"INSERT INTO DepartmentDocumentTypes VALUES ({p.Dept}, {p.DocType}); INSERT INTO DocumentTypeMetadata (DocumentTypeID, MetadataID, IsRequired) VALUES ({p.DocType}, {p.Metadata}, 1)");
+            M(m => m.SaveDocumentTypeMetadata(new Metadata { MetadataName = "Colour " + p.Tag, MetadataType = "Text", Status = 1, CreatedBy = 1, ListDropDownValue = new List<DropdownValueDomainEntity>() }));
+            p.Metadata = M(m => m.GetMetadataList(new LstMetaData { CurrentPageIndex = 1, PageSize = All, SortBy = "MetadataName" }).ListMetadata.Single(x => x.MetadataName == "Colour " + p.Tag).MetadataID);
+            int top = M(m => m.GetMaxUniqueFolderIDInDocType());
+            M(m => m.SaveDocumentType(new DocumentType { DocumentTypeName = "Type " + p.Tag, Status = 1, CreatedBy = 1, Folders = new List<Folder> { new Folder { UniqueFolderID = top + 1, FolderName = "Folder " + p.Tag } },
+                                                         MetadataInfo = new List<Metadata> { new Metadata { MetadataID = p.Metadata, IsMondatory = true } } }));
+            p.DocType = M(m => m.GetDocumentTypes(new DocumentType()).lstDocumentTypes.Single(t => t.DocumentTypeName == "Type " + p.Tag).DocumentTypeID);
+            p.Folder = M(m => m.GetFoldersInDocType(p.DocType).Single().FolderID);
+            M(m => m.SaveDepartment(new DepartmentDetails { DepartmentName = "Dept " + p.Tag, Status = 1, CreatedBy = 1, SelectedDocTypes = new[] { p.DocType } }));
+            p.Dept = M(m => m.GetDepartmentList(new ListDepartmentItems { CurrentPageIndex = 1, PageSize = All }).ListDepatments.Single(d => d.DepartmentName == "Dept " + p.Tag).DepartmentID);
+            M(m => m.SaveCountry(new CountryDetails { CountryName = "Country " + p.Tag, Status = 1, CreatedBy = 1, ListDetartments = new List<DepartmentDetails> { new DepartmentDetails { DepartmentID = p.Dept, Status = 1 } } }));
+            p.Country = M(m => m.GetCountryList(new ListCountryItems { CurrentPageIndex = 1, PageSize = All }).ListCountryItem.Single(c => c.CountryName == "Country " + p.Tag).CountryID);
+            M(m => m.SaveBusinessUnit(new BusinessUnit { BUName = "BU " + p.Tag, Status = 1, CreatedBy = 1, SelectedCountries = new[] { p.Country } }));
+            p.BU = M(m => m.GetBusinessUnits().Single(b => b.BUName == "BU " + p.Tag).BusinessUnitID);
+            M(m => m.SaveUserGroup(new UserGroup { Name = "Group " + p.Tag, Status = 1, CreatedBy = 1, UserGroupType = 2, UserGroupRights = new List<RightsInUserGroup>() }));
+            p.Group = M(m => m.GetAllActiveUserGroup().Single(g => g.Name == "Group " + p.Tag).UserGroupId);
             var documents = factory.GetDocumentInterface();
             foreach (var name in new[] { "Alpha", "Beta" })
             {
@@ -232,7 +244,11 @@ namespace Tests
                 Assert.Equal(p.BU, chosen[0].BUID);
                 Assert.Empty(documents.GetCartImagesByIds(list.lstAsset[0].CartID.ToString(), 1, p.User.UserID + 1));
 
-                db.Execute($"INSERT INTO OnlineImageSizes (Height, Width, BUID, CountryID) VALUES (100, 200, {p.BU}, {p.Country}), (50, 60, {p.BU}, {p.Country})");
+                var sizes = new System.Data.DataTable();
+                foreach (var column in new[] { "OnlineImageID", "Height", "Width", "ImagePrefix" }) sizes.Columns.Add(column);
+                sizes.Rows.Add(0, "100", "200", "large");
+                sizes.Rows.Add(0, "50", "60", "thumb");
+                M(m => m.SaveOnLineImageSizes(sizes, new InputParam { BUID = p.BU, CountryID = p.Country }));
                 Assert.Equal("200x100,60x50", documents.GetOnlineImageSizes(p.BU, p.Country));
                 Assert.Equal("", documents.GetOnlineImageSizes(p.BU, p.Country + 1));
             }
@@ -245,7 +261,8 @@ namespace Tests
             {
                 var p = MakePlace(factory);
                 var documents = factory.GetDocumentInterface();
-                int other = Insert("INSERT INTO UserGroups (Name) VALUES (@n)", "Other " + p.Tag);
+                M(m => m.SaveUserGroup(new UserGroup { Name = "Other " + p.Tag, Status = 1, CreatedBy = 1, UserGroupType = 2, UserGroupRights = new List<RightsInUserGroup>() }));
+                int other = M(m => m.GetAllActiveUserGroup()).Single(g => g.Name == "Other " + p.Tag).UserGroupId;
                 int draft = p.Assets[0].DocumentID;
 
                 var rights = new TaskAccessRight { DraftID = draft, UserID = p.User.UserID, AccessRights = new List<string> { $"{p.Group},1,0,1,0", $"{other},1,1,1,1", "0,1,1,1,1" } };

@@ -33,7 +33,7 @@ END //
 CREATE PROCEDURE spGetHierarchies(IN p_UserID INT)
 BEGIN
     SELECT b.BusinessUnitID, b.BUName, c.CountryID, c.CountryName, d.DepartmentID, d.DepartmentName,
-           t.DocumentTypeID, t.DocumentTypeName, f.FolderID, f.FolderName, p.FolderID AS ParentFolderID
+           t.DocumentTypeID, t.DocumentTypeName, f.FolderID, f.FolderName, COALESCE(f.ParentFolderID, p.FolderID) AS ParentFolderID
     FROM BusinessUnits b
     JOIN BusinessUnitCountries bc ON bc.BusinessUnitID = b.BusinessUnitID
     JOIN Countries c ON c.CountryID = bc.CountryID
