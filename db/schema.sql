@@ -25,8 +25,8 @@ CREATE TABLE AppUserGroupRights (
     PRIMARY KEY (UserGroupID, AppRightID)
 );
 
--- Masters, part 1: languages, countries, suppliers, document types (folders, metadata), metadata
--- and dropdown values, departments.
+-- Documents: copies of the master tables that the document jobs read, as masters parts 1 and 2
+-- define them (the lead unions the columns at merge).
 CREATE TABLE Languages (
     LanguageID INT AUTO_INCREMENT PRIMARY KEY,
     LanguageName VARCHAR(256) NOT NULL,
@@ -82,19 +82,19 @@ CREATE TABLE DocumentTypes (
 );
 
 -- The folder tree of a document type. UniqueFolderID is the caller's key of a folder (unique
--- across document types); ParentFolderID is the parent's FolderID, NULL for a root folder.
+-- across document types); UniqueParentFolderID is the parent's, NULL for a root folder.
 CREATE TABLE DocumentTypeFolders (
     FolderID INT AUTO_INCREMENT PRIMARY KEY,
     DocumentTypeID INT NOT NULL,
     UniqueFolderID INT NOT NULL,
     UniqueParentFolderID INT,
-    ParentFolderID INT,
     FolderName VARCHAR(256) NOT NULL,
+    ParentFolderID INT,
     UNIQUE (DocumentTypeID, UniqueFolderID)
 );
 
--- Metadata fields. A dropdown field has a DropdownID (its own MetadataID unless given), under
--- which its values are kept in MetadataDropdownValues.
+-- Metadata fields. A dropdown field has a DropdownID, under which its values are kept in
+-- MetadataDropdownValues.
 CREATE TABLE Metadata (
     MetadataID INT AUTO_INCREMENT PRIMARY KEY,
     MetadataName VARCHAR(256) NOT NULL,
@@ -112,9 +112,9 @@ CREATE TABLE MetadataDropdownValues (
     DropdownID INT NOT NULL,
     `Value` VARCHAR(256),
     `Text` VARCHAR(256),
-    Description VARCHAR(1000),
-    MetadataID INT
-);
+    Description VARCHAR(1000)
+,
+    MetadataID INT);
 
 -- The metadata fields of a document type (IsCatalog: MetadataID is a catalog metadata).
 CREATE TABLE DocumentTypeMetadata (
@@ -136,9 +136,9 @@ CREATE TABLE Departments (
     CreatedBy INT,
     CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     UpdatedBy INT,
-    UpdatedOn DATETIME,
-    Description VARCHAR(1000)
-);
+    UpdatedOn DATETIME
+,
+    Description VARCHAR(1000));
 
 CREATE TABLE DepartmentDocumentTypes (
     DepartmentID INT NOT NULL,
@@ -146,102 +146,26 @@ CREATE TABLE DepartmentDocumentTypes (
     PRIMARY KEY (DepartmentID, DocumentTypeID)
 );
 
-CREATE TABLE tt_spSaveCountry_Departments (
-    DepartmentID INT,
-    Status INT
-);
-
-CREATE TABLE tt_spSaveDocumentType_FoldersInDocumentType (
-    UniqueFolderID INT,
-    UniqueParentFolderID INT,
-    FolderName VARCHAR(256)
-);
-
-CREATE TABLE tt_spSaveDocumentType_MetadataInDocumentType (
-    MetadataID INT,
-    IsRequired INT,
-    IsCatalog INT
-);
-
-CREATE TABLE tt_spSaveMetadata_DropdownValues (
-    DropdownID INT,
-    `Value` VARCHAR(256),
-    `Text` VARCHAR(256),
-    Description VARCHAR(1000)
-);
-
-CREATE TABLE tt_spSaveDepartment_DocumentTypeIDS (
-    DocumentTypeID INT
-);
-
 CREATE TABLE BusinessUnits (
     BusinessUnitID INT AUTO_INCREMENT PRIMARY KEY,
     BUName VARCHAR(256) NOT NULL,
     Description VARCHAR(1000),
-    Status INT NOT NULL DEFAULT 1,
-    CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     BUHeadName VARCHAR(256),
     ContactNo VARCHAR(50),
     EmailID VARCHAR(256),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     UpdatedBy INT,
     UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 
--- The countries of a business unit.
 CREATE TABLE BusinessUnitCountries (
     BusinessUnitID INT NOT NULL,
     CountryID INT NOT NULL,
     PRIMARY KEY (BusinessUnitID, CountryID)
 );
 
--- Catalog dropdowns: within catalog group GroupID, the values of metadata CatalogMetadataID
--- that may follow value ParentDropdownValueID chosen in the group's previous dropdown (NULL: the
--- group's first dropdown).
-CREATE TABLE CatalogGroupValues (
-    GroupID INT NOT NULL,
-    CatalogMetadataID INT NOT NULL,
-    DropdownValueID INT NOT NULL,
-    ParentDropdownValueID INT
-);
-
-CREATE TABLE UserGroups (
-    UserGroupID INT AUTO_INCREMENT PRIMARY KEY,
-    Name VARCHAR(256) NOT NULL,
-    Description VARCHAR(1000),
-    Status INT NOT NULL DEFAULT 1,
-    CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
-    UserGroupType INT NOT NULL DEFAULT 0,
-    UpdatedBy INT,
-    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-);
-
--- The approvers (users) assigned to a place of the hierarchy; NULL DocumentTypeID or FolderID
--- covers every document type or folder below.
-CREATE TABLE ApproverHierarchies (
-    ApproverHierarchyID INT AUTO_INCREMENT PRIMARY KEY,
-    BusinessUnitID INT NOT NULL,
-    CountryID INT NOT NULL,
-    DepartmentID INT NOT NULL,
-    DocumentTypeID INT,
-    FolderID INT,
-    UserID INT NOT NULL,
-    CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-);
-
-CREATE TABLE OnlineImageSizes (
-    OnlineImageID INT AUTO_INCREMENT PRIMARY KEY,
-    Height INT NOT NULL,
-    Width INT NOT NULL,
-    ImagePrefix VARCHAR(50),
-    BUID INT,
-    CountryID INT
-);
-
--- Masters part 2: business units, hierarchy approvers, user groups and rights, online image
--- sizes, catalog metadata and groups.
 -- The approvers of each hierarchy level; a level below the department is 0 where absent.
 CREATE TABLE HierarchyApprovers (
     BusinessUnitID INT NOT NULL,
@@ -255,21 +179,25 @@ CREATE TABLE HierarchyApprovers (
     PRIMARY KEY (BusinessUnitID, CountryID, DepartmentID, DocumentTypeID, FolderID, UserID)
 );
 
--- The read and write rights of a user group on hierarchy levels (0 where a level is absent).
-CREATE TABLE UserGroupRights (
-    UserGroupID INT NOT NULL,
-    BUID INT,
-    CountryID INT,
-    DepartmentID INT,
-    DocumentTypeID INT,
-    FolderID INT,
-    IsRead INT NOT NULL DEFAULT 0,
-    IsWrite INT NOT NULL DEFAULT 0
+CREATE TABLE UserGroups (
+    UserGroupID INT AUTO_INCREMENT PRIMARY KEY,
+    Name VARCHAR(256) NOT NULL,
+    Description VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    UserGroupType INT NOT NULL DEFAULT 0,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 
-CREATE TABLE AppRights (
-    AppRightID INT AUTO_INCREMENT PRIMARY KEY,
-    AppRightsName VARCHAR(256) NOT NULL
+CREATE TABLE OnlineImageSizes (
+    OnlineImageID INT AUTO_INCREMENT PRIMARY KEY,
+    BUID INT NOT NULL,
+    CountryID INT NOT NULL,
+    Height VARCHAR(50),
+    Width VARCHAR(50),
+    ImagePrefix VARCHAR(256)
 );
 
 CREATE TABLE CatalogDropdowns (
@@ -320,25 +248,6 @@ CREATE TABLE CatalogAssociations (
     MetadataValueID2 INT NOT NULL,
     ParentSequence VARCHAR(1000)
 );
-
-CREATE TABLE tt_spSaveBusinessUnit_CountryIDS (CountryID INT);
-CREATE TABLE tt_spSaveAssignedApprovers_ApproverHierarchies (
-    BusinessUnitID INT, CountryID INT, DepartmentID INT, DocumentTypeID INT, FolderID INT);
-CREATE TABLE tt_spSaveAssignedApprovers_Users (UserID INT);
-CREATE TABLE tt_spSaveUserGroup_RightsInUserGroup (
-    UserGroupID INT, BUID INT, CountryId INT, DepartmentId INT, DocumentTypeId INT, FolderID INT,
-    IsRead INT, IsWrite INT);
--- The callers build these two tables themselves: (UserGroupID, AppRightID) and
--- (OnlineImageID, Height, Width, ImagePrefix).
-CREATE TABLE tt_SP_SaveAppUserGroupRights_dtAppUserGrouprights_TVP (UserGroupID INT, AppRightID INT);
-CREATE TABLE tt_spSaveOnLineImageSizes_dtOnLineImagesType (
-    OnlineImageID INT, Height VARCHAR(50), Width VARCHAR(50), ImagePrefix VARCHAR(256));
-CREATE TABLE tt_spEditOnLineImageSizes_dtOnLineImagesType LIKE tt_spSaveOnLineImageSizes_dtOnLineImagesType;
-CREATE TABLE tt_spSaveCatalogMetadata_DropdownValues (
-    DropdownID INT, Value VARCHAR(256), Text VARCHAR(256), Description VARCHAR(1000));
-CREATE TABLE tt_spSaveCatalogGroup_MetadataAssociations (
-    ID INT, MetadataID1 INT, MetadataID2 INT, MetadataValueID1 INT, MetadataValueID2 INT,
-    ParentSequence VARCHAR(1000), IsChecked INT);
 
 -- Documents: the documents (assets) and what is saved with them, the approval task that saving
 -- starts, comments; lookups that no job writes (materials, file extensions).
@@ -448,10 +357,10 @@ CREATE TABLE AssetImages (
     ImageCategoryID INT,
     IsActive INT NOT NULL DEFAULT 1,
     VersionNo VARCHAR(10),
-    PublicUrlCreated INT NOT NULL DEFAULT 0,
     CreatedBy INT,
     CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-);
+,
+    PublicUrlCreated INT NOT NULL DEFAULT 0);
 
 -- The rights of user groups on a document.
 CREATE TABLE AssetAccessRights (
@@ -540,6 +449,75 @@ CREATE TABLE tt_spSaveRasterImagesInAssets_ImagesInAsset (
 CREATE TABLE tt_spSearchAllAssets_Metadata (
     MetadataID VARCHAR(20), MetadataValues VARCHAR(4000), MetadataValueID VARCHAR(20)
 );
+
+-- Masters parts 1 and 2: TVP templates and tables of their jobs (as merged from areas 6 and 7).
+CREATE TABLE tt_spSaveCountry_Departments (
+    DepartmentID INT,
+    Status INT
+);
+
+CREATE TABLE tt_spSaveDocumentType_FoldersInDocumentType (
+    UniqueFolderID INT,
+    UniqueParentFolderID INT,
+    FolderName VARCHAR(256)
+);
+
+CREATE TABLE tt_spSaveDocumentType_MetadataInDocumentType (
+    MetadataID INT,
+    IsRequired INT,
+    IsCatalog INT
+);
+
+CREATE TABLE tt_spSaveMetadata_DropdownValues (
+    DropdownID INT,
+    `Value` VARCHAR(256),
+    `Text` VARCHAR(256),
+    Description VARCHAR(1000)
+);
+
+CREATE TABLE tt_spSaveDepartment_DocumentTypeIDS (
+    DocumentTypeID INT
+);
+
+CREATE TABLE UserGroupRights (
+    UserGroupID INT NOT NULL,
+    BUID INT,
+    CountryID INT,
+    DepartmentID INT,
+    DocumentTypeID INT,
+    FolderID INT,
+    IsRead INT NOT NULL DEFAULT 0,
+    IsWrite INT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE AppRights (
+    AppRightID INT AUTO_INCREMENT PRIMARY KEY,
+    AppRightsName VARCHAR(256) NOT NULL
+);
+
+CREATE TABLE tt_spSaveBusinessUnit_CountryIDS (CountryID INT);
+
+CREATE TABLE tt_spSaveAssignedApprovers_ApproverHierarchies (
+    BusinessUnitID INT, CountryID INT, DepartmentID INT, DocumentTypeID INT, FolderID INT);
+
+CREATE TABLE tt_spSaveAssignedApprovers_Users (UserID INT);
+
+CREATE TABLE tt_spSaveUserGroup_RightsInUserGroup (
+    UserGroupID INT, BUID INT, CountryId INT, DepartmentId INT, DocumentTypeId INT, FolderID INT,
+    IsRead INT, IsWrite INT);
+
+CREATE TABLE tt_SP_SaveAppUserGroupRights_dtAppUserGrouprights_TVP (UserGroupID INT, AppRightID INT);
+
+CREATE TABLE tt_spSaveOnLineImageSizes_dtOnLineImagesType (
+    OnlineImageID INT, Height VARCHAR(50), Width VARCHAR(50), ImagePrefix VARCHAR(256));
+CREATE TABLE tt_spEditOnLineImageSizes_dtOnLineImagesType LIKE tt_spSaveOnLineImageSizes_dtOnLineImagesType;
+
+CREATE TABLE tt_spSaveCatalogMetadata_DropdownValues (
+    DropdownID INT, Value VARCHAR(256), Text VARCHAR(256), Description VARCHAR(1000));
+
+CREATE TABLE tt_spSaveCatalogGroup_MetadataAssociations (
+    ID INT, MetadataID1 INT, MetadataID2 INT, MetadataValueID1 INT, MetadataValueID2 INT,
+    ParentSequence VARCHAR(1000), IsChecked INT);
 
 -- DocumentsPart3: cart, campaigns with their assets, metadata and access rights, exchange users.
 -- The images that a user put in the cart; IsRasterImage tells an asset image from a raster one.
