@@ -118,10 +118,9 @@ namespace Tests
             using (var factory = db.Factory())
             {
                 var user = db.AddUser(factory);
-                foreach (var name in new[] { "Notes", "Plans" })
-                    db.Execute("INSERT INTO PersonalDocuments (UserID, FriendlyFileName, PhysicalFileName, FileExtension, FileDataID, Comment, Description) VALUES (@u, @n, @n, 'txt', 7, 'c', 'd')",
-                               new SqlParameter("@u", user.UserID), new SqlParameter("@n", name));
                 var documents = factory.GetDocumentInterface();
+                foreach (var name in new[] { "Notes", "Plans" })
+                    documents.SavePersonalDocument(new PersonalDocument { UserID = user.UserID, FriendlyFileName = name, PhysicalFileName = name + ".txt", FileExtension = "txt", FileDataID = 7, Comment = "c", Description = "d" });
 
                 var list = documents.GetPersonalDocumentList(new DocumentDetails { UserId = user.UserID, CurrentPageIndex = 1, PageSize = 10, SortBy = "DocumentName", SortOrder = "DESC" });
                 Assert.Equal(new[] { "Plans", "Notes" }, list.lstDocuments.Select(d => d.DocumentName));
@@ -263,22 +262,32 @@ namespace Tests
                 var documents = factory.GetDocumentInterface();
                 M(m => m.SaveUserGroup(new UserGroup { Name = "Other " + p.Tag, Status = 1, CreatedBy = 1, UserGroupType = 2, UserGroupRights = new List<RightsInUserGroup>() }));
                 int other = M(m => m.GetAllActiveUserGroup()).Single(g => g.Name == "Other " + p.Tag).UserGroupId;
-                int draft = p.Assets[0].DocumentID;
+                var form = new DocumentMetadataDomainEntity
+                {
+                    BusinessUnitID = p.BU, CountryID = p.Country, DepartmentID = p.Dept, DocumentTypeID = p.DocType, FileName = "Draft.pdf", FriendlyFileName = "Draft " + p.Tag,
+                    FileExt = "pdf", FileDataID = Guid.NewGuid().ToString(), UserID = p.User.UserID, MetadaInfoOnPagePost = new List<string>(), UserMetadataInfo = new List<string>(),
+                    AccessRights = new List<string>(), AutoPublishDate = DateTime.Today, ExpiryDate = DateTime.Today, TaskDueDate = DateTime.Today, WorkFlowLabels = "1", DraftUsers = "", AssingedDraftUser = ""
+                };
+                documents.UpdateDraftInfo(form);
+                int draft = Convert.ToInt32(Scalar("SELECT DocumentID FROM Assets WHERE FileDataID = @f AND IsDraft = 1", new SqlParameter("@f", form.FileDataID)));
 
                 var rights = new TaskAccessRight { DraftID = draft, UserID = p.User.UserID, AccessRights = new List<string> { $"{p.Group},1,0,1,0", $"{other},1,1,1,1", "0,1,1,1,1" } };
                 Assert.Equal(1, Alone(f => f.GetDocumentInterface().UpdateDraftAccessRights(rights)));
-                Assert.Equal(0, Alone(f => f.GetDocumentInterface().UpdateDraftAccessRights(new TaskAccessRight { DraftID = -1, AccessRights = rights.AccessRights })));
+                Assert.Equal(0, Alone(f => f.GetDocumentInterface().UpdateDraftAccessRights(new TaskAccessRight { DraftID = p.Assets[0].DocumentID, AccessRights = rights.AccessRights })));
 
                 var read = documents.GetAccessRightbyDraft(0, null, draft).Where(r => r.UserGroupName.EndsWith(p.Tag)).OrderBy(r => r.UserGroupName).ToList();
                 Assert.Equal(new[] { "Group " + p.Tag, "Other " + p.Tag }, read.Select(r => r.UserGroupName));
                 Assert.Equal(new[] { 1, 0, 1, 0 }, new[] { read[0].IsRead, read[0].IsWrite, read[0].IsDownload, read[0].IsComment });
                 Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { read[1].IsRead, read[1].IsWrite, read[1].IsDownload, read[1].IsComment });
 
-                // The tasks interface reads the same rights through the document's task; a group without rights reads 0.
-                int task = Convert.ToInt32(Scalar("SELECT MIN(TaskID) FROM Tasks WHERE DocumentID = @d", new SqlParameter("@d", draft)));
-                var byTask = factory.GetTaskInterface().GetAccessRight(task).Single(r => r.UserGroupID == other.ToString());
-                Assert.Equal(1, byTask.IsComment);
-                Assert.Equal(0, documents.GetAccessRightbyDraft(0, null, p.Assets[1].DocumentID).Single(r => r.UserGroupID == other.ToString()).IsRead);
+                // The tasks interface reads a document's rights through its task; a group without rights reads 0.
+                form.FileDataID = Guid.NewGuid().ToString();
+                form.AccessRights = new List<string> { $"{other},0,0,0,1" };
+                documents.SaveDocumentInfo(form);
+                int task = Convert.ToInt32(Scalar("SELECT t.TaskID FROM Tasks t JOIN Assets a ON a.DocumentID = t.DocumentID WHERE a.FileDataID = @f", new SqlParameter("@f", form.FileDataID)));
+                var byTask = factory.GetTaskInterface().GetAccessRight(task);
+                Assert.Equal(1, byTask.Single(r => r.UserGroupID == other.ToString()).IsComment);
+                Assert.Equal(0, byTask.Single(r => r.UserGroupID == p.Group.ToString()).IsRead);
             }
         }
 

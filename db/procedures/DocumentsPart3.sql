@@ -275,10 +275,11 @@ BEGIN
     ORDER BY g.Name, g.UserGroupID;
 END //
 
--- Replaces the access rights of a draft; result 1 when the draft exists, else 0.
+-- Replaces the access rights of a draft (an Assets row with IsDraft 1); result 1 when the draft
+-- exists, else 0.
 CREATE PROCEDURE UpdateDraftAccessRight(IN p_DraftID INT, IN p_UserID INT)
 BEGIN
-    DECLARE v_found INT DEFAULT (SELECT COUNT(*) FROM Assets WHERE DocumentID = p_DraftID);
+    DECLARE v_found INT DEFAULT (SELECT COUNT(*) FROM Assets WHERE DocumentID = p_DraftID AND IsDraft = 1);
     IF v_found > 0 THEN
         DELETE FROM AssetAccessRights WHERE DocumentID = p_DraftID;
         INSERT INTO AssetAccessRights (DocumentID, UserGroupID, IsRead, IsWrite, IsDownload, IsComment)
