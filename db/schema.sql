@@ -120,8 +120,7 @@ CREATE TABLE MetadataDropdownValues (
     `Value` VARCHAR(256),
     `Text` VARCHAR(256),
     Description VARCHAR(1000)
-,
-    MetadataID INT);
+);
 
 -- The metadata fields of a document type (IsCatalog: MetadataID is a catalog metadata).
 CREATE TABLE DocumentTypeMetadata (
@@ -129,8 +128,6 @@ CREATE TABLE DocumentTypeMetadata (
     MetadataID INT NOT NULL,
     IsRequired INT NOT NULL DEFAULT 0,
     IsCatalog INT NOT NULL DEFAULT 0,
-    GroupID INT,
-    Sequence INT NOT NULL DEFAULT 0,
     PRIMARY KEY (DocumentTypeID, MetadataID, IsCatalog)
 );
 
@@ -144,8 +141,7 @@ CREATE TABLE Departments (
     CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     UpdatedBy INT,
     UpdatedOn DATETIME
-,
-    Description VARCHAR(1000));
+);
 
 CREATE TABLE DepartmentDocumentTypes (
     DepartmentID INT NOT NULL,
@@ -370,10 +366,10 @@ CREATE TABLE AssetImages (
     ImageCategoryID INT,
     IsActive INT NOT NULL DEFAULT 1,
     VersionNo VARCHAR(10),
+    PublicUrlCreated INT NOT NULL DEFAULT 0,
     CreatedBy INT,
     CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-,
-    PublicUrlCreated INT NOT NULL DEFAULT 0);
+);
 
 -- The rights of user groups on a document.
 CREATE TABLE AssetAccessRights (
@@ -500,9 +496,9 @@ CREATE TABLE UserGroupRights (
     DocumentTypeID INT,
     FolderID INT,
     IsRead INT NOT NULL DEFAULT 0,
-    IsWrite INT NOT NULL DEFAULT 0
-,
-    BusinessUnitID INT);
+    IsWrite INT NOT NULL DEFAULT 0,
+    BusinessUnitID INT
+);
 
 CREATE TABLE AppRights (
     AppRightID INT AUTO_INCREMENT PRIMARY KEY,

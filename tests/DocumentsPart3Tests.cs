@@ -6,7 +6,6 @@ using DAL;
 using Entities.DomainEntities;
 using Entities.ViewModelEntities.Admin.Country;
 using Entities.ViewModelEntities.Admin.Department;
-using Entities.ViewModelEntities.Admin.MetaData;
 using Entities.ViewModelEntities.FrontEndUser.Document;
 using Xunit;
 
@@ -42,7 +41,8 @@ namespace Tests
             }
         }
 
-        private const int All = 100000;
+        /// <summary>The id of a master row just saved through its job, found by its unique name.</summary>
+        private int Id(string sql, string name) => Convert.ToInt32(Scalar(sql, new SqlParameter("@n", name)));
 
         /// <summary>A master job on a factory of its own (some master gets leave their reader open).</summary>
         private T M<T>(Func<DAL.Interfaces.Admin.Masters.IMasterAccess, T> call) => Alone(f => call(f.GetMasterInterface()));
@@ -52,20 +52,20 @@ namespace Tests
         {
             var p = new Place { User = db.AddUser(factory), Tag = Guid.NewGuid().ToString("N").Substring(0, 8) };
             M(m => m.SaveDocumentTypeMetadata(new Metadata { MetadataName = "Colour " + p.Tag, MetadataType = "Text", Status = 1, CreatedBy = 1, ListDropDownValue = new List<DropdownValueDomainEntity>() }));
-            p.Metadata = M(m => m.GetMetadataList(new LstMetaData { CurrentPageIndex = 1, PageSize = All, SortBy = "MetadataName" }).ListMetadata.Single(x => x.MetadataName == "Colour " + p.Tag).MetadataID);
+            p.Metadata = Id("SELECT MetadataID FROM Metadata WHERE MetadataName = @n", "Colour " + p.Tag);
             int top = M(m => m.GetMaxUniqueFolderIDInDocType());
             M(m => m.SaveDocumentType(new DocumentType { DocumentTypeName = "Type " + p.Tag, Status = 1, CreatedBy = 1, Folders = new List<Folder> { new Folder { UniqueFolderID = top + 1, FolderName = "Folder " + p.Tag } },
                                                          MetadataInfo = new List<Metadata> { new Metadata { MetadataID = p.Metadata, IsMondatory = true } } }));
-            p.DocType = M(m => m.GetDocumentTypes(new DocumentType()).lstDocumentTypes.Single(t => t.DocumentTypeName == "Type " + p.Tag).DocumentTypeID);
+            p.DocType = Id("SELECT DocumentTypeID FROM DocumentTypes WHERE DocumentTypeName = @n", "Type " + p.Tag);
             p.Folder = M(m => m.GetFoldersInDocType(p.DocType).Single().FolderID);
             M(m => m.SaveDepartment(new DepartmentDetails { DepartmentName = "Dept " + p.Tag, Status = 1, CreatedBy = 1, SelectedDocTypes = new[] { p.DocType } }));
-            p.Dept = M(m => m.GetDepartmentList(new ListDepartmentItems { CurrentPageIndex = 1, PageSize = All }).ListDepatments.Single(d => d.DepartmentName == "Dept " + p.Tag).DepartmentID);
+            p.Dept = Id("SELECT DepartmentID FROM Departments WHERE DepartmentName = @n", "Dept " + p.Tag);
             M(m => m.SaveCountry(new CountryDetails { CountryName = "Country " + p.Tag, Status = 1, CreatedBy = 1, ListDetartments = new List<DepartmentDetails> { new DepartmentDetails { DepartmentID = p.Dept, Status = 1 } } }));
-            p.Country = M(m => m.GetCountryList(new ListCountryItems { CurrentPageIndex = 1, PageSize = All }).ListCountryItem.Single(c => c.CountryName == "Country " + p.Tag).CountryID);
+            p.Country = Id("SELECT CountryID FROM Countries WHERE CountryName = @n", "Country " + p.Tag);
             M(m => m.SaveBusinessUnit(new BusinessUnit { BUName = "BU " + p.Tag, Status = 1, CreatedBy = 1, SelectedCountries = new[] { p.Country } }));
-            p.BU = M(m => m.GetBusinessUnits().Single(b => b.BUName == "BU " + p.Tag).BusinessUnitID);
+            p.BU = Id("SELECT BusinessUnitID FROM BusinessUnits WHERE BUName = @n", "BU " + p.Tag);
             M(m => m.SaveUserGroup(new UserGroup { Name = "Group " + p.Tag, Status = 1, CreatedBy = 1, UserGroupType = 2, UserGroupRights = new List<RightsInUserGroup>() }));
-            p.Group = M(m => m.GetAllActiveUserGroup().Single(g => g.Name == "Group " + p.Tag).UserGroupId);
+            p.Group = Id("SELECT UserGroupID FROM UserGroups WHERE Name = @n", "Group " + p.Tag);
             var documents = factory.GetDocumentInterface();
             foreach (var name in new[] { "Alpha", "Beta" })
             {
@@ -261,7 +261,7 @@ namespace Tests
                 var p = MakePlace(factory);
                 var documents = factory.GetDocumentInterface();
                 M(m => m.SaveUserGroup(new UserGroup { Name = "Other " + p.Tag, Status = 1, CreatedBy = 1, UserGroupType = 2, UserGroupRights = new List<RightsInUserGroup>() }));
-                int other = M(m => m.GetAllActiveUserGroup()).Single(g => g.Name == "Other " + p.Tag).UserGroupId;
+                int other = Id("SELECT UserGroupID FROM UserGroups WHERE Name = @n", "Other " + p.Tag);
                 var form = new DocumentMetadataDomainEntity
                 {
                     BusinessUnitID = p.BU, CountryID = p.Country, DepartmentID = p.Dept, DocumentTypeID = p.DocType, FileName = "Draft.pdf", FriendlyFileName = "Draft " + p.Tag,

@@ -74,8 +74,8 @@ BEGIN
 END //
 
 -- The choices of a new campaign: business units, the countries of the business unit, the
--- departments of that country, the document types of the department, the folder path and the
--- user groups that rights can be given to.
+-- departments of that country, the document types of the department, the path of names down to
+-- the document type (and folder, when given) and the user groups that rights can be given to.
 CREATE PROCEDURE spGetCampaignBasicDetails(IN p_BusinessUnitID INT, IN p_CountryID INT, IN p_DepartmentID INT,
     IN p_DocumentTypeID INT, IN p_FolderID BIGINT, IN p_UserID INT)
 BEGIN
@@ -90,7 +90,7 @@ BEGIN
     SELECT t.DocumentTypeID, t.DocumentTypeName FROM DepartmentDocumentTypes dt
     JOIN DocumentTypes t ON t.DocumentTypeID = dt.DocumentTypeID
     WHERE dt.DepartmentID = p_DepartmentID ORDER BY t.DocumentTypeName;
-    SELECT CONCAT_WS('/', b.BUName, c.CountryName, d.DepartmentName, t.DocumentTypeName) AS FolderNamePath
+    SELECT CONCAT_WS('/', b.BUName, c.CountryName, d.DepartmentName, t.DocumentTypeName, fnFolderPath(p_FolderID, 1)) AS FolderNamePath
     FROM BusinessUnits b, Countries c, Departments d, DocumentTypes t
     WHERE b.BusinessUnitID = p_BusinessUnitID AND c.CountryID = p_CountryID
       AND d.DepartmentID = p_DepartmentID AND t.DocumentTypeID = p_DocumentTypeID;
@@ -176,15 +176,15 @@ BEGIN
     LIMIT v_skip, v_size;
 END //
 
--- The assets of a business unit, country and department (and document type, when given) to
--- choose a campaign's assets from; Status is 1 for those in p_AddedAssetList (document ids).
+-- The published assets of a business unit, country and department (and document type, when
+-- given) to choose a campaign's assets from; Status is 1 for those in p_AddedAssetList (document ids).
 CREATE PROCEDURE spGetAllCampaignAssetList_adesh(IN p_UserID INT, IN p_SortBy VARCHAR(100), IN p_SortOrder VARCHAR(10),
     IN p_BUID INT, IN p_CountryID INT, IN p_DeptID INT, IN p_DocTypeID BIGINT, IN p_AddedAssetList VARCHAR(8000))
 BEGIN
     SELECT a.*, IF(FIND_IN_SET(a.DocumentID, REPLACE(IFNULL(p_AddedAssetList, ''), ' ', '')) > 0, 1, 0) AS Status
     FROM AssetRows a
     WHERE a.BUID = p_BUID AND a.CountryID = p_CountryID AND a.DepartmentID = p_DeptID
-      AND (p_DocTypeID IS NULL OR a.DocumentTypeID = p_DocTypeID) AND a.IsArchived = 0
+      AND (p_DocTypeID IS NULL OR a.DocumentTypeID = p_DocTypeID) AND a.IsArchived = 0 AND a.PublishStatus = 1
     ORDER BY
         CASE WHEN UPPER(p_SortOrder) = 'DESC' THEN NULL ELSE CASE p_SortBy WHEN 'AssetName' THEN a.AssetName WHEN 'CreatedOn' THEN a.CreatedOn ELSE a.UpdatedOn END END,
         CASE WHEN UPPER(p_SortOrder) = 'DESC' THEN CASE p_SortBy WHEN 'AssetName' THEN a.AssetName WHEN 'CreatedOn' THEN a.CreatedOn ELSE a.UpdatedOn END END DESC,

@@ -87,7 +87,7 @@ BEGIN
     FROM DocumentTypeMetadata tm JOIN Metadata m ON m.MetadataID = tm.MetadataID
     WHERE FIND_IN_SET(tm.DocumentTypeID, REPLACE(IFNULL(p_DocumentTypeID, ''), ' ', '')) > 0
     GROUP BY m.MetadataID, m.MetadataName, m.MetadataType
-    ORDER BY MIN(tm.Sequence), m.MetadataID;
+    ORDER BY m.MetadataID;
 END //
 
 -- The web sizes ("width x height") set for a business unit and country, joined by commas.
