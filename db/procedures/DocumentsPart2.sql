@@ -213,75 +213,54 @@ BEGIN
     WHERE a.DocumentID = p_DocumentID AND a.IsDraft = 0;
 END //
 
--- The metadata of a document type in order, each with the value document p_DocumentID holds,
--- then the values it holds of metadata outside the type (its user metadata).
-CREATE PROCEDURE spDocMetadataWithValues(IN p_DocumentTypeID INT, IN p_DocumentID INT)
+-- The metadata of a document type in order (catalog metadata after the plain ones, by group and
+-- place in it), each with the value document p_DocumentID holds and its source type (0 for none
+-- when p_SourceZero).
+CREATE PROCEDURE spDocMetadataWithValues(IN p_DocumentTypeID INT, IN p_DocumentID INT, IN p_SourceZero INT)
 BEGIN
-    SELECT x.* FROM (
-        SELECT m.MetadataID, m.MetadataName, m.MetadataType, dm.IsRequired,
-               (SELECT am.MetadataValues FROM AssetMetadata am WHERE am.DocumentID = p_DocumentID
-                AND am.MetadataID = m.MetadataID ORDER BY am.IsUserMetadata, am.AssetMetadataID LIMIT 1) AS MetadataValue,
-               (SELECT am.MetadataSourceType FROM AssetMetadata am WHERE am.DocumentID = p_DocumentID
-                AND am.MetadataID = m.MetadataID ORDER BY am.IsUserMetadata, am.AssetMetadataID LIMIT 1) AS MetadataSourceType,
-               dm.IsCatalog, dm.GroupID, dm.Sequence,
-               EXISTS (SELECT 1 FROM DocumentTypeMetadata n WHERE n.DocumentTypeID = dm.DocumentTypeID
-                       AND n.GroupID = dm.GroupID AND n.Sequence > dm.Sequence) AS has_next,
-               0 AS Part, 0 AS Seq
-        FROM DocumentTypeMetadata dm JOIN Metadata m ON m.MetadataID = dm.MetadataID
-        WHERE dm.DocumentTypeID = p_DocumentTypeID AND m.Status = 1
-        UNION ALL
-        SELECT m.MetadataID, m.MetadataName, m.MetadataType, 0, am.MetadataValues, am.MetadataSourceType, 0,
-               am.CatalogGroupID, 0, 0, 1, am.AssetMetadataID
-        FROM AssetMetadata am JOIN Metadata m ON m.MetadataID = am.MetadataID
-        WHERE am.DocumentID = p_DocumentID
-          AND NOT EXISTS (SELECT 1 FROM DocumentTypeMetadata dm
-                          WHERE dm.DocumentTypeID = p_DocumentTypeID AND dm.MetadataID = am.MetadataID)
+    SELECT x.MetadataID, x.MetadataName, x.MetadataType, x.IsRequired,
+           (SELECT am.MetadataValues FROM AssetMetadata am
+            WHERE am.DocumentID = p_DocumentID AND am.MetadataID = x.MetadataID AND am.IsUserMetadata = 0
+              AND (COALESCE(am.CatalogGroupID, 0) > 0) = (x.IsCatalog = 1)
+            ORDER BY am.AssetMetadataID LIMIT 1) AS MetadataValue,
+           IF(p_SourceZero = 1, COALESCE(CAST(NULLIF(x.SourceType, '') AS INT), 0), x.SourceType) AS MetadataSourceType,
+           x.IsCatalog, x.GroupID, COALESCE(fnCatalogPosition(x.GroupID, x.MetadataID, 0), 0) AS Sequence,
+           COALESCE(fnCatalogPosition(x.GroupID, x.MetadataID, 1), 0) AS has_next
+    FROM (
+        SELECT y.*, (SELECT am.MetadataSourceType FROM AssetMetadata am
+                     WHERE am.DocumentID = p_DocumentID AND am.MetadataID = y.MetadataID AND am.IsUserMetadata = 0
+                       AND (COALESCE(am.CatalogGroupID, 0) > 0) = (y.IsCatalog = 1)
+                     ORDER BY am.AssetMetadataID LIMIT 1) AS SourceType
+        FROM (
+            SELECT m.MetadataID, m.MetadataName, m.MetadataType, dm.IsRequired, dm.IsCatalog, NULL AS GroupID, m.Status
+            FROM DocumentTypeMetadata dm JOIN Metadata m ON m.MetadataID = dm.MetadataID
+            WHERE dm.DocumentTypeID = p_DocumentTypeID AND dm.IsCatalog = 0
+            UNION ALL
+            SELECT c.CatalogMetadataID, c.MetadataName, c.MetadataType, dm.IsRequired, dm.IsCatalog,
+                   (SELECT MIN(g.GroupID) FROM CatalogGroups g
+                    WHERE FIND_IN_SET(c.CatalogMetadataID, REPLACE(g.MetadataInGroup, ' ', '')) > 0), c.Status
+            FROM DocumentTypeMetadata dm JOIN CatalogMetadata c ON c.CatalogMetadataID = dm.MetadataID
+            WHERE dm.DocumentTypeID = p_DocumentTypeID AND dm.IsCatalog = 1
+        ) y
     ) x
-    ORDER BY x.Part, x.Sequence, x.MetadataID, x.Seq;
+    WHERE x.Status = 1
+    ORDER BY x.IsCatalog, x.GroupID, Sequence, x.MetadataID;
 END //
 
 CREATE PROCEDURE spGetDocumentMetaDataDetails(IN p_BusinessUnitID INT, IN p_DocumentTypeID INT, IN p_DocumentID INT)
 BEGIN
-    CALL spDocMetadataWithValues(p_DocumentTypeID, p_DocumentID);
+    CALL spDocMetadataWithValues(p_DocumentTypeID, p_DocumentID, 0);
 END //
 
 CREATE PROCEDURE spGetDraftMetaDataDetails(IN p_BusinessUnitID INT, IN p_DocumentTypeID INT, IN p_DraftID INT)
 BEGIN
-    CALL spDocMetadataWithValues(p_DocumentTypeID, p_DraftID);
+    CALL spDocMetadataWithValues(p_DocumentTypeID, p_DraftID, 0);
 END //
 
--- The same for the document of task p_TaskID; a missing source type is 0.
+-- The same for the document of task p_TaskID.
 CREATE PROCEDURE spGetTaskMetaDataDetails(IN p_BusinessUnitID INT, IN p_DocumentTypeID INT, IN p_TaskID INT)
 BEGIN
-    DECLARE v_doc INT;
-    SELECT DocumentID INTO v_doc FROM Tasks WHERE TaskID = p_TaskID;
-    DROP TEMPORARY TABLE IF EXISTS tmp_taskmetadata;
-    CREATE TEMPORARY TABLE tmp_taskmetadata (
-        MetadataID INT, MetadataName VARCHAR(256), MetadataType VARCHAR(50), IsRequired INT, MetadataValue VARCHAR(4000),
-        MetadataSourceType VARCHAR(50), IsCatalog INT, GroupID INT, Sequence INT, has_next INT, Part INT, Seq INT);
-    INSERT INTO tmp_taskmetadata
-    SELECT m.MetadataID, m.MetadataName, m.MetadataType, dm.IsRequired,
-           (SELECT am.MetadataValues FROM AssetMetadata am WHERE am.DocumentID = v_doc
-            AND am.MetadataID = m.MetadataID ORDER BY am.IsUserMetadata, am.AssetMetadataID LIMIT 1),
-           (SELECT am.MetadataSourceType FROM AssetMetadata am WHERE am.DocumentID = v_doc
-            AND am.MetadataID = m.MetadataID ORDER BY am.IsUserMetadata, am.AssetMetadataID LIMIT 1),
-           dm.IsCatalog, dm.GroupID, dm.Sequence,
-           EXISTS (SELECT 1 FROM DocumentTypeMetadata n WHERE n.DocumentTypeID = dm.DocumentTypeID
-                   AND n.GroupID = dm.GroupID AND n.Sequence > dm.Sequence), 0, 0
-    FROM DocumentTypeMetadata dm JOIN Metadata m ON m.MetadataID = dm.MetadataID
-    WHERE dm.DocumentTypeID = p_DocumentTypeID AND m.Status = 1;
-    INSERT INTO tmp_taskmetadata
-    SELECT m.MetadataID, m.MetadataName, m.MetadataType, 0, am.MetadataValues, am.MetadataSourceType, 0,
-           am.CatalogGroupID, 0, 0, 1, am.AssetMetadataID
-    FROM AssetMetadata am JOIN Metadata m ON m.MetadataID = am.MetadataID
-    WHERE am.DocumentID = v_doc
-      AND NOT EXISTS (SELECT 1 FROM DocumentTypeMetadata dm
-                      WHERE dm.DocumentTypeID = p_DocumentTypeID AND dm.MetadataID = am.MetadataID);
-    SELECT MetadataID, MetadataName, MetadataType, IsRequired, MetadataValue,
-           COALESCE(CAST(NULLIF(MetadataSourceType, '') AS INT), 0) AS MetadataSourceType,
-           IsCatalog, GroupID, Sequence, has_next
-    FROM tmp_taskmetadata ORDER BY Part, Sequence, MetadataID, Seq;
-    DROP TEMPORARY TABLE tmp_taskmetadata;
+    CALL spDocMetadataWithValues(p_DocumentTypeID, (SELECT DocumentID FROM Tasks WHERE TaskID = p_TaskID), 1);
 END //
 
 -- ---- images ----
@@ -327,9 +306,9 @@ END //
 
 -- ---- an asset by its number ----
 
--- The document with that number, then the lists of its edit form: business units, the
--- countries of its business unit, the departments of its country, the document types of its
--- department, the user groups.
+-- The document with that number (Type: its status, 0 waiting, 1 published, 2 rejected), then
+-- the lists of its edit form: business units, the countries of its business unit, the
+-- departments of its country, the document types of its department, the user groups.
 CREATE PROCEDURE spGetAssetDetailByNumber(IN p_AssetNo VARCHAR(50), IN p_UserID INT)
 BEGIN
     DECLARE v_doc, v_bu, v_country, v_dept INT;
@@ -433,10 +412,10 @@ BEGIN
     SELECT MAX(g.IsWrite) AS IsWrite, MAX(g.IsRead) AS IsRead
     FROM UserGroupRights g
     WHERE g.UserGroupID = v_group
-      AND (g.BusinessUnitID IS NULL OR g.BusinessUnitID = p_BusinessUnitID)
-      AND (g.CountryID IS NULL OR g.CountryID = p_CountryID)
-      AND (g.DepartmentID IS NULL OR g.DepartmentID = p_DepartmentID)
-      AND (g.DocumentTypeID IS NULL OR g.DocumentTypeID = p_DocumentTypeID)
+      AND (COALESCE(g.BUID, 0) = 0 OR g.BUID = p_BusinessUnitID)
+      AND (COALESCE(g.CountryID, 0) = 0 OR g.CountryID = p_CountryID)
+      AND (COALESCE(g.DepartmentID, 0) = 0 OR g.DepartmentID = p_DepartmentID)
+      AND (COALESCE(g.DocumentTypeID, 0) = 0 OR g.DocumentTypeID = p_DocumentTypeID)
       AND (COALESCE(g.FolderID, 0) = 0 OR g.FolderID = p_FolderID);
 END //
 
@@ -687,11 +666,11 @@ BEGIN
     SELECT u.UserID AS ApproverID, TRIM(CONCAT_WS(' ', u.FirstName, u.LastName)) AS Name
     FROM Users u
     WHERE u.Status = 1
-      AND EXISTS (SELECT 1 FROM ApproverHierarchies h
+      AND EXISTS (SELECT 1 FROM HierarchyApprovers h
                   WHERE h.UserID = u.UserID AND h.BusinessUnitID = p_BusinessUnitID AND h.CountryID = p_CountryID
                     AND h.DepartmentID = p_DepartmentID
-                    AND (h.DocumentTypeID IS NULL OR h.DocumentTypeID = p_DocumentTypeID)
-                    AND (h.FolderID IS NULL OR h.FolderID = p_FolderID))
+                    AND (COALESCE(h.DocumentTypeID, 0) = 0 OR h.DocumentTypeID = p_DocumentTypeID)
+                    AND (COALESCE(h.FolderID, 0) = 0 OR h.FolderID = p_FolderID))
     ORDER BY Name, u.UserID;
 END //
 
@@ -720,7 +699,7 @@ BEGIN
     WHERE a.DocumentID = p_DraftID AND a.IsDraft = 1 AND a.IsActive = 1
     ORDER BY am.IsUserMetadata, am.AssetMetadataID;
 
-    SELECT u.DraftID AS AssetID, u.Comment, u.AssignedOn AS CreatedDate, u.AssignedBy AS CreatedBy,
+    SELECT u.DraftID AS AssetID, u.Comment, u.AssignedOn AS CreatedDate, COALESCE(u.AssignedBy, 0) AS CreatedBy,
            fnDocUserName(u.AssignedBy) AS CreatedByUserName
     FROM AssignedDraftUsers u
     WHERE u.DraftID = p_DraftID AND COALESCE(u.Comment, '') <> ''
