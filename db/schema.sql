@@ -398,6 +398,8 @@ CREATE TABLE Assets (
     UpdatedBy INT,
     UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     FileData LONGBLOB,
+    PublishedBy INT,
+    PublishedOn DATETIME,
     TaskName VARCHAR(500),
     TaskDescription VARCHAR(4000),
     TaskDueDate DATETIME,
@@ -509,7 +511,9 @@ CREATE TABLE TaskApprovers (
     ApproverID INT NOT NULL,
     Status INT NOT NULL DEFAULT 0,
     Comment VARCHAR(4000),
-    ActionOn DATETIME
+    ActionOn DATETIME,
+    AssignedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    IsMailSent INT NOT NULL DEFAULT 0
 );
 
 -- Comments on a document (TaskID set when given on its task).
@@ -694,3 +698,8 @@ CREATE TABLE tt_spSaveCampaignInfo_AccessRights (UserGroupID INT, IsRead INT, Is
 CREATE TABLE tt_spSaveCampaignInfoOnEdit_Metadata (MetadataID INT, MetadataValues VARCHAR(4000), MetadataValueID VARCHAR(50));
 CREATE TABLE tt_spSaveCampaignInfoOnEdit_AccessRights (UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT);
 CREATE TABLE tt_UpdateDraftAccessRight_AccessRights (UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT);
+
+-- Tasks: the template of UpdateTaskAccessRight's @AccessRights (the task's document's rights).
+CREATE TABLE tt_UpdateTaskAccessRight_AccessRights (
+    UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT
+);

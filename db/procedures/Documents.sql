@@ -553,10 +553,10 @@ END //
 
 -- ---- comments and versions ----
 
--- The comments on a document, newest first, with the name of who wrote each.
+-- The comments on a document, newest first, with their id and the name of who wrote each.
 CREATE PROCEDURE SP_GetCommentsByDocumentId(IN p_DocumentID INT)
 BEGIN
-    SELECT c.Comment, c.CreatedOn, TRIM(CONCAT_WS(' ', u.FirstName, u.LastName)) AS CreatedBy,
+    SELECT c.CommentID AS CommentsID, c.Comment, c.CreatedOn, TRIM(CONCAT_WS(' ', u.FirstName, u.LastName)) AS CreatedBy,
            c.UniqueCommentFileName, c.PhysicalCommentFileName,
            IF(c.UniqueCommentFileName IS NULL, NULL,
               CONCAT(c.UniqueCommentFileName, COALESCE(CONCAT('.', TRIM(LEADING '.' FROM c.FileExtensionID)), ''))) AS ImagePath
