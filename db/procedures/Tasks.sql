@@ -304,7 +304,7 @@ END //
 -- its comment and time go on the approver's row; a comment or attached file also becomes a
 -- comment of the task. A rejection rejects the task and its document; an approval passes the
 -- task on to its next level with approvers (whose approvers are then assigned), or approves it
--- after the last. The count is 1 for a recorded action, else 0.
+-- after the last. The count (MariaDB sums the rows a CALL writes) is 0 when nothing was recorded.
 CREATE PROCEDURE SP_ApproveTaskByTaskId(IN p_TaskId INT, IN p_UserId INT, IN p_Action INT,
                                         IN p_Comment VARCHAR(4000), IN p_UniqueCommentFileName VARCHAR(500),
                                         IN p_PhysicalCommentFileName VARCHAR(500), IN p_FileExtensionID VARCHAR(20))
@@ -314,7 +314,9 @@ BEGIN
     DECLARE v_Next INT;
     DECLARE v_Status INT DEFAULT 1;
     DECLARE v_Ok INT DEFAULT 0;
-    SELECT CurrentLevel, DocumentID INTO v_Level, v_Document FROM Tasks WHERE TaskID = p_TaskId AND TaskStatusID = 1;
+    -- SET, not SELECT ... INTO, which MariaDB would count among the CALL's rows.
+    SET v_Level = (SELECT CurrentLevel FROM Tasks WHERE TaskID = p_TaskId AND TaskStatusID = 1);
+    SET v_Document = (SELECT DocumentID FROM Tasks WHERE TaskID = p_TaskId);
     SET v_Ok = COALESCE(p_Action IN (1, 2), 0)
                AND EXISTS (SELECT 1 FROM TaskApprovers WHERE TaskID = p_TaskId AND LevelID = v_Level
                            AND ApproverID = p_UserId AND Status = 0);
@@ -331,7 +333,7 @@ BEGIN
             SET v_Status = 3;
             UPDATE Assets SET Status = 2, UpdatedBy = p_UserId, UpdatedOn = NOW() WHERE DocumentID = v_Document;
         ELSE
-            SELECT MIN(LevelID) INTO v_Next FROM TaskApprovers WHERE TaskID = p_TaskId AND LevelID > v_Level;
+            SET v_Next = (SELECT MIN(LevelID) FROM TaskApprovers WHERE TaskID = p_TaskId AND LevelID > v_Level);
             IF v_Next IS NULL THEN
                 SET v_Status = 2;
             ELSE
