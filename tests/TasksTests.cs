@@ -38,13 +38,13 @@ namespace Tests
         /// <summary>The masters a document is filed under (no job of this area writes them), unique by tag.</summary>
         private void MakePlace()
         {
-            bu = Id("INSERT INTO BusinessUnits (BUName) VALUES (@p0)", "BU " + tag);
-            country = Id("INSERT INTO Countries (CountryName) VALUES (@p0)", "Country " + tag);
-            department = Id("INSERT INTO Departments (DepartmentName) VALUES (@p0)", "Dept " + tag);
-            docType = Id("INSERT INTO DocumentTypes (DocumentTypeName) VALUES (@p0)", "Type " + tag);
+            bu = Id("INSERT INTO BusinessUnits (BUName, CreatedBy) VALUES (@p0, 1)", "BU " + tag);
+            country = Id("INSERT INTO Countries (CountryName, CreatedBy) VALUES (@p0, 1)", "Country " + tag);
+            department = Id("INSERT INTO Departments (DepartmentName, BusinessUnitID, CreatedBy) VALUES (@p0, @p1, 1)", "Dept " + tag, bu);
+            docType = Id("INSERT INTO DocumentTypes (DocumentTypeName, CreatedBy) VALUES (@p0, 1)", "Type " + tag);
             topFolder = Id("INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, FolderName) VALUES (@p0, 1, 'Top')", docType);
             subFolder = Id("INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, UniqueParentFolderID, ParentFolderID, FolderName) VALUES (@p0, 2, 1, @p1, 'Sub')", docType, topFolder);
-            group = Id("INSERT INTO UserGroups (Name) VALUES (@p0)", "Group " + tag);
+            group = Id("INSERT INTO UserGroups (Name, CreatedBy) VALUES (@p0, 1)", "Group " + tag);
         }
 
         private User AddUser(SQLDataAccessFactory factory, string firstName)
@@ -288,7 +288,7 @@ namespace Tests
                 MakePlace();
                 var owner = AddUser(factory, "Owner");
                 var saved = Save(factory, owner, "Poster " + tag, owner);
-                int other = Id("INSERT INTO UserGroups (Name) VALUES (@p0)", "Other " + tag);
+                int other = Id("INSERT INTO UserGroups (Name, CreatedBy) VALUES (@p0, 1)", "Other " + tag);
                 var rights = new TaskAccessRight { TaskId = saved.Task, UserID = owner.UserID, AccessRights = new List<string> { $"{group},1,1,0,0", $"{other},1,0,1,1", "0,1,1,1,1", null } };
 
                 using (var alone = db.Factory())
