@@ -201,49 +201,25 @@ CREATE TABLE BusinessUnitCountries (
     PRIMARY KEY (BusinessUnitID, CountryID)
 );
 
--- Catalog dropdowns: within catalog group GroupID, the values of metadata CatalogMetadataID
--- that may follow value ParentDropdownValueID chosen in the group's previous dropdown (NULL: the
--- group's first dropdown).
-CREATE TABLE CatalogGroupValues (
-    GroupID INT NOT NULL,
-    CatalogMetadataID INT NOT NULL,
-    DropdownValueID INT NOT NULL,
-    ParentDropdownValueID INT
-);
-
 CREATE TABLE UserGroups (
     UserGroupID INT AUTO_INCREMENT PRIMARY KEY,
     Name VARCHAR(256) NOT NULL,
     Description VARCHAR(1000),
     Status INT NOT NULL DEFAULT 1,
+    UserGroupType INT NOT NULL DEFAULT 0,
     CreatedBy INT,
     CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
-    UserGroupType INT NOT NULL DEFAULT 0,
     UpdatedBy INT,
     UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 
--- The approvers (users) assigned to a place of the hierarchy; NULL DocumentTypeID or FolderID
--- covers every document type or folder below.
-CREATE TABLE ApproverHierarchies (
-    ApproverHierarchyID INT AUTO_INCREMENT PRIMARY KEY,
-    BusinessUnitID INT NOT NULL,
-    CountryID INT NOT NULL,
-    DepartmentID INT NOT NULL,
-    DocumentTypeID INT,
-    FolderID INT,
-    UserID INT NOT NULL,
-    CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-);
-
 CREATE TABLE OnlineImageSizes (
     OnlineImageID INT AUTO_INCREMENT PRIMARY KEY,
-    Height INT NOT NULL,
-    Width INT NOT NULL,
-    ImagePrefix VARCHAR(50),
-    BUID INT,
-    CountryID INT
+    BUID INT NOT NULL,
+    CountryID INT NOT NULL,
+    Height VARCHAR(50),
+    Width VARCHAR(50),
+    ImagePrefix VARCHAR(256)
 );
 
 -- Masters part 2: business units, hierarchy approvers, user groups and rights, online image
