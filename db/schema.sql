@@ -128,8 +128,6 @@ CREATE TABLE DocumentTypeMetadata (
     MetadataID INT NOT NULL,
     IsRequired INT NOT NULL DEFAULT 0,
     IsCatalog INT NOT NULL DEFAULT 0,
-    GroupID INT,
-    Sequence INT NOT NULL DEFAULT 0,
     PRIMARY KEY (DocumentTypeID, MetadataID, IsCatalog)
 );
 
@@ -142,8 +140,7 @@ CREATE TABLE Departments (
     CreatedBy INT,
     CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     UpdatedBy INT,
-    UpdatedOn DATETIME,
-    Description VARCHAR(1000)
+    UpdatedOn DATETIME
 );
 
 CREATE TABLE DepartmentDocumentTypes (
