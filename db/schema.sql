@@ -25,8 +25,8 @@ CREATE TABLE AppUserGroupRights (
     PRIMARY KEY (UserGroupID, AppRightID)
 );
 
--- Masters, part 1: languages, countries, suppliers, document types (folders, metadata), metadata
--- and dropdown values, departments.
+-- Documents: copies of the master tables that the document jobs read, as masters parts 1 and 2
+-- define them (the lead unions the columns at merge).
 CREATE TABLE Languages (
     LanguageID INT AUTO_INCREMENT PRIMARY KEY,
     LanguageName VARCHAR(256) NOT NULL,
@@ -89,6 +89,7 @@ CREATE TABLE DocumentTypeFolders (
     UniqueFolderID INT NOT NULL,
     UniqueParentFolderID INT,
     FolderName VARCHAR(256) NOT NULL,
+    ParentFolderID INT,
     BusinessUnitID INT,
     CountryID INT,
     DepartmentID INT,
@@ -118,8 +119,7 @@ CREATE TABLE MetadataDropdownValues (
     DropdownID INT NOT NULL,
     `Value` VARCHAR(256),
     `Text` VARCHAR(256),
-    Description VARCHAR(1000),
-    MetadataID INT
+    Description VARCHAR(1000)
 );
 
 -- The metadata fields of a document type (IsCatalog: MetadataID is a catalog metadata).
@@ -181,12 +181,12 @@ CREATE TABLE BusinessUnits (
     BusinessUnitID INT AUTO_INCREMENT PRIMARY KEY,
     BUName VARCHAR(256) NOT NULL,
     Description VARCHAR(1000),
-    Status INT NOT NULL DEFAULT 1,
-    CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     BUHeadName VARCHAR(256),
     ContactNo VARCHAR(50),
     EmailID VARCHAR(256),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     UpdatedBy INT,
     UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
@@ -299,25 +299,6 @@ CREATE TABLE CatalogAssociations (
     MetadataValueID2 INT NOT NULL,
     ParentSequence VARCHAR(1000)
 );
-
-CREATE TABLE tt_spSaveBusinessUnit_CountryIDS (CountryID INT);
-CREATE TABLE tt_spSaveAssignedApprovers_ApproverHierarchies (
-    BusinessUnitID INT, CountryID INT, DepartmentID INT, DocumentTypeID INT, FolderID INT);
-CREATE TABLE tt_spSaveAssignedApprovers_Users (UserID INT);
-CREATE TABLE tt_spSaveUserGroup_RightsInUserGroup (
-    UserGroupID INT, BUID INT, CountryId INT, DepartmentId INT, DocumentTypeId INT, FolderID INT,
-    IsRead INT, IsWrite INT);
--- The callers build these two tables themselves: (UserGroupID, AppRightID) and
--- (OnlineImageID, Height, Width, ImagePrefix).
-CREATE TABLE tt_SP_SaveAppUserGroupRights_dtAppUserGrouprights_TVP (UserGroupID INT, AppRightID INT);
-CREATE TABLE tt_spSaveOnLineImageSizes_dtOnLineImagesType (
-    OnlineImageID INT, Height VARCHAR(50), Width VARCHAR(50), ImagePrefix VARCHAR(256));
-CREATE TABLE tt_spEditOnLineImageSizes_dtOnLineImagesType LIKE tt_spSaveOnLineImageSizes_dtOnLineImagesType;
-CREATE TABLE tt_spSaveCatalogMetadata_DropdownValues (
-    DropdownID INT, Value VARCHAR(256), Text VARCHAR(256), Description VARCHAR(1000));
-CREATE TABLE tt_spSaveCatalogGroup_MetadataAssociations (
-    ID INT, MetadataID1 INT, MetadataID2 INT, MetadataValueID1 INT, MetadataValueID2 INT,
-    ParentSequence VARCHAR(1000), IsChecked INT);
 
 -- Documents: the documents (assets) and what is saved with them, the approval task that saving
 -- starts, comments; lookups that no job writes (materials, file extensions).

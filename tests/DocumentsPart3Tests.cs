@@ -4,6 +4,8 @@ using System.Data.SqlClient;
 using System.Linq;
 using DAL;
 using Entities.DomainEntities;
+using Entities.ViewModelEntities.Admin.Country;
+using Entities.ViewModelEntities.Admin.Department;
 using Entities.ViewModelEntities.FrontEndUser.Document;
 using Xunit;
 
@@ -39,21 +41,31 @@ namespace Tests
             }
         }
 
-        private int Insert(string sql, string name) =>
-            Convert.ToInt32(Scalar(sql + "; SELECT LAST_INSERT_ID()", new SqlParameter("@n", name)));
+        /// <summary>The id of a master row just saved through its job, found by its unique name.</summary>
+        private int Id(string sql, string name) => Convert.ToInt32(Scalar(sql, new SqlParameter("@n", name)));
 
+        /// <summary>A master job on a factory of its own (some master gets leave their reader open).</summary>
+        private T M<T>(Func<DAL.Interfaces.Admin.Masters.IMasterAccess, T> call) => Alone(f => call(f.GetMasterInterface()));
+
+        /// <summary>Saves a business unit with a country, department, document type (one folder, one required metadata) and a user group through the master jobs.</summary>
         private Place MakePlace(SQLDataAccessFactory factory)
         {
             var p = new Place { User = db.AddUser(factory), Tag = Guid.NewGuid().ToString("N").Substring(0, 8) };
-            p.BU = Insert("INSERT INTO BusinessUnits (BUName) VALUES (@n)", "BU " + p.Tag);
-            p.Country = Insert("INSERT INTO Countries (CountryName) VALUES (@n)", "Country " + p.Tag);
-            p.Dept = Insert("INSERT INTO Departments (DepartmentName) VALUES (@n)", "Dept " + p.Tag);
-            p.DocType = Insert("INSERT INTO DocumentTypes (DocumentTypeName) VALUES (@n)", "Type " + p.Tag);
-            p.Folder = Insert("INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, FolderName) VALUES (" + p.DocType + ", 1, @n)", "Folder " + p.Tag);
-            p.Metadata = Insert("INSERT INTO Metadata (MetadataName, MetadataType) VALUES (@n, 'Text')", "Colour " + p.Tag);
-            p.Group = Insert("INSERT INTO UserGroups (Name) VALUES (@n)", "Group " + p.Tag);
-            db.Execute($"INSERT INTO BusinessUnitCountries VALUES ({p.BU}, {p.Country}); INSERT INTO CountryDepartments (CountryID, DepartmentID) VALUES ({p.Country}, {p.Dept}); " +
-                       $"INSERT INTO DepartmentDocumentTypes VALUES ({p.Dept}, {p.DocType}); INSERT INTO DocumentTypeMetadata (DocumentTypeID, MetadataID, IsRequired) VALUES ({p.DocType}, {p.Metadata}, 1)");
+            M(m => m.SaveDocumentTypeMetadata(new Metadata { MetadataName = "Colour " + p.Tag, MetadataType = "Text", Status = 1, CreatedBy = 1, ListDropDownValue = new List<DropdownValueDomainEntity>() }));
+            p.Metadata = Id("SELECT MetadataID FROM Metadata WHERE MetadataName = @n", "Colour " + p.Tag);
+            int top = M(m => m.GetMaxUniqueFolderIDInDocType());
+            M(m => m.SaveDocumentType(new DocumentType { DocumentTypeName = "Type " + p.Tag, Status = 1, CreatedBy = 1, Folders = new List<Folder> { new Folder { UniqueFolderID = top + 1, FolderName = "Folder " + p.Tag } },
+                                                         MetadataInfo = new List<Metadata> { new Metadata { MetadataID = p.Metadata, IsMondatory = true } } }));
+            p.DocType = Id("SELECT DocumentTypeID FROM DocumentTypes WHERE DocumentTypeName = @n", "Type " + p.Tag);
+            p.Folder = M(m => m.GetFoldersInDocType(p.DocType).Single().FolderID);
+            M(m => m.SaveDepartment(new DepartmentDetails { DepartmentName = "Dept " + p.Tag, Status = 1, CreatedBy = 1, SelectedDocTypes = new[] { p.DocType } }));
+            p.Dept = Id("SELECT DepartmentID FROM Departments WHERE DepartmentName = @n", "Dept " + p.Tag);
+            M(m => m.SaveCountry(new CountryDetails { CountryName = "Country " + p.Tag, Status = 1, CreatedBy = 1, ListDetartments = new List<DepartmentDetails> { new DepartmentDetails { DepartmentID = p.Dept, Status = 1 } } }));
+            p.Country = Id("SELECT CountryID FROM Countries WHERE CountryName = @n", "Country " + p.Tag);
+            M(m => m.SaveBusinessUnit(new BusinessUnit { BUName = "BU " + p.Tag, Status = 1, CreatedBy = 1, SelectedCountries = new[] { p.Country } }));
+            p.BU = Id("SELECT BusinessUnitID FROM BusinessUnits WHERE BUName = @n", "BU " + p.Tag);
+            M(m => m.SaveUserGroup(new UserGroup { Name = "Group " + p.Tag, Status = 1, CreatedBy = 1, UserGroupType = 2, UserGroupRights = new List<RightsInUserGroup>() }));
+            p.Group = Id("SELECT UserGroupID FROM UserGroups WHERE Name = @n", "Group " + p.Tag);
             var documents = factory.GetDocumentInterface();
             foreach (var name in new[] { "Alpha", "Beta" })
             {
@@ -106,10 +118,9 @@ namespace Tests
             using (var factory = db.Factory())
             {
                 var user = db.AddUser(factory);
-                foreach (var name in new[] { "Notes", "Plans" })
-                    db.Execute("INSERT INTO PersonalDocuments (UserID, FriendlyFileName, PhysicalFileName, FileExtension, FileDataID, Comment, Description) VALUES (@u, @n, @n, 'txt', 7, 'c', 'd')",
-                               new SqlParameter("@u", user.UserID), new SqlParameter("@n", name));
                 var documents = factory.GetDocumentInterface();
+                foreach (var name in new[] { "Notes", "Plans" })
+                    documents.SavePersonalDocument(new PersonalDocument { UserID = user.UserID, FriendlyFileName = name, PhysicalFileName = name + ".txt", FileExtension = "txt", FileDataID = 7, Comment = "c", Description = "d" });
 
                 var list = documents.GetPersonalDocumentList(new DocumentDetails { UserId = user.UserID, CurrentPageIndex = 1, PageSize = 10, SortBy = "DocumentName", SortOrder = "DESC" });
                 Assert.Equal(new[] { "Plans", "Notes" }, list.lstDocuments.Select(d => d.DocumentName));
@@ -232,7 +243,11 @@ namespace Tests
                 Assert.Equal(p.BU, chosen[0].BUID);
                 Assert.Empty(documents.GetCartImagesByIds(list.lstAsset[0].CartID.ToString(), 1, p.User.UserID + 1));
 
-                db.Execute($"INSERT INTO OnlineImageSizes (Height, Width, BUID, CountryID) VALUES (100, 200, {p.BU}, {p.Country}), (50, 60, {p.BU}, {p.Country})");
+                var sizes = new System.Data.DataTable();
+                foreach (var column in new[] { "OnlineImageID", "Height", "Width", "ImagePrefix" }) sizes.Columns.Add(column);
+                sizes.Rows.Add(0, "100", "200", "large");
+                sizes.Rows.Add(0, "50", "60", "thumb");
+                M(m => m.SaveOnLineImageSizes(sizes, new InputParam { BUID = p.BU, CountryID = p.Country }));
                 Assert.Equal("200x100,60x50", documents.GetOnlineImageSizes(p.BU, p.Country));
                 Assert.Equal("", documents.GetOnlineImageSizes(p.BU, p.Country + 1));
             }
@@ -245,23 +260,34 @@ namespace Tests
             {
                 var p = MakePlace(factory);
                 var documents = factory.GetDocumentInterface();
-                int other = Insert("INSERT INTO UserGroups (Name) VALUES (@n)", "Other " + p.Tag);
-                int draft = p.Assets[0].DocumentID;
+                M(m => m.SaveUserGroup(new UserGroup { Name = "Other " + p.Tag, Status = 1, CreatedBy = 1, UserGroupType = 2, UserGroupRights = new List<RightsInUserGroup>() }));
+                int other = Id("SELECT UserGroupID FROM UserGroups WHERE Name = @n", "Other " + p.Tag);
+                var form = new DocumentMetadataDomainEntity
+                {
+                    BusinessUnitID = p.BU, CountryID = p.Country, DepartmentID = p.Dept, DocumentTypeID = p.DocType, FileName = "Draft.pdf", FriendlyFileName = "Draft " + p.Tag,
+                    FileExt = "pdf", FileDataID = Guid.NewGuid().ToString(), UserID = p.User.UserID, MetadaInfoOnPagePost = new List<string>(), UserMetadataInfo = new List<string>(),
+                    AccessRights = new List<string>(), AutoPublishDate = DateTime.Today, ExpiryDate = DateTime.Today, TaskDueDate = DateTime.Today, WorkFlowLabels = "1", DraftUsers = "", AssingedDraftUser = ""
+                };
+                documents.UpdateDraftInfo(form);
+                int draft = Convert.ToInt32(Scalar("SELECT DocumentID FROM Assets WHERE FileDataID = @f AND IsDraft = 1", new SqlParameter("@f", form.FileDataID)));
 
                 var rights = new TaskAccessRight { DraftID = draft, UserID = p.User.UserID, AccessRights = new List<string> { $"{p.Group},1,0,1,0", $"{other},1,1,1,1", "0,1,1,1,1" } };
                 Assert.Equal(1, Alone(f => f.GetDocumentInterface().UpdateDraftAccessRights(rights)));
-                Assert.Equal(0, Alone(f => f.GetDocumentInterface().UpdateDraftAccessRights(new TaskAccessRight { DraftID = -1, AccessRights = rights.AccessRights })));
+                Assert.Equal(0, Alone(f => f.GetDocumentInterface().UpdateDraftAccessRights(new TaskAccessRight { DraftID = p.Assets[0].DocumentID, AccessRights = rights.AccessRights })));
 
                 var read = documents.GetAccessRightbyDraft(0, null, draft).Where(r => r.UserGroupName.EndsWith(p.Tag)).OrderBy(r => r.UserGroupName).ToList();
                 Assert.Equal(new[] { "Group " + p.Tag, "Other " + p.Tag }, read.Select(r => r.UserGroupName));
                 Assert.Equal(new[] { 1, 0, 1, 0 }, new[] { read[0].IsRead, read[0].IsWrite, read[0].IsDownload, read[0].IsComment });
                 Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { read[1].IsRead, read[1].IsWrite, read[1].IsDownload, read[1].IsComment });
 
-                // The tasks interface reads the same rights through the document's task; a group without rights reads 0.
-                int task = Convert.ToInt32(Scalar("SELECT MIN(TaskID) FROM Tasks WHERE DocumentID = @d", new SqlParameter("@d", draft)));
-                var byTask = factory.GetTaskInterface().GetAccessRight(task).Single(r => r.UserGroupID == other.ToString());
-                Assert.Equal(1, byTask.IsComment);
-                Assert.Equal(0, documents.GetAccessRightbyDraft(0, null, p.Assets[1].DocumentID).Single(r => r.UserGroupID == other.ToString()).IsRead);
+                // The tasks interface reads a document's rights through its task; a group without rights reads 0.
+                form.FileDataID = Guid.NewGuid().ToString();
+                form.AccessRights = new List<string> { $"{other},0,0,0,1" };
+                documents.SaveDocumentInfo(form);
+                int task = Convert.ToInt32(Scalar("SELECT t.TaskID FROM Tasks t JOIN Assets a ON a.DocumentID = t.DocumentID WHERE a.FileDataID = @f", new SqlParameter("@f", form.FileDataID)));
+                var byTask = factory.GetTaskInterface().GetAccessRight(task);
+                Assert.Equal(1, byTask.Single(r => r.UserGroupID == other.ToString()).IsComment);
+                Assert.Equal(0, byTask.Single(r => r.UserGroupID == p.Group.ToString()).IsRead);
             }
         }
 
