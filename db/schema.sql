@@ -300,6 +300,30 @@ CREATE TABLE CatalogAssociations (
     ParentSequence VARCHAR(1000)
 );
 
+CREATE TABLE tt_spSaveBusinessUnit_CountryIDS (CountryID INT);
+
+CREATE TABLE tt_spSaveAssignedApprovers_ApproverHierarchies (
+    BusinessUnitID INT, CountryID INT, DepartmentID INT, DocumentTypeID INT, FolderID INT);
+
+CREATE TABLE tt_spSaveAssignedApprovers_Users (UserID INT);
+
+CREATE TABLE tt_spSaveUserGroup_RightsInUserGroup (
+    UserGroupID INT, BUID INT, CountryId INT, DepartmentId INT, DocumentTypeId INT, FolderID INT,
+    IsRead INT, IsWrite INT);
+
+CREATE TABLE tt_SP_SaveAppUserGroupRights_dtAppUserGrouprights_TVP (UserGroupID INT, AppRightID INT);
+
+CREATE TABLE tt_spSaveOnLineImageSizes_dtOnLineImagesType (
+    OnlineImageID INT, Height VARCHAR(50), Width VARCHAR(50), ImagePrefix VARCHAR(256));
+CREATE TABLE tt_spEditOnLineImageSizes_dtOnLineImagesType LIKE tt_spSaveOnLineImageSizes_dtOnLineImagesType;
+
+CREATE TABLE tt_spSaveCatalogMetadata_DropdownValues (
+    DropdownID INT, Value VARCHAR(256), Text VARCHAR(256), Description VARCHAR(1000));
+
+CREATE TABLE tt_spSaveCatalogGroup_MetadataAssociations (
+    ID INT, MetadataID1 INT, MetadataID2 INT, MetadataValueID1 INT, MetadataValueID2 INT,
+    ParentSequence VARCHAR(1000), IsChecked INT);
+
 -- Documents: the documents (assets) and what is saved with them, the approval task that saving
 -- starts, comments; lookups that no job writes (materials, file extensions).
 CREATE TABLE Materials (

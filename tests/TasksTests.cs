@@ -16,18 +16,18 @@ namespace Tests
     {
         private readonly Database db;
         private readonly string tag = Guid.NewGuid().ToString("N").Substring(0, 10);
-        private int bu, country, department, docType, topFolder, subFolder, group;
+        private int bu, country, department, docType, topFolder, subFolder, group, metadata;
 
         public TasksTests(Database db)
         {
             this.db = db;
         }
 
-        /// <summary>Runs SQL text and returns the first value (LAST_INSERT_ID() after an INSERT).</summary>
+        /// <summary>The first value of a SELECT (ids of rows saved through the jobs, found by their unique names).</summary>
         private int Id(string sql, params object[] values)
         {
             using (var connection = new SqlConnection(db.ConnectionString))
-            using (var command = new SqlCommand(sql.StartsWith("SELECT") ? sql : sql + "; SELECT LAST_INSERT_ID()", connection))
+            using (var command = new SqlCommand(sql, connection))
             {
                 for (int i = 0; i < values.Length; i++) command.Parameters.AddWithValue("@p" + i, values[i]);
                 connection.Open();
@@ -35,16 +35,38 @@ namespace Tests
             }
         }
 
-        /// <summary>The masters a document is filed under (no job of this area writes them), unique by tag.</summary>
+        /// <summary>A master job on a factory of its own (some master gets leave their reader open).</summary>
+        private T M<T>(Func<DAL.Interfaces.Admin.Masters.IMasterAccess, T> call)
+        {
+            using (var factory = db.Factory())
+                return call(factory.GetMasterInterface());
+        }
+
+        /// <summary>The masters a document is filed under, saved through the master jobs with unique names: a unit, country,
+        /// department, document type with a folder Top and its sub-folder Sub, a user group and a text metadata.</summary>
         private void MakePlace()
         {
-            bu = Id("INSERT INTO BusinessUnits (BUName, CreatedBy) VALUES (@p0, 1)", "BU " + tag);
-            country = Id("INSERT INTO Countries (CountryName, CreatedBy) VALUES (@p0, 1)", "Country " + tag);
-            department = Id("INSERT INTO Departments (DepartmentName, BusinessUnitID, CreatedBy) VALUES (@p0, @p1, 1)", "Dept " + tag, bu);
-            docType = Id("INSERT INTO DocumentTypes (DocumentTypeName, CreatedBy) VALUES (@p0, 1)", "Type " + tag);
-            topFolder = Id("INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, FolderName) VALUES (@p0, 1, 'Top')", docType);
-            subFolder = Id("INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, UniqueParentFolderID, ParentFolderID, FolderName) VALUES (@p0, 2, 1, @p1, 'Sub')", docType, topFolder);
-            group = Id("INSERT INTO UserGroups (Name, CreatedBy) VALUES (@p0, 1)", "Group " + tag);
+            M(m => m.SaveDocumentTypeMetadata(new Metadata { MetadataName = "Code " + tag, MetadataType = "Text", Status = 1, CreatedBy = 1, ListDropDownValue = new List<DropdownValueDomainEntity>() }));
+            metadata = Id("SELECT MetadataID FROM Metadata WHERE MetadataName = @p0", "Code " + tag);
+            int top = M(m => m.GetMaxUniqueFolderIDInDocType());
+            M(m => m.SaveDocumentType(new DocumentType { DocumentTypeName = "Type " + tag, Status = 1, CreatedBy = 1, MetadataInfo = new List<Metadata> { new Metadata { MetadataID = metadata } },
+                Folders = new List<Folder> { new Folder { UniqueFolderID = top + 1, FolderName = "Top" }, new Folder { UniqueFolderID = top + 2, UniqueParentFolderID = top + 1, FolderName = "Sub" } } }));
+            docType = Id("SELECT DocumentTypeID FROM DocumentTypes WHERE DocumentTypeName = @p0", "Type " + tag);
+            topFolder = Id("SELECT FolderID FROM DocumentTypeFolders WHERE DocumentTypeID = @p0 AND FolderName = 'Top'", docType);
+            subFolder = Id("SELECT FolderID FROM DocumentTypeFolders WHERE DocumentTypeID = @p0 AND FolderName = 'Sub'", docType);
+            M(m => m.SaveDepartment(new DepartmentDetails { DepartmentName = "Dept " + tag, Status = 1, CreatedBy = 1, SelectedDocTypes = new[] { docType } }));
+            department = Id("SELECT DepartmentID FROM Departments WHERE DepartmentName = @p0", "Dept " + tag);
+            M(m => m.SaveCountry(new CountryDetails { CountryName = "Country " + tag, Status = 1, CreatedBy = 1, ListDetartments = new List<DepartmentDetails> { new DepartmentDetails { DepartmentID = department, Status = 1 } } }));
+            country = Id("SELECT CountryID FROM Countries WHERE CountryName = @p0", "Country " + tag);
+            M(m => m.SaveBusinessUnit(new BusinessUnit { BUName = "BU " + tag, Status = 1, CreatedBy = 1, SelectedCountries = new[] { country } }));
+            bu = Id("SELECT BusinessUnitID FROM BusinessUnits WHERE BUName = @p0", "BU " + tag);
+            group = Group("Group " + tag);
+        }
+
+        private int Group(string name)
+        {
+            M(m => m.SaveUserGroup(new UserGroup { Name = name, Status = 1, CreatedBy = 1, UserGroupType = 2, UserGroupRights = new List<RightsInUserGroup>() }));
+            return Id("SELECT UserGroupID FROM UserGroups WHERE Name = @p0", name);
         }
 
         private User AddUser(SQLDataAccessFactory factory, string firstName)
@@ -58,7 +80,6 @@ namespace Tests
         /// <summary>Saves a document through SaveDocumentInfo, which starts its task; approvers by level. Returns (DocumentID, TaskID, FileDataID).</summary>
         private (int Document, int Task, string FileDataID) Save(SQLDataAccessFactory factory, User owner, string name, params User[] levels)
         {
-            var metadata = Id("INSERT INTO Metadata (MetadataName, MetadataType) VALUES (@p0, 'Textbox')", "Code " + tag);
             var entity = new DocumentMetadataDomainEntity
             {
                 ActionType = "Submit", BusinessUnitID = bu, CountryID = country, DepartmentID = department, DocumentTypeID = docType,
@@ -288,7 +309,7 @@ namespace Tests
                 MakePlace();
                 var owner = AddUser(factory, "Owner");
                 var saved = Save(factory, owner, "Poster " + tag, owner);
-                int other = Id("INSERT INTO UserGroups (Name, CreatedBy) VALUES (@p0, 1)", "Other " + tag);
+                int other = Group("Other " + tag);
                 var rights = new TaskAccessRight { TaskId = saved.Task, UserID = owner.UserID, AccessRights = new List<string> { $"{group},1,1,0,0", $"{other},1,0,1,1", "0,1,1,1,1", null } };
 
                 using (var alone = db.Factory())
