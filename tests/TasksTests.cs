@@ -70,11 +70,12 @@ namespace Tests
             return Id("SELECT UserGroupID FROM UserGroups WHERE Name = @p0", name);
         }
 
+        /// <summary>A user of the group, added through AddADUserIntoDB, named "firstName Lovelace".</summary>
         private User AddUser(SQLDataAccessFactory factory, string firstName)
         {
-            var user = db.AddUser(factory, group);
-            db.Execute("UPDATE Users SET FirstName = @f, EmailID = @e WHERE UserID = @u",
-                new SqlParameter("@f", firstName), new SqlParameter("@e", firstName + "@example.org"), new SqlParameter("@u", user.UserID));
+            var user = new User { UserName = "user" + Guid.NewGuid().ToString("N"), FirstName = firstName, LastName = "Lovelace", EmailID = firstName + "@example.org",
+                                  CreatedBy = 1, UserTypeId = 2, SelectedDateFormat = "3", UserGroupID = group, Password = "secret" };
+            user.UserID = factory.GetUserInterface().AddADUserIntoDB(user);
             return user;
         }
 
