@@ -489,6 +489,8 @@ CREATE TABLE Assets (
     TaskDueDate DATETIME,
     WorkFlowLevels INT,
     DraftUsers VARCHAR(4000),
+    PublishedBy INT,
+    PublishedOn DATETIME,
     INDEX (FileDataID)
 );
 
@@ -594,7 +596,9 @@ CREATE TABLE TaskApprovers (
     ApproverID INT NOT NULL,
     Status INT NOT NULL DEFAULT 0,
     Comment VARCHAR(4000),
-    ActionOn DATETIME
+    ActionOn DATETIME,
+    AssignedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    IsMailSent INT NOT NULL DEFAULT 0
 );
 
 -- Comments on a document (TaskID set when given on its task).
@@ -792,3 +796,8 @@ CREATE TABLE tt_spSaveCampaignInfoOnEdit_Metadata (MetadataID INT, MetadataValue
 CREATE TABLE tt_spSaveCampaignInfoOnEdit_AccessRights (UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT);
 
 CREATE TABLE tt_UpdateDraftAccessRight_AccessRights (UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT);
+
+-- Tasks: the template of UpdateTaskAccessRight's @AccessRights (the task's document's rights).
+CREATE TABLE tt_UpdateTaskAccessRight_AccessRights (
+    UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT
+);
