@@ -389,6 +389,7 @@ CREATE TABLE Assets (
     CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     UpdatedBy INT,
     UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    DraftUsers VARCHAR(4000),
     INDEX (FileDataID)
 );
 
@@ -634,3 +635,70 @@ CREATE TABLE tt_spSaveCampaignInfo_AccessRights (UserGroupID INT, IsRead INT, Is
 CREATE TABLE tt_spSaveCampaignInfoOnEdit_Metadata (MetadataID INT, MetadataValues VARCHAR(4000), MetadataValueID VARCHAR(50));
 CREATE TABLE tt_spSaveCampaignInfoOnEdit_AccessRights (UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT);
 CREATE TABLE tt_UpdateDraftAccessRight_AccessRights (UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT);
+
+-- DocumentsPart4: saved (advanced) searches with their metadata filters, the audit trail of
+-- drafts; copies of documents part 2's AssignedDraftUsers and the users area's UserRights (same
+-- names and columns) until those branches are merged.
+CREATE TABLE UserSearches (
+    SearchID INT AUTO_INCREMENT PRIMARY KEY,
+    SearchName VARCHAR(256) NOT NULL,
+    BUID INT,
+    CountryID INT,
+    DepartmentID INT,
+    DocumentTypeID INT,
+    IsArchived INT,
+    Keyword VARCHAR(4000),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT NOT NULL,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE UserSearchMetadata (
+    SearchID INT NOT NULL,
+    MetadataID INT NOT NULL,
+    MetadataValues VARCHAR(4000),
+    MetadataValueID INT,
+    MetadataSourceType VARCHAR(50),
+    CatalogGroupID INT
+);
+
+-- One row per action on a draft; the actions saved in one call share UniqueGroupAuditID.
+CREATE TABLE DraftAudits (
+    DraftAuditID INT AUTO_INCREMENT PRIMARY KEY,
+    DraftID INT NOT NULL,
+    UserID INT NOT NULL,
+    Action INT NOT NULL,
+    UniqueGroupAuditID INT NOT NULL,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE AssignedDraftUsers (
+    AssignedDraftUserID INT AUTO_INCREMENT PRIMARY KEY,
+    DraftID INT NOT NULL,
+    AssignedTo VARCHAR(256),
+    AssignedBy INT,
+    Comment TEXT,
+    AssignedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE UserRights (
+    UserRightID INT AUTO_INCREMENT PRIMARY KEY,
+    UserID INT NOT NULL,
+    BUID INT,
+    CountryID INT,
+    DepartmentID INT,
+    DocumentTypeID INT,
+    FolderID INT,
+    IsRead INT NOT NULL DEFAULT 0,
+    IsWrite INT NOT NULL DEFAULT 0,
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE tt_spSaveAdvanceSearch_Metadata (
+    MetadataID VARCHAR(20), MetadataValues VARCHAR(4000), MetadataValueID VARCHAR(20),
+    MetadataSourceType VARCHAR(50), CatalogGroupID VARCHAR(20)
+);

@@ -472,7 +472,7 @@ BEGIN
         FROM (
             SELECT a.BusinessUnitID AS BUID, a.CountryID, a.DepartmentID, a.DocumentTypeID, a.DocumentName AS AssetName,
                    a.FileDataID AS AssetID, i.ImageCategoryID AS Type, COALESCE(i.ImageID, 0) AS ImageID,
-                   i.ImageName, i.FileSize AS ImageSize, x.FileExtensionID AS ExtensionID, a.ExtensionType AS Extension,
+                   i.ImageName, i.FileSize AS ImageSize, COALESCE(x.FileExtensionID, 0) AS ExtensionID, a.ExtensionType AS Extension,
                    i.ImageID AS DefaultImageID, a.CreatedOn, a.CreatedBy, a.UpdatedOn, a.UpdatedBy, dt.DocumentTypeName,
                    a.AssetNo, a.DocumentID, a.IsDownload, a.IsArchived, a.IsActive,
                    CASE LOWER(COALESCE(p_SortBy, ''))

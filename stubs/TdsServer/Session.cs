@@ -219,6 +219,8 @@ namespace TdsServer
                     case SqlBatch:
                     {
                         string text = r.Unicode((data.Length - r.Pos) / 2);
+                        int arity = ProcedureArity(text.Trim());                 // SQL Server runs a batch that is only a procedure's name
+                        if (arity >= 0) text = $"CALL `{text.Trim()}`({string.Join(", ", Enumerable.Repeat("NULL", arity))})";
                         long affected = RunAndSend(new MySqlCommand(text, db), Tds.Done);
                         output.Done(Tds.Done, affected >= 0 ? Tds.DoneCount : Tds.DoneFinal, 0, Math.Max(affected, 0));
                         break;
@@ -258,6 +260,19 @@ namespace TdsServer
                 output.Error(number, 1, 16, ex.Message, StripName(proc));
                 output.Done(rpc ? Tds.DoneProc : Tds.Done, Tds.DoneError, 0, 0);
             }
+        }
+
+        /// <summary>The number of parameters of the procedure named text, -1 if there is none.</summary>
+        int ProcedureArity(string text)
+        {
+            if (text.Length == 0 || !text.All(c => char.IsLetterOrDigit(c) || c == '_')) return -1;
+            using var look = new MySqlCommand("SELECT COUNT(p.PARAMETER_NAME) FROM information_schema.ROUTINES r " +
+                "LEFT JOIN information_schema.PARAMETERS p ON p.SPECIFIC_SCHEMA = r.ROUTINE_SCHEMA AND p.SPECIFIC_NAME = r.SPECIFIC_NAME " +
+                "AND p.ROUTINE_TYPE = 'PROCEDURE' WHERE r.ROUTINE_SCHEMA = DATABASE() AND r.ROUTINE_TYPE = 'PROCEDURE' " +
+                "AND r.ROUTINE_NAME = @name GROUP BY r.ROUTINE_NAME", db);
+            look.Parameters.AddWithValue("@name", text);
+            var count = look.ExecuteScalar();
+            return count == null ? -1 : Convert.ToInt32(count);
         }
 
         /// <summary>sp_executesql: the statement, the declarations (not needed), then the named values.</summary>

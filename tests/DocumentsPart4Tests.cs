@@ -1,0 +1,347 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.Linq;
+using DAL;
+using Entities.DomainEntities;
+using Entities.ViewModelEntities.FrontEndUser.Search;
+using Xunit;
+
+namespace Tests
+{
+    [Collection("Database")]
+    public class DocumentsPart4Tests
+    {
+        private readonly Database db;
+
+        public DocumentsPart4Tests(Database db)
+        {
+            this.db = db;
+        }
+
+        private object Scalar(string sql, params SqlParameter[] parameters)
+        {
+            using (var connection = new SqlConnection(db.ConnectionString))
+            using (var command = new SqlCommand(sql, connection))
+            {
+                command.Parameters.AddRange(parameters);
+                connection.Open();
+                return command.ExecuteScalar();
+            }
+        }
+
+        private static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N");
+
+        private int NewRow(string table, string nameColumn, string name) =>
+            Convert.ToInt32(Scalar($"INSERT INTO {table} ({nameColumn}) VALUES (@n); SELECT LAST_INSERT_ID()", new SqlParameter("@n", name)));
+
+        /// <summary>Saves a published document (no approvers) through SaveDocumentInfo; returns its DocumentID.</summary>
+        private int SaveAsset(SQLDataAccessFactory factory, int userId, string name, int bu, int country = 1, params string[] metadata)
+        {
+            var doc = new DocumentMetadataDomainEntity
+            {
+                ActionType = "Save", BusinessUnitID = bu, CountryID = country, DepartmentID = 1, DocumentTypeID = 1,
+                FriendlyFileName = name, FileName = name + ".pdf", FileExt = "pdf", UserID = userId, WorkFlowLabels = "0",
+                MetadaInfoOnPagePost = metadata.ToList(), UserMetadataInfo = new List<string>(),
+                AutoPublishDate = DateTime.Now, ExpiryDate = DateTime.Now.AddYears(1)
+            };
+            factory.GetDocumentInterface().SaveDocumentInfo(doc);
+            return Convert.ToInt32(Scalar("SELECT DocumentID FROM Assets WHERE FileDataID = @f", new SqlParameter("@f", doc.FileDataID)));
+        }
+
+        /// <summary>A draft of the user (an Assets row with IsDraft 1) with its draft users; returns its id.</summary>
+        private int NewDraft(int userId, string name, string draftUsers = null) =>
+            Convert.ToInt32(Scalar("INSERT INTO Assets (FileDataID, DocumentName, BusinessUnitID, CountryID, DepartmentID, DocumentTypeID, IsDraft, CreatedBy, DraftUsers) " +
+                                   "VALUES (UUID(), @n, 1, 1, 1, 1, 1, @u, @d); SELECT LAST_INSERT_ID()",
+                                   new SqlParameter("@n", name), new SqlParameter("@u", userId), new SqlParameter("@d", (object)draftUsers ?? DBNull.Value)));
+
+        private AssetDomainEntity AllAssets(SQLDataAccessFactory factory, int userId, int bu, int archived) =>
+            factory.GetDocumentInterface().ArchivedGetAllAssets(new AssetDomainEntity
+            {
+                UserID = userId, CurrentPageIndex = 1, PageSize = 10, SortBy = "AssetName", SortOrder = "ASC",
+                BusinessUnitIDs = bu.ToString(), CountryIDs = "", DepartmentIDs = "", DocumentTypeIDs = "", IsArchived = archived
+            });
+
+        [Fact]
+        public void ArchivingAnAssetMovesItFromTheLiveToTheArchivedListAndSearch()
+        {
+            using (var factory = db.Factory())
+            {
+                var user = db.AddUser(factory);
+                int bu = NewRow("BusinessUnits", "BUName", Unique("bu"));
+                string tag = Unique("arch");
+                int kept = SaveAsset(factory, user.UserID, tag + "-kept", bu);
+                int archived = SaveAsset(factory, user.UserID, tag + "-old", bu);
+                var documents = factory.GetDocumentInterface();
+
+                var result = documents.UpdateIsArchived(new AssetDomainEntity { IsArchived = 1, DocumentID = archived, UserID = user.UserID });
+                var live = AllAssets(factory, user.UserID, bu, 0);
+                var archive = AllAssets(factory, user.UserID, bu, 1);
+                var search = documents.ArchivedAssetSearchInfo(new DocumentMetadataDomainEntity
+                {
+                    UserID = user.UserID, CurrentPageIndex = 1, PageSize = 10, BusinessUnitIDs = bu.ToString(), CountryIDs = "0",
+                    DepartmentIDs = "0", DocumentTypeIDs = "0", MetadaInfoOnPagePost = new List<string>(), SearchKeywords = tag, IsArchived = true
+                });
+
+                Assert.Equal(1, result.IsArchived);
+                Assert.Equal(new[] { kept }, live.lstAsset.Select(a => a.DocumentID));
+                Assert.Equal(new[] { archived }, archive.lstAsset.Select(a => a.DocumentID));
+                Assert.Equal(1, archive.TotalRecords);
+                Assert.Equal(1, archive.lstAsset[0].IsArchived);
+                Assert.Equal(tag + "-old", archive.lstAsset[0].AssetName);
+                Assert.Equal(new[] { archived }, search.lstAsset.Select(a => a.DocumentID));
+                Assert.Equal(bu, search.lstAsset[0].BUID);
+            }
+        }
+
+        [Fact]
+        public void ArchivingAnUnknownDocumentChangesNothing()
+        {
+            using (var factory = db.Factory())
+            {
+                var result = factory.GetDocumentInterface().UpdateIsArchived(new AssetDomainEntity { IsArchived = 1, DocumentID = -5, UserID = 1 });
+
+                Assert.Equal(0, result.IsArchived);
+            }
+        }
+
+        [Fact]
+        public void CheckOutHoldsTheDraftForTheFirstUserOnly()
+        {
+            using (var factory = db.Factory())
+            {
+                var first = db.AddUser(factory);
+                var second = db.AddUser(factory);
+                int draft = NewDraft(first.UserID, Unique("draft"));
+                var documents = factory.GetDocumentInterface();
+
+                Assert.Equal(1, documents.UpdateCheckOut(draft, first.UserID));
+                Assert.Equal(0, documents.UpdateCheckOut(draft, second.UserID));
+                Assert.Equal(1, documents.UpdateCheckOut(draft, first.UserID));
+                Assert.Equal(0, documents.UpdateCheckOut(-1, first.UserID));
+                Assert.Equal(first.UserID, Convert.ToInt32(Scalar("SELECT CheckedOutBy FROM Assets WHERE DocumentID = @d AND IsCheckedOut = 1", new SqlParameter("@d", draft))));
+            }
+        }
+
+        private static DocumentMetadataDomainEntity Search(int userId, string name, int bu, string keyword, string searchId = null) =>
+            new DocumentMetadataDomainEntity
+            {
+                UserID = userId, FriendlyFileName = name, BusinessUnitID = bu, CountryID = 2, DepartmentID = 3, DocumentTypeID = 4,
+                SearchKeywords = keyword, FileDataID = searchId, MetadaInfoOnPagePost = new List<string> { "text:7:Red:0", "dropdown:8:select:0" }
+            };
+
+        [Fact]
+        public void SavedSearchesAreListedFoundByIdAndTheirNamesTaken()
+        {
+            using (var factory = db.Factory())
+            {
+                var user = db.AddUser(factory);
+                var documents = factory.GetDocumentInterface();
+                string a = Unique("a-search"), b = Unique("b-search");
+                documents.SaveAdvanceSearch(Search(user.UserID, b, 5, "beta"));
+                documents.SaveAdvanceSearch(Search(user.UserID, a, 6, "alpha"));
+
+                var list = documents.GetUserSearchList(new SearchList { CreatedBy = user.UserID, CurrentPageIndex = 1, PageSize = 10, SortBy = "SearchName", SortOrder = "ASC" });
+                var found = documents.GetUserSearchByID(new SearchVMEntity { SearchID = list.ListSearch[0].SearchID });
+
+                Assert.Equal(2, list.TotalCount);
+                Assert.Equal(new[] { a, b }, list.ListSearch.Select(s => s.SearchName));
+                Assert.Equal(new[] { 1, 2 }, list.ListSearch.Select(s => s.SRNo));
+                Assert.All(list.ListSearch, s => Assert.Equal(user.UserID, s.CreatedBy));
+                Assert.Equal(a, found.SearchName);
+                Assert.Equal(6, found.BUID);
+                Assert.Equal(2, found.CountryID);
+                Assert.Equal(3, found.DepartmentID);
+                Assert.Equal(4, found.DocumentTypeID);
+                Assert.Equal("alpha", found.Keyword);
+                Assert.Equal(1, documents.IsSearchNameExists(new SearchVMEntity { SearchName = a }));
+                Assert.Equal(0, documents.IsSearchNameExists(new SearchVMEntity { SearchName = Unique("free") }));
+                Assert.Equal(2, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM UserSearchMetadata WHERE SearchID = @s", new SqlParameter("@s", found.SearchID))));
+            }
+        }
+
+        [Fact]
+        public void SavingASearchAgainByIdEditsItAndTheListPages()
+        {
+            using (var factory = db.Factory())
+            {
+                var user = db.AddUser(factory);
+                var documents = factory.GetDocumentInterface();
+                documents.SaveAdvanceSearch(Search(user.UserID, Unique("first"), 1, "one"));
+                documents.SaveAdvanceSearch(Search(user.UserID, Unique("second"), 1, "two"));
+                var page = new SearchList { CreatedBy = user.UserID, CurrentPageIndex = 2, PageSize = 1, SortBy = "CreatedOn", SortOrder = "DESC" };
+                string id = documents.GetUserSearchList(page).ListSearch.Single().SearchID;
+                string renamed = Unique("renamed");
+
+                documents.SaveAdvanceSearch(Search(user.UserID, renamed, 9, "nine", id));
+                var all = documents.GetUserSearchList(new SearchList { CreatedBy = user.UserID, CurrentPageIndex = 1, PageSize = 10 });
+                var found = documents.GetUserSearchByID(new SearchVMEntity { SearchID = id });
+
+                Assert.Equal(2, page.TotalCount);
+                Assert.Equal(2, all.TotalCount);
+                Assert.Equal(renamed, all.ListSearch.Single(s => s.SearchID == id).SearchName);
+                Assert.Equal(9, found.BUID);
+                Assert.Equal("nine", found.Keyword);
+            }
+        }
+
+        [Fact]
+        public void DraftAuditAndCommentsComeBackForTheDraft()
+        {
+            using (var factory = db.Factory())
+            {
+                var user = db.AddUser(factory);
+                var colleague = db.AddUser(factory);
+                string name = Unique("audited");
+                int draft = NewDraft(user.UserID, name);
+                var documents = factory.GetDocumentInterface();
+                db.Execute("INSERT INTO AssignedDraftUsers (DraftID, AssignedTo, AssignedBy, Comment) VALUES (@d, @t, @b, 'please check')",
+                           new SqlParameter("@d", draft), new SqlParameter("@t", colleague.UserID.ToString()), new SqlParameter("@b", user.UserID));
+
+                int saved = documents.SaveDraftAudit(new DocumentDetails
+                {
+                    DraftID = draft, CreatedBy = user.UserID, ActionList = "3,5",
+                    ActionTimeList = "<Times><Time>2026-01-02T10:00:00</Time><Time>2026-01-03T11:30:00</Time></Times>"
+                });
+                var audit = documents.GetAuditList(new DocumentDetails { DraftID = draft });
+                var comments = documents.GetDraftCommentList(new DocumentDetails { DraftID = draft, CurrentPageIndex = 1, PageSize = 10, SortBy = "CreatedOn", SortOrder = "DESC" });
+
+                Assert.Equal(2, saved);
+                Assert.Equal(3, audit.TotalCount);
+                var actions = audit.lstDocuments.Where(d => d.ActionTypeID != 0).ToList();
+                Assert.Equal(new[] { 5, 3 }, actions.Select(d => d.ActionTypeID));
+                Assert.Equal(new DateTime(2026, 1, 3, 11, 30, 0), actions[0].CreatedOn);
+                Assert.Equal(actions[0].UniqueGroupAuditID, actions[1].UniqueGroupAuditID);
+                Assert.All(actions, d => Assert.Equal(user.UserName, d.UserName));
+                Assert.All(audit.lstDocuments, d => Assert.Equal(name, d.fileName));
+                var comment = audit.lstDocuments.Single(d => d.ActionTypeID == 0);
+                Assert.Equal("please check", comment.DocumentComment);
+                Assert.Equal(colleague.UserID, comment.OwnerID);
+                Assert.Equal(colleague.UserName, comment.AssignedTo);
+                var listed = Assert.Single(comments);
+                Assert.Equal(draft, listed.CommentsID);
+                Assert.Equal("please check", listed.Comment);
+                Assert.Equal("Ada Lovelace", listed.PostedBy);
+                Assert.Equal("Ada Lovelace", listed.CommentGivenTo);
+            }
+        }
+
+        [Fact]
+        public void AssetListsByNameAndIdWithMetadataImagesAndTheCart()
+        {
+            using (var factory = db.Factory())
+            {
+                var user = db.AddUser(factory);
+                var documents = factory.GetDocumentInterface();
+                string buName = Unique("bu"), countryName = Unique("country"), tag = Unique("list");
+                int bu = NewRow("BusinessUnits", "BUName", buName), country = NewRow("Countries", "CountryName", countryName);
+                int colour = Convert.ToInt32(Scalar("INSERT INTO Metadata (MetadataName, MetadataType) VALUES ('Colour', 'Text'); SELECT LAST_INSERT_ID()"));
+                int size = Convert.ToInt32(Scalar("INSERT INTO Metadata (MetadataName, MetadataType) VALUES ('Size', 'Dropdown'); SELECT LAST_INSERT_ID()"));
+                int first = SaveAsset(factory, user.UserID, tag + "-1", bu, country, $"text:{colour}:Red:0", $"dropdown:{size}:Large:12");
+                int second = SaveAsset(factory, user.UserID, tag + "-2", bu, country);
+                string assetId = Convert.ToString(Scalar("SELECT FileDataID FROM Assets WHERE DocumentID = @d", new SqlParameter("@d", first)));
+                documents.SaveAssetImagesNew(new DocumentMetadataDomainEntity
+                {
+                    FileDataID = assetId, UserID = user.UserID, RasterImages = new List<FileInfoDomain>(), Files = new List<FileInfoDomain>
+                    {
+                        new FileInfoDomain { FileName = "front.jpg", Size = "10", FileExtension = "jpg", IsDefault = true, Height = 300, Width = 200, ImageCategory = 1, IsActive = true },
+                        new FileInfoDomain { FileName = "back.jpg", Size = "12", FileExtension = "jpg", Height = 100, Width = 50, ImageCategory = 1, IsActive = true }
+                    }
+                });
+                int front = Convert.ToInt32(Scalar("SELECT ImageID FROM AssetImages WHERE DocumentID = @d AND ImageName = 'front.jpg'", new SqlParameter("@d", first)));
+                int back = Convert.ToInt32(Scalar("SELECT ImageID FROM AssetImages WHERE DocumentID = @d AND ImageName = 'back.jpg'", new SqlParameter("@d", first)));
+                documents.SaveAssetImages(new DocumentMetadataDomainEntity
+                {
+                    UserID = user.UserID, RasterImages = new List<FileInfoDomain>
+                    {
+                        new FileInfoDomain { NewImageName = "front-web.jpg", ImageID = front, Height = 30, Width = 20, Size = "2", FileExtension = "jpg", ImageCategory = 1, IsActive = true }
+                    }
+                });
+                Assert.Equal(2, documents.AddToCart(new AssetDomainEntity { UserID = user.UserID, AssetID = assetId, ImageIDList = $"{front},{back}" }));
+
+                var byName = documents.GetAssetListByAssetName(user.UserID, tag);
+                var byId = documents.GetAssetListByAssetID(new AssetDomainEntity { AddedAssetList = $",{first},{second}", lstAsset = new List<AssetDomainEntity>() });
+                var metadata = documents.GetAssetMetadataByDocumentID(first);
+                var assetImages = documents.GetAssetsImagesByAssetID(new AssetDomainEntity { AssetID = assetId });
+                var cart = documents.GetCartImageList(user.UserID);
+
+                Assert.Equal(new[] { first, second }, byName.lstAsset.Select(a => a.DocumentID));
+                Assert.Equal(buName, byName.lstAsset[0].BUName);
+                Assert.Equal(countryName, byName.lstAsset[0].CountryName);
+                Assert.Equal(front, byName.lstAsset[0].ImageID);
+                Assert.Equal(new[] { tag + "-1", tag + "-2" }, byId.lstAsset.Select(a => a.AssetName));
+                Assert.All(byId.lstAsset, a => Assert.Equal(1, a.Status));
+                Assert.Equal(new[] { "Colour:Red", "Size:Large" }, metadata.DocumentMetaData.Select(m => m.MetaDataName + ":" + m.CtrlValue));
+                Assert.Equal(new[] { "Text", "Dropdown" }, metadata.DocumentMetaData.Select(m => m.Metadatatype));
+                Assert.All(metadata.DocumentMetaData, m => Assert.Equal(first, m.GroupID));
+                Assert.Equal(new[] { "front.jpg", "back.jpg" }, assetImages.lstAsset.Select(i => i.ImageName));
+                Assert.Equal(new[] { 300, 100 }, assetImages.lstAsset.Select(i => i.ImageHeight));
+                Assert.All(assetImages.lstAsset, i => Assert.Equal(front, i.DefaultImageID));
+                Assert.All(assetImages.lstAsset, i => Assert.Equal(1, i.IsArchived));
+                var raster = Assert.Single(assetImages.lstAssetDimension);
+                Assert.Equal("front-web.jpg", raster.ImageName);
+                Assert.Equal(front, raster.ImageID);
+                Assert.Equal(30, raster.ImageHeight);
+                Assert.Equal(0, raster.IsArchived);
+                Assert.Equal(new[] { "front.jpg", "back.jpg" }, cart.lstAsset.Select(c => c.ImageName));
+                Assert.Equal(assetId + "/front.jpg", cart.lstAsset[0].FolderPath);
+                Assert.All(cart.lstAsset, c => Assert.Equal(tag + "-1", c.AssetName));
+
+                Assert.Equal(1, documents.DeleteFromCart(cart.lstAsset[0].CartID.ToString(), user.UserID, 0));
+                Assert.Equal(new[] { back }, documents.GetCartImageList(user.UserID).lstAsset.Select(c => c.ImageID));
+                Assert.Equal(1, documents.DeleteFromCart("", user.UserID, 1));
+                Assert.Empty(documents.GetCartImageList(user.UserID).lstAsset);
+            }
+        }
+
+        [Fact]
+        public void AssetListsOfANameOrIdsThatMatchNothingAreEmpty()
+        {
+            using (var factory = db.Factory())
+            {
+                var documents = factory.GetDocumentInterface();
+
+                Assert.Null(documents.GetAssetListByAssetName(1, Unique("none")).lstAsset);
+                Assert.Empty(documents.GetAssetListByAssetID(new AssetDomainEntity { AddedAssetList = "-1", lstAsset = new List<AssetDomainEntity>() }).lstAsset);
+                Assert.Empty(documents.GetAssetMetadataByDocumentID(-1).DocumentMetaData);
+                Assert.Equal(0, documents.DeleteFromCart("-1", 1, 0));
+            }
+        }
+
+        [Fact]
+        public void DraftUsersAreTheWritersOfThePlaceMarkedWhenAssignedAndUserGroupsAreAll()
+        {
+            using (var factory = db.Factory())
+            {
+                var assigned = db.AddUser(factory);
+                var other = db.AddUser(factory);
+                var reader = db.AddUser(factory);
+                int bu = NewRow("BusinessUnits", "BUName", Unique("bu"));
+                foreach (var (user, write, country) in new[] { (assigned, 1, 0), (other, 1, 4), (reader, 0, 0) })
+                    db.Execute("INSERT INTO UserRights (UserID, BUID, CountryID, IsRead, IsWrite) VALUES (@u, @b, @c, 1, @w)",
+                               new SqlParameter("@u", user.UserID), new SqlParameter("@b", bu), new SqlParameter("@c", country), new SqlParameter("@w", write));
+                int draft = NewDraft(assigned.UserID, Unique("draft"), $"{assigned.UserID}");
+                string groupA = Unique("group"), groupB = Unique("group");
+                foreach (var group in new[] { groupA, groupB })
+                    factory.GetMasterInterface().SaveUserGroup(new UserGroup { Name = group, Status = 1, CreatedBy = assigned.UserID, UserGroupRights = new List<RightsInUserGroup>() });
+                int a = Convert.ToInt32(Scalar("SELECT UserGroupID FROM UserGroups WHERE Name = @n", new SqlParameter("@n", groupA)));
+                int b = Convert.ToInt32(Scalar("SELECT UserGroupID FROM UserGroups WHERE Name = @n", new SqlParameter("@n", groupB)));
+
+                var users = factory.GetFrontEndUserInterface().GetDraftUserDetails(new NewDocumentDomainEntity
+                {
+                    BusinessUnitID = bu, CountryID = 4, DepartmentID = 2, DocumentTypeID = 3, ID = draft
+                }).lstVMUsers;
+                var groups = factory.GetDocumentInterface().GetUserGroup();
+
+                Assert.Equal(new[] { assigned.UserID, other.UserID }, users.Select(u => u.UserId).OrderBy(u => u));
+                Assert.Equal(1, users.Single(u => u.UserId == assigned.UserID).IsAssigned);
+                Assert.Equal(0, users.Single(u => u.UserId == other.UserID).IsAssigned);
+                Assert.All(users, u => Assert.Equal(draft, u.IsDraft));
+                Assert.Equal(assigned.UserName, users.Single(u => u.UserId == assigned.UserID).UserName);
+                Assert.Equal("ada@example.org", users[0].EmailID);
+                Assert.Contains(groups, g => g.UserGroupID == a.ToString() && g.UserGroupName == groupA);
+                Assert.Contains(groups, g => g.UserGroupID == b.ToString() && g.UserGroupName == groupB);
+            }
+        }
+    }
+}
