@@ -25,8 +25,8 @@ CREATE TABLE AppUserGroupRights (
     PRIMARY KEY (UserGroupID, AppRightID)
 );
 
--- Masters, part 1: languages, countries, suppliers, document types (folders, metadata), metadata
--- and dropdown values, departments.
+-- Documents: copies of the master tables that the document jobs read, as masters parts 1 and 2
+-- define them (the lead unions the columns at merge).
 CREATE TABLE Languages (
     LanguageID INT AUTO_INCREMENT PRIMARY KEY,
     LanguageName VARCHAR(256) NOT NULL,
@@ -82,19 +82,26 @@ CREATE TABLE DocumentTypes (
 );
 
 -- The folder tree of a document type. UniqueFolderID is the caller's key of a folder (unique
--- across document types); ParentFolderID is the parent's FolderID, NULL for a root folder.
+-- across document types); UniqueParentFolderID is the parent's, NULL for a root folder.
 CREATE TABLE DocumentTypeFolders (
     FolderID INT AUTO_INCREMENT PRIMARY KEY,
     DocumentTypeID INT NOT NULL,
     UniqueFolderID INT NOT NULL,
     UniqueParentFolderID INT,
-    ParentFolderID INT,
     FolderName VARCHAR(256) NOT NULL,
+    ParentFolderID INT,
+    BusinessUnitID INT,
+    CountryID INT,
+    DepartmentID INT,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME,
     UNIQUE (DocumentTypeID, UniqueFolderID)
 );
 
--- Metadata fields. A dropdown field has a DropdownID (its own MetadataID unless given), under
--- which its values are kept in MetadataDropdownValues.
+-- Metadata fields. A dropdown field has a DropdownID, under which its values are kept in
+-- MetadataDropdownValues.
 CREATE TABLE Metadata (
     MetadataID INT AUTO_INCREMENT PRIMARY KEY,
     MetadataName VARCHAR(256) NOT NULL,
@@ -112,8 +119,7 @@ CREATE TABLE MetadataDropdownValues (
     DropdownID INT NOT NULL,
     `Value` VARCHAR(256),
     `Text` VARCHAR(256),
-    Description VARCHAR(1000),
-    MetadataID INT
+    Description VARCHAR(1000)
 );
 
 -- The metadata fields of a document type (IsCatalog: MetadataID is a catalog metadata).
@@ -122,8 +128,6 @@ CREATE TABLE DocumentTypeMetadata (
     MetadataID INT NOT NULL,
     IsRequired INT NOT NULL DEFAULT 0,
     IsCatalog INT NOT NULL DEFAULT 0,
-    GroupID INT,
-    Sequence INT NOT NULL DEFAULT 0,
     PRIMARY KEY (DocumentTypeID, MetadataID, IsCatalog)
 );
 
@@ -136,8 +140,7 @@ CREATE TABLE Departments (
     CreatedBy INT,
     CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     UpdatedBy INT,
-    UpdatedOn DATETIME,
-    Description VARCHAR(1000)
+    UpdatedOn DATETIME
 );
 
 CREATE TABLE DepartmentDocumentTypes (
@@ -146,102 +149,26 @@ CREATE TABLE DepartmentDocumentTypes (
     PRIMARY KEY (DepartmentID, DocumentTypeID)
 );
 
-CREATE TABLE tt_spSaveCountry_Departments (
-    DepartmentID INT,
-    Status INT
-);
-
-CREATE TABLE tt_spSaveDocumentType_FoldersInDocumentType (
-    UniqueFolderID INT,
-    UniqueParentFolderID INT,
-    FolderName VARCHAR(256)
-);
-
-CREATE TABLE tt_spSaveDocumentType_MetadataInDocumentType (
-    MetadataID INT,
-    IsRequired INT,
-    IsCatalog INT
-);
-
-CREATE TABLE tt_spSaveMetadata_DropdownValues (
-    DropdownID INT,
-    `Value` VARCHAR(256),
-    `Text` VARCHAR(256),
-    Description VARCHAR(1000)
-);
-
-CREATE TABLE tt_spSaveDepartment_DocumentTypeIDS (
-    DocumentTypeID INT
-);
-
 CREATE TABLE BusinessUnits (
     BusinessUnitID INT AUTO_INCREMENT PRIMARY KEY,
     BUName VARCHAR(256) NOT NULL,
     Description VARCHAR(1000),
-    Status INT NOT NULL DEFAULT 1,
-    CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     BUHeadName VARCHAR(256),
     ContactNo VARCHAR(50),
     EmailID VARCHAR(256),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     UpdatedBy INT,
     UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 
--- The countries of a business unit.
 CREATE TABLE BusinessUnitCountries (
     BusinessUnitID INT NOT NULL,
     CountryID INT NOT NULL,
     PRIMARY KEY (BusinessUnitID, CountryID)
 );
 
--- Catalog dropdowns: within catalog group GroupID, the values of metadata CatalogMetadataID
--- that may follow value ParentDropdownValueID chosen in the group's previous dropdown (NULL: the
--- group's first dropdown).
-CREATE TABLE CatalogGroupValues (
-    GroupID INT NOT NULL,
-    CatalogMetadataID INT NOT NULL,
-    DropdownValueID INT NOT NULL,
-    ParentDropdownValueID INT
-);
-
-CREATE TABLE UserGroups (
-    UserGroupID INT AUTO_INCREMENT PRIMARY KEY,
-    Name VARCHAR(256) NOT NULL,
-    Description VARCHAR(1000),
-    Status INT NOT NULL DEFAULT 1,
-    CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
-    UserGroupType INT NOT NULL DEFAULT 0,
-    UpdatedBy INT,
-    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-);
-
--- The approvers (users) assigned to a place of the hierarchy; NULL DocumentTypeID or FolderID
--- covers every document type or folder below.
-CREATE TABLE ApproverHierarchies (
-    ApproverHierarchyID INT AUTO_INCREMENT PRIMARY KEY,
-    BusinessUnitID INT NOT NULL,
-    CountryID INT NOT NULL,
-    DepartmentID INT NOT NULL,
-    DocumentTypeID INT,
-    FolderID INT,
-    UserID INT NOT NULL,
-    CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-);
-
-CREATE TABLE OnlineImageSizes (
-    OnlineImageID INT AUTO_INCREMENT PRIMARY KEY,
-    Height INT NOT NULL,
-    Width INT NOT NULL,
-    ImagePrefix VARCHAR(50),
-    BUID INT,
-    CountryID INT
-);
-
--- Masters part 2: business units, hierarchy approvers, user groups and rights, online image
--- sizes, catalog metadata and groups.
 -- The approvers of each hierarchy level; a level below the department is 0 where absent.
 CREATE TABLE HierarchyApprovers (
     BusinessUnitID INT NOT NULL,
@@ -255,21 +182,25 @@ CREATE TABLE HierarchyApprovers (
     PRIMARY KEY (BusinessUnitID, CountryID, DepartmentID, DocumentTypeID, FolderID, UserID)
 );
 
--- The read and write rights of a user group on hierarchy levels (0 where a level is absent).
-CREATE TABLE UserGroupRights (
-    UserGroupID INT NOT NULL,
-    BUID INT,
-    CountryID INT,
-    DepartmentID INT,
-    DocumentTypeID INT,
-    FolderID INT,
-    IsRead INT NOT NULL DEFAULT 0,
-    IsWrite INT NOT NULL DEFAULT 0
+CREATE TABLE UserGroups (
+    UserGroupID INT AUTO_INCREMENT PRIMARY KEY,
+    Name VARCHAR(256) NOT NULL,
+    Description VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    UserGroupType INT NOT NULL DEFAULT 0,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 
-CREATE TABLE AppRights (
-    AppRightID INT AUTO_INCREMENT PRIMARY KEY,
-    AppRightsName VARCHAR(256) NOT NULL
+CREATE TABLE OnlineImageSizes (
+    OnlineImageID INT AUTO_INCREMENT PRIMARY KEY,
+    BUID INT NOT NULL,
+    CountryID INT NOT NULL,
+    Height VARCHAR(50),
+    Width VARCHAR(50),
+    ImagePrefix VARCHAR(256)
 );
 
 CREATE TABLE CatalogDropdowns (
@@ -321,25 +252,6 @@ CREATE TABLE CatalogAssociations (
     ParentSequence VARCHAR(1000)
 );
 
-CREATE TABLE tt_spSaveBusinessUnit_CountryIDS (CountryID INT);
-CREATE TABLE tt_spSaveAssignedApprovers_ApproverHierarchies (
-    BusinessUnitID INT, CountryID INT, DepartmentID INT, DocumentTypeID INT, FolderID INT);
-CREATE TABLE tt_spSaveAssignedApprovers_Users (UserID INT);
-CREATE TABLE tt_spSaveUserGroup_RightsInUserGroup (
-    UserGroupID INT, BUID INT, CountryId INT, DepartmentId INT, DocumentTypeId INT, FolderID INT,
-    IsRead INT, IsWrite INT);
--- The callers build these two tables themselves: (UserGroupID, AppRightID) and
--- (OnlineImageID, Height, Width, ImagePrefix).
-CREATE TABLE tt_SP_SaveAppUserGroupRights_dtAppUserGrouprights_TVP (UserGroupID INT, AppRightID INT);
-CREATE TABLE tt_spSaveOnLineImageSizes_dtOnLineImagesType (
-    OnlineImageID INT, Height VARCHAR(50), Width VARCHAR(50), ImagePrefix VARCHAR(256));
-CREATE TABLE tt_spEditOnLineImageSizes_dtOnLineImagesType LIKE tt_spSaveOnLineImageSizes_dtOnLineImagesType;
-CREATE TABLE tt_spSaveCatalogMetadata_DropdownValues (
-    DropdownID INT, Value VARCHAR(256), Text VARCHAR(256), Description VARCHAR(1000));
-CREATE TABLE tt_spSaveCatalogGroup_MetadataAssociations (
-    ID INT, MetadataID1 INT, MetadataID2 INT, MetadataValueID1 INT, MetadataValueID2 INT,
-    ParentSequence VARCHAR(1000), IsChecked INT);
-
 -- Documents: the documents (assets) and what is saved with them, the approval task that saving
 -- starts, comments; lookups that no job writes (materials, file extensions).
 CREATE TABLE Materials (
@@ -389,6 +301,11 @@ CREATE TABLE Assets (
     CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     UpdatedBy INT,
     UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    FileData LONGBLOB,
+    TaskName VARCHAR(500),
+    TaskDescription VARCHAR(4000),
+    TaskDueDate DATETIME,
+    WorkFlowLevels INT,
     DraftUsers VARCHAR(4000),
     INDEX (FileDataID)
 );
@@ -542,6 +459,136 @@ CREATE TABLE tt_spSearchAllAssets_Metadata (
     MetadataID VARCHAR(20), MetadataValues VARCHAR(4000), MetadataValueID VARCHAR(20)
 );
 
+-- Masters parts 1 and 2: TVP templates and tables of their jobs (as merged from areas 6 and 7).
+CREATE TABLE tt_spSaveCountry_Departments (
+    DepartmentID INT,
+    Status INT
+);
+
+CREATE TABLE tt_spSaveDocumentType_FoldersInDocumentType (
+    UniqueFolderID INT,
+    UniqueParentFolderID INT,
+    FolderName VARCHAR(256)
+);
+
+CREATE TABLE tt_spSaveDocumentType_MetadataInDocumentType (
+    MetadataID INT,
+    IsRequired INT,
+    IsCatalog INT
+);
+
+CREATE TABLE tt_spSaveMetadata_DropdownValues (
+    DropdownID INT,
+    `Value` VARCHAR(256),
+    `Text` VARCHAR(256),
+    Description VARCHAR(1000)
+);
+
+CREATE TABLE tt_spSaveDepartment_DocumentTypeIDS (
+    DocumentTypeID INT
+);
+
+CREATE TABLE UserGroupRights (
+    UserGroupID INT NOT NULL,
+    BUID INT,
+    CountryID INT,
+    DepartmentID INT,
+    DocumentTypeID INT,
+    FolderID INT,
+    IsRead INT NOT NULL DEFAULT 0,
+    IsWrite INT NOT NULL DEFAULT 0,
+    BusinessUnitID INT
+);
+
+CREATE TABLE AppRights (
+    AppRightID INT AUTO_INCREMENT PRIMARY KEY,
+    AppRightsName VARCHAR(256) NOT NULL
+);
+
+CREATE TABLE tt_spSaveBusinessUnit_CountryIDS (CountryID INT);
+
+CREATE TABLE tt_spSaveAssignedApprovers_ApproverHierarchies (
+    BusinessUnitID INT, CountryID INT, DepartmentID INT, DocumentTypeID INT, FolderID INT);
+
+CREATE TABLE tt_spSaveAssignedApprovers_Users (UserID INT);
+
+CREATE TABLE tt_spSaveUserGroup_RightsInUserGroup (
+    UserGroupID INT, BUID INT, CountryId INT, DepartmentId INT, DocumentTypeId INT, FolderID INT,
+    IsRead INT, IsWrite INT);
+
+CREATE TABLE tt_SP_SaveAppUserGroupRights_dtAppUserGrouprights_TVP (UserGroupID INT, AppRightID INT);
+
+CREATE TABLE tt_spSaveOnLineImageSizes_dtOnLineImagesType (
+    OnlineImageID INT, Height VARCHAR(50), Width VARCHAR(50), ImagePrefix VARCHAR(256));
+CREATE TABLE tt_spEditOnLineImageSizes_dtOnLineImagesType LIKE tt_spSaveOnLineImageSizes_dtOnLineImagesType;
+
+CREATE TABLE tt_spSaveCatalogMetadata_DropdownValues (
+    DropdownID INT, Value VARCHAR(256), Text VARCHAR(256), Description VARCHAR(1000));
+
+CREATE TABLE tt_spSaveCatalogGroup_MetadataAssociations (
+    ID INT, MetadataID1 INT, MetadataID2 INT, MetadataValueID1 INT, MetadataValueID2 INT,
+    ParentSequence VARCHAR(1000), IsChecked INT);
+
+-- DocumentsPart2: drafts are Assets rows with IsDraft 1 (the task they will start and their
+-- users on the row); their planned approvers by level, the users they are assigned to (the
+-- latest is the assignee), personal documents; the rights of user groups in the hierarchy.
+CREATE TABLE DraftApprovers (
+    DraftID INT NOT NULL,
+    LevelID INT NOT NULL,
+    UserID INT NOT NULL,
+    PRIMARY KEY (DraftID, LevelID, UserID)
+);
+CREATE TABLE AssignedDraftUsers (
+    AssignedDraftUserID INT AUTO_INCREMENT PRIMARY KEY,
+    DraftID INT NOT NULL,
+    AssignedTo VARCHAR(256),
+    AssignedBy INT,
+    Comment TEXT,
+    AssignedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+CREATE TABLE PersonalDocuments (
+    PersonalDocumentID INT AUTO_INCREMENT PRIMARY KEY,
+    UserID INT NOT NULL,
+    FriendlyFileName VARCHAR(512),
+    PhysicalFileName VARCHAR(512),
+    FileExtension VARCHAR(50),
+    FileDataID INT,
+    Comment TEXT,
+    Description TEXT,
+    IsActive INT NOT NULL DEFAULT 1,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- DocumentsPart2 table-valued parameter templates.
+CREATE TABLE tt_spUpdateDocumentInfo_Metadata (
+    MetadataID INT, MetadataValues TEXT, MetadataValueID VARCHAR(50), MetadataSourceType VARCHAR(50),
+    CatalogGroupID VARCHAR(50), AssetMetadataLabel VARCHAR(256)
+);
+CREATE TABLE tt_spUpdateDocumentInfo_AccessRights (
+    UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT
+);
+CREATE TABLE tt_spUpdateDocumentInfoInTask_Metadata (
+    MetadataID INT, MetadataValues TEXT, MetadataValueID VARCHAR(50), CatalogGroupID VARCHAR(50)
+);
+CREATE TABLE tt_spUpdateDocumentInfoInTask_AccessRights (
+    UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT
+);
+CREATE TABLE tt_spUpdateDraftInfo_Metadata (
+    MetadataID INT, MetadataValues TEXT, MetadataValueID VARCHAR(50), MetadataSourceType VARCHAR(50),
+    CatalogGroupID VARCHAR(50), AssetMetadataLabel VARCHAR(256)
+);
+CREATE TABLE tt_spUpdateDraftInfo_FileMetadata (
+    MetadataID INT, FileName VARCHAR(512), FileID VARCHAR(100), FileExtension VARCHAR(50), FileSize VARCHAR(50)
+);
+CREATE TABLE tt_spUpdateDraftInfo_UserMetadata (
+    MetadataID INT, MetadataValues TEXT, MetadataValueID VARCHAR(50), CatalogGroupID VARCHAR(50),
+    AssetMetadataLabel VARCHAR(256)
+);
+CREATE TABLE tt_spUpdateDraftInfo_AccessRights (
+    UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT
+);
+
 -- DocumentsPart3: cart, campaigns with their assets, metadata and access rights, exchange users.
 -- The images that a user put in the cart; IsRasterImage tells an asset image from a raster one.
 CREATE TABLE Cart (
@@ -604,21 +651,6 @@ CREATE TABLE CampaignAccessRights (
     PRIMARY KEY (CampaignID, UserGroupID)
 );
 
--- Personal documents (copy of documents part 2's table until its branch is merged).
-CREATE TABLE PersonalDocuments (
-    PersonalDocumentID INT AUTO_INCREMENT PRIMARY KEY,
-    UserID INT NOT NULL,
-    FriendlyFileName VARCHAR(512),
-    PhysicalFileName VARCHAR(512),
-    FileExtension VARCHAR(50),
-    FileDataID INT,
-    Comment TEXT,
-    Description TEXT,
-    IsActive INT NOT NULL DEFAULT 1,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
-    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-);
-
 -- Assets shared by one user with others by e-mail (read by IExchangeAccess).
 CREATE TABLE ExchangeUsers (
     ExchangeID INT AUTO_INCREMENT PRIMARY KEY,
@@ -637,8 +669,8 @@ CREATE TABLE tt_spSaveCampaignInfoOnEdit_AccessRights (UserGroupID INT, IsRead I
 CREATE TABLE tt_UpdateDraftAccessRight_AccessRights (UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT);
 
 -- DocumentsPart4: saved (advanced) searches with their metadata filters, the audit trail of
--- drafts; copies of documents part 2's AssignedDraftUsers and the users area's UserRights (same
--- names and columns) until those branches are merged.
+-- drafts; a copy of the users area's UserRights (same name and columns) until that branch is
+-- merged.
 CREATE TABLE UserSearches (
     SearchID INT AUTO_INCREMENT PRIMARY KEY,
     SearchName VARCHAR(256) NOT NULL,
@@ -672,15 +704,6 @@ CREATE TABLE DraftAudits (
     Action INT NOT NULL,
     UniqueGroupAuditID INT NOT NULL,
     CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-);
-
-CREATE TABLE AssignedDraftUsers (
-    AssignedDraftUserID INT AUTO_INCREMENT PRIMARY KEY,
-    DraftID INT NOT NULL,
-    AssignedTo VARCHAR(256),
-    AssignedBy INT,
-    Comment TEXT,
-    AssignedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 
 CREATE TABLE UserRights (

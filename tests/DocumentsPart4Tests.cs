@@ -32,8 +32,31 @@ namespace Tests
 
         private static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N");
 
-        private int NewRow(string table, string nameColumn, string name) =>
-            Convert.ToInt32(Scalar($"INSERT INTO {table} ({nameColumn}) VALUES (@n); SELECT LAST_INSERT_ID()", new SqlParameter("@n", name)));
+        private int Id(string sql, string name) => Convert.ToInt32(Scalar(sql, new SqlParameter("@n", name)));
+
+        /// <summary>A master job on a factory of its own (some master gets leave their reader open).</summary>
+        private T Master<T>(Func<DAL.Interfaces.Admin.Masters.IMasterAccess, T> call)
+        {
+            using (var factory = db.Factory()) return call(factory.GetMasterInterface());
+        }
+
+        private int NewBusinessUnit(string name)
+        {
+            Master(m => m.SaveBusinessUnit(new BusinessUnit { BUName = name, Status = 1, CreatedBy = 1, SelectedCountries = new int[0] }));
+            return Id("SELECT BusinessUnitID FROM BusinessUnits WHERE BUName = @n", name);
+        }
+
+        private int NewCountry(string name)
+        {
+            Master(m => m.SaveCountry(new CountryDetails { CountryName = name, Status = 1, CreatedBy = 1, ListDetartments = new List<DepartmentDetails>() }));
+            return Id("SELECT CountryID FROM Countries WHERE CountryName = @n", name);
+        }
+
+        private int NewMetadata(string name, string type)
+        {
+            Master(m => m.SaveDocumentTypeMetadata(new Metadata { MetadataName = name, MetadataType = type, Status = 1, CreatedBy = 1, ListDropDownValue = new List<DropdownValueDomainEntity>() }));
+            return Id("SELECT MetadataID FROM Metadata WHERE MetadataName = @n", name);
+        }
 
         /// <summary>Saves a published document (no approvers) through SaveDocumentInfo; returns its DocumentID.</summary>
         private int SaveAsset(SQLDataAccessFactory factory, int userId, string name, int bu, int country = 1, params string[] metadata)
@@ -49,11 +72,19 @@ namespace Tests
             return Convert.ToInt32(Scalar("SELECT DocumentID FROM Assets WHERE FileDataID = @f", new SqlParameter("@f", doc.FileDataID)));
         }
 
-        /// <summary>A draft of the user (an Assets row with IsDraft 1) with its draft users; returns its id.</summary>
-        private int NewDraft(int userId, string name, string draftUsers = null) =>
-            Convert.ToInt32(Scalar("INSERT INTO Assets (FileDataID, DocumentName, BusinessUnitID, CountryID, DepartmentID, DocumentTypeID, IsDraft, CreatedBy, DraftUsers) " +
-                                   "VALUES (UUID(), @n, 1, 1, 1, 1, 1, @u, @d); SELECT LAST_INSERT_ID()",
-                                   new SqlParameter("@n", name), new SqlParameter("@u", userId), new SqlParameter("@d", (object)draftUsers ?? DBNull.Value)));
+        /// <summary>Saves a new draft of the user with its draft users through UpdateDraftInfo; returns its id.</summary>
+        private int NewDraft(SQLDataAccessFactory factory, int userId, string name, string draftUsers = "")
+        {
+            var form = new DocumentMetadataDomainEntity
+            {
+                BusinessUnitID = 1, CountryID = 1, DepartmentID = 1, DocumentTypeID = 1, FileName = name + ".pdf", FriendlyFileName = name,
+                FileExt = "pdf", FileDataID = Guid.NewGuid().ToString(), UserID = userId, WorkFlowLabels = "0", DraftUsers = draftUsers,
+                MetadaInfoOnPagePost = new List<string>(), UserMetadataInfo = new List<string>(), AccessRights = new List<string>(),
+                AutoPublishDate = DateTime.Today, ExpiryDate = DateTime.Today.AddYears(1), TaskDueDate = DateTime.Today.AddDays(7)
+            };
+            factory.GetDocumentInterface().UpdateDraftInfo(form);
+            return Convert.ToInt32(Scalar("SELECT DocumentID FROM Assets WHERE FileDataID = @f AND IsDraft = 1", new SqlParameter("@f", form.FileDataID)));
+        }
 
         private AssetDomainEntity AllAssets(SQLDataAccessFactory factory, int userId, int bu, int archived) =>
             factory.GetDocumentInterface().ArchivedGetAllAssets(new AssetDomainEntity
@@ -68,7 +99,7 @@ namespace Tests
             using (var factory = db.Factory())
             {
                 var user = db.AddUser(factory);
-                int bu = NewRow("BusinessUnits", "BUName", Unique("bu"));
+                int bu = NewBusinessUnit(Unique("bu"));
                 string tag = Unique("arch");
                 int kept = SaveAsset(factory, user.UserID, tag + "-kept", bu);
                 int archived = SaveAsset(factory, user.UserID, tag + "-old", bu);
@@ -112,14 +143,16 @@ namespace Tests
             {
                 var first = db.AddUser(factory);
                 var second = db.AddUser(factory);
-                int draft = NewDraft(first.UserID, Unique("draft"));
+                int draft = NewDraft(factory, first.UserID, Unique("draft"));
                 var documents = factory.GetDocumentInterface();
 
                 Assert.Equal(1, documents.UpdateCheckOut(draft, first.UserID));
                 Assert.Equal(0, documents.UpdateCheckOut(draft, second.UserID));
                 Assert.Equal(1, documents.UpdateCheckOut(draft, first.UserID));
                 Assert.Equal(0, documents.UpdateCheckOut(-1, first.UserID));
-                Assert.Equal(first.UserID, Convert.ToInt32(Scalar("SELECT CheckedOutBy FROM Assets WHERE DocumentID = @d AND IsCheckedOut = 1", new SqlParameter("@d", draft))));
+                var edit = documents.GetDraftDetailsForEdit(new NewDocumentDomainEntity { ID = draft, UserID = second.UserID });
+                Assert.Equal(1, edit.IsCheckedOut);
+                Assert.Equal(first.UserID, edit.CheckedOutBy);
             }
         }
 
@@ -193,10 +226,9 @@ namespace Tests
                 var user = db.AddUser(factory);
                 var colleague = db.AddUser(factory);
                 string name = Unique("audited");
-                int draft = NewDraft(user.UserID, name);
+                int draft = NewDraft(factory, user.UserID, name);
                 var documents = factory.GetDocumentInterface();
-                db.Execute("INSERT INTO AssignedDraftUsers (DraftID, AssignedTo, AssignedBy, Comment) VALUES (@d, @t, @b, 'please check')",
-                           new SqlParameter("@d", draft), new SqlParameter("@t", colleague.UserID.ToString()), new SqlParameter("@b", user.UserID));
+                documents.AssignDraftUser(new AssignedDraftUserDomainEntity { DraftID = draft, AssignedTo = colleague.UserID.ToString(), AssingedBy = user.UserID, Comment = "please check" });
 
                 int saved = documents.SaveDraftAudit(new DocumentDetails
                 {
@@ -234,9 +266,8 @@ namespace Tests
                 var user = db.AddUser(factory);
                 var documents = factory.GetDocumentInterface();
                 string buName = Unique("bu"), countryName = Unique("country"), tag = Unique("list");
-                int bu = NewRow("BusinessUnits", "BUName", buName), country = NewRow("Countries", "CountryName", countryName);
-                int colour = Convert.ToInt32(Scalar("INSERT INTO Metadata (MetadataName, MetadataType) VALUES ('Colour', 'Text'); SELECT LAST_INSERT_ID()"));
-                int size = Convert.ToInt32(Scalar("INSERT INTO Metadata (MetadataName, MetadataType) VALUES ('Size', 'Dropdown'); SELECT LAST_INSERT_ID()"));
+                int bu = NewBusinessUnit(buName), country = NewCountry(countryName);
+                int colour = NewMetadata("Colour " + tag, "Text"), size = NewMetadata("Size " + tag, "Dropdown");
                 int first = SaveAsset(factory, user.UserID, tag + "-1", bu, country, $"text:{colour}:Red:0", $"dropdown:{size}:Large:12");
                 int second = SaveAsset(factory, user.UserID, tag + "-2", bu, country);
                 string assetId = Convert.ToString(Scalar("SELECT FileDataID FROM Assets WHERE DocumentID = @d", new SqlParameter("@d", first)));
@@ -271,7 +302,7 @@ namespace Tests
                 Assert.Equal(front, byName.lstAsset[0].ImageID);
                 Assert.Equal(new[] { tag + "-1", tag + "-2" }, byId.lstAsset.Select(a => a.AssetName));
                 Assert.All(byId.lstAsset, a => Assert.Equal(1, a.Status));
-                Assert.Equal(new[] { "Colour:Red", "Size:Large" }, metadata.DocumentMetaData.Select(m => m.MetaDataName + ":" + m.CtrlValue));
+                Assert.Equal(new[] { $"Colour {tag}:Red", $"Size {tag}:Large" }, metadata.DocumentMetaData.Select(m => m.MetaDataName + ":" + m.CtrlValue));
                 Assert.Equal(new[] { "Text", "Dropdown" }, metadata.DocumentMetaData.Select(m => m.Metadatatype));
                 Assert.All(metadata.DocumentMetaData, m => Assert.Equal(first, m.GroupID));
                 Assert.Equal(new[] { "front.jpg", "back.jpg" }, assetImages.lstAsset.Select(i => i.ImageName));
@@ -316,11 +347,11 @@ namespace Tests
                 var assigned = db.AddUser(factory);
                 var other = db.AddUser(factory);
                 var reader = db.AddUser(factory);
-                int bu = NewRow("BusinessUnits", "BUName", Unique("bu"));
+                int bu = NewBusinessUnit(Unique("bu"));
                 foreach (var (user, write, country) in new[] { (assigned, 1, 0), (other, 1, 4), (reader, 0, 0) })
                     db.Execute("INSERT INTO UserRights (UserID, BUID, CountryID, IsRead, IsWrite) VALUES (@u, @b, @c, 1, @w)",
                                new SqlParameter("@u", user.UserID), new SqlParameter("@b", bu), new SqlParameter("@c", country), new SqlParameter("@w", write));
-                int draft = NewDraft(assigned.UserID, Unique("draft"), $"{assigned.UserID}");
+                int draft = NewDraft(factory, assigned.UserID, Unique("draft"), $"{assigned.UserID}");
                 string groupA = Unique("group"), groupB = Unique("group");
                 foreach (var group in new[] { groupA, groupB })
                     factory.GetMasterInterface().SaveUserGroup(new UserGroup { Name = group, Status = 1, CreatedBy = assigned.UserID, UserGroupRights = new List<RightsInUserGroup>() });

@@ -259,13 +259,13 @@ END //
 CREATE PROCEDURE spGetAssetMetaDatabyID(IN p_DocumentID INT)
 BEGIN
     SELECT am.DocumentID, m.MetadataName, m.MetadataType, am.MetadataValues AS MetadataValue,
-           IFNULL(dm.IsCatalog, 0) AS MetadataFlag
+           IFNULL((SELECT MAX(dm.IsCatalog) FROM DocumentTypeMetadata dm
+                   WHERE dm.DocumentTypeID = a.DocumentTypeID AND dm.MetadataID = am.MetadataID), 0) AS MetadataFlag
     FROM AssetMetadata am
     JOIN Metadata m ON m.MetadataID = am.MetadataID
     JOIN Assets a ON a.DocumentID = am.DocumentID
-    LEFT JOIN DocumentTypeMetadata dm ON dm.DocumentTypeID = a.DocumentTypeID AND dm.MetadataID = am.MetadataID
     WHERE am.DocumentID = p_DocumentID AND am.IsUserMetadata = 0
-    ORDER BY IFNULL(dm.Sequence, 0), am.AssetMetadataID;
+    ORDER BY am.AssetMetadataID;
 END //
 
 -- ---- users and user groups ----
