@@ -347,31 +347,29 @@ namespace Tests
                 var assigned = db.AddUser(factory);
                 var other = db.AddUser(factory);
                 var reader = db.AddUser(factory);
+                var elsewhere = db.AddUser(factory);
                 int bu = NewBusinessUnit(Unique("bu"));
-                foreach (var (user, write, country) in new[] { (assigned, 1, 0), (other, 1, 4), (reader, 0, 0) })
+                foreach (var (user, write, country) in new[] { (assigned, 1, 0), (other, 1, 4), (reader, 0, 0), (elsewhere, 1, 5) })
                     db.Execute("INSERT INTO UserRights (UserID, BUID, CountryID, IsRead, IsWrite) VALUES (@u, @b, @c, 1, @w)",
                                new SqlParameter("@u", user.UserID), new SqlParameter("@b", bu), new SqlParameter("@c", country), new SqlParameter("@w", write));
                 int draft = NewDraft(factory, assigned.UserID, Unique("draft"), $"{assigned.UserID}");
-                string groupA = Unique("group"), groupB = Unique("group");
-                foreach (var group in new[] { groupA, groupB })
-                    factory.GetMasterInterface().SaveUserGroup(new UserGroup { Name = group, Status = 1, CreatedBy = assigned.UserID, UserGroupRights = new List<RightsInUserGroup>() });
-                int a = Convert.ToInt32(Scalar("SELECT UserGroupID FROM UserGroups WHERE Name = @n", new SqlParameter("@n", groupA)));
-                int b = Convert.ToInt32(Scalar("SELECT UserGroupID FROM UserGroups WHERE Name = @n", new SqlParameter("@n", groupB)));
+                var names = new[] { Unique("group"), Unique("group"), Unique("group") };
+                for (int i = 0; i < names.Length; i++)
+                    factory.GetMasterInterface().SaveUserGroup(new UserGroup { Name = names[i], Status = i < 2 ? 1 : 0, CreatedBy = assigned.UserID, UserGroupRights = new List<RightsInUserGroup>() });
+                var ids = names.Select(n => Id("SELECT UserGroupID FROM UserGroups WHERE Name = @n", n).ToString()).ToArray();
 
                 var users = factory.GetFrontEndUserInterface().GetDraftUserDetails(new NewDocumentDomainEntity
                 {
                     BusinessUnitID = bu, CountryID = 4, DepartmentID = 2, DocumentTypeID = 3, ID = draft
-                }).lstVMUsers;
+                }).lstVMUsers.Where(u => new[] { assigned, other, reader, elsewhere }.Any(m => m.UserID == u.UserId)).ToList();
                 var groups = factory.GetDocumentInterface().GetUserGroup();
 
                 Assert.Equal(new[] { assigned.UserID, other.UserID }, users.Select(u => u.UserId).OrderBy(u => u));
-                Assert.Equal(1, users.Single(u => u.UserId == assigned.UserID).IsAssigned);
+                var mine = users.Single(u => u.UserId == assigned.UserID);
+                Assert.Equal((1, assigned.UserName, "ada@example.org", draft), (mine.IsAssigned, mine.UserName, mine.EmailID, mine.IsDraft));
                 Assert.Equal(0, users.Single(u => u.UserId == other.UserID).IsAssigned);
-                Assert.All(users, u => Assert.Equal(draft, u.IsDraft));
-                Assert.Equal(assigned.UserName, users.Single(u => u.UserId == assigned.UserID).UserName);
-                Assert.Equal("ada@example.org", users[0].EmailID);
-                Assert.Contains(groups, g => g.UserGroupID == a.ToString() && g.UserGroupName == groupA);
-                Assert.Contains(groups, g => g.UserGroupID == b.ToString() && g.UserGroupName == groupB);
+                Assert.Equal(new[] { (ids[0], names[0]), (ids[1], names[1]) }.OrderBy(g => g.Item2),
+                             groups.Where(g => ids.Contains(g.UserGroupID)).Select(g => (g.UserGroupID, g.UserGroupName)).OrderBy(g => g.UserGroupName));
             }
         }
     }
