@@ -801,3 +801,45 @@ CREATE TABLE tt_UpdateDraftAccessRight_AccessRights (UserGroupID INT, IsRead INT
 CREATE TABLE tt_UpdateTaskAccessRight_AccessRights (
     UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT
 );
+
+-- DocumentsPart4: saved (advanced) searches with their metadata filters, the audit trail of
+-- drafts.
+CREATE TABLE UserSearches (
+    SearchID INT AUTO_INCREMENT PRIMARY KEY,
+    SearchName VARCHAR(256) NOT NULL,
+    BUID INT,
+    CountryID INT,
+    DepartmentID INT,
+    DocumentTypeID INT,
+    IsArchived INT,
+    Keyword VARCHAR(4000),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT NOT NULL,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE UserSearchMetadata (
+    SearchID INT NOT NULL,
+    MetadataID INT NOT NULL,
+    MetadataValues VARCHAR(4000),
+    MetadataValueID INT,
+    MetadataSourceType VARCHAR(50),
+    CatalogGroupID INT
+);
+
+-- One row per action on a draft; the actions saved in one call share UniqueGroupAuditID.
+CREATE TABLE DraftAudits (
+    DraftAuditID INT AUTO_INCREMENT PRIMARY KEY,
+    DraftID INT NOT NULL,
+    UserID INT NOT NULL,
+    Action INT NOT NULL,
+    UniqueGroupAuditID INT NOT NULL,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE tt_spSaveAdvanceSearch_Metadata (
+    MetadataID VARCHAR(20), MetadataValues VARCHAR(4000), MetadataValueID VARCHAR(20),
+    MetadataSourceType VARCHAR(50), CatalogGroupID VARCHAR(20)
+);
