@@ -420,7 +420,8 @@ CREATE TABLE AssetVersions (
     FileExtn VARCHAR(20),
     FileSize VARCHAR(50),
     CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    IsEmailSent INT NOT NULL DEFAULT 0
 );
 
 -- The metadata values of a document; IsUserMetadata 1 for the user's own metadata.
@@ -498,7 +499,9 @@ CREATE TABLE Tasks (
     CreatedBy INT NOT NULL,
     CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     UpdatedBy INT,
-    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    NotifiedLevel INT NOT NULL DEFAULT 0,
+    IsEmailSent INT NOT NULL DEFAULT 0
 );
 
 -- The approvers of a task by level. Status: 0 waiting, 1 approved, 2 rejected.
@@ -522,7 +525,8 @@ CREATE TABLE Comments (
     PhysicalCommentFileName VARCHAR(500),
     FileExtensionID VARCHAR(20),
     CreatedBy INT NOT NULL,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    IsEmailSent INT NOT NULL DEFAULT 0
 );
 
 -- Table-valued parameter templates of the document jobs (columns in the DataTables' order).
@@ -571,7 +575,8 @@ CREATE TABLE AssignedDraftUsers (
     AssignedTo VARCHAR(256),
     AssignedBy INT,
     Comment TEXT,
-    AssignedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    AssignedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    IsMailSent INT NOT NULL DEFAULT 0
 );
 CREATE TABLE PersonalDocuments (
     PersonalDocumentID INT AUTO_INCREMENT PRIMARY KEY,
@@ -694,3 +699,9 @@ CREATE TABLE tt_spSaveCampaignInfo_AccessRights (UserGroupID INT, IsRead INT, Is
 CREATE TABLE tt_spSaveCampaignInfoOnEdit_Metadata (MetadataID INT, MetadataValues VARCHAR(4000), MetadataValueID VARCHAR(50));
 CREATE TABLE tt_spSaveCampaignInfoOnEdit_AccessRights (UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT);
 CREATE TABLE tt_UpdateDraftAccessRight_AccessRights (UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT);
+
+-- Dashboard, notifications and alerts: no tables of their own. Notifications are read from the
+-- rows the workflow writes (Tasks, TaskApprovers, Comments, AssetVersions, AssignedDraftUsers);
+-- their e-mail flags are the columns Tasks.NotifiedLevel (the level whose approvers were mailed),
+-- Tasks.IsEmailSent (the task's result mailed to its creator), Comments.IsEmailSent,
+-- AssetVersions.IsEmailSent and AssignedDraftUsers.IsMailSent.
