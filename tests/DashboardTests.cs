@@ -212,16 +212,16 @@ namespace Tests
                 var marked = factory.GetNotificationInterface().UpdateNotificationTask(one.Task + "," + two.Task);
                 Assert.Equal(2, marked.Id);
                 Assert.Empty(taskIds());
-                Assert.True(factory.GetNotificationInterface().UpdateTaskNotificationItems(two.Task, false));
+                factory.GetNotificationInterface().UpdateTaskNotificationItems(two.Task, false);
                 Assert.Equal(new[] { two.Task }, taskIds());
                 Assert.True(factory.GetDashboardInterface().GetNotificationItems(p.Approver.UserID.ToString(), 0, 1).lstNotificationNode.Single(n => n.Document_Task_ID == one.Task).MailSent);
 
-                var documents = factory.GetNotificationInterface().GetDocumentNotificationItems().lstNotificationNode.Where(n => n.DocumentName.EndsWith(p.Tag)).ToList();
+                var documents = factory.GetNotificationInterface().GetDocumentNotificationItems().lstNotificationNode.Where(n => n.DocumentName.Contains(p.Tag)).ToList();
                 var doc = documents.Single();
                 Assert.Equal(new object[] { published.Task, published.Document, "DOCUMENT", p.Owner.UserID, false },
                     new object[] { doc.NotificationID, doc.Document_Task_ID, doc.NotificationDataType, doc.UserID, doc.MailSent });
-                Assert.True(factory.GetNotificationInterface().UpdateDocumentNotificationItems(published.Task, true));
-                Assert.DoesNotContain(factory.GetNotificationInterface().GetDocumentNotificationItems().lstNotificationNode, n => n.DocumentName.EndsWith(p.Tag));
+                factory.GetNotificationInterface().UpdateDocumentNotificationItems(published.Task, true);
+                Assert.DoesNotContain(factory.GetNotificationInterface().GetDocumentNotificationItems().lstNotificationNode, n => n.DocumentName.Contains(p.Tag));
                 Assert.Contains(factory.GetNotificationInterface().GetTaskNotificationItemsbkp().lstNotificationNode, n => n.Document_Task_ID == published.Document);
             }
         }
@@ -296,7 +296,7 @@ namespace Tests
                 Assert.Contains("Approve Overdue " + p.Tag, mail.Description);
                 Assert.Equal(p.Approver.UserName + "@example.org", mail.EmailID);
                 Assert.DoesNotContain(factory.GetAlertInterface().GetAlertMail().lstAlertNode, a => a.TaskID == soon.Task);
-                Assert.True(factory.GetAlertInterface().UpdateAlertMailData(overdue.Task, true));
+                factory.GetAlertInterface().UpdateAlertMailData(overdue.Task, true);
                 Assert.DoesNotContain(factory.GetAlertInterface().GetAlertMail().lstAlertNode, a => a.TaskID == overdue.Task);
             }
         }

@@ -40,7 +40,8 @@ BEGIN
     CREATE TEMPORARY TABLE tmp_notifications AS
     SELECT ROW_NUMBER() OVER (ORDER BY IF(v_Desc, NULL, k.SortKey) ASC, IF(v_Desc, k.SortKey, NULL) DESC,
                                        IF(v_Desc, NULL, k.NotifiedOn) ASC, IF(v_Desc, k.NotifiedOn, NULL) DESC,
-                                       k.NotificationTable, k.NotificationID) AS RowNo, k.*
+                                       IF(v_Desc, NULL, k.NotificationID) ASC, IF(v_Desc, k.NotificationID, NULL) DESC,
+                                       k.NotificationTable) AS RowNo, k.*
     FROM (
         SELECT n.*, a.PhysicalFileName, a.DocumentName, tu.EmailID AS ToEmailID, tu.UserName AS ToUserName,
                fu.UserName AS FromUserName, t.TaskName, t.TaskDescription,
