@@ -266,7 +266,6 @@ CREATE TABLE HierarchyApprovers (
 CREATE TABLE UserGroupRights (
     UserGroupID INT NOT NULL,
     BUID INT,
-    BusinessUnitID INT,
     CountryID INT,
     DepartmentID INT,
     DocumentTypeID INT,
@@ -398,12 +397,13 @@ CREATE TABLE Assets (
     UpdatedBy INT,
     UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     FileData LONGBLOB,
+    PublishedBy INT,
+    PublishedOn DATETIME,
     TaskName VARCHAR(500),
     TaskDescription VARCHAR(4000),
     TaskDueDate DATETIME,
     WorkFlowLevels INT,
     DraftUsers VARCHAR(4000),
-    AssignedTo VARCHAR(4000),
     INDEX (FileDataID)
 );
 
@@ -512,7 +512,9 @@ CREATE TABLE TaskApprovers (
     ApproverID INT NOT NULL,
     Status INT NOT NULL DEFAULT 0,
     Comment VARCHAR(4000),
-    ActionOn DATETIME
+    ActionOn DATETIME,
+    AssignedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    IsMailSent INT NOT NULL DEFAULT 0
 );
 
 -- Comments on a document (TaskID set when given on its task).
@@ -560,9 +562,9 @@ CREATE TABLE tt_spSearchAllAssets_Metadata (
     MetadataID VARCHAR(20), MetadataValues VARCHAR(4000), MetadataValueID VARCHAR(20)
 );
 
--- DocumentsPart2: drafts are Assets rows with IsDraft 1 (their task name, description, due
--- date, levels, users and assignee on the row); their planned approvers by level, the users
--- they are assigned to, personal documents; the rights of user groups in the hierarchy.
+-- DocumentsPart2: drafts are Assets rows with IsDraft 1 (the task they will start and their
+-- users on the row); their planned approvers by level, the users they are assigned to (the
+-- latest is the assignee), personal documents; the rights of user groups in the hierarchy.
 CREATE TABLE DraftApprovers (
     DraftID INT NOT NULL,
     LevelID INT NOT NULL,
@@ -699,6 +701,11 @@ CREATE TABLE tt_spSaveCampaignInfo_AccessRights (UserGroupID INT, IsRead INT, Is
 CREATE TABLE tt_spSaveCampaignInfoOnEdit_Metadata (MetadataID INT, MetadataValues VARCHAR(4000), MetadataValueID VARCHAR(50));
 CREATE TABLE tt_spSaveCampaignInfoOnEdit_AccessRights (UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT);
 CREATE TABLE tt_UpdateDraftAccessRight_AccessRights (UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT);
+
+-- Tasks: the template of UpdateTaskAccessRight's @AccessRights (the task's document's rights).
+CREATE TABLE tt_UpdateTaskAccessRight_AccessRights (
+    UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT
+);
 
 -- Dashboard, notifications and alerts: no tables of their own. Notifications are read from the
 -- rows the workflow writes (Tasks, TaskApprovers, Comments, AssetVersions, AssignedDraftUsers);
