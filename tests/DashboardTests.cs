@@ -7,6 +7,7 @@ using Entities.DomainEntities;
 using Entities.ViewModelEntities.Favourite;
 using Entities.ViewModelEntities.FrontEndUser.Alert;
 using Entities.ViewModelEntities.FrontEndUser.Document;
+using Entities.ViewModelEntities.FrontEndUser.Task;
 using Entities.ViewModelEntities.FrontEndUser.UserComment;
 using Xunit;
 
@@ -26,7 +27,7 @@ namespace Tests
         /// <summary>A document type filed under new masters, an owner and two approvers.</summary>
         private class Place
         {
-            public int BU, Country, Department, DocType, Folder;
+            public int BU, Country, Department, DocType, Top, Folder;
             public User Owner, Approver, Other;
             public string Tag = Guid.NewGuid().ToString("N").Substring(0, 10);
         }
@@ -49,7 +50,8 @@ namespace Tests
             p.Country = Id("INSERT INTO Countries (CountryName) VALUES (@p0)", "Country " + p.Tag);
             p.Department = Id("INSERT INTO Departments (DepartmentName, BusinessUnitID) VALUES (@p0, @p1)", "Dept " + p.Tag, p.BU);
             p.DocType = Id("INSERT INTO DocumentTypes (DocumentTypeName) VALUES (@p0)", "Type " + p.Tag);
-            p.Folder = Id("INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, FolderName) VALUES (@p0, 1, 'Top')", p.DocType);
+            p.Top = Id("INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, FolderName) VALUES (@p0, 1, 'Top')", p.DocType);
+            p.Folder = Id("INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, UniqueParentFolderID, FolderName) VALUES (@p0, 2, 1, 'Sub')", p.DocType);
             db.Execute("UPDATE Users SET EmailID = CONCAT(UserName, '@example.org') WHERE UserID IN (@a, @b, @c)",
                 new SqlParameter("@a", p.Owner.UserID), new SqlParameter("@b", p.Approver.UserID), new SqlParameter("@c", p.Other.UserID));
             return p;
@@ -76,6 +78,60 @@ namespace Tests
 
         private void Comment(SQLDataAccessFactory factory, int document, User by, string text) =>
             Assert.Equal(1, factory.GetDocumentInterface().SaveDocumentComment(new DocumentViewModelEntity { DocumentID = document, PostComment = text, UpdatedBy = by.UserID }));
+
+        private void Act(SQLDataAccessFactory factory, int task, User user, int action) =>
+            Assert.True(factory.GetTaskInterface().UpdateTaskStatus(new TaskViewModelEntity { TaskID = task, UserId = user.UserID, SubmitedBy = action }) > 0);
+
+        [Fact]
+        public void DashboardTasksAreTheTasksWaitingForTheUserSorted()
+        {
+            using (var factory = db.Factory())
+            {
+                var p = MakePlace(factory);
+                var beta = Save(factory, p, "Beta " + p.Tag, approvers: p.Approver.UserID.ToString(), due: new DateTime(2031, 5, 6));
+                var alpha = Save(factory, p, "Alpha " + p.Tag, approvers: p.Approver.UserID.ToString());
+                var dashboard = factory.GetDashboardInterface();
+
+                var items = dashboard.GetTaskItems(p.Approver.UserID.ToString()).lstTaskDetailNode;
+                Assert.Equal(new[] { alpha.Task, beta.Task }, items.Select(t => t.TaskTaskID));
+                Assert.Equal(new object[] { "Beta " + p.Tag, "Approve Beta " + p.Tag, p.Owner.UserName, new DateTime(2031, 5, 6), p.Folder, 2, 1 },
+                    new object[] { items[1].TaskTitle, items[1].TaskTaskName, items[1].TaskCreatedBy, items[1].TaskDueDate, items[1].TaskFolderID, items[1].TaskCount, items[1].TaskStatusID });
+                Assert.Empty(dashboard.GetTaskItems(p.Owner.UserID.ToString()).lstTaskDetailNode);
+
+                Assert.Equal(new[] { beta.Task, alpha.Task }, dashboard.GetSortedTaskItems(p.Approver.UserID.ToString(), "Title", "1").lstTaskDetailNode.Select(t => t.TaskTaskID));
+                Assert.Equal(new[] { alpha.Task, beta.Task }, dashboard.GetSortedTaskItems(p.Approver.UserID.ToString(), "Title", "0").lstTaskDetailNode.Select(t => t.TaskTaskID));
+                Assert.Empty(dashboard.GetSortedTaskItems(p.Approver.UserID.ToString(), "Title", "2").lstTaskDetailNode);
+            }
+        }
+
+        [Fact]
+        public void TheWorkflowMovesTaskNotificationsFromLevelToLevelAndEndsWithADocumentNotification()
+        {
+            using (var factory = db.Factory())
+            {
+                var p = MakePlace(factory);
+                var entity = Save(factory, p, "Flow " + p.Tag, approvers: p.Approver.UserID.ToString());
+                db.Execute("INSERT INTO TaskApprovers (TaskID, LevelID, ApproverID) VALUES (@t, 2, @u)", new SqlParameter("@t", entity.Task), new SqlParameter("@u", p.Other.UserID));
+                var rejected = Save(factory, p, "Refused " + p.Tag, approvers: p.Approver.UserID.ToString());
+                Func<User, List<string>> of = u => factory.GetDashboardInterface().GetNotificationItems(u.UserID.ToString(), 0, 1).lstNotificationNode
+                    .Select(n => n.NotificationDataType + " " + n.Document_Task_ID + " " + n.MailSent).ToList();
+
+                factory.GetNotificationInterface().UpdateNotificationTask(entity.Task.ToString());
+                Assert.Contains($"TASK {entity.Task} True", of(p.Approver));
+                Act(factory, entity.Task, p.Approver, 1);
+                Act(factory, rejected.Task, p.Approver, 2);
+                Assert.Empty(of(p.Approver));
+                Assert.Equal(new[] { $"TASK {entity.Task} False" }, of(p.Other));
+                Assert.Equal(new[] { $"DOCUMENT {rejected.Document} False" }, of(p.Owner));
+
+                Act(factory, entity.Task, p.Other, 1);
+                Assert.Empty(of(p.Other));
+                Assert.Equal(new[] { $"DOCUMENT {entity.Document} False", $"DOCUMENT {rejected.Document} False" }, of(p.Owner));
+                var messages = factory.GetNotificationInterface().GetDocumentNotificationItems().lstNotificationNode.Where(n => n.UserID == p.Owner.UserID).ToList();
+                Assert.Equal(new[] { $"Document \"Flow {p.Tag}\" has been approved", $"Document \"Refused {p.Tag}\" has been rejected" }, messages.Select(n => n.NotificationDescription).OrderBy(m => m));
+                Assert.Equal(p.Other.UserName, messages.Single(n => n.Document_Task_ID == entity.Document).Approved_Rejected_Published_By);
+            }
+        }
 
         [Fact]
         public void DashboardListsTheCommentsOnTheUsersDocumentsNewestFirstAndPaged()
@@ -185,7 +241,7 @@ namespace Tests
                 var search = new CommonSearchItem { PageIndex = 2, PageSize = 2, SortBy = "Title", SortOrder = "DESC" };
                 var page = factory.GetNotificationInterface().GetNotificationData(user, search);
                 Assert.Equal(new[] { "Alpha " + p.Tag + ".pdf" }, page.lstNotificationNode.Select(n => n.DocumentName));
-                Assert.Equal(new object[] { 3, "Published", alpha.Document }, new object[] { page.Pagger.TotalRecords, page.lstNotificationNode[0].NotificationType, page.lstNotificationNode[0].Document_Task_ID });
+                Assert.Equal(new object[] { 3, "Approved", alpha.Document }, new object[] { page.Pagger.TotalRecords, page.lstNotificationNode[0].NotificationType, page.lstNotificationNode[0].Document_Task_ID });
                 Assert.Empty(factory.GetNotificationInterface().GetNotificationData(p.Other.UserID.ToString(), search).lstNotificationNode);
             }
         }

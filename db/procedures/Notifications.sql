@@ -5,7 +5,7 @@
 --             (Tasks, TaskApprovers); one per approver. Its id is the TaskID; it counts as mailed
 --             when Tasks.NotifiedLevel has reached the task's CurrentLevel, so the approvers of
 --             the next level get a new one when the task moves on. Alert mails share this flag.
---   DOCUMENT  a task that ended (approved: the document is published; rejected), for the task's
+--   DOCUMENT  a task that ended (approved or rejected), for the task's
 --             creator. Its id is the TaskID too; mailed when Tasks.IsEmailSent is 1.
 --   comments (Comments.IsEmailSent), new versions (AssetVersions.IsEmailSent, not a document's
 --   first version) and draft assignments (AssignedDraftUsers.IsMailSent) have their own lists.
@@ -21,8 +21,8 @@ JOIN Assets a ON a.DocumentID = t.DocumentID
 WHERE t.TaskStatusID = 1
 UNION ALL
 SELECT 'DOCUMENT', t.TaskID, t.DocumentID, t.TaskID, t.DocumentID, t.CreatedBy,
-       COALESCE(t.UpdatedBy, t.CreatedBy), IF(t.TaskStatusID = 2, 'Published', 'Rejected'),
-       CONCAT('Document "', a.DocumentName, '" has been ', IF(t.TaskStatusID = 2, 'published', 'rejected')),
+       COALESCE(t.UpdatedBy, t.CreatedBy), IF(t.TaskStatusID = 2, 'Approved', 'Rejected'),
+       CONCAT('Document "', a.DocumentName, '" has been ', IF(t.TaskStatusID = 2, 'approved', 'rejected')),
        t.UpdatedOn, t.IsEmailSent
 FROM Tasks t
 JOIN Assets a ON a.DocumentID = t.DocumentID
