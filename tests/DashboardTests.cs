@@ -126,7 +126,7 @@ namespace Tests
 
                 Act(factory, entity.Task, p.Other, 1);
                 Assert.Empty(of(p.Other));
-                Assert.Equal(new[] { $"DOCUMENT {entity.Document} False", $"DOCUMENT {rejected.Document} False" }, of(p.Owner));
+                Assert.Equal(new[] { $"DOCUMENT {entity.Document} False", $"DOCUMENT {rejected.Document} False" }.OrderBy(n => n), of(p.Owner).OrderBy(n => n));
                 var messages = factory.GetNotificationInterface().GetDocumentNotificationItems().lstNotificationNode.Where(n => n.UserID == p.Owner.UserID).ToList();
                 Assert.Equal(new[] { $"Document \"Flow {p.Tag}\" has been approved", $"Document \"Refused {p.Tag}\" has been rejected" }, messages.Select(n => n.NotificationDescription).OrderBy(m => m));
                 Assert.Equal(p.Other.UserName, messages.Single(n => n.Document_Task_ID == entity.Document).Approved_Rejected_Published_By);
