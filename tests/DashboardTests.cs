@@ -307,9 +307,17 @@ namespace Tests
                 Assert.Equal(0, notifications.UpdateHistoryEmailSentFlag(version.DocumentHistoryID.ToString()).Id);
                 Assert.DoesNotContain(notifications.GetVersionNotification().lstNotificationComment, v => v.DocumentID == doc.Document);
 
-                int draft = Id("INSERT INTO Assets (FileDataID, DocumentName, BusinessUnitID, CountryID, DepartmentID, DocumentTypeID, IsDraft, CreatedBy) VALUES (UUID(), @p0, @p1, @p2, @p3, @p4, 1, @p5)",
-                    "Draft " + p.Tag, p.BU, p.Country, p.Department, p.DocType, p.Owner.UserID);
-                int assigned = Id("INSERT INTO AssignedDraftUsers (DraftID, AssignedTo, AssignedBy, Comment) VALUES (@p0, @p1, @p2, 'please finish')", draft, p.Other.UserID.ToString(), p.Owner.UserID);
+                var documents = factory.GetDocumentInterface();
+                var saved = documents.UpdateDraftInfo(new DocumentMetadataDomainEntity
+                {
+                    BusinessUnitID = p.BU, CountryID = p.Country, DepartmentID = p.Department, DocumentTypeID = p.DocType, FolderID = p.Folder,
+                    UserID = p.Owner.UserID, FileDataID = Guid.NewGuid().ToString(), FriendlyFileName = "Draft " + p.Tag, FileName = "draft.pdf", FileExt = "pdf",
+                    WorkFlowLabels = "0", TaskDueDateDisplay = "2031-02-28", MetadaInfoOnPagePost = new List<string>(), UserMetadataInfo = new List<string>(),
+                    AutoPublishDate = DateTime.Today, ExpiryDate = DateTime.Today.AddYears(1)
+                });
+                int draft = Id("SELECT DocumentID FROM Assets WHERE FileDataID = @p0", saved.FileDataID);
+                documents.AssignDraftUser(new AssignedDraftUserDomainEntity { DraftID = draft, AssignedTo = p.Other.UserID.ToString(), AssingedBy = p.Owner.UserID, Comment = "please finish" });
+                int assigned = Id("SELECT MAX(AssignedDraftUserID) FROM AssignedDraftUsers WHERE DraftID = @p0", draft);
                 var drafts = factory.GetNotificationInterface().GetDraftAssignedNotificationItems().lstNotificationNode.Where(n => n.DocumentName == "Draft " + p.Tag).ToList();
                 var item = drafts.Single();
                 Assert.Equal(new object[] { assigned, p.Other.UserName + "@example.org", "please finish", false },
