@@ -101,6 +101,13 @@ namespace Tests
                 Assert.Equal(new[] { beta.Task, alpha.Task }, dashboard.GetSortedTaskItems(p.Approver.UserID.ToString(), "Title", "1").lstTaskDetailNode.Select(t => t.TaskTaskID));
                 Assert.Equal(new[] { alpha.Task, beta.Task }, dashboard.GetSortedTaskItems(p.Approver.UserID.ToString(), "Title", "0").lstTaskDetailNode.Select(t => t.TaskTaskID));
                 Assert.Empty(dashboard.GetSortedTaskItems(p.Approver.UserID.ToString(), "Title", "2").lstTaskDetailNode);
+
+                // Page 1 holds the ten newest of the eleven tasks; every item carries the total.
+                for (int i = 0; i < 9; i++) Save(factory, p, "More " + i + " " + p.Tag, approvers: p.Approver.UserID.ToString());
+                var page = dashboard.GetTaskItems(p.Approver.UserID.ToString()).lstTaskDetailNode;
+                Assert.Equal(10, page.Count);
+                Assert.DoesNotContain(page, t => t.TaskTaskID == beta.Task);
+                Assert.All(page, t => Assert.Equal(11, t.TaskCount));
             }
         }
 
