@@ -25,8 +25,8 @@ CREATE TABLE AppUserGroupRights (
     PRIMARY KEY (UserGroupID, AppRightID)
 );
 
--- Masters, part 1: languages, countries, suppliers, document types (folders, metadata), metadata
--- and dropdown values, departments.
+-- Documents: copies of the master tables that the document jobs read, as masters parts 1 and 2
+-- define them (the lead unions the columns at merge).
 CREATE TABLE Languages (
     LanguageID INT AUTO_INCREMENT PRIMARY KEY,
     LanguageName VARCHAR(256) NOT NULL,
@@ -82,14 +82,14 @@ CREATE TABLE DocumentTypes (
 );
 
 -- The folder tree of a document type. UniqueFolderID is the caller's key of a folder (unique
--- across document types); ParentFolderID is the parent's FolderID, NULL for a root folder.
+-- across document types); UniqueParentFolderID is the parent's, NULL for a root folder.
 CREATE TABLE DocumentTypeFolders (
     FolderID INT AUTO_INCREMENT PRIMARY KEY,
     DocumentTypeID INT NOT NULL,
     UniqueFolderID INT NOT NULL,
     UniqueParentFolderID INT,
-    ParentFolderID INT,
     FolderName VARCHAR(256) NOT NULL,
+    ParentFolderID INT,
     BusinessUnitID INT,
     CountryID INT,
     DepartmentID INT,
@@ -100,8 +100,8 @@ CREATE TABLE DocumentTypeFolders (
     UNIQUE (DocumentTypeID, UniqueFolderID)
 );
 
--- Metadata fields. A dropdown field has a DropdownID (its own MetadataID unless given), under
--- which its values are kept in MetadataDropdownValues.
+-- Metadata fields. A dropdown field has a DropdownID, under which its values are kept in
+-- MetadataDropdownValues.
 CREATE TABLE Metadata (
     MetadataID INT AUTO_INCREMENT PRIMARY KEY,
     MetadataName VARCHAR(256) NOT NULL,
@@ -119,8 +119,7 @@ CREATE TABLE MetadataDropdownValues (
     DropdownID INT NOT NULL,
     `Value` VARCHAR(256),
     `Text` VARCHAR(256),
-    Description VARCHAR(1000),
-    MetadataID INT
+    Description VARCHAR(1000)
 );
 
 -- The metadata fields of a document type (IsCatalog: MetadataID is a catalog metadata).
@@ -129,8 +128,6 @@ CREATE TABLE DocumentTypeMetadata (
     MetadataID INT NOT NULL,
     IsRequired INT NOT NULL DEFAULT 0,
     IsCatalog INT NOT NULL DEFAULT 0,
-    GroupID INT,
-    Sequence INT NOT NULL DEFAULT 0,
     PRIMARY KEY (DocumentTypeID, MetadataID, IsCatalog)
 );
 
@@ -143,8 +140,7 @@ CREATE TABLE Departments (
     CreatedBy INT,
     CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     UpdatedBy INT,
-    UpdatedOn DATETIME,
-    Description VARCHAR(1000)
+    UpdatedOn DATETIME
 );
 
 CREATE TABLE DepartmentDocumentTypes (
@@ -185,12 +181,12 @@ CREATE TABLE BusinessUnits (
     BusinessUnitID INT AUTO_INCREMENT PRIMARY KEY,
     BUName VARCHAR(256) NOT NULL,
     Description VARCHAR(1000),
-    Status INT NOT NULL DEFAULT 1,
-    CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     BUHeadName VARCHAR(256),
     ContactNo VARCHAR(50),
     EmailID VARCHAR(256),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     UpdatedBy INT,
     UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
@@ -202,49 +198,25 @@ CREATE TABLE BusinessUnitCountries (
     PRIMARY KEY (BusinessUnitID, CountryID)
 );
 
--- Catalog dropdowns: within catalog group GroupID, the values of metadata CatalogMetadataID
--- that may follow value ParentDropdownValueID chosen in the group's previous dropdown (NULL: the
--- group's first dropdown).
-CREATE TABLE CatalogGroupValues (
-    GroupID INT NOT NULL,
-    CatalogMetadataID INT NOT NULL,
-    DropdownValueID INT NOT NULL,
-    ParentDropdownValueID INT
-);
-
 CREATE TABLE UserGroups (
     UserGroupID INT AUTO_INCREMENT PRIMARY KEY,
     Name VARCHAR(256) NOT NULL,
     Description VARCHAR(1000),
     Status INT NOT NULL DEFAULT 1,
+    UserGroupType INT NOT NULL DEFAULT 0,
     CreatedBy INT,
     CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
-    UserGroupType INT NOT NULL DEFAULT 0,
     UpdatedBy INT,
     UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 
--- The approvers (users) assigned to a place of the hierarchy; NULL DocumentTypeID or FolderID
--- covers every document type or folder below.
-CREATE TABLE ApproverHierarchies (
-    ApproverHierarchyID INT AUTO_INCREMENT PRIMARY KEY,
-    BusinessUnitID INT NOT NULL,
-    CountryID INT NOT NULL,
-    DepartmentID INT NOT NULL,
-    DocumentTypeID INT,
-    FolderID INT,
-    UserID INT NOT NULL,
-    CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-);
-
 CREATE TABLE OnlineImageSizes (
     OnlineImageID INT AUTO_INCREMENT PRIMARY KEY,
-    Height INT NOT NULL,
-    Width INT NOT NULL,
-    ImagePrefix VARCHAR(50),
-    BUID INT,
-    CountryID INT
+    BUID INT NOT NULL,
+    CountryID INT NOT NULL,
+    Height VARCHAR(50),
+    Width VARCHAR(50),
+    ImagePrefix VARCHAR(256)
 );
 
 -- Masters part 2: business units, hierarchy approvers, user groups and rights, online image
@@ -329,20 +301,25 @@ CREATE TABLE CatalogAssociations (
 );
 
 CREATE TABLE tt_spSaveBusinessUnit_CountryIDS (CountryID INT);
+
 CREATE TABLE tt_spSaveAssignedApprovers_ApproverHierarchies (
     BusinessUnitID INT, CountryID INT, DepartmentID INT, DocumentTypeID INT, FolderID INT);
+
 CREATE TABLE tt_spSaveAssignedApprovers_Users (UserID INT);
+
 CREATE TABLE tt_spSaveUserGroup_RightsInUserGroup (
     UserGroupID INT, BUID INT, CountryId INT, DepartmentId INT, DocumentTypeId INT, FolderID INT,
     IsRead INT, IsWrite INT);
--- The callers build these two tables themselves: (UserGroupID, AppRightID) and
--- (OnlineImageID, Height, Width, ImagePrefix).
+
 CREATE TABLE tt_SP_SaveAppUserGroupRights_dtAppUserGrouprights_TVP (UserGroupID INT, AppRightID INT);
+
 CREATE TABLE tt_spSaveOnLineImageSizes_dtOnLineImagesType (
     OnlineImageID INT, Height VARCHAR(50), Width VARCHAR(50), ImagePrefix VARCHAR(256));
 CREATE TABLE tt_spEditOnLineImageSizes_dtOnLineImagesType LIKE tt_spSaveOnLineImageSizes_dtOnLineImagesType;
+
 CREATE TABLE tt_spSaveCatalogMetadata_DropdownValues (
     DropdownID INT, Value VARCHAR(256), Text VARCHAR(256), Description VARCHAR(1000));
+
 CREATE TABLE tt_spSaveCatalogGroup_MetadataAssociations (
     ID INT, MetadataID1 INT, MetadataID2 INT, MetadataValueID1 INT, MetadataValueID2 INT,
     ParentSequence VARCHAR(1000), IsChecked INT);

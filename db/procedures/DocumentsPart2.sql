@@ -213,75 +213,54 @@ BEGIN
     WHERE a.DocumentID = p_DocumentID AND a.IsDraft = 0;
 END //
 
--- The metadata of a document type in order, each with the value document p_DocumentID holds,
--- then the values it holds of metadata outside the type (its user metadata).
-CREATE PROCEDURE spDocMetadataWithValues(IN p_DocumentTypeID INT, IN p_DocumentID INT)
+-- The metadata of a document type in order (catalog metadata after the plain ones, by group and
+-- place in it), each with the value document p_DocumentID holds and its source type (0 for none
+-- when p_SourceZero).
+CREATE PROCEDURE spDocMetadataWithValues(IN p_DocumentTypeID INT, IN p_DocumentID INT, IN p_SourceZero INT)
 BEGIN
-    SELECT x.* FROM (
-        SELECT m.MetadataID, m.MetadataName, m.MetadataType, dm.IsRequired,
-               (SELECT am.MetadataValues FROM AssetMetadata am WHERE am.DocumentID = p_DocumentID
-                AND am.MetadataID = m.MetadataID ORDER BY am.IsUserMetadata, am.AssetMetadataID LIMIT 1) AS MetadataValue,
-               (SELECT am.MetadataSourceType FROM AssetMetadata am WHERE am.DocumentID = p_DocumentID
-                AND am.MetadataID = m.MetadataID ORDER BY am.IsUserMetadata, am.AssetMetadataID LIMIT 1) AS MetadataSourceType,
-               dm.IsCatalog, dm.GroupID, dm.Sequence,
-               EXISTS (SELECT 1 FROM DocumentTypeMetadata n WHERE n.DocumentTypeID = dm.DocumentTypeID
-                       AND n.GroupID = dm.GroupID AND n.Sequence > dm.Sequence) AS has_next,
-               0 AS Part, 0 AS Seq
-        FROM DocumentTypeMetadata dm JOIN Metadata m ON m.MetadataID = dm.MetadataID
-        WHERE dm.DocumentTypeID = p_DocumentTypeID AND m.Status = 1
-        UNION ALL
-        SELECT m.MetadataID, m.MetadataName, m.MetadataType, 0, am.MetadataValues, am.MetadataSourceType, 0,
-               am.CatalogGroupID, 0, 0, 1, am.AssetMetadataID
-        FROM AssetMetadata am JOIN Metadata m ON m.MetadataID = am.MetadataID
-        WHERE am.DocumentID = p_DocumentID
-          AND NOT EXISTS (SELECT 1 FROM DocumentTypeMetadata dm
-                          WHERE dm.DocumentTypeID = p_DocumentTypeID AND dm.MetadataID = am.MetadataID)
+    SELECT x.MetadataID, x.MetadataName, x.MetadataType, x.IsRequired,
+           (SELECT am.MetadataValues FROM AssetMetadata am
+            WHERE am.DocumentID = p_DocumentID AND am.MetadataID = x.MetadataID AND am.IsUserMetadata = 0
+              AND (COALESCE(am.CatalogGroupID, 0) > 0) = (x.IsCatalog = 1)
+            ORDER BY am.AssetMetadataID LIMIT 1) AS MetadataValue,
+           IF(p_SourceZero = 1, COALESCE(CAST(NULLIF(x.SourceType, '') AS INT), 0), x.SourceType) AS MetadataSourceType,
+           x.IsCatalog, x.GroupID, COALESCE(fnCatalogPosition(x.GroupID, x.MetadataID, 0), 0) AS Sequence,
+           COALESCE(fnCatalogPosition(x.GroupID, x.MetadataID, 1), 0) AS has_next
+    FROM (
+        SELECT y.*, (SELECT am.MetadataSourceType FROM AssetMetadata am
+                     WHERE am.DocumentID = p_DocumentID AND am.MetadataID = y.MetadataID AND am.IsUserMetadata = 0
+                       AND (COALESCE(am.CatalogGroupID, 0) > 0) = (y.IsCatalog = 1)
+                     ORDER BY am.AssetMetadataID LIMIT 1) AS SourceType
+        FROM (
+            SELECT m.MetadataID, m.MetadataName, m.MetadataType, dm.IsRequired, dm.IsCatalog, NULL AS GroupID, m.Status
+            FROM DocumentTypeMetadata dm JOIN Metadata m ON m.MetadataID = dm.MetadataID
+            WHERE dm.DocumentTypeID = p_DocumentTypeID AND dm.IsCatalog = 0
+            UNION ALL
+            SELECT c.CatalogMetadataID, c.MetadataName, c.MetadataType, dm.IsRequired, dm.IsCatalog,
+                   (SELECT MIN(g.GroupID) FROM CatalogGroups g
+                    WHERE FIND_IN_SET(c.CatalogMetadataID, REPLACE(g.MetadataInGroup, ' ', '')) > 0), c.Status
+            FROM DocumentTypeMetadata dm JOIN CatalogMetadata c ON c.CatalogMetadataID = dm.MetadataID
+            WHERE dm.DocumentTypeID = p_DocumentTypeID AND dm.IsCatalog = 1
+        ) y
     ) x
-    ORDER BY x.Part, x.Sequence, x.MetadataID, x.Seq;
+    WHERE x.Status = 1
+    ORDER BY x.IsCatalog, x.GroupID, Sequence, x.MetadataID;
 END //
 
 CREATE PROCEDURE spGetDocumentMetaDataDetails(IN p_BusinessUnitID INT, IN p_DocumentTypeID INT, IN p_DocumentID INT)
 BEGIN
-    CALL spDocMetadataWithValues(p_DocumentTypeID, p_DocumentID);
+    CALL spDocMetadataWithValues(p_DocumentTypeID, p_DocumentID, 0);
 END //
 
 CREATE PROCEDURE spGetDraftMetaDataDetails(IN p_BusinessUnitID INT, IN p_DocumentTypeID INT, IN p_DraftID INT)
 BEGIN
-    CALL spDocMetadataWithValues(p_DocumentTypeID, p_DraftID);
+    CALL spDocMetadataWithValues(p_DocumentTypeID, p_DraftID, 0);
 END //
 
--- The same for the document of task p_TaskID; a missing source type is 0.
+-- The same for the document of task p_TaskID.
 CREATE PROCEDURE spGetTaskMetaDataDetails(IN p_BusinessUnitID INT, IN p_DocumentTypeID INT, IN p_TaskID INT)
 BEGIN
-    DECLARE v_doc INT;
-    SELECT DocumentID INTO v_doc FROM Tasks WHERE TaskID = p_TaskID;
-    DROP TEMPORARY TABLE IF EXISTS tmp_taskmetadata;
-    CREATE TEMPORARY TABLE tmp_taskmetadata (
-        MetadataID INT, MetadataName VARCHAR(256), MetadataType VARCHAR(50), IsRequired INT, MetadataValue VARCHAR(4000),
-        MetadataSourceType VARCHAR(50), IsCatalog INT, GroupID INT, Sequence INT, has_next INT, Part INT, Seq INT);
-    INSERT INTO tmp_taskmetadata
-    SELECT m.MetadataID, m.MetadataName, m.MetadataType, dm.IsRequired,
-           (SELECT am.MetadataValues FROM AssetMetadata am WHERE am.DocumentID = v_doc
-            AND am.MetadataID = m.MetadataID ORDER BY am.IsUserMetadata, am.AssetMetadataID LIMIT 1),
-           (SELECT am.MetadataSourceType FROM AssetMetadata am WHERE am.DocumentID = v_doc
-            AND am.MetadataID = m.MetadataID ORDER BY am.IsUserMetadata, am.AssetMetadataID LIMIT 1),
-           dm.IsCatalog, dm.GroupID, dm.Sequence,
-           EXISTS (SELECT 1 FROM DocumentTypeMetadata n WHERE n.DocumentTypeID = dm.DocumentTypeID
-                   AND n.GroupID = dm.GroupID AND n.Sequence > dm.Sequence), 0, 0
-    FROM DocumentTypeMetadata dm JOIN Metadata m ON m.MetadataID = dm.MetadataID
-    WHERE dm.DocumentTypeID = p_DocumentTypeID AND m.Status = 1;
-    INSERT INTO tmp_taskmetadata
-    SELECT m.MetadataID, m.MetadataName, m.MetadataType, 0, am.MetadataValues, am.MetadataSourceType, 0,
-           am.CatalogGroupID, 0, 0, 1, am.AssetMetadataID
-    FROM AssetMetadata am JOIN Metadata m ON m.MetadataID = am.MetadataID
-    WHERE am.DocumentID = v_doc
-      AND NOT EXISTS (SELECT 1 FROM DocumentTypeMetadata dm
-                      WHERE dm.DocumentTypeID = p_DocumentTypeID AND dm.MetadataID = am.MetadataID);
-    SELECT MetadataID, MetadataName, MetadataType, IsRequired, MetadataValue,
-           COALESCE(CAST(NULLIF(MetadataSourceType, '') AS INT), 0) AS MetadataSourceType,
-           IsCatalog, GroupID, Sequence, has_next
-    FROM tmp_taskmetadata ORDER BY Part, Sequence, MetadataID, Seq;
-    DROP TEMPORARY TABLE tmp_taskmetadata;
+    CALL spDocMetadataWithValues(p_DocumentTypeID, (SELECT DocumentID FROM Tasks WHERE TaskID = p_TaskID), 1);
 END //
 
 -- ---- images ----
@@ -327,9 +306,9 @@ END //
 
 -- ---- an asset by its number ----
 
--- The document with that number, then the lists of its edit form: business units, the
--- countries of its business unit, the departments of its country, the document types of its
--- department, the user groups.
+-- The document with that number (Type: its status, 0 waiting, 1 published, 2 rejected), then
+-- the lists of its edit form: business units, the countries of its business unit, the
+-- departments of its country, the document types of its department, the user groups.
 CREATE PROCEDURE spGetAssetDetailByNumber(IN p_AssetNo VARCHAR(50), IN p_UserID INT)
 BEGIN
     DECLARE v_doc, v_bu, v_country, v_dept INT;
@@ -402,9 +381,11 @@ CREATE PROCEDURE spDocFolderContents(IN p_BusinessUnitID INT, IN p_CountryID INT
                                      IN p_PageSize INT, IN p_SortBy VARCHAR(100), IN p_SortOrder VARCHAR(10),
                                      IN p_UserID INT)
 BEGIN
-    DECLARE v_group INT;
+    DECLARE v_group, v_parentUnique INT;
     DECLARE v_dept, v_type VARCHAR(256);
     SELECT UserGroupID INTO v_group FROM Users WHERE UserID = p_UserID;
+    SELECT UniqueFolderID INTO v_parentUnique FROM DocumentTypeFolders
+    WHERE FolderID = p_FolderID AND DocumentTypeID = p_DocumentTypeID;
     SELECT DepartmentName INTO v_dept FROM Departments WHERE DepartmentID = p_DepartmentID;
     SELECT DocumentTypeName INTO v_type FROM DocumentTypes WHERE DocumentTypeID = p_DocumentTypeID;
     CALL spDocHierarchyStart();
@@ -414,7 +395,7 @@ BEGIN
            v_dept, v_type
     FROM DocumentTypeFolders f
     WHERE f.DocumentTypeID = p_DocumentTypeID
-      AND COALESCE(f.ParentFolderID, 0) = COALESCE(p_FolderID, 0)
+      AND f.UniqueParentFolderID <=> v_parentUnique
       AND (f.BusinessUnitID IS NULL OR f.BusinessUnitID = p_BusinessUnitID)
       AND (f.CountryID IS NULL OR f.CountryID = p_CountryID)
       AND (f.DepartmentID IS NULL OR f.DepartmentID = p_DepartmentID);
@@ -513,16 +494,16 @@ BEGIN
     SELECT UniqueFolderID INTO v_parentUnique FROM DocumentTypeFolders
     WHERE FolderID = p_FolderID AND DocumentTypeID = p_DocumentID;
     IF EXISTS (SELECT 1 FROM DocumentTypeFolders f
-               WHERE f.DocumentTypeID = p_DocumentID AND COALESCE(f.ParentFolderID, 0) = COALESCE(p_FolderID, 0)
+               WHERE f.DocumentTypeID = p_DocumentID AND f.UniqueParentFolderID <=> v_parentUnique
                  AND f.FolderName = TRIM(p_FolderName)
                  AND (f.BusinessUnitID IS NULL OR f.BusinessUnitID = p_BusinessUnitID)
                  AND (f.CountryID IS NULL OR f.CountryID = p_CountryID)
                  AND (f.DepartmentID IS NULL OR f.DepartmentID = p_DepartmentID)) THEN
         SELECT 0 AS FolderID;
     ELSE
-        INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, UniqueParentFolderID, ParentFolderID, FolderName,
+        INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, UniqueParentFolderID, FolderName,
                                          BusinessUnitID, CountryID, DepartmentID, CreatedBy)
-        SELECT p_DocumentID, COALESCE(MAX(UniqueFolderID), 0) + 1, v_parentUnique, NULLIF(p_FolderID, 0), TRIM(p_FolderName),
+        SELECT p_DocumentID, COALESCE(MAX(UniqueFolderID), 0) + 1, v_parentUnique, TRIM(p_FolderName),
                p_BusinessUnitID, p_CountryID, p_DepartmentID, p_UserID
         FROM DocumentTypeFolders;
         SELECT LAST_INSERT_ID() AS FolderID;
@@ -539,10 +520,11 @@ BEGIN
     CREATE TEMPORARY TABLE tmp_delfolders (FolderID INT PRIMARY KEY);
     INSERT INTO tmp_delfolders
     WITH RECURSIVE tree AS (
-        SELECT FolderID FROM DocumentTypeFolders
+        SELECT FolderID, DocumentTypeID, UniqueFolderID FROM DocumentTypeFolders
         WHERE FIND_IN_SET(FolderID, REPLACE(COALESCE(p_FolderArray, ''), ' ', '')) > 0
         UNION
-        SELECT f.FolderID FROM DocumentTypeFolders f JOIN tree t ON f.ParentFolderID = t.FolderID)
+        SELECT f.FolderID, f.DocumentTypeID, f.UniqueFolderID FROM DocumentTypeFolders f
+        JOIN tree t ON f.DocumentTypeID = t.DocumentTypeID AND f.UniqueParentFolderID = t.UniqueFolderID)
     SELECT FolderID FROM tree;
 
     UPDATE Assets SET IsActive = 0, UpdatedBy = p_UserId, UpdatedOn = NOW()
@@ -687,7 +669,7 @@ BEGIN
     SELECT u.UserID AS ApproverID, TRIM(CONCAT_WS(' ', u.FirstName, u.LastName)) AS Name
     FROM Users u
     WHERE u.Status = 1
-      AND EXISTS (SELECT 1 FROM ApproverHierarchies h
+      AND EXISTS (SELECT 1 FROM HierarchyApprovers h
                   WHERE h.UserID = u.UserID AND h.BusinessUnitID = p_BusinessUnitID AND h.CountryID = p_CountryID
                     AND h.DepartmentID = p_DepartmentID
                     AND (COALESCE(h.DocumentTypeID, 0) = 0 OR h.DocumentTypeID = p_DocumentTypeID)
@@ -720,7 +702,7 @@ BEGIN
     WHERE a.DocumentID = p_DraftID AND a.IsDraft = 1 AND a.IsActive = 1
     ORDER BY am.IsUserMetadata, am.AssetMetadataID;
 
-    SELECT u.DraftID AS AssetID, u.Comment, u.AssignedOn AS CreatedDate, u.AssignedBy AS CreatedBy,
+    SELECT u.DraftID AS AssetID, u.Comment, u.AssignedOn AS CreatedDate, COALESCE(u.AssignedBy, 0) AS CreatedBy,
            fnDocUserName(u.AssignedBy) AS CreatedByUserName
     FROM AssignedDraftUsers u
     WHERE u.DraftID = p_DraftID AND COALESCE(u.Comment, '') <> ''
