@@ -27,7 +27,7 @@ namespace Tests
         /// <summary>A document type filed under new masters, an owner and two approvers.</summary>
         private class Place
         {
-            public int BU, Country, Department, DocType, Top, Folder;
+            public int BU, Country, Department, DocType, Folder;
             public User Owner, Approver, Other;
             public string Tag = Guid.NewGuid().ToString("N").Substring(0, 10);
         }
@@ -35,7 +35,7 @@ namespace Tests
         private int Id(string sql, params object[] values)
         {
             using (var connection = new SqlConnection(db.ConnectionString))
-            using (var command = new SqlCommand(sql.StartsWith("SELECT") ? sql : sql + "; SELECT LAST_INSERT_ID()", connection))
+            using (var command = new SqlCommand(sql, connection))
             {
                 for (int i = 0; i < values.Length; i++) command.Parameters.AddWithValue("@p" + i, values[i]);
                 connection.Open();
@@ -43,15 +43,29 @@ namespace Tests
             }
         }
 
+        /// <summary>A master job on a factory of its own (some master gets leave their reader open).</summary>
+        private T M<T>(Func<DAL.Interfaces.Admin.Masters.IMasterAccess, T> call)
+        {
+            using (var factory = db.Factory())
+                return call(factory.GetMasterInterface());
+        }
+
+        /// <summary>The masters, saved through the master jobs with unique names: a unit, country, department and a document
+        /// type with a folder Top and its sub-folder Sub; three users with e-mails of their own.</summary>
         private Place MakePlace(SQLDataAccessFactory factory)
         {
             var p = new Place { Owner = db.AddUser(factory), Approver = db.AddUser(factory), Other = db.AddUser(factory) };
-            p.BU = Id("INSERT INTO BusinessUnits (BUName) VALUES (@p0)", "BU " + p.Tag);
-            p.Country = Id("INSERT INTO Countries (CountryName) VALUES (@p0)", "Country " + p.Tag);
-            p.Department = Id("INSERT INTO Departments (DepartmentName, BusinessUnitID) VALUES (@p0, @p1)", "Dept " + p.Tag, p.BU);
-            p.DocType = Id("INSERT INTO DocumentTypes (DocumentTypeName) VALUES (@p0)", "Type " + p.Tag);
-            p.Top = Id("INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, FolderName) VALUES (@p0, 1, 'Top')", p.DocType);
-            p.Folder = Id("INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, UniqueParentFolderID, FolderName) VALUES (@p0, 2, 1, 'Sub')", p.DocType);
+            int top = M(m => m.GetMaxUniqueFolderIDInDocType());
+            M(m => m.SaveDocumentType(new DocumentType { DocumentTypeName = "Type " + p.Tag, Status = 1, CreatedBy = 1, MetadataInfo = new List<Metadata>(),
+                Folders = new List<Folder> { new Folder { UniqueFolderID = top + 1, FolderName = "Top" }, new Folder { UniqueFolderID = top + 2, UniqueParentFolderID = top + 1, FolderName = "Sub" } } }));
+            p.DocType = Id("SELECT DocumentTypeID FROM DocumentTypes WHERE DocumentTypeName = @p0", "Type " + p.Tag);
+            p.Folder = Id("SELECT FolderID FROM DocumentTypeFolders WHERE DocumentTypeID = @p0 AND FolderName = 'Sub'", p.DocType);
+            M(m => m.SaveDepartment(new DepartmentDetails { DepartmentName = "Dept " + p.Tag, Status = 1, CreatedBy = 1, SelectedDocTypes = new[] { p.DocType } }));
+            p.Department = Id("SELECT DepartmentID FROM Departments WHERE DepartmentName = @p0", "Dept " + p.Tag);
+            M(m => m.SaveCountry(new CountryDetails { CountryName = "Country " + p.Tag, Status = 1, CreatedBy = 1, ListDetartments = new List<DepartmentDetails> { new DepartmentDetails { DepartmentID = p.Department, Status = 1 } } }));
+            p.Country = Id("SELECT CountryID FROM Countries WHERE CountryName = @p0", "Country " + p.Tag);
+            M(m => m.SaveBusinessUnit(new BusinessUnit { BUName = "BU " + p.Tag, Status = 1, CreatedBy = 1, SelectedCountries = new[] { p.Country } }));
+            p.BU = Id("SELECT BusinessUnitID FROM BusinessUnits WHERE BUName = @p0", "BU " + p.Tag);
             db.Execute("UPDATE Users SET EmailID = CONCAT(UserName, '@example.org') WHERE UserID IN (@a, @b, @c)",
                 new SqlParameter("@a", p.Owner.UserID), new SqlParameter("@b", p.Approver.UserID), new SqlParameter("@c", p.Other.UserID));
             return p;
@@ -83,7 +97,7 @@ namespace Tests
             Assert.True(factory.GetTaskInterface().UpdateTaskStatus(new TaskViewModelEntity { TaskID = task, UserId = user.UserID, SubmitedBy = action }) > 0);
 
         [Fact]
-        public void DashboardTasksAreTheTasksWaitingForTheUserSorted()
+        public void DashboardTasksAreTheTasksWaitingForTheUserSortedWithTheirFolderPath()
         {
             using (var factory = db.Factory())
             {
@@ -101,6 +115,8 @@ namespace Tests
                 Assert.Equal(new[] { beta.Task, alpha.Task }, dashboard.GetSortedTaskItems(p.Approver.UserID.ToString(), "Title", "1").lstTaskDetailNode.Select(t => t.TaskTaskID));
                 Assert.Equal(new[] { alpha.Task, beta.Task }, dashboard.GetSortedTaskItems(p.Approver.UserID.ToString(), "Title", "0").lstTaskDetailNode.Select(t => t.TaskTaskID));
                 Assert.Empty(dashboard.GetSortedTaskItems(p.Approver.UserID.ToString(), "Title", "2").lstTaskDetailNode);
+                // GetFolderName is public on DashboardAccess but not part of IDashboardAccess, so it is reached by reflection.
+                Assert.Equal("Top>Sub", dashboard.GetType().GetMethod("GetFolderName").Invoke(dashboard, new object[] { items[0].TaskFolderID }));
 
                 // Page 1 holds the ten newest of the eleven tasks; every item carries the total.
                 for (int i = 0; i < 9; i++) Save(factory, p, "More " + i + " " + p.Tag, approvers: p.Approver.UserID.ToString());
