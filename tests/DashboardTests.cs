@@ -73,13 +73,13 @@ namespace Tests
 
         /// <summary>Saves a document as the owner (a new version when taskId is given); returns its DocumentID and TaskID.</summary>
         private (int Document, int Task) Save(SQLDataAccessFactory factory, Place p, string name, string approvers = null,
-            DateTime? due = null, DateTime? expiry = null, int taskId = 0, string comment = null)
+            DateTime? due = null, DateTime? expiry = null, int taskId = 0, string comment = null, string level2 = null)
         {
             var entity = new DocumentMetadataDomainEntity
             {
                 ActionType = "Submit", BusinessUnitID = p.BU, CountryID = p.Country, DepartmentID = p.Department, DocumentTypeID = p.DocType,
                 FolderID = p.Folder, FileName = name + ".pdf", FriendlyFileName = name, FileExt = "pdf",
-                FileSize = "1 MB", FileSizeInKB = 1024, WorkFlowLabels = approvers == null ? "0" : "1", Label1Approvers = approvers,
+                FileSize = "1 MB", FileSizeInKB = 1024, WorkFlowLabels = approvers == null ? "0" : level2 == null ? "1" : "2", Label1Approvers = approvers, Label2Approvers = level2,
                 UserID = p.Owner.UserID, ID = taskId, TaskName = "Approve " + name, TaskDescription = "Check " + name,
                 TaskDueDateDisplay = (due ?? DateTime.Today.AddYears(1)).ToString("yyyy-MM-dd"), DocumentDescription = "About " + name,
                 Comment = comment, MetadaInfoOnPagePost = new List<string>(), UserMetadataInfo = new List<string>(),
@@ -133,8 +133,7 @@ namespace Tests
             using (var factory = db.Factory())
             {
                 var p = MakePlace(factory);
-                var entity = Save(factory, p, "Flow " + p.Tag, approvers: p.Approver.UserID.ToString());
-                db.Execute("INSERT INTO TaskApprovers (TaskID, LevelID, ApproverID) VALUES (@t, 2, @u)", new SqlParameter("@t", entity.Task), new SqlParameter("@u", p.Other.UserID));
+                var entity = Save(factory, p, "Flow " + p.Tag, approvers: p.Approver.UserID.ToString(), level2: p.Other.UserID.ToString());
                 var rejected = Save(factory, p, "Refused " + p.Tag, approvers: p.Approver.UserID.ToString());
                 Func<User, List<string>> of = u => factory.GetDashboardInterface().GetNotificationItems(u.UserID.ToString(), 0, 1).lstNotificationNode
                     .Select(n => n.NotificationDataType + " " + n.Document_Task_ID + " " + n.MailSent).ToList();
