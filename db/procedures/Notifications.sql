@@ -5,10 +5,11 @@
 --             (Tasks, TaskApprovers); one per approver. Its id is the TaskID; it counts as mailed
 --             when Tasks.NotifiedLevel has reached the task's CurrentLevel, so the approvers of
 --             the next level get a new one when the task moves on. Alert mails share this flag.
---   DOCUMENT  a task that ended (approved or rejected), for the task's
---             creator. Its id is the TaskID too; mailed when Tasks.IsEmailSent is 1.
+--   DOCUMENT  a task that ended (approved or rejected), for the task's creator. Its id is the
+--             TaskID too; mailed when Tasks.IsEmailSent is 1.
 --   comments (Comments.IsEmailSent), new versions (AssetVersions.IsEmailSent, not a document's
 --   first version) and draft assignments (AssignedDraftUsers.IsMailSent) have their own lists.
+
 -- Every notification of the two kinds above, one row per recipient.
 CREATE VIEW vwNotifications AS
 SELECT 'TASK' AS NotificationTable, t.TaskID AS NotificationID, t.TaskID AS TaskDocumentID, t.TaskID,
@@ -30,8 +31,10 @@ WHERE t.TaskStatusID IN (2, 3);
 
 DELIMITER //
 
--- The notifications of user p_UserID (every user's when NULL), newest first, with the columns
--- that every notification list reads, into temporary table tmp_notifications (RowNo in order).
+-- The notifications of user p_UserID (every user's when NULL; only those with MailSent =
+-- p_MailSent when it is given), sorted by p_SortBy (Title, DocumentName, UserName,
+-- NotificationType; else the date) in p_SortOrder (ASC/0 or DESC/1; DESC when not given), with
+-- the columns that every notification list reads, into temporary table tmp_notifications.
 CREATE PROCEDURE spNotificationRows(IN p_UserID INT, IN p_MailSent INT, IN p_SortBy VARCHAR(100),
                                     IN p_SortOrder VARCHAR(10))
 BEGIN
