@@ -507,7 +507,8 @@ CREATE TABLE AssetVersions (
     FileExtn VARCHAR(20),
     FileSize VARCHAR(50),
     CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    IsEmailSent INT NOT NULL DEFAULT 0
 );
 
 -- The metadata values of a document; IsUserMetadata 1 for the user's own metadata.
@@ -585,7 +586,9 @@ CREATE TABLE Tasks (
     CreatedBy INT NOT NULL,
     CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     UpdatedBy INT,
-    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    NotifiedLevel INT NOT NULL DEFAULT 0,
+    IsEmailSent INT NOT NULL DEFAULT 0
 );
 
 -- The approvers of a task by level. Status: 0 waiting, 1 approved, 2 rejected.
@@ -611,7 +614,8 @@ CREATE TABLE Comments (
     PhysicalCommentFileName VARCHAR(500),
     FileExtensionID VARCHAR(20),
     CreatedBy INT NOT NULL,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    IsEmailSent INT NOT NULL DEFAULT 0
 );
 
 -- Table-valued parameter templates of the document jobs (columns in the DataTables' order).
@@ -661,7 +665,8 @@ CREATE TABLE AssignedDraftUsers (
     AssignedTo VARCHAR(256),
     AssignedBy INT,
     Comment TEXT,
-    AssignedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    AssignedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    IsMailSent INT NOT NULL DEFAULT 0
 );
 
 CREATE TABLE PersonalDocuments (
