@@ -25,6 +25,66 @@ CREATE TABLE AppUserGroupRights (
     PRIMARY KEY (UserGroupID, AppRightID)
 );
 
+-- Users: the rights of each user (BU, country, department, document type, folder), the values
+-- of dynamic controls, and the TVP template of SP_SaveUserRights.
+CREATE TABLE UserRights (
+    UserRightID INT AUTO_INCREMENT PRIMARY KEY,
+    UserID INT NOT NULL,
+    BUID INT,
+    CountryID INT,
+    DepartmentID INT,
+    DocumentTypeID INT,
+    FolderID INT,
+    IsRead INT NOT NULL DEFAULT 0,
+    IsWrite INT NOT NULL DEFAULT 0,
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- Filled by inline SQL "Insert into DynamicControl values (a, b)": exactly two columns.
+CREATE TABLE DynamicControl (
+    ControlName VARCHAR(1000),
+    ControlValue VARCHAR(4000)
+);
+
+CREATE TABLE tt_SP_SaveUserRights_dtrights_TVP (
+    UserID INT,
+    BUID INT,
+    CountryID INT,
+    DepartmentID INT,
+    DocumentTypeID INT,
+    FolderID INT,
+    IsRead INT,
+    IsWrite INT
+);
+
+-- Users: right templates (copied as the templates area defines them).
+CREATE TABLE RightTemplates (
+    RightsTemplateID INT AUTO_INCREMENT PRIMARY KEY,
+    TemplateName VARCHAR(256),
+    Description VARCHAR(1000),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+-- The rights a right template holds; a NULL id (0 from the caller) means "not set".
+CREATE TABLE RightTemplateRights (
+    RightsTemplateID INT NOT NULL,
+    RightsID INT,
+    BUID INT,
+    CountryID INT,
+    DepartmentID INT,
+    DocumentTypeID INT,
+    FolderID INT,
+    IsRead INT NOT NULL DEFAULT 0,
+    IsWrite INT NOT NULL DEFAULT 0,
+    Status INT NOT NULL DEFAULT 1
+);
+
 -- Documents: copies of the master tables that the document jobs read, as masters parts 1 and 2
 -- define them (the lead unions the columns at merge).
 CREATE TABLE Languages (
