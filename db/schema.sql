@@ -150,6 +150,13 @@ CREATE TABLE DocumentTypeFolders (
     UniqueParentFolderID INT,
     FolderName VARCHAR(256) NOT NULL,
     ParentFolderID INT,
+    BusinessUnitID INT,
+    CountryID INT,
+    DepartmentID INT,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME,
     UNIQUE (DocumentTypeID, UniqueFolderID)
 );
 
@@ -358,6 +365,12 @@ CREATE TABLE Assets (
     CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     UpdatedBy INT,
     UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    FileData LONGBLOB,
+    TaskName VARCHAR(500),
+    TaskDescription VARCHAR(4000),
+    TaskDueDate DATETIME,
+    WorkFlowLevels INT,
+    DraftUsers VARCHAR(4000),
     INDEX (FileDataID)
 );
 
@@ -547,7 +560,8 @@ CREATE TABLE UserGroupRights (
     DocumentTypeID INT,
     FolderID INT,
     IsRead INT NOT NULL DEFAULT 0,
-    IsWrite INT NOT NULL DEFAULT 0
+    IsWrite INT NOT NULL DEFAULT 0,
+    BusinessUnitID INT
 );
 
 CREATE TABLE AppRights (
@@ -578,6 +592,77 @@ CREATE TABLE tt_spSaveCatalogMetadata_DropdownValues (
 CREATE TABLE tt_spSaveCatalogGroup_MetadataAssociations (
     ID INT, MetadataID1 INT, MetadataID2 INT, MetadataValueID1 INT, MetadataValueID2 INT,
     ParentSequence VARCHAR(1000), IsChecked INT);
+
+-- DocumentsPart2 (merged from area11): catalog group values, approver hierarchies, drafts' approvers and users, TVP templates.
+CREATE TABLE CatalogGroupValues (
+    GroupID INT NOT NULL,
+    CatalogMetadataID INT NOT NULL,
+    DropdownValueID INT NOT NULL,
+    ParentDropdownValueID INT
+);
+
+CREATE TABLE ApproverHierarchies (
+    ApproverHierarchyID INT AUTO_INCREMENT PRIMARY KEY,
+    BusinessUnitID INT NOT NULL,
+    CountryID INT NOT NULL,
+    DepartmentID INT NOT NULL,
+    DocumentTypeID INT,
+    FolderID INT,
+    UserID INT NOT NULL,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE DraftApprovers (
+    DraftID INT NOT NULL,
+    LevelID INT NOT NULL,
+    UserID INT NOT NULL,
+    PRIMARY KEY (DraftID, LevelID, UserID)
+);
+
+CREATE TABLE AssignedDraftUsers (
+    AssignedDraftUserID INT AUTO_INCREMENT PRIMARY KEY,
+    DraftID INT NOT NULL,
+    AssignedTo VARCHAR(256),
+    AssignedBy INT,
+    Comment TEXT,
+    AssignedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE tt_spUpdateDocumentInfo_Metadata (
+    MetadataID INT, MetadataValues TEXT, MetadataValueID VARCHAR(50), MetadataSourceType VARCHAR(50),
+    CatalogGroupID VARCHAR(50), AssetMetadataLabel VARCHAR(256)
+);
+
+CREATE TABLE tt_spUpdateDocumentInfo_AccessRights (
+    UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT
+);
+
+CREATE TABLE tt_spUpdateDocumentInfoInTask_Metadata (
+    MetadataID INT, MetadataValues TEXT, MetadataValueID VARCHAR(50), CatalogGroupID VARCHAR(50)
+);
+
+CREATE TABLE tt_spUpdateDocumentInfoInTask_AccessRights (
+    UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT
+);
+
+CREATE TABLE tt_spUpdateDraftInfo_Metadata (
+    MetadataID INT, MetadataValues TEXT, MetadataValueID VARCHAR(50), MetadataSourceType VARCHAR(50),
+    CatalogGroupID VARCHAR(50), AssetMetadataLabel VARCHAR(256)
+);
+
+CREATE TABLE tt_spUpdateDraftInfo_FileMetadata (
+    MetadataID INT, FileName VARCHAR(512), FileID VARCHAR(100), FileExtension VARCHAR(50), FileSize VARCHAR(50)
+);
+
+CREATE TABLE tt_spUpdateDraftInfo_UserMetadata (
+    MetadataID INT, MetadataValues TEXT, MetadataValueID VARCHAR(50), CatalogGroupID VARCHAR(50),
+    AssetMetadataLabel VARCHAR(256)
+);
+
+CREATE TABLE tt_spUpdateDraftInfo_AccessRights (
+    UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT
+);
 
 -- DocumentsPart3: cart, campaigns with their assets, metadata and access rights, exchange users.
 -- The images that a user put in the cart; IsRasterImage tells an asset image from a raster one.
