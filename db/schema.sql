@@ -15,7 +15,9 @@ CREATE TABLE Users (
     UserGroupID INT,
     SelectedFormat INT NOT NULL DEFAULT 1,
     CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME
 );
 
 -- The application rights that each user group holds.
@@ -327,7 +329,8 @@ CREATE TABLE Materials (
 CREATE TABLE FileExtensions (
     FileExtensionID INT AUTO_INCREMENT PRIMARY KEY,
     Extension VARCHAR(20) NOT NULL UNIQUE,
-    IsAllowed INT NOT NULL DEFAULT 1
+    IsAllowed INT NOT NULL DEFAULT 1,
+    ImagePath VARCHAR(500)
 );
 
 -- A document. FileDataID (a GUID) names its stored file and is the AssetID the image jobs
@@ -489,7 +492,8 @@ CREATE TABLE Comments (
     PhysicalCommentFileName VARCHAR(500),
     FileExtensionID VARCHAR(20),
     CreatedBy INT NOT NULL,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    IsExchange INT NOT NULL DEFAULT 0
 );
 
 -- Table-valued parameter templates of the document jobs (columns in the DataTables' order).
@@ -757,3 +761,55 @@ CREATE TABLE tt_spSaveCampaignInfo_AccessRights (UserGroupID INT, IsRead INT, Is
 CREATE TABLE tt_spSaveCampaignInfoOnEdit_Metadata (MetadataID INT, MetadataValues VARCHAR(4000), MetadataValueID VARCHAR(50));
 CREATE TABLE tt_spSaveCampaignInfoOnEdit_AccessRights (UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT);
 CREATE TABLE tt_UpdateDraftAccessRight_AccessRights (UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT);
+
+-- Favourites, support: a user's favourite folders (a tree) and favourites (a document, a draft
+-- or a folder of a document type, each in a favourite folder or at the top when FavFolderID is
+-- NULL); support tickets and their replies.
+CREATE TABLE FavouriteFolders (
+    FavFolderID INT AUTO_INCREMENT PRIMARY KEY,
+    UserID INT NOT NULL,
+    FavFolderName VARCHAR(256) NOT NULL,
+    ParentFavFolderID INT,
+    CreatedBy INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE Favourites (
+    FavouritesID INT AUTO_INCREMENT PRIMARY KEY,
+    UserID INT NOT NULL,
+    FavFolderID INT,
+    DocumentID INT,
+    FolderID INT,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE SupportItems (
+    SupportId INT AUTO_INCREMENT PRIMARY KEY,
+    UserId INT NOT NULL,
+    SubjectName VARCHAR(500) NOT NULL,
+    Description TEXT,
+    FileDataId INT,
+    FileName VARCHAR(500),
+    FileExtensionId INT,
+    FileExtension VARCHAR(20),
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE SupportReplies (
+    SupportReplyId INT AUTO_INCREMENT PRIMARY KEY,
+    SupportId INT NOT NULL,
+    UserId INT NOT NULL,
+    SupportReply TEXT,
+    Status INT NOT NULL DEFAULT 1,
+    CreatedBy INT,
+    CreatedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedBy INT,
+    UpdatedDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
