@@ -61,7 +61,7 @@ CREATE TABLE tt_SP_SaveUserRights_dtrights_TVP (
     IsWrite INT
 );
 
--- Users: right templates (copied as the templates area defines them).
+-- Users: right templates (as the templates area defines them).
 CREATE TABLE RightTemplates (
     RightsTemplateID INT AUTO_INCREMENT PRIMARY KEY,
     TemplateName VARCHAR(256),
@@ -182,8 +182,7 @@ CREATE TABLE MetadataDropdownValues (
     `Value` VARCHAR(256),
     `Text` VARCHAR(256),
     Description VARCHAR(1000)
-,
-    MetadataID INT);
+);
 
 -- The metadata fields of a document type (IsCatalog: MetadataID is a catalog metadata).
 CREATE TABLE DocumentTypeMetadata (
@@ -191,8 +190,6 @@ CREATE TABLE DocumentTypeMetadata (
     MetadataID INT NOT NULL,
     IsRequired INT NOT NULL DEFAULT 0,
     IsCatalog INT NOT NULL DEFAULT 0,
-    GroupID INT,
-    Sequence INT NOT NULL DEFAULT 0,
     PRIMARY KEY (DocumentTypeID, MetadataID, IsCatalog)
 );
 
@@ -206,8 +203,7 @@ CREATE TABLE Departments (
     CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     UpdatedBy INT,
     UpdatedOn DATETIME
-,
-    Description VARCHAR(1000));
+);
 
 CREATE TABLE DepartmentDocumentTypes (
     DepartmentID INT NOT NULL,
@@ -433,10 +429,10 @@ CREATE TABLE AssetImages (
     ImageCategoryID INT,
     IsActive INT NOT NULL DEFAULT 1,
     VersionNo VARCHAR(10),
+    PublicUrlCreated INT NOT NULL DEFAULT 0,
     CreatedBy INT,
     CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-,
-    PublicUrlCreated INT NOT NULL DEFAULT 0);
+);
 
 -- The rights of user groups on a document.
 CREATE TABLE AssetAccessRights (
@@ -597,33 +593,15 @@ CREATE TABLE tt_spSaveCatalogGroup_MetadataAssociations (
     ID INT, MetadataID1 INT, MetadataID2 INT, MetadataValueID1 INT, MetadataValueID2 INT,
     ParentSequence VARCHAR(1000), IsChecked INT);
 
--- DocumentsPart2 (merged from area11): catalog group values, approver hierarchies, drafts' approvers and users, TVP templates.
-CREATE TABLE CatalogGroupValues (
-    GroupID INT NOT NULL,
-    CatalogMetadataID INT NOT NULL,
-    DropdownValueID INT NOT NULL,
-    ParentDropdownValueID INT
-);
-
-CREATE TABLE ApproverHierarchies (
-    ApproverHierarchyID INT AUTO_INCREMENT PRIMARY KEY,
-    BusinessUnitID INT NOT NULL,
-    CountryID INT NOT NULL,
-    DepartmentID INT NOT NULL,
-    DocumentTypeID INT,
-    FolderID INT,
-    UserID INT NOT NULL,
-    CreatedBy INT,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
-);
-
+-- DocumentsPart2: drafts are Assets rows with IsDraft 1 (the task they will start and their
+-- users on the row); their planned approvers by level, the users they are assigned to (the
+-- latest is the assignee), personal documents; the rights of user groups in the hierarchy.
 CREATE TABLE DraftApprovers (
     DraftID INT NOT NULL,
     LevelID INT NOT NULL,
     UserID INT NOT NULL,
     PRIMARY KEY (DraftID, LevelID, UserID)
 );
-
 CREATE TABLE AssignedDraftUsers (
     AssignedDraftUserID INT AUTO_INCREMENT PRIMARY KEY,
     DraftID INT NOT NULL,
@@ -632,38 +610,45 @@ CREATE TABLE AssignedDraftUsers (
     Comment TEXT,
     AssignedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
+CREATE TABLE PersonalDocuments (
+    PersonalDocumentID INT AUTO_INCREMENT PRIMARY KEY,
+    UserID INT NOT NULL,
+    FriendlyFileName VARCHAR(512),
+    PhysicalFileName VARCHAR(512),
+    FileExtension VARCHAR(50),
+    FileDataID INT,
+    Comment TEXT,
+    Description TEXT,
+    IsActive INT NOT NULL DEFAULT 1,
+    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
 
+-- DocumentsPart2 table-valued parameter templates.
 CREATE TABLE tt_spUpdateDocumentInfo_Metadata (
     MetadataID INT, MetadataValues TEXT, MetadataValueID VARCHAR(50), MetadataSourceType VARCHAR(50),
     CatalogGroupID VARCHAR(50), AssetMetadataLabel VARCHAR(256)
 );
-
 CREATE TABLE tt_spUpdateDocumentInfo_AccessRights (
     UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT
 );
-
 CREATE TABLE tt_spUpdateDocumentInfoInTask_Metadata (
     MetadataID INT, MetadataValues TEXT, MetadataValueID VARCHAR(50), CatalogGroupID VARCHAR(50)
 );
-
 CREATE TABLE tt_spUpdateDocumentInfoInTask_AccessRights (
     UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT
 );
-
 CREATE TABLE tt_spUpdateDraftInfo_Metadata (
     MetadataID INT, MetadataValues TEXT, MetadataValueID VARCHAR(50), MetadataSourceType VARCHAR(50),
     CatalogGroupID VARCHAR(50), AssetMetadataLabel VARCHAR(256)
 );
-
 CREATE TABLE tt_spUpdateDraftInfo_FileMetadata (
     MetadataID INT, FileName VARCHAR(512), FileID VARCHAR(100), FileExtension VARCHAR(50), FileSize VARCHAR(50)
 );
-
 CREATE TABLE tt_spUpdateDraftInfo_UserMetadata (
     MetadataID INT, MetadataValues TEXT, MetadataValueID VARCHAR(50), CatalogGroupID VARCHAR(50),
     AssetMetadataLabel VARCHAR(256)
 );
-
 CREATE TABLE tt_spUpdateDraftInfo_AccessRights (
     UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT
 );
@@ -728,21 +713,6 @@ CREATE TABLE CampaignAccessRights (
     IsDownload INT NOT NULL DEFAULT 0,
     IsComment INT NOT NULL DEFAULT 0,
     PRIMARY KEY (CampaignID, UserGroupID)
-);
-
--- Personal documents (copy of documents part 2's table until its branch is merged).
-CREATE TABLE PersonalDocuments (
-    PersonalDocumentID INT AUTO_INCREMENT PRIMARY KEY,
-    UserID INT NOT NULL,
-    FriendlyFileName VARCHAR(512),
-    PhysicalFileName VARCHAR(512),
-    FileExtension VARCHAR(50),
-    FileDataID INT,
-    Comment TEXT,
-    Description TEXT,
-    IsActive INT NOT NULL DEFAULT 1,
-    CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
-    UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 
 -- Assets shared by one user with others by e-mail (read by IExchangeAccess).

@@ -36,25 +36,29 @@ namespace Tests
             }
         }
 
-        private int Insert(string sql, params SqlParameter[] parameters) =>
-            Convert.ToInt32(Scalar(sql + "; SELECT LAST_INSERT_ID();", parameters));
+        private int Id(string sql, string name) => Convert.ToInt32(Scalar(sql, new SqlParameter("@n", name)));
 
-        private Place NewPlace(int? bu = null)
+        /// <summary>Makes a place through the master jobs; its business unit also holds the other country given.</summary>
+        private Place NewPlace(SQLDataAccessFactory factory, int otherCountry = 0)
         {
-            var name = Guid.NewGuid().ToString("N").Substring(0, 8);
-            var n = new SqlParameter("@n", name);
-            var p = new Place { Name = name };
-            p.BU = bu ?? Insert("INSERT INTO BusinessUnits (BUName) VALUES (CONCAT('BU', @n))", n);
-            p.Country = Insert("INSERT INTO Countries (CountryName) VALUES (CONCAT('Country', @n))", new SqlParameter("@n", name));
-            p.Dept = Insert("INSERT INTO Departments (DepartmentName) VALUES (CONCAT('Dept', @n))", new SqlParameter("@n", name));
-            p.DocType = Insert("INSERT INTO DocumentTypes (DocumentTypeName) VALUES (CONCAT('Type', @n))", new SqlParameter("@n", name));
-            p.Meta1 = Insert("INSERT INTO Metadata (MetadataName, MetadataType) VALUES (CONCAT('Colour', @n), 'Text')", new SqlParameter("@n", name));
-            p.Meta2 = Insert("INSERT INTO Metadata (MetadataName, MetadataType) VALUES (CONCAT('Size', @n), 'Text')", new SqlParameter("@n", name));
-            db.Execute("INSERT INTO BusinessUnitCountries VALUES (@b, @c); INSERT INTO CountryDepartments (CountryID, DepartmentID) VALUES (@c, @d); " +
-                       "INSERT INTO DepartmentDocumentTypes VALUES (@d, @t); " +
-                       "INSERT INTO DocumentTypeMetadata (DocumentTypeID, MetadataID, IsRequired, Sequence) VALUES (@t, @m1, 1, 1), (@t, @m2, 0, 2)",
-                       new SqlParameter("@b", p.BU), new SqlParameter("@c", p.Country), new SqlParameter("@d", p.Dept),
-                       new SqlParameter("@t", p.DocType), new SqlParameter("@m1", p.Meta1), new SqlParameter("@m2", p.Meta2));
+            var p = new Place { Name = Guid.NewGuid().ToString("N").Substring(0, 8) };
+            var masters = factory.GetMasterInterface();
+            foreach (var m in new[] { "Colour", "Size" })
+                masters.SaveDocumentTypeMetadata(new Metadata { MetadataName = m + p.Name, MetadataType = "Text", Status = 1, CreatedBy = 1, ListDropDownValue = new List<DropdownValueDomainEntity>() });
+            p.Meta1 = Id("SELECT MetadataID FROM Metadata WHERE MetadataName = @n", "Colour" + p.Name);
+            p.Meta2 = Id("SELECT MetadataID FROM Metadata WHERE MetadataName = @n", "Size" + p.Name);
+            masters.SaveDocumentType(new DocumentType
+            {
+                DocumentTypeName = "Type" + p.Name, Status = 1, CreatedBy = 1, Folders = new List<Folder>(),
+                MetadataInfo = new List<Metadata> { new Metadata { MetadataID = p.Meta1, IsMondatory = true }, new Metadata { MetadataID = p.Meta2 } }
+            });
+            p.DocType = Id("SELECT DocumentTypeID FROM DocumentTypes WHERE DocumentTypeName = @n", "Type" + p.Name);
+            masters.SaveDepartment(new DepartmentDetails { DepartmentName = "Dept" + p.Name, Status = 1, CreatedBy = 1, SelectedDocTypes = new[] { p.DocType } });
+            p.Dept = Id("SELECT DepartmentID FROM Departments WHERE DepartmentName = @n", "Dept" + p.Name);
+            masters.SaveCountry(new CountryDetails { CountryName = "Country" + p.Name, Status = 1, CreatedBy = 1, ListDetartments = new List<DepartmentDetails> { new DepartmentDetails { DepartmentID = p.Dept, Status = 1 } } });
+            p.Country = Id("SELECT CountryID FROM Countries WHERE CountryName = @n", "Country" + p.Name);
+            masters.SaveBusinessUnit(new BusinessUnit { BUName = "BU" + p.Name, Status = 1, CreatedBy = 1, SelectedCountries = otherCountry > 0 ? new[] { p.Country, otherCountry } : new[] { p.Country } });
+            p.BU = Id("SELECT BusinessUnitID FROM BusinessUnits WHERE BUName = @n", "BU" + p.Name);
             return p;
         }
 
@@ -83,7 +87,7 @@ namespace Tests
         {
             using (var factory = db.Factory())
             {
-                var place = NewPlace();
+                var place = NewPlace(factory);
                 var owner = db.AddUser(factory);
                 var approver = db.AddUser(factory);
                 var form = Form(place, owner.UserID, "Brochure");
@@ -122,7 +126,7 @@ namespace Tests
         {
             using (var factory = db.Factory())
             {
-                var place = NewPlace();
+                var place = NewPlace(factory);
                 var user = db.AddUser(factory);
                 var form = Form(place, user.UserID, "Poster");
                 var (_, task) = SaveDocument(factory, form);
@@ -155,7 +159,7 @@ namespace Tests
         {
             using (var factory = db.Factory())
             {
-                var place = NewPlace();
+                var place = NewPlace(factory);
                 var owner = db.AddUser(factory);
                 var approver = db.AddUser(factory);
                 var form = Form(place, owner.UserID, "Manual");
@@ -194,12 +198,14 @@ namespace Tests
         {
             using (var factory = db.Factory())
             {
-                var place = NewPlace();
+                var place = NewPlace(factory);
                 var user = db.AddUser(factory);
                 var approver = db.AddUser(factory);
-                db.Execute("INSERT INTO ApproverHierarchies (BusinessUnitID, CountryID, DepartmentID, UserID) VALUES (@b, @c, @d, @u)",
-                           new SqlParameter("@b", place.BU), new SqlParameter("@c", place.Country), new SqlParameter("@d", place.Dept),
-                           new SqlParameter("@u", approver.UserID));
+                factory.GetMasterInterface().SaveAssignedApprovers(new Approver
+                {
+                    CreatedBy = user.UserID, selectedApprovers = new List<int> { approver.UserID },
+                    Hierarchies = new List<Hierarchy> { new Hierarchy { BusinessUnitID = place.BU, CountryID = place.Country, DepartmentID = place.Dept } }
+                });
                 var form = Form(place, user.UserID, "Leaflet");
                 form.TaskDueDateDisplay = "2030-05-06";
                 form.Label2Approvers = approver.UserID.ToString();
@@ -259,7 +265,7 @@ namespace Tests
         {
             using (var factory = db.Factory())
             {
-                var place = NewPlace();
+                var place = NewPlace(factory);
                 var user = db.AddUser(factory);
                 var approver = db.AddUser(factory);
                 var form = Form(place, user.UserID, "Report");
@@ -307,13 +313,22 @@ namespace Tests
         {
             using (var factory = db.Factory())
             {
-                var place = NewPlace();
-                var second = NewPlace(place.BU);
-                var user = db.AddUser(factory);
-                var documents = factory.GetDocumentInterface();
-                Hierarchy Level(string entity, string names, string ids, int pageSize = 10) => factory.GetDocumentInterface().GetWorkSpaceHierarchy(new Hierarchy
+                var second = NewPlace(factory);
+                var place = NewPlace(factory, second.Country);
+                var group = "group" + place.Name;
+                factory.GetMasterInterface().SaveUserGroup(new UserGroup
                 {
-                    EntityName = entity, EntityID = 1, TypeHirarchy = names, TypeID = ids, CurrentPageIndex = 1, PageSize = pageSize, UserID = user.UserID
+                    Name = group, Status = 1, UserGroupRights = new List<RightsInUserGroup>
+                    {
+                        new RightsInUserGroup { BusinessUnitID = place.BU, CountryID = place.Country, DepartmentID = place.Dept, DocumentTypeID = place.DocType, IsRead = true, IsWrite = true }
+                    }
+                });
+                var user = db.AddUser(factory, Convert.ToInt32(Scalar("SELECT UserGroupID FROM UserGroups WHERE Name = @n", new SqlParameter("@n", group))));
+                var documents = factory.GetDocumentInterface();
+                Hierarchy Level(string entity, string names, string ids, int pageSize = 10, int page = 1, string order = "ASC") => factory.GetDocumentInterface().GetWorkSpaceHierarchy(new Hierarchy
+                {
+                    EntityName = entity, EntityID = 1, TypeHirarchy = names, TypeID = ids, CurrentPageIndex = page, PageSize = pageSize,
+                    SortBy = "EntityName", SortOrder = order, UserID = user.UserID
                 });
                 Hierarchy Folder(string name, int parent) => new Hierarchy
                 {
@@ -330,14 +345,20 @@ namespace Tests
                 var countries = Level("BusinessUnit", names, $"{place.BU}");
                 Assert.Equal(new[] { "Country" + place.Name, "Country" + second.Name }.OrderBy(n => n), countries.lstHierarchy.Select(h => h.EntityName));
                 Assert.All(countries.lstHierarchy, h => Assert.Equal("Country", h.EntityType));
-                Assert.Equal(2, Level("BusinessUnit", names, $"{place.BU}", 1).TotalCount);
-                Assert.Single(Level("BusinessUnit", names, $"{place.BU}", 1).lstHierarchy);
+                var secondPage = Level("BusinessUnit", names, $"{place.BU}", 1, 2);
+                Assert.Equal(2, secondPage.TotalCount);
+                Assert.Equal(countries.lstHierarchy[1].EntityID, secondPage.lstHierarchy.Single().EntityID);
+                Assert.Equal(countries.lstHierarchy.Select(h => h.EntityID).Reverse(),
+                             Level("BusinessUnit", names, $"{place.BU}", order: "DESC").lstHierarchy.Select(h => h.EntityID));
                 Assert.Equal(place.Dept, Level("Country", names, $"{place.BU}_{place.Country}").lstHierarchy.Single().EntityID);
                 Assert.Equal(place.DocType, Level("Department", names, $"{place.BU}_{place.Country}_{place.Dept}").lstHierarchy.Single().EntityID);
-                Assert.Equal(new[] { top }, Level("DocumentType", names, path).lstHierarchy.Select(h => h.EntityID));
+                var inType = Level("DocumentType", names, path);
+                Assert.Equal(new[] { top }, inType.lstHierarchy.Select(h => h.EntityID));
+                Assert.Equal((1, 1), (inType.IsWrite, inType.IsRead));
+                Assert.Equal(0, Level("DocumentType", names, $"{second.BU}_{second.Country}_{second.Dept}_{second.DocType}").IsWrite);
                 Assert.Equal(new[] { sub }, Level("Parent", names, $"{path}_{top}").lstHierarchy.Select(h => h.EntityID));
                 var inSub = Level("SubFolder", names, $"{path}_{top}_{sub}").lstHierarchy.Single();
-                Assert.Equal((doc, "Plan", "pdf", "Plan.pdf"), (inSub.EntityID, inSub.EntityName, inSub.EntityType, inSub.PhysicalFileName));
+                Assert.Equal((doc, "Plan", "pdf", "Plan.pdf", 1), (inSub.EntityID, inSub.EntityName, inSub.EntityType, inSub.PhysicalFileName, inSub.IsReadRight));
 
                 Assert.Equal(3, factory.GetDocumentInterface().DeleteHierarchyFolder(new Hierarchy { FolderArray = top.ToString(), DocArray = "", UpdatedBy = user.UserID }));
                 Assert.Empty(Level("DocumentType", names, path).lstHierarchy);
