@@ -651,7 +651,7 @@ CREATE TABLE tt_spSearchAllAssets_Metadata (
     MetadataID VARCHAR(20), MetadataValues VARCHAR(4000), MetadataValueID VARCHAR(20)
 );
 
--- DocumentsPart2: drafts are Assets rows with IsDraft 1 (the task they will start and their
+-- Documents, part 2: drafts are Assets rows with IsDraft 1 (the task they will start and their
 -- users on the row); their planned approvers by level, the users they are assigned to (the
 -- latest is the assignee), personal documents; the rights of user groups in the hierarchy.
 CREATE TABLE DraftApprovers (
@@ -685,7 +685,7 @@ CREATE TABLE PersonalDocuments (
     UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 
--- DocumentsPart2 table-valued parameter templates.
+-- Documents, part 2: table-valued parameter templates.
 CREATE TABLE tt_spUpdateDocumentInfo_Metadata (
     MetadataID INT, MetadataValues TEXT, MetadataValueID VARCHAR(50), MetadataSourceType VARCHAR(50),
     CatalogGroupID VARCHAR(50), AssetMetadataLabel VARCHAR(256)
@@ -721,7 +721,7 @@ CREATE TABLE tt_spUpdateDraftInfo_AccessRights (
     UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT
 );
 
--- DocumentsPart3: cart, campaigns with their assets, metadata and access rights, exchange users.
+-- Documents, part 3: cart, campaigns with their assets, metadata and access rights, exchange users.
 -- The images that a user put in the cart; IsRasterImage tells an asset image from a raster one.
 CREATE TABLE Cart (
     CartID INT AUTO_INCREMENT PRIMARY KEY,
@@ -809,7 +809,7 @@ CREATE TABLE tt_UpdateTaskAccessRight_AccessRights (
     UserGroupID INT, IsRead INT, IsWrite INT, IsDownload INT, IsComment INT
 );
 
--- DocumentsPart4: saved (advanced) searches with their metadata filters, the audit trail of
+-- Documents, part 4: saved (advanced) searches with their metadata filters, the audit trail of
 -- drafts.
 CREATE TABLE UserSearches (
     SearchID INT AUTO_INCREMENT PRIMARY KEY,
