@@ -135,8 +135,10 @@ BEGIN
     DROP TEMPORARY TABLE tmp_notifications;
 END //
 
--- Marks (p_STATUS 1) or unmarks the task notification of task p_NOTIFICATION_ID as mailed.
+-- Marks (p_STATUS 1) or unmarks the task notification of task p_NOTIFICATION_ID as mailed. No row
+-- count (the callers take -1, SQL Server's answer under SET NOCOUNT ON, for done).
 CREATE PROCEDURE spUpdateTaskNotification(IN p_NOTIFICATION_ID INT, IN p_STATUS INT)
+COMMENT 'SET NOCOUNT ON'
 BEGIN
     UPDATE Tasks SET NotifiedLevel = IF(p_STATUS, CurrentLevel, 0) WHERE TaskID = p_NOTIFICATION_ID;
 END //
@@ -158,8 +160,10 @@ BEGIN
     DROP TEMPORARY TABLE tmp_notifications;
 END //
 
--- Marks (p_STATUS 1) or unmarks the document notification of ended task p_NOTIFICATION_ID as mailed.
+-- Marks (p_STATUS 1) or unmarks the document notification of ended task p_NOTIFICATION_ID as mailed;
+-- no row count, like spUpdateTaskNotification.
 CREATE PROCEDURE spUpdateDocumentNotificationData(IN p_NOTIFICATION_ID INT, IN p_STATUS INT)
+COMMENT 'SET NOCOUNT ON'
 BEGIN
     UPDATE Tasks SET IsEmailSent = IF(p_STATUS, 1, 0) WHERE TaskID = p_NOTIFICATION_ID AND TaskStatusID IN (2, 3);
 END //

@@ -293,8 +293,9 @@ namespace TdsServer
             string name = StripName(rawName);
             var procParams = new List<(string Name, string Mode)>();
             string realName = null;
+            bool noCount = false;                                                // COMMENT 'SET NOCOUNT ON': no row count, as on SQL Server
             using (var look = new MySqlCommand(
-                "SELECT r.ROUTINE_NAME, p.PARAMETER_NAME, p.PARAMETER_MODE FROM information_schema.ROUTINES r " +
+                "SELECT r.ROUTINE_NAME, p.PARAMETER_NAME, p.PARAMETER_MODE, r.ROUTINE_COMMENT FROM information_schema.ROUTINES r " +
                 "LEFT JOIN information_schema.PARAMETERS p ON p.SPECIFIC_SCHEMA = r.ROUTINE_SCHEMA " +
                 "AND p.SPECIFIC_NAME = r.SPECIFIC_NAME AND p.ROUTINE_TYPE = 'PROCEDURE' " +
                 "WHERE r.ROUTINE_SCHEMA = DATABASE() AND r.ROUTINE_TYPE = 'PROCEDURE' " +
@@ -305,6 +306,7 @@ namespace TdsServer
                 while (rd.Read())
                 {
                     realName = rd.GetString(0);
+                    noCount = rd.GetString(3).Contains("NOCOUNT", StringComparison.OrdinalIgnoreCase);
                     if (!rd.IsDBNull(1)) procParams.Add((rd.GetString(1).Trim(), rd.GetString(2)));
                 }
             }
@@ -350,7 +352,7 @@ namespace TdsServer
             {
                 foreach (var p in tvps) FillTvp(realName, p, created);
                 long affected = RunAndSend(call, Tds.DoneInProc);
-                if (affected >= 0) output.Done(Tds.DoneInProc, Tds.DoneMore | Tds.DoneCount, 0, affected);
+                if (affected >= 0 && !noCount) output.Done(Tds.DoneInProc, Tds.DoneMore | Tds.DoneCount, 0, affected);
             }
             finally
             {

@@ -11,7 +11,12 @@ namespace Entities.ViewModelEntities.Favourite
 
         public KeyValue(string p0, string p1)
         {
+            Key = p0;
+            Value = p1;
         }
+
+        public string Key { get; set; }
+        public string Value { get; set; }
 
     }
 }
