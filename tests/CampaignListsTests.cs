@@ -21,7 +21,7 @@ namespace Tests
         private static int Campaign(DAL.SQLDataAccessFactory factory, Shelf s, string action, string name, string expiry, params int[] documents) =>
             factory.GetDocumentInterface().SaveCampaignInfo(new DocumentMetadataDomainEntity
             {
-                ActionType = action, BusinessUnitID = s.BU, CountryID = s.Country, DepartmentID = s.Dept, DocumentTypeID = s.DocType,
+                ActionType = action, BusinessUnitID = s.BU, CountryID = s.Country, DepartmentID = s.Department, DocumentTypeID = s.DocType,
                 FriendlyFileName = name, DocumentDescription = name + " text", UserID = s.Owner.UserID, HeroImage = name + ".jpg",
                 MetadaInfoOnPagePost = new List<string>(), AccessRights = new List<string> { s.Group + ",1,0,1,0" },
                 AssetList = string.Join(",", documents), TaskDueDateDisplay = expiry, AutoPublishDate = DateTime.Today
@@ -70,7 +70,7 @@ namespace Tests
 
                 var download = campaigns.GetCampaignDownloadImage(spring, viewer.UserID);
                 Assert.Equal("Spring", download.CampaignName);
-                string place = $"{s.BU}/{s.Country}/{s.Dept}/{s.DocType}/";
+                string place = $"{s.BU}/{s.Country}/{s.Department}/{s.DocType}/";
                 Assert.Equal(new[] { (place + alpha.Asset + "/a1.jpg", "10 KB", 100), (place + alpha.Asset + "/a2.png", "20 KB", 200), (place + beta.Asset + "/b1.jpg", "10 KB", 100) },
                              download.lstAssetImage.Select(i => (i.ImagePath, i.Size, i.Height)));
                 Assert.Equal(place + alpha.Asset + "/1.0", download.lstAssetImage[0].AssetImagePath);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 using System.Linq;
 using DAL;
 using Entities.DomainEntities;
@@ -24,52 +23,16 @@ namespace Tests
             this.db = db;
         }
 
-        /// <summary>A document type filed under new masters, an owner and two approvers.</summary>
-        private class Place
+        /// <summary>A document type filed under new masters; an owner, an approver and another user with e-mails of their own.</summary>
+        private class Place : Database.Place
         {
-            public int BU, Country, Department, DocType, Folder;
             public User Owner, Approver, Other;
-            public string Tag = Guid.NewGuid().ToString("N").Substring(0, 10);
         }
 
-        private int Id(string sql, params object[] values)
+        private Place MakePlace(SQLDataAccessFactory factory) => db.NewPlace(new Place
         {
-            using (var connection = new SqlConnection(db.ConnectionString))
-            using (var command = new SqlCommand(sql, connection))
-            {
-                for (int i = 0; i < values.Length; i++) command.Parameters.AddWithValue("@p" + i, values[i]);
-                connection.Open();
-                return Convert.ToInt32(command.ExecuteScalar());
-            }
-        }
-
-        /// <summary>A master job on a factory of its own (some master gets leave their reader open).</summary>
-        private T M<T>(Func<DAL.Interfaces.Admin.Masters.IMasterAccess, T> call)
-        {
-            using (var factory = db.Factory())
-                return call(factory.GetMasterInterface());
-        }
-
-        /// <summary>The masters, saved through the master jobs with unique names: a unit, country, department and a document
-        /// type with a folder Top and its sub-folder Sub; three users with e-mails of their own.</summary>
-        private Place MakePlace(SQLDataAccessFactory factory)
-        {
-            var p = new Place { Owner = db.AddUser(factory), Approver = db.AddUser(factory), Other = db.AddUser(factory) };
-            int top = M(m => m.GetMaxUniqueFolderIDInDocType());
-            M(m => m.SaveDocumentType(new DocumentType { DocumentTypeName = "Type " + p.Tag, Status = 1, CreatedBy = 1, MetadataInfo = new List<Metadata>(),
-                Folders = new List<Folder> { new Folder { UniqueFolderID = top + 1, FolderName = "Top" }, new Folder { UniqueFolderID = top + 2, UniqueParentFolderID = top + 1, FolderName = "Sub" } } }));
-            p.DocType = Id("SELECT DocumentTypeID FROM DocumentTypes WHERE DocumentTypeName = @p0", "Type " + p.Tag);
-            p.Folder = Id("SELECT FolderID FROM DocumentTypeFolders WHERE DocumentTypeID = @p0 AND FolderName = 'Sub'", p.DocType);
-            M(m => m.SaveDepartment(new DepartmentDetails { DepartmentName = "Dept " + p.Tag, Status = 1, CreatedBy = 1, SelectedDocTypes = new[] { p.DocType } }));
-            p.Department = Id("SELECT DepartmentID FROM Departments WHERE DepartmentName = @p0", "Dept " + p.Tag);
-            M(m => m.SaveCountry(new CountryDetails { CountryName = "Country " + p.Tag, Status = 1, CreatedBy = 1, ListDetartments = new List<DepartmentDetails> { new DepartmentDetails { DepartmentID = p.Department, Status = 1 } } }));
-            p.Country = Id("SELECT CountryID FROM Countries WHERE CountryName = @p0", "Country " + p.Tag);
-            M(m => m.SaveBusinessUnit(new BusinessUnit { BUName = "BU " + p.Tag, Status = 1, CreatedBy = 1, SelectedCountries = new[] { p.Country } }));
-            p.BU = Id("SELECT BusinessUnitID FROM BusinessUnits WHERE BUName = @p0", "BU " + p.Tag);
-            db.Execute("UPDATE Users SET EmailID = CONCAT(UserName, '@example.org') WHERE UserID IN (@a, @b, @c)",
-                new SqlParameter("@a", p.Owner.UserID), new SqlParameter("@b", p.Approver.UserID), new SqlParameter("@c", p.Other.UserID));
-            return p;
-        }
+            Owner = db.AddUser(factory, 0, true), Approver = db.AddUser(factory, 0, true), Other = db.AddUser(factory, 0, true)
+        }, new Metadata[0]);
 
         /// <summary>Saves a document as the owner (a new version when taskId is given); returns its DocumentID and TaskID.</summary>
         private (int Document, int Task) Save(SQLDataAccessFactory factory, Place p, string name, string approvers = null,
@@ -78,7 +41,7 @@ namespace Tests
             var entity = new DocumentMetadataDomainEntity
             {
                 ActionType = "Submit", BusinessUnitID = p.BU, CountryID = p.Country, DepartmentID = p.Department, DocumentTypeID = p.DocType,
-                FolderID = p.Folder, FileName = name + ".pdf", FriendlyFileName = name, FileExt = "pdf",
+                FolderID = p.Sub, FileName = name + ".pdf", FriendlyFileName = name, FileExt = "pdf",
                 FileSize = "1 MB", FileSizeInKB = 1024, WorkFlowLabels = approvers == null ? "0" : level2 == null ? "1" : "2", Label1Approvers = approvers, Label2Approvers = level2,
                 UserID = p.Owner.UserID, ID = taskId, TaskName = "Approve " + name, TaskDescription = "Check " + name,
                 TaskDueDateDisplay = (due ?? DateTime.Today.AddYears(1)).ToString("yyyy-MM-dd"), DocumentDescription = "About " + name,
@@ -86,8 +49,8 @@ namespace Tests
                 AccessRights = new List<string>(), AutoPublishDate = DateTime.Today, ExpiryDate = expiry ?? DateTime.Today.AddYears(5)
             };
             var saved = factory.GetDocumentInterface().SaveDocumentInfo(entity);
-            int document = Id("SELECT DocumentID FROM Assets WHERE FileDataID = @p0", saved.FileDataID);
-            return (document, Id("SELECT MAX(TaskID) FROM Tasks WHERE DocumentID = @p0", document));
+            int document = db.Id("SELECT DocumentID FROM Assets WHERE FileDataID = @p0", saved.FileDataID);
+            return (document, db.Id("SELECT MAX(TaskID) FROM Tasks WHERE DocumentID = @p0", document));
         }
 
         private void Comment(SQLDataAccessFactory factory, int document, User by, string text) =>
@@ -108,7 +71,7 @@ namespace Tests
 
                 var items = dashboard.GetTaskItems(p.Approver.UserID.ToString()).lstTaskDetailNode;
                 Assert.Equal(new[] { alpha.Task, beta.Task }, items.Select(t => t.TaskTaskID));
-                Assert.Equal(new object[] { "Beta " + p.Tag, "Approve Beta " + p.Tag, p.Owner.UserName, new DateTime(2031, 5, 6), p.Folder, 2, 1 },
+                Assert.Equal(new object[] { "Beta " + p.Tag, "Approve Beta " + p.Tag, p.Owner.UserName, new DateTime(2031, 5, 6), p.Sub, 2, 1 },
                     new object[] { items[1].TaskTitle, items[1].TaskTaskName, items[1].TaskCreatedBy, items[1].TaskDueDate, items[1].TaskFolderID, items[1].TaskCount, items[1].TaskStatusID });
                 Assert.Empty(dashboard.GetTaskItems(p.Owner.UserID.ToString()).lstTaskDetailNode);
 
@@ -332,14 +295,14 @@ namespace Tests
                 var documents = factory.GetDocumentInterface();
                 var saved = documents.UpdateDraftInfo(new DocumentMetadataDomainEntity
                 {
-                    BusinessUnitID = p.BU, CountryID = p.Country, DepartmentID = p.Department, DocumentTypeID = p.DocType, FolderID = p.Folder,
+                    BusinessUnitID = p.BU, CountryID = p.Country, DepartmentID = p.Department, DocumentTypeID = p.DocType, FolderID = p.Sub,
                     UserID = p.Owner.UserID, FileDataID = Guid.NewGuid().ToString(), FriendlyFileName = "Draft " + p.Tag, FileName = "draft.pdf", FileExt = "pdf",
                     WorkFlowLabels = "0", TaskDueDateDisplay = "2031-02-28", MetadaInfoOnPagePost = new List<string>(), UserMetadataInfo = new List<string>(),
                     AutoPublishDate = DateTime.Today, ExpiryDate = DateTime.Today.AddYears(1)
                 });
-                int draft = Id("SELECT DocumentID FROM Assets WHERE FileDataID = @p0", saved.FileDataID);
+                int draft = db.Id("SELECT DocumentID FROM Assets WHERE FileDataID = @p0", saved.FileDataID);
                 documents.AssignDraftUser(new AssignedDraftUserDomainEntity { DraftID = draft, AssignedTo = p.Other.UserID.ToString(), AssingedBy = p.Owner.UserID, Comment = "please finish" });
-                int assigned = Id("SELECT MAX(AssignedDraftUserID) FROM AssignedDraftUsers WHERE DraftID = @p0", draft);
+                int assigned = db.Id("SELECT MAX(AssignedDraftUserID) FROM AssignedDraftUsers WHERE DraftID = @p0", draft);
                 var drafts = factory.GetNotificationInterface().GetDraftAssignedNotificationItems().lstNotificationNode.Where(n => n.DocumentName == "Draft " + p.Tag).ToList();
                 var item = drafts.Single();
                 Assert.Equal(new object[] { assigned, p.Other.UserName + "@example.org", "please finish", false },

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 using System.Linq;
 using DAL;
 using Entities.DomainEntities;
@@ -18,53 +17,28 @@ namespace Tests
             this.db = db;
         }
 
-        /// <summary>A business unit, country, department and document type, linked, with two metadata of the type.</summary>
-        private class Place
+        /// <summary>A business unit, country, department and document type (no folders), linked, with two metadata of the type;
+        /// its business unit also holds the other country given.</summary>
+        private class Place : Database.Place
         {
-            public int BU, Country, Dept, DocType, Meta1, Meta2;
-            public string Name;
+            public int Meta1, Meta2;
         }
 
-        private object Scalar(string sql, params SqlParameter[] parameters)
+        private Place NewPlace(int otherCountry = 0)
         {
-            using (var connection = new SqlConnection(db.ConnectionString))
-            using (var command = new SqlCommand(sql, connection))
-            {
-                command.Parameters.AddRange(parameters);
-                connection.Open();
-                return command.ExecuteScalar();
-            }
-        }
-
-        private int Id(string sql, string name) => Convert.ToInt32(Scalar(sql, new SqlParameter("@n", name)));
-
-        /// <summary>Makes a place through the master jobs; its business unit also holds the other country given.</summary>
-        private Place NewPlace(SQLDataAccessFactory factory, int otherCountry = 0)
-        {
-            var p = new Place { Name = Guid.NewGuid().ToString("N").Substring(0, 8) };
-            var masters = factory.GetMasterInterface();
-            foreach (var m in new[] { "Colour", "Size" })
-                masters.SaveDocumentTypeMetadata(new Metadata { MetadataName = m + p.Name, MetadataType = "Text", Status = 1, CreatedBy = 1, ListDropDownValue = new List<DropdownValueDomainEntity>() });
-            p.Meta1 = Id("SELECT MetadataID FROM Metadata WHERE MetadataName = @n", "Colour" + p.Name);
-            p.Meta2 = Id("SELECT MetadataID FROM Metadata WHERE MetadataName = @n", "Size" + p.Name);
-            masters.SaveDocumentType(new DocumentType
-            {
-                DocumentTypeName = "Type" + p.Name, Status = 1, CreatedBy = 1, Folders = new List<Folder>(),
-                MetadataInfo = new List<Metadata> { new Metadata { MetadataID = p.Meta1, IsMondatory = true }, new Metadata { MetadataID = p.Meta2 } }
-            });
-            p.DocType = Id("SELECT DocumentTypeID FROM DocumentTypes WHERE DocumentTypeName = @n", "Type" + p.Name);
-            masters.SaveDepartment(new DepartmentDetails { DepartmentName = "Dept" + p.Name, Status = 1, CreatedBy = 1, SelectedDocTypes = new[] { p.DocType } });
-            p.Dept = Id("SELECT DepartmentID FROM Departments WHERE DepartmentName = @n", "Dept" + p.Name);
-            masters.SaveCountry(new CountryDetails { CountryName = "Country" + p.Name, Status = 1, CreatedBy = 1, ListDetartments = new List<DepartmentDetails> { new DepartmentDetails { DepartmentID = p.Dept, Status = 1 } } });
-            p.Country = Id("SELECT CountryID FROM Countries WHERE CountryName = @n", "Country" + p.Name);
-            masters.SaveBusinessUnit(new BusinessUnit { BUName = "BU" + p.Name, Status = 1, CreatedBy = 1, SelectedCountries = otherCountry > 0 ? new[] { p.Country, otherCountry } : new[] { p.Country } });
-            p.BU = Id("SELECT BusinessUnitID FROM BusinessUnits WHERE BUName = @n", "BU" + p.Name);
+            var p = new Place();
+            p.Meta1 = db.SaveMetadata("Colour" + p.Tag, "Text");
+            p.Meta2 = db.SaveMetadata("Size" + p.Tag, "Text");
+            p.DocType = db.SaveDocumentType("Type" + p.Tag, new[] { new Metadata { MetadataID = p.Meta1, IsMondatory = true }, new Metadata { MetadataID = p.Meta2 } });
+            p.Department = db.SaveDepartment("Dept" + p.Tag, p.DocType);
+            p.Country = db.SaveCountry("Country" + p.Tag, p.Department);
+            p.BU = db.SaveBusinessUnit("BU" + p.Tag, otherCountry > 0 ? new[] { p.Country, otherCountry } : new[] { p.Country });
             return p;
         }
 
         private DocumentMetadataDomainEntity Form(Place p, int userId, string name, int folder = 0) => new DocumentMetadataDomainEntity
         {
-            BusinessUnitID = p.BU, CountryID = p.Country, DepartmentID = p.Dept, DocumentTypeID = p.DocType, FolderID = folder,
+            BusinessUnitID = p.BU, CountryID = p.Country, DepartmentID = p.Department, DocumentTypeID = p.DocType, FolderID = folder,
             FileName = name + ".pdf", FriendlyFileName = name, FileExt = "pdf", FileDataID = Guid.NewGuid().ToString(),
             UserID = userId, DocumentDescription = "About " + name, FileSize = "2 MB",
             MetadaInfoOnPagePost = new List<string> { $"text:{p.Meta1}:Red:0:1", $"text:{p.Meta2}:Large:0:1" },
@@ -77,8 +51,8 @@ namespace Tests
         private (int Document, int Task) SaveDocument(SQLDataAccessFactory factory, DocumentMetadataDomainEntity form)
         {
             factory.GetDocumentInterface().SaveDocumentInfo(form);
-            int document = Convert.ToInt32(Scalar("SELECT MAX(DocumentID) FROM Assets WHERE FileDataID = @f", new SqlParameter("@f", form.FileDataID)));
-            int task = Convert.ToInt32(Scalar("SELECT MAX(TaskID) FROM Tasks WHERE DocumentID = @d", new SqlParameter("@d", document)));
+            int document = db.Id("SELECT MAX(DocumentID) FROM Assets WHERE FileDataID = @p0", form.FileDataID);
+            int task = db.Id("SELECT MAX(TaskID) FROM Tasks WHERE DocumentID = @p0", document);
             return (document, task);
         }
 
@@ -87,7 +61,7 @@ namespace Tests
         {
             using (var factory = db.Factory())
             {
-                var place = NewPlace(factory);
+                var place = NewPlace();
                 var owner = db.AddUser(factory);
                 var approver = db.AddUser(factory);
                 var form = Form(place, owner.UserID, "Brochure");
@@ -100,11 +74,11 @@ namespace Tests
                 Assert.Equal("Brochure", details.DocumentName);
                 Assert.Equal("Brochure.pdf", details.PhysicalFileName);
                 Assert.Equal("About Brochure", details.DocumentDescription);
-                Assert.Equal("Dept" + place.Name, details.Department.DepartmentName);
+                Assert.Equal("Dept" + place.Tag, details.Department.DepartmentName);
                 Assert.Equal("1.0", details.VersionNo);
                 Assert.Equal("Ada Lovelace", details.Owner);
                 Assert.Equal(place.DocType.ToString(), details.DocumentTypeID);
-                Assert.Equal($"BU{place.Name}/Country{place.Name}/Dept{place.Name}/Type{place.Name}", details.FolderHirarchy);
+                Assert.Equal($"BU{place.Tag}/Country{place.Tag}/Dept{place.Tag}/Type{place.Tag}", details.FolderHirarchy);
                 Assert.Equal(new[] { "Red", "Large", "spec.txt" }, details.MetadataInfo.Select(m => m.MetadataValue));
                 Assert.Equal("F1", details.MetadataInfo[2].MetadataFileID);
 
@@ -126,7 +100,7 @@ namespace Tests
         {
             using (var factory = db.Factory())
             {
-                var place = NewPlace(factory);
+                var place = NewPlace();
                 var user = db.AddUser(factory);
                 var form = Form(place, user.UserID, "Poster");
                 var (_, task) = SaveDocument(factory, form);
@@ -159,16 +133,15 @@ namespace Tests
         {
             using (var factory = db.Factory())
             {
-                var place = NewPlace(factory);
+                var place = NewPlace();
                 var owner = db.AddUser(factory);
                 var approver = db.AddUser(factory);
                 var form = Form(place, owner.UserID, "Manual");
                 form.Label1Approvers = approver.UserID.ToString();
                 var (id, task) = SaveDocument(factory, form);
-                db.Execute("UPDATE TaskApprovers SET Status = 1, Comment = 'Fine', ActionOn = NOW() + INTERVAL 1 MINUTE WHERE TaskID = @t",
-                           new SqlParameter("@t", task));
+                factory.GetTaskInterface().UpdateTaskStatus(new Entities.ViewModelEntities.FrontEndUser.Task.TaskViewModelEntity { TaskID = task, UserId = approver.UserID, SubmitedBy = 1, PostComment = "Fine" });
                 var bytes = new byte[] { 0, 1, 2, 250, 255, 7 };
-                db.Execute("UPDATE Assets SET FileData = @b WHERE DocumentID = @d", new SqlParameter("@b", bytes), new SqlParameter("@d", id));
+                db.Execute("UPDATE Assets SET FileData = @p0 WHERE DocumentID = @p1", bytes, id);
                 var documents = factory.GetDocumentInterface();
 
                 var history = documents.GetTaskApprovalLevelDetaisById(new DocumentDetails { DocumentID = id }).lstWorkflowhistory;
@@ -183,13 +156,13 @@ namespace Tests
                 Assert.Equal(bytes, file.Skip(file.Length - 1 - bytes.Length).Take(bytes.Length));
                 Assert.Equal(bytes.Length, BitConverter.ToInt32(file, file.Length - 1 - bytes.Length - 5));
 
-                var number = Scalar("SELECT AssetNo FROM Assets WHERE DocumentID = @d", new SqlParameter("@d", id)).ToString();
+                var number = db.Scalar("SELECT AssetNo FROM Assets WHERE DocumentID = @p0", id).ToString();
                 var asset = documents.GetAssetDetailsByNumber(new NewDocumentDomainEntity { AssetNo = number, UserID = owner.UserID });
                 Assert.Equal(id, asset.ID);
                 Assert.Equal(place.DocType, asset.DocumentTypeID);
                 Assert.Equal("Manual.pdf", asset.FileName);
                 Assert.Contains(asset.lstCountry, e => (int)e.Key == place.Country);
-                Assert.Contains(asset.lstDocumentType, e => (string)e.Value == "Type" + place.Name);
+                Assert.Contains(asset.lstDocumentType, e => (string)e.Value == "Type" + place.Tag);
             }
         }
 
@@ -198,13 +171,13 @@ namespace Tests
         {
             using (var factory = db.Factory())
             {
-                var place = NewPlace(factory);
+                var place = NewPlace();
                 var user = db.AddUser(factory);
                 var approver = db.AddUser(factory);
                 factory.GetMasterInterface().SaveAssignedApprovers(new Approver
                 {
                     CreatedBy = user.UserID, selectedApprovers = new List<int> { approver.UserID },
-                    Hierarchies = new List<Hierarchy> { new Hierarchy { BusinessUnitID = place.BU, CountryID = place.Country, DepartmentID = place.Dept } }
+                    Hierarchies = new List<Hierarchy> { new Hierarchy { BusinessUnitID = place.BU, CountryID = place.Country, DepartmentID = place.Department } }
                 });
                 var form = Form(place, user.UserID, "Leaflet");
                 form.TaskDueDateDisplay = "2030-05-06";
@@ -212,7 +185,7 @@ namespace Tests
                 form.DraftUsers = "";
                 form.AssingedDraftUser = "";
                 factory.GetDocumentInterface().UpdateDraftInfo(form);
-                int draft = Convert.ToInt32(Scalar("SELECT DocumentID FROM Assets WHERE FileDataID = @f AND IsDraft = 1", new SqlParameter("@f", form.FileDataID)));
+                int draft = db.Id("SELECT DocumentID FROM Assets WHERE FileDataID = @p0 AND IsDraft = 1", form.FileDataID);
                 form.FileName = "Leaflet-v2.docx";
                 form.FileExt = "docx";
                 factory.GetDocumentInterface().SaveDocumentInfoAsDraft(form);
@@ -222,7 +195,7 @@ namespace Tests
                 Assert.Equal("docx", details.FileExtn);
                 Assert.Equal(new[] { "Red", "Large" }, details.MetadataInfo.Select(m => m.MetadataValue));
                 Assert.Equal(new DateTime(2031, 2, 3).ToString(), details.ExpiryDate);
-                Assert.EndsWith("Type" + place.Name, details.FolderHirarchy);
+                Assert.EndsWith("Type" + place.Tag, details.FolderHirarchy);
 
                 var edit = factory.GetDocumentInterface().GetDraftDetailsForEdit(new NewDocumentDomainEntity { ID = draft, UserID = user.UserID });
                 Assert.Equal("Leaflet-v2.docx", edit.FileName);
@@ -234,7 +207,7 @@ namespace Tests
                 Assert.Equal(1, metadata[0].MetadataSourceType);
                 var approvers = factory.GetDocumentInterface().GetApproversForDraft(new NewDocumentDomainEntity
                 {
-                    ID = draft, BusinessUnitID = place.BU, CountryID = place.Country, DepartmentID = place.Dept, DocumentTypeID = place.DocType
+                    ID = draft, BusinessUnitID = place.BU, CountryID = place.Country, DepartmentID = place.Department, DocumentTypeID = place.DocType
                 });
                 Assert.Equal(new[] { approver.UserID }, approvers.AllApprovers.Select(a => a.ApproverID));
                 Assert.Equal(2, approvers.SelectedApprovers.Single().LevelID);
@@ -265,7 +238,7 @@ namespace Tests
         {
             using (var factory = db.Factory())
             {
-                var place = NewPlace(factory);
+                var place = NewPlace();
                 var user = db.AddUser(factory);
                 var approver = db.AddUser(factory);
                 var form = Form(place, user.UserID, "Report");
@@ -300,7 +273,7 @@ namespace Tests
                 Assert.Equal(new[] { "", "Small" }, metadata.Select(m => m.CtrlValue));
                 var approvers = factory.GetDocumentInterface().GetApproversForTask(new NewDocumentDomainEntity
                 {
-                    ID = task, BusinessUnitID = place.BU, CountryID = place.Country, DepartmentID = place.Dept, DocumentTypeID = place.DocType
+                    ID = task, BusinessUnitID = place.BU, CountryID = place.Country, DepartmentID = place.Department, DocumentTypeID = place.DocType
                 });
                 Assert.Equal(new[] { (approver.UserID, 1), (user.UserID, 3) }, approvers.SelectedApprovers.Select(a => (a.ApproverID, a.LevelID)));
                 Assert.Equal("Check again", approvers.TaskName);
@@ -313,17 +286,11 @@ namespace Tests
         {
             using (var factory = db.Factory())
             {
-                var second = NewPlace(factory);
-                var place = NewPlace(factory, second.Country);
-                var group = "group" + place.Name;
-                factory.GetMasterInterface().SaveUserGroup(new UserGroup
-                {
-                    Name = group, Status = 1, UserGroupRights = new List<RightsInUserGroup>
-                    {
-                        new RightsInUserGroup { BusinessUnitID = place.BU, CountryID = place.Country, DepartmentID = place.Dept, DocumentTypeID = place.DocType, IsRead = true, IsWrite = true }
-                    }
-                });
-                var user = db.AddUser(factory, Convert.ToInt32(Scalar("SELECT UserGroupID FROM UserGroups WHERE Name = @n", new SqlParameter("@n", group))));
+                var second = NewPlace();
+                var place = NewPlace(second.Country);
+                var group = "group" + place.Tag;
+                var user = db.AddUser(factory, db.SaveUserGroup(group,
+                    new RightsInUserGroup { BusinessUnitID = place.BU, CountryID = place.Country, DepartmentID = place.Department, DocumentTypeID = place.DocType, IsRead = true, IsWrite = true }));
                 var documents = factory.GetDocumentInterface();
                 Hierarchy Level(string entity, string names, string ids, int pageSize = 10, int page = 1, string order = "ASC") => factory.GetDocumentInterface().GetWorkSpaceHierarchy(new Hierarchy
                 {
@@ -333,29 +300,29 @@ namespace Tests
                 Hierarchy Folder(string name, int parent) => new Hierarchy
                 {
                     FolderName = name, FolderID = parent, DocumentTypeID = place.DocType, BusinessUnitID = place.BU, CountryID = place.Country,
-                    DepartmentID = place.Dept, CreatedBy = user.UserID
+                    DepartmentID = place.Department, CreatedBy = user.UserID
                 };
                 int top = documents.CreateHierarchyFolder(Folder("Top", 0));
                 int sub = factory.GetDocumentInterface().CreateHierarchyFolder(Folder("Sub", top));
                 Assert.Equal(0, factory.GetDocumentInterface().CreateHierarchyFolder(Folder("Sub", top)));
                 var (doc, _) = SaveDocument(factory, Form(place, user.UserID, "Plan", sub));
                 const string names = "BusinessUnitID_CountryID_DepartmentID_DocumentTypeID_FolderID";
-                string path = $"{place.BU}_{place.Country}_{place.Dept}_{place.DocType}";
+                string path = $"{place.BU}_{place.Country}_{place.Department}_{place.DocType}";
 
                 var countries = Level("BusinessUnit", names, $"{place.BU}");
-                Assert.Equal(new[] { "Country" + place.Name, "Country" + second.Name }.OrderBy(n => n), countries.lstHierarchy.Select(h => h.EntityName));
+                Assert.Equal(new[] { "Country" + place.Tag, "Country" + second.Tag }.OrderBy(n => n), countries.lstHierarchy.Select(h => h.EntityName));
                 Assert.All(countries.lstHierarchy, h => Assert.Equal("Country", h.EntityType));
                 var secondPage = Level("BusinessUnit", names, $"{place.BU}", 1, 2);
                 Assert.Equal(2, secondPage.TotalCount);
                 Assert.Equal(countries.lstHierarchy[1].EntityID, secondPage.lstHierarchy.Single().EntityID);
                 Assert.Equal(countries.lstHierarchy.Select(h => h.EntityID).Reverse(),
                              Level("BusinessUnit", names, $"{place.BU}", order: "DESC").lstHierarchy.Select(h => h.EntityID));
-                Assert.Equal(place.Dept, Level("Country", names, $"{place.BU}_{place.Country}").lstHierarchy.Single().EntityID);
-                Assert.Equal(place.DocType, Level("Department", names, $"{place.BU}_{place.Country}_{place.Dept}").lstHierarchy.Single().EntityID);
+                Assert.Equal(place.Department, Level("Country", names, $"{place.BU}_{place.Country}").lstHierarchy.Single().EntityID);
+                Assert.Equal(place.DocType, Level("Department", names, $"{place.BU}_{place.Country}_{place.Department}").lstHierarchy.Single().EntityID);
                 var inType = Level("DocumentType", names, path);
                 Assert.Equal(new[] { top }, inType.lstHierarchy.Select(h => h.EntityID));
                 Assert.Equal((1, 1), (inType.IsWrite, inType.IsRead));
-                Assert.Equal(0, Level("DocumentType", names, $"{second.BU}_{second.Country}_{second.Dept}_{second.DocType}").IsWrite);
+                Assert.Equal(0, Level("DocumentType", names, $"{second.BU}_{second.Country}_{second.Department}_{second.DocType}").IsWrite);
                 Assert.Equal(new[] { sub }, Level("Parent", names, $"{path}_{top}").lstHierarchy.Select(h => h.EntityID));
                 var inSub = Level("SubFolder", names, $"{path}_{top}_{sub}").lstHierarchy.Single();
                 Assert.Equal((doc, "Plan", "pdf", "Plan.pdf", 1), (inSub.EntityID, inSub.EntityName, inSub.EntityType, inSub.PhysicalFileName, inSub.IsReadRight));
@@ -363,20 +330,6 @@ namespace Tests
                 Assert.Equal(3, factory.GetDocumentInterface().DeleteHierarchyFolder(new Hierarchy { FolderArray = top.ToString(), DocArray = "", UpdatedBy = user.UserID }));
                 Assert.Empty(Level("DocumentType", names, path).lstHierarchy);
                 Assert.Equal(0, factory.GetDocumentInterface().DeleteHierarchyFolder(new Hierarchy { FolderArray = "", DocArray = null }));
-            }
-        }
-
-        [Fact]
-        public void APersonalDocumentIsSaved()
-        {
-            using (var factory = db.Factory())
-            {
-                var user = db.AddUser(factory);
-                var document = new PersonalDocument { UserID = user.UserID, FriendlyFileName = "Notes", PhysicalFileName = "notes.txt", FileExtension = "txt", FileDataID = 42 };
-
-                Assert.Equal(1, factory.GetDocumentInterface().SavePersonalDocument(document));
-                Assert.Equal("notes.txt|txt|42||", Scalar("SELECT CONCAT_WS('|', PhysicalFileName, FileExtension, FileDataID, Comment, Description) FROM PersonalDocuments WHERE UserID = @u AND FriendlyFileName = 'Notes'",
-                                                        new SqlParameter("@u", user.UserID)));
             }
         }
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 using System.Linq;
 using DAL;
 using Entities.DomainEntities;
@@ -21,58 +20,26 @@ namespace Tests
             this.db = db;
         }
 
-        /// <summary>A place of the hierarchy with two saved (published) documents, each with two images and a raster image.</summary>
-        private class Place
+        /// <summary>A place of the hierarchy (one folder, one required metadata) with two saved (published) documents, each with two images and a raster image.</summary>
+        private class Place : Database.Place
         {
             public User User;
-            public int BU, Country, Dept, DocType, Folder, Metadata, Group;
+            public int Metadata;
             public List<AssetDomainEntity> Assets;
-            public string Tag;
         }
 
-        private object Scalar(string sql, params SqlParameter[] parameters)
-        {
-            using (var connection = new SqlConnection(db.ConnectionString))
-            using (var command = new SqlCommand(sql, connection))
-            {
-                command.Parameters.AddRange(parameters);
-                connection.Open();
-                return command.ExecuteScalar();
-            }
-        }
-
-        /// <summary>The id of a master row just saved through its job, found by its unique name.</summary>
-        private int Id(string sql, string name) => Convert.ToInt32(Scalar(sql, new SqlParameter("@n", name)));
-
-        /// <summary>A master job on a factory of its own (some master gets leave their reader open).</summary>
-        private T M<T>(Func<DAL.Interfaces.Admin.Masters.IMasterAccess, T> call) => Alone(f => call(f.GetMasterInterface()));
-
-        /// <summary>Saves a business unit with a country, department, document type (one folder, one required metadata) and a user group through the master jobs.</summary>
         private Place MakePlace(SQLDataAccessFactory factory)
         {
-            var p = new Place { User = db.AddUser(factory), Tag = Guid.NewGuid().ToString("N").Substring(0, 8) };
-            M(m => m.SaveDocumentTypeMetadata(new Metadata { MetadataName = "Colour " + p.Tag, MetadataType = "Text", Status = 1, CreatedBy = 1, ListDropDownValue = new List<DropdownValueDomainEntity>() }));
-            p.Metadata = Id("SELECT MetadataID FROM Metadata WHERE MetadataName = @n", "Colour " + p.Tag);
-            int top = M(m => m.GetMaxUniqueFolderIDInDocType());
-            M(m => m.SaveDocumentType(new DocumentType { DocumentTypeName = "Type " + p.Tag, Status = 1, CreatedBy = 1, Folders = new List<Folder> { new Folder { UniqueFolderID = top + 1, FolderName = "Folder " + p.Tag } },
-                                                         MetadataInfo = new List<Metadata> { new Metadata { MetadataID = p.Metadata, IsMondatory = true } } }));
-            p.DocType = Id("SELECT DocumentTypeID FROM DocumentTypes WHERE DocumentTypeName = @n", "Type " + p.Tag);
-            p.Folder = M(m => m.GetFoldersInDocType(p.DocType).Single().FolderID);
-            M(m => m.SaveDepartment(new DepartmentDetails { DepartmentName = "Dept " + p.Tag, Status = 1, CreatedBy = 1, SelectedDocTypes = new[] { p.DocType } }));
-            p.Dept = Id("SELECT DepartmentID FROM Departments WHERE DepartmentName = @n", "Dept " + p.Tag);
-            M(m => m.SaveCountry(new CountryDetails { CountryName = "Country " + p.Tag, Status = 1, CreatedBy = 1, ListDetartments = new List<DepartmentDetails> { new DepartmentDetails { DepartmentID = p.Dept, Status = 1 } } }));
-            p.Country = Id("SELECT CountryID FROM Countries WHERE CountryName = @n", "Country " + p.Tag);
-            M(m => m.SaveBusinessUnit(new BusinessUnit { BUName = "BU " + p.Tag, Status = 1, CreatedBy = 1, SelectedCountries = new[] { p.Country } }));
-            p.BU = Id("SELECT BusinessUnitID FROM BusinessUnits WHERE BUName = @n", "BU " + p.Tag);
-            M(m => m.SaveUserGroup(new UserGroup { Name = "Group " + p.Tag, Status = 1, CreatedBy = 1, UserGroupType = 2, UserGroupRights = new List<RightsInUserGroup>() }));
-            p.Group = Id("SELECT UserGroupID FROM UserGroups WHERE Name = @n", "Group " + p.Tag);
+            var p = new Place { User = db.AddUser(factory) };
+            p.Metadata = db.SaveMetadata("Colour " + p.Tag, "Text");
+            db.NewPlace(p, new[] { new Metadata { MetadataID = p.Metadata, IsMondatory = true } }, "Folder " + p.Tag);
             var documents = factory.GetDocumentInterface();
             foreach (var name in new[] { "Alpha", "Beta" })
             {
                 var doc = documents.SaveDocumentInfo(new DocumentMetadataDomainEntity
                 {
-                    ActionType = "Save", BusinessUnitID = p.BU, CountryID = p.Country, DepartmentID = p.Dept, DocumentTypeID = p.DocType,
-                    FolderID = p.Folder, FileName = name + ".pdf", FriendlyFileName = name + " " + p.Tag, FileExt = "pdf", UserID = p.User.UserID,
+                    ActionType = "Save", BusinessUnitID = p.BU, CountryID = p.Country, DepartmentID = p.Department, DocumentTypeID = p.DocType,
+                    FolderID = p.Top, FileName = name + ".pdf", FriendlyFileName = name + " " + p.Tag, FileExt = "pdf", UserID = p.User.UserID,
                     MetadaInfoOnPagePost = new List<string> { $"text:{p.Metadata}:{name} red:" }, UserMetadataInfo = new List<string>(),
                     WorkFlowLabels = "0", TaskDueDateDisplay = "2030-01-01", AutoPublishDate = DateTime.Today, ExpiryDate = DateTime.Today.AddYears(1)
                 });
@@ -120,7 +87,7 @@ namespace Tests
                 var user = db.AddUser(factory);
                 var documents = factory.GetDocumentInterface();
                 foreach (var name in new[] { "Notes", "Plans" })
-                    documents.SavePersonalDocument(new PersonalDocument { UserID = user.UserID, FriendlyFileName = name, PhysicalFileName = name + ".txt", FileExtension = "txt", FileDataID = 7, Comment = "c", Description = "d" });
+                    Assert.Equal(1, documents.SavePersonalDocument(new PersonalDocument { UserID = user.UserID, FriendlyFileName = name, PhysicalFileName = name + ".txt", FileExtension = "txt", FileDataID = 7, Comment = "c", Description = "d" }));
 
                 var list = documents.GetPersonalDocumentList(new DocumentDetails { UserId = user.UserID, CurrentPageIndex = 1, PageSize = 10, SortBy = "DocumentName", SortOrder = "DESC" });
                 Assert.Equal(new[] { "Plans", "Notes" }, list.lstDocuments.Select(d => d.DocumentName));
@@ -198,21 +165,21 @@ namespace Tests
                 var documents = factory.GetDocumentInterface();
 
                 var row = Assert.Single(Alone(f => f.GetDocumentInterface().GetHierarchies(new Hierarchy { UserID = p.User.UserID })), h => h.BusinessUnitID == p.BU);
-                Assert.Equal(new object[] { "BU " + p.Tag, p.Country, p.Dept, "Type " + p.Tag, p.Folder, "Folder " + p.Tag, 0 },
+                Assert.Equal(new object[] { "BU " + p.Tag, p.Country, p.Department, "Type " + p.Tag, p.Top, "Folder " + p.Tag, 0 },
                              new object[] { row.BusinessUnitName, row.CountryID, row.DepartmentID, row.DocumentTypeName, row.FolderID, row.FolderName, row.ParentFolderID });
 
-                var entity = new NewDocumentDomainEntity { BusinessUnitIDs = p.BU.ToString(), CountryIDs = p.Country.ToString(), DepartmentIDs = p.Dept.ToString(), UserID = p.User.UserID };
+                var entity = new NewDocumentDomainEntity { BusinessUnitIDs = p.BU.ToString(), CountryIDs = p.Country.ToString(), DepartmentIDs = p.Department.ToString(), UserID = p.User.UserID };
                 Assert.Equal(p.Country, (int)Assert.Single(documents.GetDataByBusinessUnitID(entity).lstCountry).Key);
                 Assert.Equal("Dept " + p.Tag, Assert.Single(documents.GetDataByCountryID(entity).lstDepartment).Value);
                 Assert.Equal(p.DocType, (int)Assert.Single(documents.GetDataByDepartmentID(entity).lstDocumentType).Key);
 
-                int task = Convert.ToInt32(Scalar("SELECT MIN(TaskID) FROM Tasks WHERE DocumentID = @d", new SqlParameter("@d", p.Assets[0].DocumentID)));
+                int task = db.Id("SELECT MIN(TaskID) FROM Tasks WHERE DocumentID = @p0", p.Assets[0].DocumentID);
                 var metadata = Assert.Single(documents.LoadAssetMetaData(new DocumentMetadataDomainEntity { BusinessUnitID = p.BU, DocumentTypeIDs = p.DocType.ToString(), ID = task }).DocumentMetaData);
                 Assert.Equal(new object[] { p.Metadata, "Colour " + p.Tag, "Text", 1, "Alpha red" },
                              new object[] { metadata.MetadataID, metadata.MetaDataName, metadata.Metadatatype, metadata.IsMandatory, metadata.CtrlValue });
 
-                Assert.Equal(0, documents.ReNameBUFolder(new Hierarchy { FolderID = p.Folder, FolderName = "" }));
-                Assert.Equal(1, documents.ReNameBUFolder(new Hierarchy { FolderID = p.Folder, FolderName = "Renamed " + p.Tag, UpdatedBy = p.User.UserID }));
+                Assert.Equal(0, documents.ReNameBUFolder(new Hierarchy { FolderID = p.Top, FolderName = "" }));
+                Assert.Equal(1, documents.ReNameBUFolder(new Hierarchy { FolderID = p.Top, FolderName = "Renamed " + p.Tag, UpdatedBy = p.User.UserID }));
                 Assert.Equal("Renamed " + p.Tag, Alone(f => f.GetDocumentInterface().GetHierarchies(new Hierarchy { UserID = p.User.UserID })).Single(h => h.BusinessUnitID == p.BU).FolderName);
             }
         }
@@ -243,11 +210,7 @@ namespace Tests
                 Assert.Equal(p.BU, chosen[0].BUID);
                 Assert.Empty(documents.GetCartImagesByIds(list.lstAsset[0].CartID.ToString(), 1, p.User.UserID + 1));
 
-                var sizes = new System.Data.DataTable();
-                foreach (var column in new[] { "OnlineImageID", "Height", "Width", "ImagePrefix" }) sizes.Columns.Add(column);
-                sizes.Rows.Add(0, "100", "200", "large");
-                sizes.Rows.Add(0, "50", "60", "thumb");
-                M(m => m.SaveOnLineImageSizes(sizes, new InputParam { BUID = p.BU, CountryID = p.Country }));
+                db.Master(m => m.SaveOnLineImageSizes(Database.Sizes((0, "100", "200", "large"), (0, "50", "60", "thumb")), new InputParam { BUID = p.BU, CountryID = p.Country }));
                 Assert.Equal("200x100,60x50", documents.GetOnlineImageSizes(p.BU, p.Country));
                 Assert.Equal("", documents.GetOnlineImageSizes(p.BU, p.Country + 1));
             }
@@ -260,16 +223,15 @@ namespace Tests
             {
                 var p = MakePlace(factory);
                 var documents = factory.GetDocumentInterface();
-                M(m => m.SaveUserGroup(new UserGroup { Name = "Other " + p.Tag, Status = 1, CreatedBy = 1, UserGroupType = 2, UserGroupRights = new List<RightsInUserGroup>() }));
-                int other = Id("SELECT UserGroupID FROM UserGroups WHERE Name = @n", "Other " + p.Tag);
+                int other = db.SaveUserGroup("Other " + p.Tag);
                 var form = new DocumentMetadataDomainEntity
                 {
-                    BusinessUnitID = p.BU, CountryID = p.Country, DepartmentID = p.Dept, DocumentTypeID = p.DocType, FileName = "Draft.pdf", FriendlyFileName = "Draft " + p.Tag,
+                    BusinessUnitID = p.BU, CountryID = p.Country, DepartmentID = p.Department, DocumentTypeID = p.DocType, FileName = "Draft.pdf", FriendlyFileName = "Draft " + p.Tag,
                     FileExt = "pdf", FileDataID = Guid.NewGuid().ToString(), UserID = p.User.UserID, MetadaInfoOnPagePost = new List<string>(), UserMetadataInfo = new List<string>(),
                     AccessRights = new List<string>(), AutoPublishDate = DateTime.Today, ExpiryDate = DateTime.Today, TaskDueDate = DateTime.Today, WorkFlowLabels = "1", DraftUsers = "", AssingedDraftUser = ""
                 };
                 documents.UpdateDraftInfo(form);
-                int draft = Convert.ToInt32(Scalar("SELECT DocumentID FROM Assets WHERE FileDataID = @f AND IsDraft = 1", new SqlParameter("@f", form.FileDataID)));
+                int draft = db.Id("SELECT DocumentID FROM Assets WHERE FileDataID = @p0 AND IsDraft = 1", form.FileDataID);
 
                 var rights = new TaskAccessRight { DraftID = draft, UserID = p.User.UserID, AccessRights = new List<string> { $"{p.Group},1,0,1,0", $"{other},1,1,1,1", "0,1,1,1,1" } };
                 Assert.Equal(1, Alone(f => f.GetDocumentInterface().UpdateDraftAccessRights(rights)));
@@ -284,7 +246,7 @@ namespace Tests
                 form.FileDataID = Guid.NewGuid().ToString();
                 form.AccessRights = new List<string> { $"{other},0,0,0,1" };
                 documents.SaveDocumentInfo(form);
-                int task = Convert.ToInt32(Scalar("SELECT t.TaskID FROM Tasks t JOIN Assets a ON a.DocumentID = t.DocumentID WHERE a.FileDataID = @f", new SqlParameter("@f", form.FileDataID)));
+                int task = db.Id("SELECT t.TaskID FROM Tasks t JOIN Assets a ON a.DocumentID = t.DocumentID WHERE a.FileDataID = @p0", form.FileDataID);
                 var byTask = factory.GetTaskInterface().GetAccessRight(task);
                 Assert.Equal(1, byTask.Single(r => r.UserGroupID == other.ToString()).IsComment);
                 Assert.Equal(0, byTask.Single(r => r.UserGroupID == p.Group.ToString()).IsRead);
@@ -309,14 +271,13 @@ namespace Tests
 
                 Assert.Equal(2, documents.AddExhangeUsers(asset, string.Join(",", emails) + ",nobody." + p.Tag + "@example.org", p.User.UserID));
                 Assert.Equal(0, documents.AddExhangeUsers(asset, emails[0], p.User.UserID));
-                Assert.Equal(2, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM ExchangeUsers WHERE AssetID = @a AND FromUserID = @u AND ToUserID IS NOT NULL",
-                                                       new SqlParameter("@a", asset), new SqlParameter("@u", p.User.UserID))));
+                Assert.Equal(2, db.Id("SELECT COUNT(*) FROM ExchangeUsers WHERE AssetID = @p0 AND FromUserID = @p1 AND ToUserID IS NOT NULL", asset, p.User.UserID));
             }
         }
 
         private DocumentMetadataDomainEntity Campaign(Place p, string action, string name, params AssetDomainEntity[] assets) => new DocumentMetadataDomainEntity
         {
-            ActionType = action, BusinessUnitID = p.BU, CountryID = p.Country, DepartmentID = p.Dept, DocumentTypeID = p.DocType,
+            ActionType = action, BusinessUnitID = p.BU, CountryID = p.Country, DepartmentID = p.Department, DocumentTypeID = p.DocType,
             FriendlyFileName = name, DocumentDescription = name + " text", UserID = p.User.UserID, HeroImage = "hero.jpg",
             MetadaInfoOnPagePost = new List<string> { $"text:{p.Metadata}:{name} blue:", $"text:{p.Metadata + 100000}:select:" },
             AccessRights = new List<string> { $"{p.Group},1,0,1,0" }, AssetList = string.Join(",", assets.Select(a => a.DocumentID)),
@@ -338,28 +299,28 @@ namespace Tests
                              new object[] { byId.CampaignName, byId.CampaignDescription, byId.BUName, byId.DepartmentName, byId.HeroImagePath, byId.IsExpiresOn });
                 Assert.Equal("Spring " + p.Tag + " blue", Assert.Single(byId.lstCampaignMetadata).MetadataValue);
 
-                var basic = documents.GetCampaignBasicDetails(new NewDocumentDomainEntity { BusinessUnitID = p.BU, CountryID = p.Country, DepartmentID = p.Dept, DocumentTypeID = p.DocType, UserID = p.User.UserID });
+                var basic = documents.GetCampaignBasicDetails(new NewDocumentDomainEntity { BusinessUnitID = p.BU, CountryID = p.Country, DepartmentID = p.Department, DocumentTypeID = p.DocType, UserID = p.User.UserID });
                 Assert.Contains(basic.lstBusinessUnit, e => (int)e.Key == p.BU);
                 Assert.Equal(p.Country, (int)Assert.Single(basic.lstCountry).Key);
-                Assert.Equal(p.Dept, (int)Assert.Single(basic.lstDepartment).Key);
+                Assert.Equal(p.Department, (int)Assert.Single(basic.lstDepartment).Key);
                 Assert.Equal(p.DocType, (int)Assert.Single(basic.lstDocumentType).Key);
                 Assert.Equal($"BU {p.Tag}/Country {p.Tag}/Dept {p.Tag}/Type {p.Tag}", basic.FilePath);
                 Assert.Contains(basic.lstAccessRight, e => (int)e.Key == p.Group);
 
                 var edit = documents.GetCampaignBasicDetailsForEdit(new NewDocumentDomainEntity { ID = saved.ID });
-                Assert.Equal(new object[] { p.BU, p.Dept, "Spring " + p.Tag, "hero.jpg", "CalloutImage.jpg", new DateTime(2030, 6, 30), new DateTime(2030, 1, 15).ToShortDateString() },
+                Assert.Equal(new object[] { p.BU, p.Department, "Spring " + p.Tag, "hero.jpg", "CalloutImage.jpg", new DateTime(2030, 6, 30), new DateTime(2030, 1, 15).ToShortDateString() },
                              new object[] { edit.BusinessUnitID, edit.DepartmentID, edit.FriendlyFileName, edit.FileNameHero, edit.FileNameCallout, edit.DueDate, edit.AutoPublishdate });
                 var right = Assert.Single(edit.AccessRight);
                 Assert.Equal(new[] { p.Group, 1, 0, 1, 0 }, new[] { int.Parse(right.UserGroupID), right.IsRead, right.IsWrite, right.IsDownload, right.IsComment });
 
-                var meta = Assert.Single(documents.LoadCampaignMetaData(new DocumentMetadataDomainEntity { BusinessUnitID = p.BU, DepartmentID = p.Dept, ID = saved.ID }).DocumentMetaData);
+                var meta = Assert.Single(documents.LoadCampaignMetaData(new DocumentMetadataDomainEntity { BusinessUnitID = p.BU, DepartmentID = p.Department, ID = saved.ID }).DocumentMetaData);
                 Assert.Equal("Spring " + p.Tag + " blue", meta.CtrlValue);
 
                 var inCampaign = documents.GetCampaignAllAssets(new AssetDomainEntity { CampaignID = saved.ID, CurrentPageIndex = 1, PageSize = 1, SortBy = "AssetName", SortOrder = "DESC" });
                 Assert.Equal(2, inCampaign.TotalRecords);
                 Assert.Equal("Beta " + p.Tag, Assert.Single(inCampaign.lstAsset).AssetName);
 
-                var choice = documents.GetAllCampainAssetList(new AssetDomainEntity { UserID = p.User.UserID, SortBy = "AssetName", SortOrder = "ASC", BUID = p.BU, CountryID = p.Country, DepartmentID = p.Dept, AddedAssetList = "," + p.Assets[1].DocumentID });
+                var choice = documents.GetAllCampainAssetList(new AssetDomainEntity { UserID = p.User.UserID, SortBy = "AssetName", SortOrder = "ASC", BUID = p.BU, CountryID = p.Country, DepartmentID = p.Department, AddedAssetList = "," + p.Assets[1].DocumentID });
                 Assert.Equal(new[] { 0, 1 }, choice.lstAsset.Select(a => a.Status));
 
                 documents.SaveCampaignInfoOnEdit(new Func<DocumentMetadataDomainEntity>(() => { var c = Campaign(p, "Draft", "Autumn " + p.Tag, p.Assets[0]); c.ID = saved.ID; return c; })());

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 using System.Linq;
 using DAL;
 using Entities.DomainEntities;
@@ -19,44 +18,7 @@ namespace Tests
             this.db = db;
         }
 
-        private object Scalar(string sql, params SqlParameter[] parameters)
-        {
-            using (var connection = new SqlConnection(db.ConnectionString))
-            using (var command = new SqlCommand(sql, connection))
-            {
-                command.Parameters.AddRange(parameters);
-                connection.Open();
-                return command.ExecuteScalar();
-            }
-        }
-
         private static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N");
-
-        private int Id(string sql, string name) => Convert.ToInt32(Scalar(sql, new SqlParameter("@n", name)));
-
-        /// <summary>A master job on a factory of its own (some master gets leave their reader open).</summary>
-        private T Master<T>(Func<DAL.Interfaces.Admin.Masters.IMasterAccess, T> call)
-        {
-            using (var factory = db.Factory()) return call(factory.GetMasterInterface());
-        }
-
-        private int NewBusinessUnit(string name)
-        {
-            Master(m => m.SaveBusinessUnit(new BusinessUnit { BUName = name, Status = 1, CreatedBy = 1, SelectedCountries = new int[0] }));
-            return Id("SELECT BusinessUnitID FROM BusinessUnits WHERE BUName = @n", name);
-        }
-
-        private int NewCountry(string name)
-        {
-            Master(m => m.SaveCountry(new CountryDetails { CountryName = name, Status = 1, CreatedBy = 1, ListDetartments = new List<DepartmentDetails>() }));
-            return Id("SELECT CountryID FROM Countries WHERE CountryName = @n", name);
-        }
-
-        private int NewMetadata(string name, string type)
-        {
-            Master(m => m.SaveDocumentTypeMetadata(new Metadata { MetadataName = name, MetadataType = type, Status = 1, CreatedBy = 1, ListDropDownValue = new List<DropdownValueDomainEntity>() }));
-            return Id("SELECT MetadataID FROM Metadata WHERE MetadataName = @n", name);
-        }
 
         /// <summary>Saves a published document (no approvers) through SaveDocumentInfo; returns its DocumentID.</summary>
         private int SaveAsset(SQLDataAccessFactory factory, int userId, string name, int bu, int country = 1, params string[] metadata)
@@ -69,7 +31,7 @@ namespace Tests
                 AutoPublishDate = DateTime.Now, ExpiryDate = DateTime.Now.AddYears(1)
             };
             factory.GetDocumentInterface().SaveDocumentInfo(doc);
-            return Convert.ToInt32(Scalar("SELECT DocumentID FROM Assets WHERE FileDataID = @f", new SqlParameter("@f", doc.FileDataID)));
+            return db.Id("SELECT DocumentID FROM Assets WHERE FileDataID = @p0", doc.FileDataID);
         }
 
         /// <summary>Saves a new draft of the user with its draft users through UpdateDraftInfo; returns its id.</summary>
@@ -83,7 +45,7 @@ namespace Tests
                 AutoPublishDate = DateTime.Today, ExpiryDate = DateTime.Today.AddYears(1), TaskDueDate = DateTime.Today.AddDays(7)
             };
             factory.GetDocumentInterface().UpdateDraftInfo(form);
-            return Convert.ToInt32(Scalar("SELECT DocumentID FROM Assets WHERE FileDataID = @f AND IsDraft = 1", new SqlParameter("@f", form.FileDataID)));
+            return db.Id("SELECT DocumentID FROM Assets WHERE FileDataID = @p0 AND IsDraft = 1", form.FileDataID);
         }
 
         private AssetDomainEntity AllAssets(SQLDataAccessFactory factory, int userId, int bu, int archived) =>
@@ -99,7 +61,7 @@ namespace Tests
             using (var factory = db.Factory())
             {
                 var user = db.AddUser(factory);
-                int bu = NewBusinessUnit(Unique("bu"));
+                int bu = db.SaveBusinessUnit(Unique("bu"));
                 string tag = Unique("arch");
                 int kept = SaveAsset(factory, user.UserID, tag + "-kept", bu);
                 int archived = SaveAsset(factory, user.UserID, tag + "-old", bu);
@@ -189,7 +151,7 @@ namespace Tests
                 Assert.Equal("alpha", found.Keyword);
                 Assert.Equal(1, documents.IsSearchNameExists(new SearchVMEntity { SearchName = a }));
                 Assert.Equal(0, documents.IsSearchNameExists(new SearchVMEntity { SearchName = Unique("free") }));
-                Assert.Equal(2, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM UserSearchMetadata WHERE SearchID = @s", new SqlParameter("@s", found.SearchID))));
+                Assert.Equal(2, db.Id("SELECT COUNT(*) FROM UserSearchMetadata WHERE SearchID = @p0", found.SearchID));
             }
         }
 
@@ -266,11 +228,11 @@ namespace Tests
                 var user = db.AddUser(factory);
                 var documents = factory.GetDocumentInterface();
                 string buName = Unique("bu"), countryName = Unique("country"), tag = Unique("list");
-                int bu = NewBusinessUnit(buName), country = NewCountry(countryName);
-                int colour = NewMetadata("Colour " + tag, "Text"), size = NewMetadata("Size " + tag, "Dropdown");
+                int bu = db.SaveBusinessUnit(buName), country = db.SaveCountry(countryName);
+                int colour = db.SaveMetadata("Colour " + tag, "Text"), size = db.SaveMetadata("Size " + tag, "Dropdown");
                 int first = SaveAsset(factory, user.UserID, tag + "-1", bu, country, $"text:{colour}:Red:0", $"dropdown:{size}:Large:12");
                 int second = SaveAsset(factory, user.UserID, tag + "-2", bu, country);
-                string assetId = Convert.ToString(Scalar("SELECT FileDataID FROM Assets WHERE DocumentID = @d", new SqlParameter("@d", first)));
+                string assetId = Convert.ToString(db.Scalar("SELECT FileDataID FROM Assets WHERE DocumentID = @p0", first));
                 documents.SaveAssetImagesNew(new DocumentMetadataDomainEntity
                 {
                     FileDataID = assetId, UserID = user.UserID, RasterImages = new List<FileInfoDomain>(), Files = new List<FileInfoDomain>
@@ -279,8 +241,8 @@ namespace Tests
                         new FileInfoDomain { FileName = "back.jpg", Size = "12", FileExtension = "jpg", Height = 100, Width = 50, ImageCategory = 1, IsActive = true }
                     }
                 });
-                int front = Convert.ToInt32(Scalar("SELECT ImageID FROM AssetImages WHERE DocumentID = @d AND ImageName = 'front.jpg'", new SqlParameter("@d", first)));
-                int back = Convert.ToInt32(Scalar("SELECT ImageID FROM AssetImages WHERE DocumentID = @d AND ImageName = 'back.jpg'", new SqlParameter("@d", first)));
+                int front = db.Id("SELECT ImageID FROM AssetImages WHERE DocumentID = @p0 AND ImageName = 'front.jpg'", first);
+                int back = db.Id("SELECT ImageID FROM AssetImages WHERE DocumentID = @p0 AND ImageName = 'back.jpg'", first);
                 documents.SaveAssetImages(new DocumentMetadataDomainEntity
                 {
                     UserID = user.UserID, RasterImages = new List<FileInfoDomain>
@@ -348,15 +310,13 @@ namespace Tests
                 var other = db.AddUser(factory);
                 var reader = db.AddUser(factory);
                 var elsewhere = db.AddUser(factory);
-                int bu = NewBusinessUnit(Unique("bu"));
-                foreach (var (user, write, country) in new[] { (assigned, 1, 0), (other, 1, 4), (reader, 0, 0), (elsewhere, 1, 5) })
-                    db.Execute("INSERT INTO UserRights (UserID, BUID, CountryID, IsRead, IsWrite) VALUES (@u, @b, @c, 1, @w)",
-                               new SqlParameter("@u", user.UserID), new SqlParameter("@b", bu), new SqlParameter("@c", country), new SqlParameter("@w", write));
+                int bu = db.SaveBusinessUnit(Unique("bu"));
+                factory.GetUserInterface().SaveUserRights(Database.Rights(new[] { (assigned, 1, 0), (other, 1, 4), (reader, 0, 0), (elsewhere, 1, 5) }
+                    .Select(r => new[] { r.Item1.UserID, bu, r.Item3, 0, 0, 0, 1, r.Item2 }).ToArray()));
                 int draft = NewDraft(factory, assigned.UserID, Unique("draft"), $"{assigned.UserID}");
                 var names = new[] { Unique("group"), Unique("group"), Unique("group") };
-                for (int i = 0; i < names.Length; i++)
-                    factory.GetMasterInterface().SaveUserGroup(new UserGroup { Name = names[i], Status = i < 2 ? 1 : 0, CreatedBy = assigned.UserID, UserGroupRights = new List<RightsInUserGroup>() });
-                var ids = names.Select(n => Id("SELECT UserGroupID FROM UserGroups WHERE Name = @n", n).ToString()).ToArray();
+                var ids = names.Select(n => db.SaveUserGroup(n).ToString()).ToArray();
+                db.Master(m => m.SaveUserGroup(new UserGroup { UserGroupId = int.Parse(ids[2]), Name = names[2], Status = 0, CreatedBy = 1, UserGroupRights = new List<RightsInUserGroup>() }));
 
                 var users = factory.GetFrontEndUserInterface().GetDraftUserDetails(new NewDocumentDomainEntity
                 {

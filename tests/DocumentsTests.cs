@@ -1,11 +1,12 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 using System.Linq;
 using DAL;
 using Entities.DomainEntities;
 using Entities.ViewModelEntities.Admin;
+using Entities.ViewModelEntities.Admin.Language;
+using Entities.ViewModelEntities.Admin.Supplier;
 using Entities.ViewModelEntities.FrontEndUser.Document;
 using Xunit;
 
@@ -21,46 +22,21 @@ namespace Tests
             this.db = db;
         }
 
-        /// <summary>The masters a document is filed under, made with unique names.</summary>
-        private class Place
+        /// <summary>The masters a document is filed under, with a required dropdown (Red, Blue), a radio (Matt, Gloss) and a text metadata.</summary>
+        private class Place : Database.Place
         {
-            public int BU, Country, Department, DocType, TopFolder, SubFolder, Group, Dropdown, Radio, Text;
-            public int[] DropdownValues, RadioValues;
-            public string Tag = Guid.NewGuid().ToString("N").Substring(0, 12);
-        }
-
-        /// <summary>Runs an INSERT (or any statement) and returns LAST_INSERT_ID() or the first value of a SELECT.</summary>
-        private int Id(string sql, params object[] values)
-        {
-            using (var connection = new SqlConnection(db.ConnectionString))
-            using (var command = new SqlCommand(sql.StartsWith("SELECT") ? sql : sql + "; SELECT LAST_INSERT_ID()", connection))
-            {
-                for (int i = 0; i < values.Length; i++) command.Parameters.AddWithValue("@p" + i, values[i]);
-                connection.Open();
-                return Convert.ToInt32(command.ExecuteScalar());
-            }
+            public int Dropdown, Radio, Text;
+            public int[] DropdownValues;
         }
 
         private Place MakePlace()
         {
             var p = new Place();
-            p.BU = Id("INSERT INTO BusinessUnits (BUName) VALUES (@p0)", "BU " + p.Tag);
-            p.Country = Id("INSERT INTO Countries (CountryName) VALUES (@p0)", "Country " + p.Tag);
-            p.Department = Id("INSERT INTO Departments (DepartmentName, BusinessUnitID) VALUES (@p0, @p1)", "Dept " + p.Tag, p.BU);
-            p.DocType = Id("INSERT INTO DocumentTypes (DocumentTypeName) VALUES (@p0)", "Type " + p.Tag);
-            db.Execute("INSERT INTO BusinessUnitCountries VALUES (@b, @c); INSERT INTO CountryDepartments (CountryID, DepartmentID) VALUES (@c, @d); INSERT INTO DepartmentDocumentTypes VALUES (@d, @t)",
-                new SqlParameter("@b", p.BU), new SqlParameter("@c", p.Country), new SqlParameter("@d", p.Department), new SqlParameter("@t", p.DocType));
-            p.TopFolder = Id("INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, FolderName) VALUES (@p0, 1, 'Top')", p.DocType);
-            p.SubFolder = Id("INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, UniqueParentFolderID, FolderName) VALUES (@p0, 2, 1, 'Sub')", p.DocType);
-            p.Group = Id("INSERT INTO UserGroups (Name) VALUES (@p0)", "Group " + p.Tag);
-            p.Dropdown = Id("INSERT INTO Metadata (MetadataName, MetadataType, DropdownID) VALUES (@p0, 'Dropdown', @p1)", "Colour " + p.Tag, p.DocType * 2);
-            p.Radio = Id("INSERT INTO Metadata (MetadataName, MetadataType, DropdownID) VALUES (@p0, 'Radio', @p1)", "Finish " + p.Tag, p.DocType * 2 + 1);
-            p.Text = Id("INSERT INTO Metadata (MetadataName, MetadataType) VALUES (@p0, 'Textbox')", "Code " + p.Tag);
-            p.DropdownValues = new[] { "Red", "Blue" }.Select(v => Id("INSERT INTO MetadataDropdownValues (DropdownID, Text) VALUES (@p0, @p1)", p.DocType * 2, v)).ToArray();
-            p.RadioValues = new[] { "Matt", "Gloss" }.Select((v, i) => Id("INSERT INTO MetadataDropdownValues (DropdownID, Value, Text) VALUES (@p0, @p1, @p2)", p.DocType * 2 + 1, i + 10, v)).ToArray();
-            db.Execute("INSERT INTO DocumentTypeMetadata (DocumentTypeID, MetadataID, IsRequired) VALUES (@t, @a, 1), (@t, @b, 0), (@t, @c, 0)",
-                new SqlParameter("@t", p.DocType), new SqlParameter("@a", p.Dropdown), new SqlParameter("@b", p.Radio), new SqlParameter("@c", p.Text));
-            return p;
+            p.Dropdown = db.SaveMetadata("Colour " + p.Tag, "Dropdown", "Red", "Blue");
+            p.Radio = db.SaveMetadata("Finish " + p.Tag, "Radio", "Matt", "Gloss");
+            p.Text = db.SaveMetadata("Code " + p.Tag, "Textbox");
+            p.DropdownValues = db.Master(m => m.GetDocumentTypeMetadata(p.Dropdown)).ListDropDownValue.Select(v => v.DropDownValueID).ToArray();
+            return db.NewPlace(p, new[] { new Metadata { MetadataID = p.Dropdown, IsMondatory = true }, new Metadata { MetadataID = p.Radio }, new Metadata { MetadataID = p.Text } });
         }
 
         /// <summary>Saves a document through SaveDocumentInfo as the user and returns its DocumentID and TaskID.</summary>
@@ -70,15 +46,15 @@ namespace Tests
             var entity = new DocumentMetadataDomainEntity
             {
                 ActionType = "Submit", BusinessUnitID = p.BU, CountryID = p.Country, DepartmentID = p.Department, DocumentTypeID = p.DocType,
-                FolderID = p.SubFolder, FileName = name + ".pdf", FriendlyFileName = name, FileExt = "pdf", FileSize = "2 MB", FileSizeInKB = 2048,
+                FolderID = p.Sub, FileName = name + ".pdf", FriendlyFileName = name, FileExt = "pdf", FileSize = "2 MB", FileSizeInKB = 2048,
                 WorkFlowLabels = approvers == null ? "0" : "1", Label1Approvers = approvers, UserID = user.UserID, ID = taskId,
                 TaskName = "Approve " + name, TaskDueDateDisplay = "2030-01-31", DocumentDescription = "About " + name, SearchKeywords = "kw" + p.Tag,
                 MetadaInfoOnPagePost = metadata.ToList(), UserMetadataInfo = new List<string>(), AccessRights = new List<string> { p.Group + ",1,0,1,1" },
                 AutoPublishDate = DateTime.Today, ExpiryDate = DateTime.Today.AddYears(5)
             };
             var saved = factory.GetDocumentInterface().SaveDocumentInfo(entity);
-            int document = Id("SELECT DocumentID FROM Assets WHERE FileDataID = @p0", saved.FileDataID);
-            return (document, Id("SELECT MAX(TaskID) FROM Tasks WHERE DocumentID = @p0", document), saved);
+            int document = db.Id("SELECT DocumentID FROM Assets WHERE FileDataID = @p0", saved.FileDataID);
+            return (document, db.Id("SELECT MAX(TaskID) FROM Tasks WHERE DocumentID = @p0", document), saved);
         }
 
         private static object[] Keys(IEnumerable<DictionaryEntry> list) => list.Select(e => e.Key).ToArray();
@@ -91,15 +67,14 @@ namespace Tests
                 var p = MakePlace();
                 var user = db.AddUser(factory, p.Group);
                 var approvers = new[] { db.AddUser(factory), db.AddUser(factory) };
-                foreach (var a in approvers.Concat(new[] { user }))
-                    db.Execute("INSERT INTO HierarchyApprovers (BusinessUnitID, CountryID, DepartmentID, DocumentTypeID, UserID) VALUES (@b, @c, @d, @t, @u)",
-                        new SqlParameter("@b", p.BU), new SqlParameter("@c", p.Country), new SqlParameter("@d", p.Department), new SqlParameter("@t", p.DocType), new SqlParameter("@u", a.UserID));
+                db.Master(m => m.SaveAssignedApprovers(new Approver { CreatedBy = 1, selectedApprovers = approvers.Concat(new[] { user }).Select(a => a.UserID).ToList(),
+                    Hierarchies = new List<Hierarchy> { new Hierarchy { BusinessUnitID = p.BU, CountryID = p.Country, DepartmentID = p.Department, DocumentTypeID = p.DocType } } }));
                 var names = new[] { "Supplier", "Language", "Material" }.ToDictionary(k => k, k => new[] { k + " A " + p.Tag, k + " B " + p.Tag });
-                foreach (var n in names["Supplier"]) Id("INSERT INTO Suppliers (SupplierName) VALUES (@p0)", n);
-                foreach (var n in names["Language"]) Id("INSERT INTO Languages (LanguageName) VALUES (@p0)", n);
-                foreach (var n in names["Material"]) Id("INSERT INTO Materials (MaterialName) VALUES (@p0)", n);
+                foreach (var n in names["Supplier"]) db.Master(m => m.SaveSupplier(new Supplier { SupplierName = n, Status = 1, CreatedBy = 1 }));
+                foreach (var n in names["Language"]) db.Master(m => m.SaveLanguage(new LanguageDetail { LanguageName = n, Status = 1, CreatedBy = 1 }));
+                foreach (var n in names["Material"]) db.Execute("INSERT INTO Materials (MaterialName) VALUES (@p0)", n);
                 var documents = factory.GetDocumentInterface();
-                var form = new NewDocumentDomainEntity { BusinessUnitID = p.BU, CountryID = p.Country, DepartmentID = p.Department, DocumentTypeID = p.DocType, FolderID = p.SubFolder, UserID = user.UserID };
+                var form = new NewDocumentDomainEntity { BusinessUnitID = p.BU, CountryID = p.Country, DepartmentID = p.Department, DocumentTypeID = p.DocType, FolderID = p.Sub, UserID = user.UserID };
 
                 documents.GetDocumentBasicDetails(form);
                 Assert.Contains(p.BU, Keys(form.lstBusinessUnit));
@@ -131,16 +106,20 @@ namespace Tests
         {
             using (var factory = db.Factory())
             {
-                var p = MakePlace();
-                int[] dropdowns = { Id("INSERT INTO CatalogDropdowns (DropDownName) VALUES ('Colours')"), Id("INSERT INTO CatalogDropdowns (DropDownName) VALUES ('Finishes')") };
-                int[] values = new[] { (0, "Red"), (0, "Blue"), (1, "Matt"), (1, "Gloss") }
-                    .Select(v => Id("INSERT INTO CatalogDropdownValues (CatalogDropdownID, Text) VALUES (@p0, @p1)", dropdowns[v.Item1], v.Item2)).ToArray();
-                int[] metadata = dropdowns.Select((d, i) => Id("INSERT INTO CatalogMetadata (MetadataName, MetadataType, CatalogDropdownID) VALUES (@p0, 'Dropdown', @p1)", $"Catalog {i} {p.Tag}", d)).ToArray();
-                int group = Id("INSERT INTO CatalogGroups (GroupName, MetadataInGroup) VALUES (@p0, @p1)", p.Tag, $"{metadata[0]},{metadata[1]}");
+                var p = new Place();
+                int[] metadata = new[] { ("Red", "Blue"), ("Matt", "Gloss") }.Select((v, i) =>
+                {
+                    string name = $"Catalog {i} {p.Tag}";
+                    db.Master(m => m.SaveCatalogMetadata(new Metadata { MetadataName = name, MetadataType = "Dropdown", CreatedBy = 1, Status = 1,
+                        ListDropDownValue = new[] { v.Item1, v.Item2 }.Select(t => new DropdownValueDomainEntity { Text = t, Value = t }).ToList() }));
+                    return db.Master(m => m.GetCatalogMetaDataList()).Single(x => x.MetadataName == name).MetadataID;
+                }).ToArray();
+                int[] values = metadata.SelectMany(id => db.Master(m => m.GetCatalogMetadata(id)).ListDropDownValue.Select(v => v.DropDownValueID)).ToArray();
                 // After Red comes Matt, after Blue comes Gloss.
-                db.Execute("INSERT INTO CatalogAssociations VALUES (@g, @a, @b, @red, @matt, NULL), (@g, @a, @b, @blue, @gloss, NULL); INSERT INTO DocumentTypeMetadata VALUES (@t, @b, 0, 1), (@t, @a, 1, 1)",
-                    new SqlParameter("@g", group), new SqlParameter("@a", metadata[0]), new SqlParameter("@b", metadata[1]), new SqlParameter("@t", p.DocType),
-                    new SqlParameter("@red", values[0]), new SqlParameter("@blue", values[1]), new SqlParameter("@matt", values[2]), new SqlParameter("@gloss", values[3]));
+                Association Link(int v1, int v2) => new Association { MetadataID1 = metadata[0], MetadataID2 = metadata[1], MetadataValueID1 = v1, MetadataValueID2 = v2, IsChecked = 1 };
+                int group = db.Master(m => m.SaveCatalogMetadataGroup(new MetaDataAssociation { GroupName = p.Tag, MetadataInGroup = $"{metadata[0]},{metadata[1]}", Status = 1, UserID = 1,
+                    Associations = new List<Association> { Link(values[0], values[2]), Link(values[1], values[3]) } }));
+                p.DocType = db.SaveDocumentType("Type " + p.Tag, new[] { new Metadata { MetadataID = metadata[1], IsCatalog = 1 }, new Metadata { MetadataID = metadata[0], IsMondatory = true, IsCatalog = 1 } });
                 var documents = factory.GetDocumentInterface();
 
                 var first = documents.GetDropdownMetaDataList(new NewDocumentDomainEntity { CatalogGroupID = group, ID = metadata[0], FolderID = 1 });
@@ -176,8 +155,8 @@ namespace Tests
                     loaded.DocumentMetaData.Select(m => (m.MetaDataName, m.Metadatatype, m.IsMandatory, m.CtrlValue)));
                 var search = factory.GetDocumentInterface().LoadDocumentMetaData(new DocumentMetadataDomainEntity { DocumentTypeID = p.DocType, ID = -99, FileDataID = saved.Saved.FileDataID });
                 Assert.Equal(new[] { "Blue", "", "X-42" }, search.DocumentMetaData.Select(m => m.CtrlValue));
-                Assert.Equal(1, Id("SELECT COUNT(*) FROM AssetFiles WHERE DocumentID = @p0 AND FileName = 'spec.docx' AND FileExtension = 'docx'", saved.Document));
-                Assert.Equal(approver.UserID, Id("SELECT ApproverID FROM TaskApprovers WHERE TaskID = @p0 AND LevelID = 1", saved.Task));
+                Assert.Equal(1, db.Id("SELECT COUNT(*) FROM AssetFiles WHERE DocumentID = @p0 AND FileName = 'spec.docx' AND FileExtension = 'docx'", saved.Document));
+                Assert.Equal(approver.UserID, db.Id("SELECT ApproverID FROM TaskApprovers WHERE TaskID = @p0 AND LevelID = 1", saved.Task));
                 // Waiting for approval, so not published.
                 Assert.Empty(factory.GetDocumentInterface().GetDocumentItems(user.UserID.ToString()).lstDocumentNode);
 
@@ -209,7 +188,7 @@ namespace Tests
                 documents.GetPublishedDocumentList(page);
                 var gamma = page.lstDocuments.Single();
                 Assert.Equal(("Gamma", 3, 3, p.BU, "Country " + p.Tag, "Type " + p.Tag), (gamma.Documentname, gamma.SRNo, page.TotalCount, gamma.BU.BusinessUnitID, gamma.Country.CountryName, gamma.DocType.DocumentTypeName));
-                Assert.Equal(($"{p.TopFolder}/{p.SubFolder}", "Top/Sub", "About Gamma", "Gamma.pdf", 1), (gamma.FolderIDPath, gamma.FolderNamePath, gamma.DocumentDescription, gamma.PhysicalFileName, gamma.Status));
+                Assert.Equal(($"{p.Top}/{p.Sub}", "Top/Sub", "About Gamma", "Gamma.pdf", 1), (gamma.FolderIDPath, gamma.FolderNamePath, gamma.DocumentDescription, gamma.PhysicalFileName, gamma.Status));
                 var recent = new DocumentDetails { UserId = user.UserID, CurrentPageIndex = 1, PageSize = 2, SortBy = "DocumentName", SortOrder = "DESC" };
                 Assert.Equal(new[] { "Gamma", "Beta" }, documents.GetRecentDocumentList(recent).lstDocuments.Select(d => d.Documentname));
                 Assert.Equal(new[] { 1, 2 }, recent.lstDocuments.Select(d => d.SRNo));
@@ -223,17 +202,17 @@ namespace Tests
             {
                 var p = MakePlace();
                 string ext = "x" + p.Tag.Substring(0, 6), refused = "y" + p.Tag.Substring(0, 6);
-                db.Execute("INSERT INTO FileExtensions (Extension, IsAllowed) VALUES (@a, 1), (@r, 0)", new SqlParameter("@a", ext), new SqlParameter("@r", refused));
+                db.Execute("INSERT INTO FileExtensions (Extension, IsAllowed) VALUES (@p0, 1), (@p1, 0)", ext, refused);
                 var documents = factory.GetDocumentInterface();
 
                 // GetFolderHierarchy leaves its reader open, so it runs on a factory of its own.
                 IList<FolderHierarchy> folders;
                 using (var other = db.Factory())
                     folders = other.GetDocumentInterface().GetFolderHierarchy(p.BU.ToString(), p.Country.ToString(), p.Department.ToString(), p.DocType.ToString(), "1");
-                Assert.Equal(new[] { (p.TopFolder, "Top", 0), (p.SubFolder, "Sub", p.TopFolder) }, folders.Select(f => (f.FolderID, f.FolderName, f.ParentFolderID)));
+                Assert.Equal(new[] { (p.Top, "Top", 0), (p.Sub, "Sub", p.Top) }, folders.Select(f => (f.FolderID, f.FolderName, f.ParentFolderID)));
                 Assert.All(folders, f => Assert.Equal("Type " + p.Tag, f.DocumentTypeName));
-                Assert.Equal("Top/Sub", documents.GetFolderPath(p.DocType, p.SubFolder));
-                Assert.Equal("", documents.GetFolderPath(p.DocType + 1, p.SubFolder));
+                Assert.Equal("Top/Sub", documents.GetFolderPath(p.DocType, p.Sub));
+                Assert.Equal("", documents.GetFolderPath(p.DocType + 1, p.Sub));
                 Assert.Contains("Top/Sub", documents.spGetSearchList(new NewDocumentDomainEntity()).FilePath);
 
                 Assert.Equal(1, documents.ValidateFileExtension(ext));
@@ -252,7 +231,9 @@ namespace Tests
                 var user = db.AddUser(factory, p.Group);
                 var blue = Save(factory, p, user, "Blue one", null, 0, $"dropdown:{p.Dropdown}:Blue:{p.DropdownValues[1]}");
                 Save(factory, p, user, "Red one", null, 0, $"dropdown:{p.Dropdown}:Red:{p.DropdownValues[0]}");
-                int size = Id("INSERT INTO OnlineImageSizes (Height, Width, ImagePrefix, BUID, CountryID) VALUES ('100', '200', 'web_', @p0, @p1)", p.BU, p.Country);
+                var pair = new InputParam { BUID = p.BU, CountryID = p.Country };
+                db.Master(m => m.SaveOnLineImageSizes(Database.Sizes((0, "100", "200", "web_")), pair));
+                int size = db.Master(m => m.GetALLOnLineImagesSize(pair)).lstOnlineImageSizes.Single().OnlineImageID;
                 var documents = factory.GetDocumentInterface();
                 var search = new DocumentMetadataDomainEntity { UserID = user.UserID, CurrentPageIndex = 1, PageSize = 10, BusinessUnitIDs = p.BU.ToString(), CountryIDs = "0", DepartmentIDs = "0", DocumentTypeIDs = "",
                     MetadaInfoOnPagePost = new List<string> { $"dropdown:{p.Dropdown}:Blue:{p.DropdownValues[1]}", "dropdown:0:Select:0" } };

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.SqlClient;
 using System.Linq;
 using DAL;
 using FCL;
@@ -12,48 +11,27 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The masters a document is filed under (business unit, country, department, document type
-    /// with a top folder and its sub-folder, user group, metadata field), put in by SQL as the
-    /// document tests do, complete as the master lists read them; an owner in the group; and
-    /// published documents saved through SaveDocumentInfo. Shared by the favourites,
-    /// support/exchange, campaign list and search index tests.
+    /// The masters a document is filed under (a place with a metadata field), an owner in its group, and
+    /// published documents saved through SaveDocumentInfo. Shared by the favourites, support/exchange,
+    /// campaign list and search index tests.
     /// </summary>
-    internal class Shelf
+    internal class Shelf : Database.Place
     {
-        public readonly string Tag = Guid.NewGuid().ToString("N").Substring(0, 10);
-        public readonly int BU, Country, Dept, DocType, Top, Sub, Group, Meta;
+        public readonly int Meta;
         public readonly User Owner;
         private readonly Database db;
 
         public Shelf(Database db, SQLDataAccessFactory factory)
         {
             this.db = db;
-            Group = Id("INSERT INTO UserGroups (Name, CreatedBy, UpdatedBy) VALUES (@p0, 1, 1)", "Group " + Tag);
+            Meta = db.SaveMetadata("Colour " + Tag, "Textbox");
+            db.NewPlace(this, new Metadata[0]);
             Owner = db.AddUser(factory, Group);
-            BU = Id("INSERT INTO BusinessUnits (BUName, CreatedBy, UpdatedBy) VALUES (@p0, 1, 1)", "BU " + Tag);
-            Country = Id("INSERT INTO Countries (CountryName, CreatedBy, UpdatedBy, UpdatedOn) VALUES (@p0, 1, 1, NOW())", "Country " + Tag);
-            Dept = Id("INSERT INTO Departments (DepartmentName, CreatedBy, UpdatedBy, UpdatedOn) VALUES (@p0, 1, 1, NOW())", "Dept " + Tag);
-            DocType = Id("INSERT INTO DocumentTypes (DocumentTypeName, CreatedBy, UpdatedBy, UpdatedOn) VALUES (@p0, 1, 1, NOW())", "Type " + Tag);
-            Top = Id("INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, FolderName) VALUES (@p0, 1, 'Top')", DocType);
-            Sub = Id("INSERT INTO DocumentTypeFolders (DocumentTypeID, UniqueFolderID, UniqueParentFolderID, FolderName) VALUES (@p0, 2, 1, 'Sub')", DocType);
-            Meta = Id("INSERT INTO Metadata (MetadataName, MetadataType, CreatedBy, UpdatedBy, UpdatedOn) VALUES (@p0, 'Textbox', 1, 1, NOW())", "Colour " + Tag);
-        }
-
-        /// <summary>Runs an INSERT and returns LAST_INSERT_ID(), or the first value of a SELECT.</summary>
-        public int Id(string sql, params object[] values)
-        {
-            using (var connection = new SqlConnection(db.ConnectionString))
-            using (var command = new SqlCommand(sql.StartsWith("SELECT") ? sql : sql + "; SELECT LAST_INSERT_ID()", connection))
-            {
-                for (int i = 0; i < values.Length; i++) command.Parameters.AddWithValue("@p" + i, values[i]);
-                connection.Open();
-                return Convert.ToInt32(command.ExecuteScalar());
-            }
         }
 
         public DocumentMetadataDomainEntity Form(string name, int folder, int user) => new DocumentMetadataDomainEntity
         {
-            ActionType = "Submit", BusinessUnitID = BU, CountryID = Country, DepartmentID = Dept, DocumentTypeID = DocType, FolderID = folder,
+            ActionType = "Submit", BusinessUnitID = BU, CountryID = Country, DepartmentID = Department, DocumentTypeID = DocType, FolderID = folder,
             FileName = name + ".pdf", FriendlyFileName = name, FileExt = "pdf", FileSize = "2 MB", FileSizeInKB = 2048, UserID = user,
             DocumentDescription = "About " + name, FileDataID = Guid.NewGuid().ToString(), WorkFlowLabels = "0", Label1Approvers = "",
             TaskName = "Check " + name, TaskDescription = "Please check", TaskDueDateDisplay = "2030-01-31", TaskDueDate = new DateTime(2030, 1, 31),
@@ -65,7 +43,7 @@ namespace Tests
         public (int Id, string Asset) Save(SQLDataAccessFactory factory, string name, int folder = 0)
         {
             var saved = factory.GetDocumentInterface().SaveDocumentInfo(Form(name, folder, Owner.UserID));
-            return (Id("SELECT MAX(DocumentID) FROM Assets WHERE FileDataID = @p0", saved.FileDataID), saved.FileDataID);
+            return (db.Id("SELECT MAX(DocumentID) FROM Assets WHERE FileDataID = @p0", saved.FileDataID), saved.FileDataID);
         }
     }
 
@@ -85,8 +63,8 @@ namespace Tests
         private static CommonSearchItem Search(int user, int folder = 0, int favFolder = 0, string sortOrder = "ASC") =>
             new CommonSearchItem { UserId = user, PageIndex = 1, PageSize = 10, SortBy = "DocumentName", SortOrder = sortOrder, FolderId = folder, FavFolderId = favFolder, SearchKeyword = "" };
 
-        private static int FavouriteOf(Shelf s, int user, int document) =>
-            s.Id("SELECT FavouritesID FROM Favourites WHERE UserID = @p0 AND DocumentID = @p1", user, document);
+        private int FavouriteOf(int user, int document) =>
+            db.Id("SELECT FavouritesID FROM Favourites WHERE UserID = @p0 AND DocumentID = @p1", user, document);
 
         private static Dictionary<int, int> Parents(DataSet folders) =>
             folders.Tables[0].Rows.Cast<DataRow>().ToDictionary(r => Convert.ToInt32(r["FavFolderID"]), r => r["ParentFavFolderID"] == DBNull.Value ? 0 : Convert.ToInt32(r["ParentFavFolderID"]));
@@ -126,7 +104,7 @@ namespace Tests
                 Assert.Equal(new[] { true, true, false }, fav.GetFavouriteItemList(Search(user)).FavDocumentList.Select(d => d.IsFavFolder));
 
                 // Move Alpha's favourite and the folder Home into Inner; Work cannot go inside its own sub-folder.
-                var moved = fav.MoveFavFolderDocument(FavouriteOf(s, user, alpha.Id).ToString(), home.ToString(), inner, user);
+                var moved = fav.MoveFavFolderDocument(FavouriteOf(user, alpha.Id).ToString(), home.ToString(), inner, user);
                 Assert.Equal((1, ConstantMessage.Moved), (moved.Id, moved.Message));
                 Assert.Equal(-1, fav.MoveFavFolderDocument("", work.ToString(), inner, user).Id);
                 Assert.Equal(new Dictionary<int, int> { [work] = 0, [home] = inner, [inner] = work }, Parents(fav.GetAllFavFolder(user)));
@@ -146,7 +124,7 @@ namespace Tests
                 Assert.Equal(0, fav.DeleteFavFolder(Named("", id: work), user).Id);
                 Assert.Equal(0, fav.GetAllFavFolder(user).Tables[0].Rows.Count);
                 Assert.Equal(new[] { beta.Id.ToString() }, fav.GetFavouriteItems(user.ToString()).lstFavouriteNode.Select(n => n.DocumentID));
-                int betaFavourite = FavouriteOf(s, user, beta.Id);
+                int betaFavourite = FavouriteOf(user, beta.Id);
                 Assert.Equal(1, fav.DeleteFavFolderDocument(betaFavourite.ToString(), "", user).Id);
                 Assert.Equal(0, fav.DeleteFavFolderDocument(betaFavourite.ToString(), "", user).Id);
                 Assert.Empty(fav.GetFavouriteItems(user.ToString()).lstFavouriteNode);
@@ -167,7 +145,7 @@ namespace Tests
                 int work = fav.CreateNewFavFolder(Named("Work"), user).Id;
                 fav.InsertFavFolderDocument(beta.Id.ToString(), s.Top.ToString(), work, user);
                 fav.InsertFavFolderDocument(alpha.Id + "," + beta.Id, "", 0, user);
-                db.Execute("UPDATE Favourites SET UpdatedOn = NOW() - INTERVAL 1 DAY WHERE DocumentID = @d", new SqlParameter("@d", beta.Id));
+                db.Execute("UPDATE Favourites SET UpdatedOn = NOW() - INTERVAL 1 DAY WHERE DocumentID = @p0", beta.Id);
 
                 // Beta was a favourite already: it stays once, in Work.
                 var plain = fav.GetFavouriteItems(user.ToString()).lstFavouriteNode;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.SqlClient;
 using System.Linq;
 using DAL.Interfaces.Admin.Masters;
 using Entities.DomainEntities;
@@ -23,18 +22,6 @@ namespace Tests
         }
 
         private static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N");
-
-        /// <summary>Runs SQL text (rows no job writes) and returns the first value, e.g. LAST_INSERT_ID().</summary>
-        private int Scalar(string sql, params object[] values)
-        {
-            using (var connection = new SqlConnection(db.ConnectionString))
-            using (var command = new SqlCommand(sql, connection))
-            {
-                for (int i = 0; i < values.Length; i++) command.Parameters.AddWithValue("@p" + i, values[i]);
-                connection.Open();
-                return Convert.ToInt32(command.ExecuteScalar());
-            }
-        }
 
         /// <summary>Calls one job on a factory of its own (some jobs leave their reader open).</summary>
         private T Master<T>(Func<IMasterAccess, T> job) => db.Master(job);
@@ -83,8 +70,7 @@ namespace Tests
         {
             string name = Unique("bu");
             int c1 = db.SaveCountry(Unique("c")), c2 = db.SaveCountry(Unique("c"));
-            SaveBusinessUnit(0, name, c1);
-            int id = NewestBusinessUnits()[0].BusinessUnitID;
+            int id = db.SaveBusinessUnit(name, c1);
 
             Assert.Equal(3, SaveBusinessUnit(id, name + "x", c2));
             Assert.Equal(0, SaveBusinessUnit(int.MaxValue, name));
@@ -125,8 +111,7 @@ namespace Tests
         public void ABusinessUnitIsDeactivatedAndActivatedAgain()
         {
             string name = Unique("bu");
-            SaveBusinessUnit(0, name);
-            int id = NewestBusinessUnits()[0].BusinessUnitID;
+            int id = db.SaveBusinessUnit(name);
 
             Assert.Equal(1, Master(m => m.ActiveInactiveBusinessUnit(new BusinessUnit { BusinessUnitID = id, Status = 0, CreatedBy = 5 })));
             Assert.Equal(0, Master(m => m.GetBusinessUnit(id)).Status);
@@ -147,8 +132,7 @@ namespace Tests
             (level.FolderID, level.ParentFolderID) = (folders[0].FolderID, folders[1].FolderID);
             level.DepartmentID = db.SaveDepartment("d" + tag, level.DocumentTypeID);
             level.CountryID = db.SaveCountry("c" + tag, level.DepartmentID);
-            SaveBusinessUnit(0, "bu" + tag, level.CountryID);
-            level.BusinessUnitID = NewestBusinessUnits()[0].BusinessUnitID;
+            level.BusinessUnitID = db.SaveBusinessUnit("bu" + tag, level.CountryID);
             return level;
         }
 
@@ -207,7 +191,7 @@ namespace Tests
         }
 
         private int AppRight(string name) =>
-            Scalar("INSERT INTO AppRights (AppRightsName) VALUES (@p0); SELECT LAST_INSERT_ID();", name);
+            db.Id("INSERT INTO AppRights (AppRightsName) VALUES (@p0); SELECT LAST_INSERT_ID();", name);
 
         private int SaveUserGroup(int id, string name, int status, params RightsInUserGroup[] rights) =>
             Master(m => m.SaveUserGroup(new UserGroup
@@ -293,27 +277,15 @@ namespace Tests
             Assert.Equal(("c" + tag, 3, 3), (second.UserGroups.Single().Name, second.UserGroups.Single().SRNo, second.TotalCount));
         }
 
-        private static DataTable Sizes(params (int Id, string Height, string Width, string Prefix)[] sizes)
-        {
-            var table = new DataTable();
-            table.Columns.Add("OnlineImageID", typeof(int));
-            table.Columns.Add("Height");
-            table.Columns.Add("Width");
-            table.Columns.Add("ImagePrefix");
-            foreach (var s in sizes) table.Rows.Add(s.Id, s.Height, s.Width, s.Prefix);
-            return table;
-        }
-
         [Fact]
         public void OnlineImageSizesAreSavedEditedListedAndChecked()
         {
             string bu = Unique("bu"), country = Unique("c");
             var pair = new InputParam { CountryID = db.SaveCountry(country) };
-            SaveBusinessUnit(0, bu, pair.CountryID);
-            pair.BUID = NewestBusinessUnits()[0].BusinessUnitID;
+            pair.BUID = db.SaveBusinessUnit(bu, pair.CountryID);
 
             Assert.Equal(0, Master(m => m.CheckOnlineImage(pair.BUID, pair.CountryID)));
-            Assert.Equal(2, Master(m => m.SaveOnLineImageSizes(Sizes((0, "100", "200", "thumb"), (0, "300", "400", "large")), pair)));
+            Assert.Equal(2, Master(m => m.SaveOnLineImageSizes(Database.Sizes((0, "100", "200", "thumb"), (0, "300", "400", "large")), pair)));
             Assert.Equal(1, Master(m => m.CheckOnlineImage(pair.BUID, pair.CountryID)));
 
             var saved = Master(m => m.GetALLOnLineImagesSize(pair));
@@ -321,7 +293,7 @@ namespace Tests
             Assert.Equal(new[] { ("100", "200", "thumb"), ("300", "400", "large") }, saved.lstOnlineImageSizes.Select(s => (s.Height, s.Width, s.ImgPrefix)));
             int thumb = saved.lstOnlineImageSizes[0].OnlineImageID;
 
-            Assert.Equal(3, Master(m => m.EditOnLineImageSizes(Sizes((thumb, "110", "210", "small"), (0, "50", "60", "icon")), pair)));
+            Assert.Equal(3, Master(m => m.EditOnLineImageSizes(Database.Sizes((thumb, "110", "210", "small"), (0, "50", "60", "icon")), pair)));
             var edited = Master(m => m.GetALLOnLineImagesSize(pair)).lstOnlineImageSizes;
             Assert.Equal(new[] { "small", "icon" }, edited.Select(s => s.ImgPrefix));
             Assert.Equal(thumb, edited[0].OnlineImageID);
@@ -341,6 +313,8 @@ namespace Tests
                 MetadataID = id, MetadataName = name, MetadataType = "Dropdown", DropDownID = dropdown, CreatedBy = 2, Status = 1,
                 ListDropDownValue = texts.Select(t => new DropdownValueDomainEntity { Text = t, Value = t.ToLower(), Description = "d" + t }).ToList()
             }));
+
+        private int CatalogMetadataId(string name) => Master(m => m.GetCatalogMetaDataList()).Single(x => x.MetadataName == name).MetadataID;
 
         /// <summary>The newest catalog metadata first.</summary>
         private List<MetaDataVMEntity> NewestCatalogMetadata(int size = 10) =>
@@ -375,7 +349,7 @@ namespace Tests
         {
             string name = Unique("size");
             SaveCatalogMetadata(0, name, 0, "S", "M");
-            var before = Master(m => m.GetCatalogMetadata(NewestCatalogMetadata(1)[0].MetadataID));
+            var before = Master(m => m.GetCatalogMetadata(CatalogMetadataId(name)));
 
             // The metadata, S removed, M updated, L added.
             Assert.Equal(4, SaveCatalogMetadata(before.MetadataID, name + "x", before.DropDownID, "M", "L"));
@@ -392,11 +366,11 @@ namespace Tests
         [Fact]
         public void CatalogGroupsAssociateValuesAndGiveTheirItems()
         {
-            SaveCatalogMetadata(0, Unique("make"), 0, "A", "B");
-            SaveCatalogMetadata(0, Unique("model"), 0, "X", "Y");
-            var newest = NewestCatalogMetadata(2);
-            var make = Master(m => m.GetCatalogMetadata(newest[1].MetadataID));
-            var model = Master(m => m.GetCatalogMetadata(newest[0].MetadataID));
+            string makeName = Unique("make"), modelName = Unique("model");
+            SaveCatalogMetadata(0, makeName, 0, "A", "B");
+            SaveCatalogMetadata(0, modelName, 0, "X", "Y");
+            var make = Master(m => m.GetCatalogMetadata(CatalogMetadataId(makeName)));
+            var model = Master(m => m.GetCatalogMetadata(CatalogMetadataId(modelName)));
             int a = make.ListDropDownValue[0].DropDownValueID, b = make.ListDropDownValue[1].DropDownValueID;
             int x = model.ListDropDownValue[0].DropDownValueID, y = model.ListDropDownValue[1].DropDownValueID;
             string sequence = make.MetadataID + "," + model.MetadataID, name = Unique("group");
@@ -418,7 +392,7 @@ namespace Tests
             var groups = Master(m => m.GetCatalogMetadataGroupList(new ListCatalogMetadataGroup { CurrentPageIndex = 1, PageSize = 10, SortBy = "GroupID", SortOrder = "DESC" }));
             Assert.Equal((id, name), (groups.listCatalogMetadataGroup[0].CatalogGroupID, groups.listCatalogMetadataGroup[0].GroupName));
             Assert.Equal(sequence, Master(m => m.GetAllCatalogMetadataGroup(id.ToString())).Single().MetadataIdsInGroup);
-            Assert.Equal(1, NewestCatalogMetadata(1)[0].IsAssociated);
+            Assert.Equal(1, NewestCatalogMetadata().Single(x => x.MetadataID == model.MetadataID).IsAssociated);
 
             var links = Master(m => m.GetMetadataAssociations(new MetaDataAssociation { CatalogGroupID = id, MetadataID1 = make.MetadataID, MetadataID2 = model.MetadataID, HasCycle = 9 }));
             Assert.Equal(new[] { (a, x), (b, y) }, links.Associations.Select(l => (l.MetadataValueID1, l.MetadataValueID2)));
@@ -459,8 +433,7 @@ namespace Tests
         {
             string name = Unique("bu"), sequence = "-" + new Random().Next(1000000, 9999999) + ",-7";
             Master(m => m.SaveCatalogMetadataGroup(new MetaDataAssociation { GroupName = Unique("g"), MetadataInGroup = sequence, Status = 1 }));
-            SaveBusinessUnit(0, name);
-            int id = NewestBusinessUnits()[0].BusinessUnitID;
+            int id = db.SaveBusinessUnit(name);
 
             Assert.True(Master(m => m.IsSequenceExists(sequence)));
             Assert.False(Master(m => m.IsSequenceExists(sequence + ",8")));

@@ -41,7 +41,7 @@ namespace Tests
                 var all = Column(search.GetAllDocIDs(), "DocumentID").Select(Convert.ToInt32).ToList();
                 Assert.Contains(alpha.Id, all);
                 Assert.Contains(gamma.Id, all);
-                int draftId = s.Id("SELECT MAX(DocumentID) FROM Assets WHERE FileDataID = @p0", draft.FileDataID);
+                int draftId = db.Id("SELECT MAX(DocumentID) FROM Assets WHERE FileDataID = @p0", draft.FileDataID);
                 Assert.DoesNotContain(draftId, all);
 
                 // Business units where the user may read a document: his own, or through his group.

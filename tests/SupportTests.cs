@@ -1,5 +1,4 @@
 using System;
-using System.Data.SqlClient;
 using System.Linq;
 using Entities.ViewModelEntities.Exchange;
 using Entities.ViewModelEntities.Support;
@@ -68,9 +67,7 @@ namespace Tests
                 var s = new Shelf(db, factory);
                 var alpha = s.Save(factory, "Alpha");
                 var beta = s.Save(factory, "Beta");
-                var to = new[] { db.AddUser(factory), db.AddUser(factory) };
-                foreach (var u in to)
-                    db.Execute("UPDATE Users SET EmailID = @e WHERE UserID = @u", new SqlParameter("@e", u.UserName + "@example.org"), new SqlParameter("@u", u.UserID));
+                var to = new[] { db.AddUser(factory, 0, true), db.AddUser(factory, 0, true) };
                 var documents = factory.GetDocumentInterface();
                 documents.AddExhangeUsers(alpha.Asset, to[0].UserName + "@example.org," + to[1].UserName + "@example.org", s.Owner.UserID);
                 documents.AddExhangeUsers(beta.Asset, to[1].UserName + "@example.org", s.Owner.UserID);

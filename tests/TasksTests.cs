@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
-using System.Data.SqlClient;
 using System.Linq;
 using DAL;
 using Entities.DomainEntities;
@@ -24,60 +23,16 @@ namespace Tests
             this.db = db;
         }
 
-        /// <summary>The first value of a SELECT (ids of rows saved through the jobs, found by their unique names).</summary>
-        private int Id(string sql, params object[] values)
-        {
-            using (var connection = new SqlConnection(db.ConnectionString))
-            using (var command = new SqlCommand(sql, connection))
-            {
-                for (int i = 0; i < values.Length; i++) command.Parameters.AddWithValue("@p" + i, values[i]);
-                connection.Open();
-                return Convert.ToInt32(command.ExecuteScalar());
-            }
-        }
-
-        /// <summary>A master job on a factory of its own (some master gets leave their reader open).</summary>
-        private T M<T>(Func<DAL.Interfaces.Admin.Masters.IMasterAccess, T> call)
-        {
-            using (var factory = db.Factory())
-                return call(factory.GetMasterInterface());
-        }
-
-        /// <summary>The masters a document is filed under, saved through the master jobs with unique names: a unit, country,
-        /// department, document type with a folder Top and its sub-folder Sub, a user group and a text metadata.</summary>
+        /// <summary>The masters a document is filed under, saved through the master jobs: a place with a text metadata.</summary>
         private void MakePlace()
         {
-            M(m => m.SaveDocumentTypeMetadata(new Metadata { MetadataName = "Code " + tag, MetadataType = "Text", Status = 1, CreatedBy = 1, ListDropDownValue = new List<DropdownValueDomainEntity>() }));
-            metadata = Id("SELECT MetadataID FROM Metadata WHERE MetadataName = @p0", "Code " + tag);
-            int top = M(m => m.GetMaxUniqueFolderIDInDocType());
-            M(m => m.SaveDocumentType(new DocumentType { DocumentTypeName = "Type " + tag, Status = 1, CreatedBy = 1, MetadataInfo = new List<Metadata> { new Metadata { MetadataID = metadata } },
-                Folders = new List<Folder> { new Folder { UniqueFolderID = top + 1, FolderName = "Top" }, new Folder { UniqueFolderID = top + 2, UniqueParentFolderID = top + 1, FolderName = "Sub" } } }));
-            docType = Id("SELECT DocumentTypeID FROM DocumentTypes WHERE DocumentTypeName = @p0", "Type " + tag);
-            topFolder = Id("SELECT FolderID FROM DocumentTypeFolders WHERE DocumentTypeID = @p0 AND FolderName = 'Top'", docType);
-            subFolder = Id("SELECT FolderID FROM DocumentTypeFolders WHERE DocumentTypeID = @p0 AND FolderName = 'Sub'", docType);
-            M(m => m.SaveDepartment(new DepartmentDetails { DepartmentName = "Dept " + tag, Status = 1, CreatedBy = 1, SelectedDocTypes = new[] { docType } }));
-            department = Id("SELECT DepartmentID FROM Departments WHERE DepartmentName = @p0", "Dept " + tag);
-            M(m => m.SaveCountry(new CountryDetails { CountryName = "Country " + tag, Status = 1, CreatedBy = 1, ListDetartments = new List<DepartmentDetails> { new DepartmentDetails { DepartmentID = department, Status = 1 } } }));
-            country = Id("SELECT CountryID FROM Countries WHERE CountryName = @p0", "Country " + tag);
-            M(m => m.SaveBusinessUnit(new BusinessUnit { BUName = "BU " + tag, Status = 1, CreatedBy = 1, SelectedCountries = new[] { country } }));
-            bu = Id("SELECT BusinessUnitID FROM BusinessUnits WHERE BUName = @p0", "BU " + tag);
-            group = Group("Group " + tag);
+            metadata = db.SaveMetadata("Code " + tag, "Text");
+            var p = db.NewPlace(new Database.Place { Tag = tag }, new[] { new Metadata { MetadataID = metadata } });
+            (bu, country, department, docType, topFolder, subFolder, group) = (p.BU, p.Country, p.Department, p.DocType, p.Top, p.Sub, p.Group);
         }
 
-        private int Group(string name)
-        {
-            M(m => m.SaveUserGroup(new UserGroup { Name = name, Status = 1, CreatedBy = 1, UserGroupType = 2, UserGroupRights = new List<RightsInUserGroup>() }));
-            return Id("SELECT UserGroupID FROM UserGroups WHERE Name = @p0", name);
-        }
-
-        /// <summary>A user of the group, added through AddADUserIntoDB, named "firstName Lovelace".</summary>
-        private User AddUser(SQLDataAccessFactory factory, string firstName)
-        {
-            var user = new User { UserName = "user" + Guid.NewGuid().ToString("N"), FirstName = firstName, LastName = "Lovelace", EmailID = firstName + "@example.org",
-                                  CreatedBy = 1, UserTypeId = 2, SelectedDateFormat = "3", UserGroupID = group, Password = "secret" };
-            user.UserID = factory.GetUserInterface().AddADUserIntoDB(user);
-            return user;
-        }
+        /// <summary>A user of the group named "firstName Lovelace".</summary>
+        private User AddUser(SQLDataAccessFactory factory, string firstName) => db.AddUser(factory, group, firstName: firstName);
 
         /// <summary>Saves a document through SaveDocumentInfo, which starts its task; approvers by level. Returns (DocumentID, TaskID, FileDataID).</summary>
         private (int Document, int Task, string FileDataID) Save(SQLDataAccessFactory factory, User owner, string name, params User[] levels)
@@ -94,8 +49,8 @@ namespace Tests
                 AutoPublishDate = DateTime.Today, ExpiryDate = expiry
             };
             var saved = factory.GetDocumentInterface().SaveDocumentInfo(entity);
-            int document = Id("SELECT DocumentID FROM Assets WHERE FileDataID = @p0", saved.FileDataID);
-            return (document, Id("SELECT MAX(TaskID) FROM Tasks WHERE DocumentID = @p0", document), saved.FileDataID);
+            int document = db.Id("SELECT DocumentID FROM Assets WHERE FileDataID = @p0", saved.FileDataID);
+            return (document, db.Id("SELECT MAX(TaskID) FROM Tasks WHERE DocumentID = @p0", document), saved.FileDataID);
         }
 
         private static int TaskPageSize => int.Parse(ConfigurationManager.AppSettings["TaskPageSize"]);
@@ -163,7 +118,7 @@ namespace Tests
                         TaskDueDateDisplay = "2031-02-28", MetadaInfoOnPagePost = new List<string>(), UserMetadataInfo = new List<string>(),
                         AutoPublishDate = DateTime.Today, ExpiryDate = DateTime.Today.AddYears(1)
                     });
-                    int id = Id("SELECT DocumentID FROM Assets WHERE FileDataID = @p0", draft.FileDataID);
+                    int id = db.Id("SELECT DocumentID FROM Assets WHERE FileDataID = @p0", draft.FileDataID);
                     documents.AssignDraftUser(new AssignedDraftUserDomainEntity { DraftID = id, AssignedTo = assignee.UserID.ToString(), AssingedBy = owner.UserID, Comment = "Yours" });
                     return id;
                 }).ToList();
@@ -246,7 +201,7 @@ namespace Tests
                 var tasks = factory.GetTaskInterface();
 
                 var mail = Mails(factory, saved.Task).Single();
-                Assert.Equal(("First Lovelace", "First@example.org", "Owner Lovelace"), (mail.AssignedTo, mail.ApproverEmail, mail.AssignedBy));
+                Assert.Equal(("First Lovelace", "first@example.org", "Owner Lovelace"), (mail.AssignedTo, mail.ApproverEmail, mail.AssignedBy));
                 Assert.Equal(1, tasks.SetApproverMailStatus(mail));
                 Assert.Empty(Mails(factory, saved.Task));
 
@@ -311,7 +266,7 @@ namespace Tests
                 MakePlace();
                 var owner = AddUser(factory, "Owner");
                 var saved = Save(factory, owner, "Poster " + tag, owner);
-                int other = Group("Other " + tag);
+                int other = db.SaveUserGroup("Other " + tag);
                 var rights = new TaskAccessRight { TaskId = saved.Task, UserID = owner.UserID, AccessRights = new List<string> { $"{group},1,1,0,0", $"{other},1,0,1,1", "0,1,1,1,1", null } };
 
                 using (var alone = db.Factory())

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.SqlClient;
 using System.Linq;
 using DAL;
 using DAL.SQL.Admin.Users;
@@ -41,29 +40,9 @@ namespace Tests
             return user;
         }
 
-        private object Scalar(string sql, params object[] values)
-        {
-            using (var connection = new SqlConnection(db.ConnectionString))
-            using (var command = new SqlCommand(sql, connection))
-            {
-                for (int i = 0; i < values.Length; i++) command.Parameters.AddWithValue("@p" + i, values[i]);
-                connection.Open();
-                return command.ExecuteScalar();
-            }
-        }
-
         /// <summary>Saves a user group through IMasterAccess.</summary>
         private void SaveUserGroup(string name, int type, int status = 1) =>
             db.Master(m => m.SaveUserGroup(new UserGroup { Name = name, UserGroupType = type, Status = status, CreatedBy = 1 }));
-
-        private static DataTable Rights(params int[][] rows)
-        {
-            var table = new DataTable();
-            foreach (var name in new[] { "UserID", "BUID", "CountryID", "DepartmentID", "DocumentTypeID", "FolderID", "IsRead", "IsWrite" })
-                table.Columns.Add(name, typeof(int));
-            foreach (var row in rows) table.Rows.Add(row.Cast<object>().ToArray());
-            return table;
-        }
 
         private static string Show(IEnumerable<UserRights> rights) => string.Join(" ", rights.Select(r =>
             $"{r.UserId}:{r.BusinessUnitID},{r.CountryID},{r.DepartmentID},{r.DocumentTypeID},{r.FolderID},{r.IsRead},{r.IsWrite},{r.Status}"));
@@ -330,7 +309,7 @@ namespace Tests
                 Assert.Equal("record saved sucessfully", (string)users.InsertControlValue($"{n}b;it's 2${n}c;3"));
                 Assert.Equal("Error", (string)users.InsertControlValue(n + "d"));
 
-                Assert.Equal($"{n}a=1,{n}b=it's 2,{n}c=3", Scalar(
+                Assert.Equal($"{n}a=1,{n}b=it's 2,{n}c=3", db.Scalar(
                     "SELECT GROUP_CONCAT(CONCAT(ControlName, '=', ControlValue) ORDER BY ControlName SEPARATOR ',') FROM DynamicControl WHERE ControlName LIKE @p0", n + "%"));
             }
         }
@@ -346,10 +325,10 @@ namespace Tests
                 var b = Add(f, "Lea", "Rights");
                 dynamic users = Users(f, management);
 
-                Assert.Equal(3, (int)users.SaveUserRights(Rights(new[] { a.UserID, 1, 2, 3, 4, 5, 1, 0 }, new[] { a.UserID, 1, 2, 3, 6, 0, 1, 1 }, new[] { b.UserID, 7, 8, 9, 10, 11, 0, 1 })));
+                Assert.Equal(3, (int)users.SaveUserRights(Database.Rights(new[] { a.UserID, 1, 2, 3, 4, 5, 1, 0 }, new[] { a.UserID, 1, 2, 3, 6, 0, 1, 1 }, new[] { b.UserID, 7, 8, 9, 10, 11, 0, 1 })));
                 Assert.Equal($"{a.UserID}:1,2,3,4,5,True,False,1 {a.UserID}:1,2,3,6,0,True,True,1", Show((IList<UserRights>)users.GetUserRigths(a.UserID)));
                 // The count is MariaDB's for the whole call: the 2 rights removed plus the 1 saved.
-                Assert.Equal(2 + 1, (int)users.SaveUserRights(Rights(new[] { a.UserID, 1, 2, 3, 4, 0, 0, 1 })));
+                Assert.Equal(2 + 1, (int)users.SaveUserRights(Database.Rights(new[] { a.UserID, 1, 2, 3, 4, 0, 0, 1 })));
                 Assert.Equal($"{a.UserID}:1,2,3,4,0,False,True,1", Show((IList<UserRights>)users.GetUserRigths(a.UserID)));
                 Assert.Equal($"{b.UserID}:7,8,9,10,11,False,True,1", Show((IList<UserRights>)users.GetUserRigths(b.UserID)));
 
