@@ -253,7 +253,7 @@ namespace Tests
                 var marked = factory.GetNotificationInterface().UpdateNotificationTask(one.Task + "," + two.Task);
                 Assert.Equal(2, marked.Id);
                 Assert.Empty(taskIds());
-                factory.GetNotificationInterface().UpdateTaskNotificationItems(two.Task, false);
+                Assert.True(factory.GetNotificationInterface().UpdateTaskNotificationItems(two.Task, false));
                 Assert.Equal(new[] { two.Task }, taskIds());
                 Assert.True(factory.GetDashboardInterface().GetNotificationItems(p.Approver.UserID.ToString(), 0, 1).lstNotificationNode.Single(n => n.Document_Task_ID == one.Task).MailSent);
 
@@ -261,7 +261,7 @@ namespace Tests
                 var doc = documents.Single();
                 Assert.Equal(new object[] { published.Task, published.Document, "DOCUMENT", p.Owner.UserID, false },
                     new object[] { doc.NotificationID, doc.Document_Task_ID, doc.NotificationDataType, doc.UserID, doc.MailSent });
-                factory.GetNotificationInterface().UpdateDocumentNotificationItems(published.Task, true);
+                Assert.True(factory.GetNotificationInterface().UpdateDocumentNotificationItems(published.Task, true));
                 Assert.DoesNotContain(factory.GetNotificationInterface().GetDocumentNotificationItems().lstNotificationNode, n => n.DocumentName.Contains(p.Tag));
                 Assert.Contains(factory.GetNotificationInterface().GetTaskNotificationItemsbkp().lstNotificationNode, n => n.Document_Task_ID == published.Document);
             }
@@ -345,7 +345,7 @@ namespace Tests
                 Assert.Contains("Approve Overdue " + p.Tag, mail.Description);
                 Assert.Equal(p.Approver.UserName + "@example.org", mail.EmailID);
                 Assert.DoesNotContain(factory.GetAlertInterface().GetAlertMail().lstAlertNode, a => a.TaskID == soon.Task);
-                factory.GetAlertInterface().UpdateAlertMailData(overdue.Task, true);
+                Assert.True(factory.GetAlertInterface().UpdateAlertMailData(overdue.Task, true));
                 Assert.DoesNotContain(factory.GetAlertInterface().GetAlertMail().lstAlertNode, a => a.TaskID == overdue.Task);
             }
         }

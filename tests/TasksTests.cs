@@ -16,7 +16,6 @@ namespace Tests
         private readonly Database db;
         private readonly string tag = Guid.NewGuid().ToString("N").Substring(0, 10);
         private int bu, country, department, docType, topFolder, subFolder, group, metadata;
-        private DateTime expiry = DateTime.Today.AddYears(5);
 
         public TasksTests(Database db)
         {
@@ -46,7 +45,7 @@ namespace Tests
                 TaskDueDateDisplay = "2030-01-31", TaskDescription = "Check " + name, DocumentDescription = "About " + name, Comment = "Please check " + name,
                 MetadaInfoOnPagePost = new List<string> { $"text:{metadata}:{name}-code:0", $"file:{metadata}:spec.txt:F{tag}:txt:1 KB" },
                 UserMetadataInfo = new List<string>(), AccessRights = new List<string> { group + ",1,0,1,1" },
-                AutoPublishDate = DateTime.Today, ExpiryDate = expiry
+                AutoPublishDate = DateTime.Today, ExpiryDate = DateTime.Today.AddYears(5)
             };
             var saved = factory.GetDocumentInterface().SaveDocumentInfo(entity);
             int document = db.Id("SELECT DocumentID FROM Assets WHERE FileDataID = @p0", saved.FileDataID);
@@ -281,7 +280,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AutoPublishingPublishesTheApprovedTasksThatAreDueAndArchivesExpiredOnes()
+        public void AutoPublishingPublishesTheApprovedTasksThatAreDue()
         {
             using (var factory = db.Factory())
             {
@@ -307,13 +306,6 @@ namespace Tests
                 var published = factory.GetDocumentInterface().GetDocumentItems(owner.UserID.ToString()).lstDocumentNode;
                 Assert.Contains(published, d => d.DocumentID == due.Document);
                 Assert.DoesNotContain(published, d => d.DocumentID == waiting.Document);
-
-                expiry = DateTime.Today;
-                var expired = Save(factory, owner, "Old " + tag);
-                Assert.Equal(2, tasks.GetTaskListForPublish().Single(t => t.TaskID == expired.Task).Type);
-                Assert.Equal(1, tasks.AutoPublishTask(expired.Task, 2));
-                Assert.DoesNotContain(tasks.GetTaskListForPublish(), t => t.TaskID == expired.Task);
-                Assert.Equal(0, tasks.AutoPublishTask(due.Task, 2));
             }
         }
     }

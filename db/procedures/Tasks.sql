@@ -419,43 +419,28 @@ END //
 -- ---- publishing ----
 
 -- What the publishing job has to do, one row per image of the document (web sizes with their
--- RasterImageID; ImageID 0 when it has none). Type 1: an approved task whose document is not
--- published yet and whose auto-publish date has come, to publish. Type 2: a published document
--- whose expiry date has passed, to withdraw (archive); its latest task is named.
+-- RasterImageID; ImageID 0 when it has none): the approved tasks whose document is not published
+-- yet and whose auto-publish date has come. Type 1: publish.
 CREATE PROCEDURE spGetApprovedTaskForPublish()
 BEGIN
-    SELECT j.TaskID, a.BusinessUnitID AS BUID, a.CountryID, a.DepartmentID, a.DocumentTypeID, a.FileDataID,
+    SELECT t.TaskID, a.BusinessUnitID AS BUID, a.CountryID, a.DepartmentID, a.DocumentTypeID, a.FileDataID,
            COALESCE(i.ParentImageID, i.ImageID, 0) AS ImageID, i.ImageName,
-           IF(i.ParentImageID IS NULL, 0, i.ImageID) AS RasterImageID, j.VersionNo, j.Type
-    FROM (
-        SELECT t.TaskID, t.DocumentID, t.VersionNo, 1 AS Type
-        FROM Tasks t JOIN Assets a ON a.DocumentID = t.DocumentID
-        WHERE t.TaskStatusID = 2 AND a.Status = 0 AND a.IsDraft = 0 AND a.AutoPublishDate <= NOW()
-          AND t.TaskID = (SELECT MAX(TaskID) FROM Tasks WHERE DocumentID = t.DocumentID)
-        UNION ALL
-        SELECT t.TaskID, t.DocumentID, t.VersionNo, 2
-        FROM Tasks t JOIN Assets a ON a.DocumentID = t.DocumentID
-        WHERE a.Status = 1 AND a.IsArchived = 0 AND a.ExpiryDate <= NOW()
-          AND t.TaskID = (SELECT MAX(TaskID) FROM Tasks WHERE DocumentID = t.DocumentID)
-    ) j
-    JOIN Assets a ON a.DocumentID = j.DocumentID
+           IF(i.ParentImageID IS NULL, 0, i.ImageID) AS RasterImageID, t.VersionNo, 1 AS Type
+    FROM Tasks t
+    JOIN Assets a ON a.DocumentID = t.DocumentID
     LEFT JOIN AssetImages i ON i.DocumentID = a.DocumentID AND i.IsActive = 1
-    ORDER BY j.TaskID, COALESCE(i.ParentImageID, i.ImageID), i.ImageID;
+    WHERE t.TaskStatusID = 2 AND a.Status = 0 AND a.IsDraft = 0 AND a.AutoPublishDate <= NOW()
+      AND t.TaskID = (SELECT MAX(TaskID) FROM Tasks WHERE DocumentID = t.DocumentID)
+    ORDER BY t.TaskID, COALESCE(i.ParentImageID, i.ImageID), i.ImageID;
 END //
 
--- Does what spGetApprovedTaskForPublish listed for a task: p_Type 1 publishes the document of
--- the approved task, p_Type 2 archives its expired published document. The count is 1 when done.
+-- Publishes the document of approved task p_TaskId that spGetApprovedTaskForPublish listed. The
+-- count is 1 when done.
 CREATE PROCEDURE spAutoPublishTask(IN p_TaskId INT, IN p_Type INT)
 BEGIN
-    IF p_Type = 2 THEN
-        UPDATE Assets a JOIN Tasks t ON t.DocumentID = a.DocumentID
-        SET a.IsArchived = 1, a.UpdatedOn = NOW()
-        WHERE t.TaskID = p_TaskId AND a.Status = 1 AND a.IsArchived = 0 AND a.ExpiryDate <= NOW();
-    ELSE
-        UPDATE Assets a JOIN Tasks t ON t.DocumentID = a.DocumentID
-        SET a.Status = 1, a.PublishedOn = NOW(), a.UpdatedOn = NOW()
-        WHERE t.TaskID = p_TaskId AND p_Type = 1 AND t.TaskStatusID = 2 AND a.Status = 0 AND a.AutoPublishDate <= NOW();
-    END IF;
+    UPDATE Assets a JOIN Tasks t ON t.DocumentID = a.DocumentID
+    SET a.Status = 1, a.PublishedOn = NOW(), a.UpdatedOn = NOW()
+    WHERE t.TaskID = p_TaskId AND t.TaskStatusID = 2 AND a.Status = 0 AND a.AutoPublishDate <= NOW();
 END //
 
 DELIMITER ;
