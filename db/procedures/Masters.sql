@@ -482,25 +482,10 @@ END //
 CREATE PROCEDURE spGetBusinessUnitList(
     IN p_PageIndex INT, IN p_PageSize INT, IN p_SortBy VARCHAR(100), IN p_SortOrder VARCHAR(10))
 BEGIN
-    SELECT * FROM (
-        SELECT BusinessUnitID, BUName, Description, Status, CreatedOn, CreatedBy, UpdatedOn,
-               COALESCE(UpdatedBy, CreatedBy) AS UpdatedBy,
-               ROW_NUMBER() OVER (ORDER BY
-                   CASE WHEN UPPER(p_SortOrder) = 'DESC' THEN NULL ELSE k END,
-                   CASE WHEN UPPER(p_SortOrder) = 'DESC' THEN k END DESC, BusinessUnitID) AS SrNo,
-               COUNT(*) OVER () AS TotalRecords
-        FROM (SELECT b.*, CASE LOWER(p_SortBy)
-                     WHEN 'buname' THEN BUName WHEN 'description' THEN Description
-                     WHEN 'status' THEN LPAD(Status, 11, '0')
-                     WHEN 'createdon' THEN DATE_FORMAT(CreatedOn, '%Y%m%d%H%i%s')
-                     WHEN 'updatedon' THEN DATE_FORMAT(UpdatedOn, '%Y%m%d%H%i%s')
-                     ELSE LPAD(BusinessUnitID, 11, '0') END AS k
-              FROM BusinessUnits b) s
-    ) t
-    WHERE COALESCE(p_PageSize, 0) <= 0
-       OR SrNo BETWEEN (GREATEST(COALESCE(p_PageIndex, 1), 1) - 1) * p_PageSize + 1
-                   AND GREATEST(COALESCE(p_PageIndex, 1), 1) * p_PageSize
-    ORDER BY SrNo;
+    CALL spMastersPage(
+        'BusinessUnitID, BUName, Description, Status, CreatedOn, CreatedBy, UpdatedOn, COALESCE(UpdatedBy, CreatedBy) AS UpdatedBy',
+        'BusinessUnits', 'BusinessUnitID,BusinessUnitID,BUName,Description,Status,CreatedOn,UpdatedOn',
+        p_SortBy, p_SortOrder, p_PageIndex, p_PageSize);
 END //
 
 -- Status 1 activates, 0 deactivates.
@@ -697,27 +682,13 @@ CREATE PROCEDURE spGetUserGroupList(
     IN p_PageIndex INT, IN p_PageSize INT, IN p_SortBy VARCHAR(100), IN p_SortOrder VARCHAR(10),
     IN p_IsActive INT, IN p_SearchBy VARCHAR(256))
 BEGIN
-    SELECT * FROM (
-        SELECT UserGroupID, Name, Description, Status, CreatedOn, CreatedBy, UpdatedOn,
-               COALESCE(UpdatedBy, CreatedBy) AS UpdatedBy,
-               ROW_NUMBER() OVER (ORDER BY
-                   CASE WHEN UPPER(p_SortOrder) = 'DESC' THEN NULL ELSE k END,
-                   CASE WHEN UPPER(p_SortOrder) = 'DESC' THEN k END DESC, UserGroupID) AS SrNo,
-               COUNT(*) OVER () AS TotalRecords
-        FROM (SELECT g.*, CASE LOWER(p_SortBy)
-                     WHEN 'name' THEN Name WHEN 'description' THEN Description
-                     WHEN 'status' THEN LPAD(Status, 11, '0')
-                     WHEN 'createdon' THEN DATE_FORMAT(CreatedOn, '%Y%m%d%H%i%s')
-                     WHEN 'updatedon' THEN DATE_FORMAT(UpdatedOn, '%Y%m%d%H%i%s')
-                     ELSE LPAD(UserGroupID, 11, '0') END AS k
-              FROM UserGroups g
-              WHERE (COALESCE(p_IsActive, 0) = 0 OR Status = 1)
-                AND (p_SearchBy IS NULL OR CONCAT_WS(' ', Name, Description) LIKE CONCAT('%', p_SearchBy, '%'))) s
-    ) t
-    WHERE COALESCE(p_PageSize, 0) <= 0
-       OR SrNo BETWEEN (GREATEST(COALESCE(p_PageIndex, 1), 1) - 1) * p_PageSize + 1
-                   AND GREATEST(COALESCE(p_PageIndex, 1), 1) * p_PageSize
-    ORDER BY SrNo;
+    CALL spMastersPage(
+        'UserGroupID, Name, Description, Status, CreatedOn, CreatedBy, UpdatedOn, COALESCE(UpdatedBy, CreatedBy) AS UpdatedBy',
+        CONCAT('UserGroups WHERE ', IF(COALESCE(p_IsActive, 0) = 0, 'TRUE', 'Status = 1'),
+               IF(p_SearchBy IS NULL, '',
+                  CONCAT(' AND CONCAT_WS('' '', Name, Description) LIKE ', QUOTE(CONCAT('%', p_SearchBy, '%'))))),
+        'UserGroupID,UserGroupID,Name,Description,Status,CreatedOn,UpdatedOn',
+        p_SortBy, p_SortOrder, p_PageIndex, p_PageSize);
 END //
 
 -- One group; UserGroupID -1: every active group.
@@ -908,50 +879,21 @@ END //
 CREATE PROCEDURE spGetPagedCatalogMetadataList(
     IN p_PageIndex INT, IN p_PageSize INT, IN p_SortBy VARCHAR(100), IN p_SortOrder VARCHAR(10))
 BEGIN
-    SELECT * FROM (
-        SELECT CatalogMetadataID, MetadataName, MetadataType, CatalogDropdownID, Status, CreatedOn,
-               CreatedBy, UpdatedOn, COALESCE(UpdatedBy, CreatedBy) AS UpdatedBy, IsAssociated,
-               ROW_NUMBER() OVER (ORDER BY
-                   CASE WHEN UPPER(p_SortOrder) = 'DESC' THEN NULL ELSE k END,
-                   CASE WHEN UPPER(p_SortOrder) = 'DESC' THEN k END DESC, CatalogMetadataID) AS SrNo,
-               COUNT(*) OVER () AS TotalRecords
-        FROM (SELECT m.*,
-                     EXISTS (SELECT 1 FROM CatalogGroups g
-                             WHERE FIND_IN_SET(m.CatalogMetadataID, REPLACE(g.MetadataInGroup, ' ', '')) > 0) AS IsAssociated,
-                     CASE LOWER(p_SortBy)
-                     WHEN 'metadataname' THEN MetadataName WHEN 'metadatatype' THEN MetadataType
-                     WHEN 'status' THEN LPAD(Status, 11, '0')
-                     WHEN 'createdon' THEN DATE_FORMAT(CreatedOn, '%Y%m%d%H%i%s')
-                     WHEN 'updatedon' THEN DATE_FORMAT(UpdatedOn, '%Y%m%d%H%i%s')
-                     ELSE LPAD(CatalogMetadataID, 11, '0') END AS k
-              FROM CatalogMetadata m) s
-    ) t
-    WHERE COALESCE(p_PageSize, 0) <= 0
-       OR SrNo BETWEEN (GREATEST(COALESCE(p_PageIndex, 1), 1) - 1) * p_PageSize + 1
-                   AND GREATEST(COALESCE(p_PageIndex, 1), 1) * p_PageSize
-    ORDER BY SrNo;
+    CALL spMastersPage(
+        'CatalogMetadataID, MetadataName, MetadataType, CatalogDropdownID, Status, CreatedOn, CreatedBy, UpdatedOn, COALESCE(UpdatedBy, CreatedBy) AS UpdatedBy, EXISTS (SELECT 1 FROM CatalogGroups g WHERE FIND_IN_SET(m.CatalogMetadataID, REPLACE(g.MetadataInGroup, '' '', '''')) > 0) AS IsAssociated',
+        'CatalogMetadata m', 'CatalogMetadataID,CatalogMetadataID,MetadataName,MetadataType,Status,CreatedOn,UpdatedOn',
+        p_SortBy, p_SortOrder, p_PageIndex, p_PageSize);
 END //
 
 CREATE PROCEDURE spGetCatalogDropdownValue(
     IN p_CatalogDropdownID INT, IN p_PageIndex INT, IN p_PageSize INT, IN p_SortBy VARCHAR(100),
     IN p_SortOrder VARCHAR(10))
 BEGIN
-    SELECT * FROM (
-        SELECT CatalogDropDownValueID, Value, Text, Description, DropDownName,
-               ROW_NUMBER() OVER (ORDER BY
-                   CASE WHEN UPPER(p_SortOrder) = 'DESC' THEN NULL ELSE k END,
-                   CASE WHEN UPPER(p_SortOrder) = 'DESC' THEN k END DESC, CatalogDropDownValueID) AS SrNo,
-               COUNT(*) OVER () AS TotalRecords
-        FROM (SELECT v.*, d.DropDownName, CASE LOWER(p_SortBy)
-                     WHEN 'text' THEN v.Text WHEN 'value' THEN v.Value WHEN 'description' THEN v.Description
-                     ELSE LPAD(v.CatalogDropDownValueID, 11, '0') END AS k
-              FROM CatalogDropdownValues v JOIN CatalogDropdowns d ON d.CatalogDropdownID = v.CatalogDropdownID
-              WHERE v.CatalogDropdownID = p_CatalogDropdownID) s
-    ) t
-    WHERE COALESCE(p_PageSize, 0) <= 0
-       OR SrNo BETWEEN (GREATEST(COALESCE(p_PageIndex, 1), 1) - 1) * p_PageSize + 1
-                   AND GREATEST(COALESCE(p_PageIndex, 1), 1) * p_PageSize
-    ORDER BY SrNo;
+    CALL spMastersPage('v.CatalogDropDownValueID, v.Value, v.Text, v.Description, d.DropDownName',
+        CONCAT('CatalogDropdownValues v JOIN CatalogDropdowns d ON d.CatalogDropdownID = v.CatalogDropdownID WHERE v.CatalogDropdownID = ',
+               COALESCE(p_CatalogDropdownID, 0)),
+        'CatalogDropDownValueID,CatalogDropDownValueID,Text,Value,Description',
+        p_SortBy, p_SortOrder, p_PageIndex, p_PageSize);
 END //
 
 -- IsActive 1: the active catalog metadata; 0: the inactive.
@@ -1012,25 +954,10 @@ END //
 CREATE PROCEDURE spGetCatalogMetadataGroupList(
     IN p_PageIndex INT, IN p_PageSize INT, IN p_SortBy VARCHAR(100), IN p_SortOrder VARCHAR(10))
 BEGIN
-    SELECT * FROM (
-        SELECT GroupID, GroupName, Description, Status, CreatedOn, CreatedBy, UpdatedOn,
-               COALESCE(UpdatedBy, CreatedBy) AS UpdatedBy,
-               ROW_NUMBER() OVER (ORDER BY
-                   CASE WHEN UPPER(p_SortOrder) = 'DESC' THEN NULL ELSE k END,
-                   CASE WHEN UPPER(p_SortOrder) = 'DESC' THEN k END DESC, GroupID) AS SrNo,
-               COUNT(*) OVER () AS TotalRecords
-        FROM (SELECT g.*, CASE LOWER(p_SortBy)
-                     WHEN 'groupname' THEN GroupName WHEN 'description' THEN Description
-                     WHEN 'status' THEN LPAD(Status, 11, '0')
-                     WHEN 'createdon' THEN DATE_FORMAT(CreatedOn, '%Y%m%d%H%i%s')
-                     WHEN 'updatedon' THEN DATE_FORMAT(UpdatedOn, '%Y%m%d%H%i%s')
-                     ELSE LPAD(GroupID, 11, '0') END AS k
-              FROM CatalogGroups g) s
-    ) t
-    WHERE COALESCE(p_PageSize, 0) <= 0
-       OR SrNo BETWEEN (GREATEST(COALESCE(p_PageIndex, 1), 1) - 1) * p_PageSize + 1
-                   AND GREATEST(COALESCE(p_PageIndex, 1), 1) * p_PageSize
-    ORDER BY SrNo;
+    CALL spMastersPage(
+        'GroupID, GroupName, Description, Status, CreatedOn, CreatedBy, UpdatedOn, COALESCE(UpdatedBy, CreatedBy) AS UpdatedBy',
+        'CatalogGroups', 'GroupID,GroupID,GroupName,Description,Status,CreatedOn,UpdatedOn',
+        p_SortBy, p_SortOrder, p_PageIndex, p_PageSize);
 END //
 
 -- The group with one row for each of its metadata, in sequence.
