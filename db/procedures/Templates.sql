@@ -6,6 +6,22 @@
 -- (the template or master row, child rows, links); 0 for an unknown id, which writes nothing.
 DELIMITER //
 
+-- One page of a template list (spMastersPage): p_id (the id column, named as the list gives it),
+-- TemplateName, Description, Status, CreatedOn, CreatedBy, UpdatedOn, UpdatedBy FROM p_from (a
+-- table and its WHERE), narrowed to the names holding p_SearchBy; sorted by p_SortBy when it is one
+-- of the columns below (then p_SortOrder "1" or "desc" sorts downwards), always then by the id.
+CREATE PROCEDURE spTemplatesPage(IN p_id VARCHAR(64), IN p_from TEXT, IN p_SearchBy VARCHAR(256),
+    IN p_SortBy VARCHAR(50), IN p_SortOrder VARCHAR(10), IN p_PageIndex INT, IN p_PageSize INT)
+BEGIN
+    DECLARE v_by VARCHAR(50) DEFAULT
+        IF(p_SortBy IN ('TemplateName', 'Description', 'Status', 'CreatedOn', 'UpdatedOn'), p_SortBy, NULL);
+    CALL spMastersPage(CONCAT(p_id, ', TemplateName, Description, Status, CreatedOn, CreatedBy, UpdatedOn, UpdatedBy'),
+        CONCAT(p_from, IF(COALESCE(p_SearchBy, '') = '', '',
+                          CONCAT(' AND TemplateName LIKE ', QUOTE(CONCAT('%', p_SearchBy, '%'))))),
+        CONCAT(p_id, ',', p_id, ',TemplateName,Description,Status,CreatedOn,UpdatedOn'),
+        v_by, IF(v_by IS NOT NULL AND COALESCE(p_SortOrder IN ('1', 'desc'), 0), 'DESC', ''), p_PageIndex, p_PageSize);
+END //
+
 -- ---- right templates ----
 
 CREATE PROCEDURE spSaveRightTemplate(
@@ -37,26 +53,8 @@ CREATE PROCEDURE spGetRightTemplateList(
     IN p_PageIndex INT, IN p_PageSize INT, IN p_SortBy VARCHAR(50), IN p_SortOrder VARCHAR(10),
     IN p_IsActive INT, IN p_SearchBy VARCHAR(256))
 BEGIN
-    DECLARE v_desc INT DEFAULT COALESCE(p_SortOrder IN ('1', 'desc'), 0);
-    DECLARE v_first INT DEFAULT (GREATEST(COALESCE(p_PageIndex, 1), 1) - 1) * p_PageSize;
-    SELECT * FROM (
-        SELECT RightsTemplateID AS RightsTemplateId, TemplateName, Description, Status,
-               CreatedOn, CreatedBy, UpdatedOn, UpdatedBy,
-               ROW_NUMBER() OVER (ORDER BY
-                   CASE WHEN v_desc = 0 THEN CASE p_SortBy WHEN 'TemplateName' THEN TemplateName
-                       WHEN 'Description' THEN Description WHEN 'Status' THEN Status
-                       WHEN 'CreatedOn' THEN CreatedOn WHEN 'UpdatedOn' THEN UpdatedOn END END,
-                   CASE WHEN v_desc = 1 THEN CASE p_SortBy WHEN 'TemplateName' THEN TemplateName
-                       WHEN 'Description' THEN Description WHEN 'Status' THEN Status
-                       WHEN 'CreatedOn' THEN CreatedOn WHEN 'UpdatedOn' THEN UpdatedOn END END DESC,
-                   RightsTemplateID) AS SrNo,
-               COUNT(*) OVER () AS TotalRecords
-        FROM RightTemplates
-        WHERE (COALESCE(p_IsActive, 0) = 0 OR Status = 1)
-          AND (COALESCE(p_SearchBy, '') = '' OR TemplateName LIKE CONCAT('%', p_SearchBy, '%'))
-    ) t
-    WHERE COALESCE(p_PageSize, 0) <= 0 OR (SrNo > v_first AND SrNo <= v_first + p_PageSize)
-    ORDER BY SrNo;
+    CALL spTemplatesPage('RightsTemplateId', CONCAT('RightTemplates WHERE ', IF(COALESCE(p_IsActive, 0) = 0, 'TRUE', 'Status = 1')), p_SearchBy,
+        p_SortBy, p_SortOrder, p_PageIndex, p_PageSize);
 END //
 
 CREATE PROCEDURE spGetRightTemplate(IN p_RightTemplateID INT)
@@ -113,26 +111,8 @@ CREATE PROCEDURE spGetDocumentTypeTemplateList(
     IN p_PageIndex INT, IN p_PageSize INT, IN p_SortBy VARCHAR(50), IN p_SortOrder VARCHAR(10),
     IN p_SearchBy VARCHAR(256), IN p_IsActive INT)
 BEGIN
-    DECLARE v_desc INT DEFAULT COALESCE(p_SortOrder IN ('1', 'desc'), 0);
-    DECLARE v_first INT DEFAULT (GREATEST(COALESCE(p_PageIndex, 1), 1) - 1) * p_PageSize;
-    SELECT * FROM (
-        SELECT DocumentTypeTemplateID, TemplateName, Description, Status,
-               CreatedOn, CreatedBy, UpdatedOn, UpdatedBy,
-               ROW_NUMBER() OVER (ORDER BY
-                   CASE WHEN v_desc = 0 THEN CASE p_SortBy WHEN 'TemplateName' THEN TemplateName
-                       WHEN 'Description' THEN Description WHEN 'Status' THEN Status
-                       WHEN 'CreatedOn' THEN CreatedOn WHEN 'UpdatedOn' THEN UpdatedOn END END,
-                   CASE WHEN v_desc = 1 THEN CASE p_SortBy WHEN 'TemplateName' THEN TemplateName
-                       WHEN 'Description' THEN Description WHEN 'Status' THEN Status
-                       WHEN 'CreatedOn' THEN CreatedOn WHEN 'UpdatedOn' THEN UpdatedOn END END DESC,
-                   DocumentTypeTemplateID) AS SrNo,
-               COUNT(*) OVER () AS TotalRecords
-        FROM DocTypeTemplates
-        WHERE (COALESCE(p_IsActive, 0) = 0 OR Status = 1)
-          AND (COALESCE(p_SearchBy, '') = '' OR TemplateName LIKE CONCAT('%', p_SearchBy, '%'))
-    ) t
-    WHERE COALESCE(p_PageSize, 0) <= 0 OR (SrNo > v_first AND SrNo <= v_first + p_PageSize)
-    ORDER BY SrNo;
+    CALL spTemplatesPage('DocumentTypeTemplateID', CONCAT('DocTypeTemplates WHERE ', IF(COALESCE(p_IsActive, 0) = 0, 'TRUE', 'Status = 1')), p_SearchBy,
+        p_SortBy, p_SortOrder, p_PageIndex, p_PageSize);
 END //
 
 -- One template by id, or with id -1 every active template (GetAllActiveDocTypeTemplates).
@@ -226,25 +206,8 @@ CREATE PROCEDURE spGetDepartmentTemplateList(
     IN p_PageIndex INT, IN p_PageSize INT, IN p_SortBy VARCHAR(50), IN p_SortOrder VARCHAR(10),
     IN p_SearchBy VARCHAR(256))
 BEGIN
-    DECLARE v_desc INT DEFAULT COALESCE(p_SortOrder IN ('1', 'desc'), 0);
-    DECLARE v_first INT DEFAULT (GREATEST(COALESCE(p_PageIndex, 1), 1) - 1) * p_PageSize;
-    SELECT * FROM (
-        SELECT DepartmentTemplateID AS DepartmentTemplateId, TemplateName, Description, Status,
-               CreatedOn, CreatedBy, UpdatedOn, UpdatedBy,
-               ROW_NUMBER() OVER (ORDER BY
-                   CASE WHEN v_desc = 0 THEN CASE p_SortBy WHEN 'TemplateName' THEN TemplateName
-                       WHEN 'Description' THEN Description WHEN 'Status' THEN Status
-                       WHEN 'CreatedOn' THEN CreatedOn WHEN 'UpdatedOn' THEN UpdatedOn END END,
-                   CASE WHEN v_desc = 1 THEN CASE p_SortBy WHEN 'TemplateName' THEN TemplateName
-                       WHEN 'Description' THEN Description WHEN 'Status' THEN Status
-                       WHEN 'CreatedOn' THEN CreatedOn WHEN 'UpdatedOn' THEN UpdatedOn END END DESC,
-                   DepartmentTemplateID) AS SrNo,
-               COUNT(*) OVER () AS TotalRecords
-        FROM DepartmentTemplates
-        WHERE COALESCE(p_SearchBy, '') = '' OR TemplateName LIKE CONCAT('%', p_SearchBy, '%')
-    ) t
-    WHERE COALESCE(p_PageSize, 0) <= 0 OR (SrNo > v_first AND SrNo <= v_first + p_PageSize)
-    ORDER BY SrNo;
+    CALL spTemplatesPage('DepartmentTemplateId', 'DepartmentTemplates WHERE TRUE', p_SearchBy,
+        p_SortBy, p_SortOrder, p_PageIndex, p_PageSize);
 END //
 
 -- One template by id, or with id -1 every active template (GetAllActiveDepartmentTemplates).
