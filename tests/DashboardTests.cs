@@ -303,12 +303,12 @@ namespace Tests
                 int draft = db.Id("SELECT DocumentID FROM Assets WHERE FileDataID = @p0", saved.FileDataID);
                 documents.AssignDraftUser(new AssignedDraftUserDomainEntity { DraftID = draft, AssignedTo = p.Other.UserID.ToString(), AssingedBy = p.Owner.UserID, Comment = "please finish" });
                 int assigned = db.Id("SELECT MAX(AssignedDraftUserID) FROM AssignedDraftUsers WHERE DraftID = @p0", draft);
-                var drafts = factory.GetNotificationInterface().GetDraftAssignedNotificationItems().lstNotificationNode.Where(n => n.DocumentName == "Draft " + p.Tag).ToList();
+                var drafts = notifications.GetDraftAssignedNotificationItems().lstNotificationNode.Where(n => n.DocumentName == "Draft " + p.Tag).ToList();
                 var item = drafts.Single();
                 Assert.Equal(new object[] { assigned, p.Other.UserName + "@example.org", "please finish", false },
                     new object[] { item.NotificationID, item.EmailID, item.NotificationDescription, item.MailSent });
-                Assert.Equal(1, factory.GetNotificationInterface().UpdateDraftAssignedEmailSentFlag(assigned.ToString()).Id);
-                Assert.DoesNotContain(factory.GetNotificationInterface().GetDraftAssignedNotificationItems().lstNotificationNode, n => n.DocumentName == "Draft " + p.Tag);
+                Assert.Equal(1, notifications.UpdateDraftAssignedEmailSentFlag(assigned.ToString()).Id);
+                Assert.DoesNotContain(notifications.GetDraftAssignedNotificationItems().lstNotificationNode, n => n.DocumentName == "Draft " + p.Tag);
             }
         }
 

@@ -219,12 +219,12 @@ namespace Tests
                 factory.GetDocumentInterface().UpdateDraftInfo(form);
                 Assert.Equal(1, factory.GetDocumentInterface().AssignDraftUser(new AssignedDraftUserDomainEntity
                 {
-                    DraftID = draft, AssignedTo = approver.UserName, AssingedBy = user.UserID, Comment = "Your turn"
+                    DraftID = draft, AssignedTo = approver.UserID.ToString(), AssingedBy = user.UserID, Comment = "Your turn"
                 }));
                 details = factory.GetDocumentInterface().GetDraftDetailsById(new DocumentDetails { DraftID = draft });
                 Assert.Equal("Leaflet B", details.DocumentName);
                 Assert.Equal(new[] { "Blue" }, details.MetadataInfo.Select(m => m.MetadataValue));
-                Assert.Equal(approver.UserName, details.AssignedTo);
+                Assert.Equal(approver.UserID.ToString(), details.AssignedTo);
                 Assert.Equal("Your turn", details.lstExchangeComment.Single().Comment);
 
                 Assert.Equal(1, factory.GetDocumentInterface().DeleteDraftInfo(draft));

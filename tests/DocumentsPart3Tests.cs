@@ -133,6 +133,7 @@ namespace Tests
                 var found = factory.GetDocumentInterface().AssetSearchCriteria(new AssetDomainEntity { UserID = p.User.UserID, BUID = p.BU, AssetID = alpha.AssetID });
                 Assert.Equal(new[] { "Alpha1.jpg", "Alpha2.png" }, found.lstAsset.Select(a => a.ImageName));
                 Assert.Equal(new[] { 300, 400 }, new[] { found.lstAsset[1].ImageHeight, found.lstAsset[1].ImageWidth });
+                Assert.All(found.lstAsset, a => Assert.Equal(alpha.ImageID, a.DefaultImageID));
                 var raster = Assert.Single(found.lstAssetDimension);
                 Assert.Equal(images[1].ImageID, raster.RasterImageId);
                 Assert.Equal(images[0].ImageID, raster.ImageID);
@@ -250,6 +251,7 @@ namespace Tests
                 var byTask = factory.GetTaskInterface().GetAccessRight(task);
                 Assert.Equal(1, byTask.Single(r => r.UserGroupID == other.ToString()).IsComment);
                 Assert.Equal(0, byTask.Single(r => r.UserGroupID == p.Group.ToString()).IsRead);
+                Assert.Equal(1, documents.GetAccessRightbyDraft(task, null, null).Single(r => r.UserGroupID == other.ToString()).IsComment);
             }
         }
 

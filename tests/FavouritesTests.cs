@@ -181,7 +181,7 @@ namespace Tests
                 {
                     var form = s.Form(name + " " + s.Tag, s.Top, user);
                     form.DraftUsers = "";
-                    form.AssingedDraftUser = name == "Poster" ? other.UserName : "";
+                    form.AssingedDraftUser = name == "Poster" ? other.UserID.ToString() : "";
                     factory.GetDocumentInterface().UpdateDraftInfo(form);
                 }
                 var fav = factory.GetFavouritesInterface();

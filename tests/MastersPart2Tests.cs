@@ -429,6 +429,18 @@ namespace Tests
         }
 
         [Fact]
+        public void SavingACatalogGroupUnderAnUnknownIdSavesNothing()
+        {
+            var group = new MetaDataAssociation
+            {
+                CatalogGroupID = 987654, GroupName = Unique("group"), MetadataInGroup = "-1,-2", Status = 1, UserID = 1,
+                Associations = new List<Association> { new Association { MetadataID1 = -1, MetadataID2 = -2, MetadataValueID1 = 1, MetadataValueID2 = 2, IsChecked = 1 } }
+            };
+            Assert.Equal(0, Master(m => m.SaveCatalogMetadataGroup(group)));
+            Assert.Equal(0, db.Id("SELECT COUNT(*) FROM CatalogAssociations WHERE GroupID IN (0, 987654)"));
+        }
+
+        [Fact]
         public void SequenceAndEntityNameChecksAreTrueForTakenOnesOnly()
         {
             string name = Unique("bu"), sequence = "-" + new Random().Next(1000000, 9999999) + ",-7";

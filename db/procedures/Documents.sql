@@ -1680,7 +1680,9 @@ BEGIN
     CREATE TEMPORARY TABLE tmp_assetimages AS
     SELECT a.BusinessUnitID AS BUID, a.CountryID, a.DepartmentID, a.DocumentTypeID, a.DocumentName AS AssetName,
            a.FileDataID AS AssetID, 0 AS Type, i.ImageID, i.ImageName, i.FileSize AS ImageSize,
-           IFNULL(e.FileExtensionID, 0) AS ExtensionID, i.FileExtension AS Extension, i.IsDefault AS DefaultImageID,
+           IFNULL(e.FileExtensionID, 0) AS ExtensionID, i.FileExtension AS Extension,
+           (SELECT d.ImageID FROM AssetImages d WHERE d.DocumentID = a.DocumentID AND d.ParentImageID IS NULL
+            AND d.IsActive = 1 ORDER BY d.IsDefault DESC, d.ImageID LIMIT 1) AS DefaultImageID,
            i.CreatedOn, i.CreatedBy, a.UpdatedOn, a.UpdatedBy, IFNULL(i.Height, 0) AS ImageHeight,
            IFNULL(i.Width, 0) AS ImageWidth, IFNULL(i.ImageCategoryID, 0) AS ImageCategoryID, i.VersionNo
     FROM Assets a JOIN AssetImages i ON i.DocumentID = a.DocumentID AND i.ParentImageID IS NULL AND i.IsActive = 1

@@ -310,7 +310,6 @@ BEGIN
     DECLARE v_size INT DEFAULT IF(IFNULL(p_PageSize, 0) > 0, p_PageSize, 2147483647);
     DECLARE v_skip INT DEFAULT GREATEST(IFNULL(p_PageIndex, 1) - 1, 0) * IF(IFNULL(p_PageSize, 0) > 0, p_PageSize, 0);
     DECLARE v_desc INT DEFAULT UPPER(IFNULL(p_SortOrder, 'DESC')) NOT IN ('ASC', '0');
-    DECLARE v_name VARCHAR(256) DEFAULT (SELECT UserName FROM Users WHERE UserID = p_UserId);
     SELECT * FROM (
         SELECT d.*,
                ROW_NUMBER() OVER (ORDER BY
@@ -332,7 +331,7 @@ BEGIN
                     AND i.IsActive = 1 ORDER BY i.IsDefault DESC, i.ImageID LIMIT 1) AS DefaultImageName,
                    a.CountryID, a.AssetNo AS AssetNumber,
                    IFNULL((SELECT s.AssignedTo FROM AssignedDraftUsers s WHERE s.DraftID = a.DocumentID
-                           ORDER BY s.AssignedOn DESC, s.AssignedDraftUserID DESC LIMIT 1) = v_name, 0) AS IsAssigned
+                           ORDER BY s.AssignedOn DESC, s.AssignedDraftUserID DESC LIMIT 1) = CAST(p_UserId AS CHAR), 0) AS IsAssigned
             FROM Assets a
             LEFT JOIN DocumentTypes t ON t.DocumentTypeID = a.DocumentTypeID
             LEFT JOIN Departments dp ON dp.DepartmentID = a.DepartmentID

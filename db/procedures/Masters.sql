@@ -928,8 +928,9 @@ BEGIN
     ORDER BY GroupName, GroupID;
 END //
 
--- New (CatalogGroupID 0) or edit; gives the group's id back in CatalogGroupID. For every pair of
--- metadata in @MetadataAssociations, the group's associations of that pair become its checked rows.
+-- New (CatalogGroupID 0) or edit; gives the group's id back in CatalogGroupID (0 for an unknown
+-- id, which writes nothing). For every pair of metadata in @MetadataAssociations, the group's
+-- associations of that pair become its checked rows.
 CREATE PROCEDURE spSaveCatalogGroup(
     INOUT p_CatalogGroupID INT, IN p_GroupName VARCHAR(256), IN p_Description VARCHAR(1000),
     IN p_MetadataInGroup VARCHAR(1000), IN p_Status INT, IN p_UserID INT)
@@ -937,6 +938,8 @@ BEGIN
     IF COALESCE(p_CatalogGroupID, 0) = 0 THEN
         INSERT INTO CatalogGroups (GroupName, CreatedBy) VALUES (p_GroupName, p_UserID);
         SET p_CatalogGroupID = LAST_INSERT_ID();
+    ELSEIF NOT EXISTS (SELECT 1 FROM CatalogGroups WHERE GroupID = p_CatalogGroupID) THEN
+        SET p_CatalogGroupID = 0;
     END IF;
     UPDATE CatalogGroups
     SET GroupName = p_GroupName, Description = p_Description, MetadataInGroup = p_MetadataInGroup,
@@ -948,7 +951,7 @@ BEGIN
                   WHERE t.MetadataID1 = a.MetadataID1 AND t.MetadataID2 = a.MetadataID2);
     INSERT INTO CatalogAssociations (GroupID, MetadataID1, MetadataID2, MetadataValueID1, MetadataValueID2, ParentSequence)
     SELECT DISTINCT p_CatalogGroupID, MetadataID1, MetadataID2, MetadataValueID1, MetadataValueID2, ParentSequence
-    FROM tvp_MetadataAssociations WHERE IsChecked = 1;
+    FROM tvp_MetadataAssociations WHERE IsChecked = 1 AND p_CatalogGroupID > 0;
 END //
 
 CREATE PROCEDURE spGetCatalogMetadataGroupList(

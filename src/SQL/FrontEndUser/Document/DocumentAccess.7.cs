@@ -627,10 +627,9 @@ namespace DAL.SQL.FrontEndUser.Document
         {
             List<AccessRight> _AccessRights = new List<AccessRight>();
             @params = new SqlParameter[3];
-            @params[0] = new SqlParameter("@TaskId", SqlDbType.BigInt);
-            @params[1] = new SqlParameter("@DocumentId", SqlDbType.BigInt);
-            // draftId must have a value, because .Value throws on a null int?.
-            @params[2] = new SqlParameter("@DraftId", draftId.Value);
+            @params[0] = new SqlParameter("@TaskId", SqlDbType.BigInt) { Value = taskId };
+            @params[1] = new SqlParameter("@DocumentId", SqlDbType.BigInt) { Value = documentId != null ? (object)documentId : DBNull.Value };
+            @params[2] = new SqlParameter("@DraftId", draftId != null ? (object)draftId : DBNull.Value);
             OpenConnection();
             DataSet dsRights = ExecuteDataSet(SqlConstants.GetUserGroupRightsByTaskId, @params);
             // A missing or empty first table returns an empty list rather than null.

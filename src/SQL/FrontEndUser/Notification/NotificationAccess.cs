@@ -571,9 +571,7 @@ namespace DAL.SQL.FrontEndUser.Notification
             List<NotificationViewModelEntity.clsNotification> lstItems = new List<NotificationViewModelEntity.clsNotification>();
 
             OpenConnection();
-            // The shared @params array is passed as is, so it holds whatever the previous call on
-            // this instance left there.
-            DataSet ds = ExecuteDataSet(SqlConstants.spGetAssignedDraftUsersForEmail, @params);
+            DataSet ds = ExecuteDataSet(SqlConstants.spGetAssignedDraftUsersForEmail, null);
 
             if (ds != null && ds.Tables[0] != null && ds.Tables[0].Rows.Count > 0)
             {
