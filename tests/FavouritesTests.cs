@@ -201,6 +201,8 @@ namespace Tests
 
                 Assert.Equal(1, fav.DeleteDraftStatus(new CommonSearchItem { DraftID = poster, DraftStatus = 2, UserId = user }).Id);
                 Assert.Equal(2, fav.GetDraftDocumentList(search).FavDocumentList.Single().DraftStatus);
+                Assert.Equal(1, fav.DeleteDraftStatus(new CommonSearchItem { DraftID = poster, DraftStatus = 3, UserId = other.UserID }).Id);
+                Assert.Equal(3, fav.GetDraftDocumentList(search).FavDocumentList.Single().DraftStatus);
                 Assert.Equal(0, fav.DeleteDraftStatus(new CommonSearchItem { DraftID = poster, DraftStatus = 3, UserId = user + 100000 }).Id);
                 Assert.Equal(0, fav.DeleteDraftStatus(new CommonSearchItem { DraftID = 0, DraftStatus = 3, UserId = user }).Id);
             }

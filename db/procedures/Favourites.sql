@@ -355,7 +355,7 @@ BEGIN
     WHERE a.DocumentID = p_DraftID AND a.IsDraft = 1 AND a.IsActive = 1
       AND (a.CreatedBy = p_UserId
            OR (SELECT s.AssignedTo FROM AssignedDraftUsers s WHERE s.DraftID = a.DocumentID
-               ORDER BY s.AssignedOn DESC, s.AssignedDraftUserID DESC LIMIT 1) = (SELECT UserName FROM Users WHERE UserID = p_UserId));
+               ORDER BY s.AssignedOn DESC, s.AssignedDraftUserID DESC LIMIT 1) = CAST(p_UserId AS CHAR));
 END //
 
 DELIMITER ;
