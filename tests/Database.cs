@@ -30,6 +30,10 @@ namespace Tests
 
         public SQLDataAccessFactory Factory() => new SQLDataAccessFactory(ConnectionString);
 
+        /// <summary>The state of the factory's one connection, which a job outside a transaction leaves closed.</summary>
+        public static System.Data.ConnectionState State(SQLDataAccessFactory factory) =>
+            ((System.Data.IDbConnection)typeof(AbstractDataAccessFactory).GetProperty("Connection", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(factory)).State;
+
         /// <summary>
         /// Adds a user "firstName Lovelace" with a new unique name through IUser.AddADUserIntoDB and returns it; its
         /// e-mail is firstName@example.org in lower case or, with ownEmail, its user name @example.org.
