@@ -156,10 +156,12 @@ namespace DAL
                     if (mConnection.State == ConnectionState.Open)
                     {
                         // The rollback must happen before Close, while the connection is still
-                        // open. Note that mTransaction and the started flag are not reset here.
+                        // open; the ended transaction is then cleared, as in RollbackTransaction.
                         if (mTransaction != null)
                         {
                             mTransaction.Rollback();
+                            mTransaction = null;
+                            mIsTransactionStarted = false;
                         }
                         mConnection.Close();
                     }

@@ -41,6 +41,13 @@ namespace Tests
                 Assert.Equal(0, logIn.GetUserID(rolledBack.UserName));
                 Assert.Equal(committed.UserID, logIn.GetUserID(committed.UserName));
                 Assert.False(factory.IsTransactionStarted);
+
+                // An error path's TerminateConnection rolls the transaction back and ends it.
+                factory.BeginTransaction();
+                var terminated = db.AddUser(factory);
+                typeof(AbstractDataAccessFactory).GetMethod("TerminateConnection", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(factory, null);
+                Assert.Equal("Transaction to Rollback does not exist.", Assert.Throws<Exception>(() => factory.RollbackTransaction()).Message);
+                Assert.Equal(0, logIn.GetUserID(terminated.UserName));
             }
         }
     }
