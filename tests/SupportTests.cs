@@ -104,6 +104,14 @@ namespace Tests
                 Assert.Equal(3, exchange.UpdateSentEmailExchange(ids));
                 Assert.Equal(0, exchange.UpdateSentEmailExchange(ids));
                 Assert.DoesNotContain(exchange.GetExchangeEmailNotification(), m => m.AssetId == alpha.Asset);
+
+                // The search's page, size and order apply to both lists; the pager counts the longer one.
+                documents.AddExhangeUsers(beta.Asset, to[0].UserName + "@example.org", to[1].UserID);
+                var page = exchange.GetExchangeItemList(new ExchangeSearchItem { PageIndex = 2, PageSize = 1, SortBy = "AssetName", SortOrder = "ASC" }, to[1].UserID);
+                Assert.Equal(("Beta", 2), (Assert.Single(page.AssetListToUser).AssetName, page.Pagger.TotalRecords));
+                Assert.Empty(page.AssetListFromUser);
+                page = exchange.GetExchangeItemList(new ExchangeSearchItem { PageIndex = 1, PageSize = 1, SortBy = "AssetName", SortOrder = "DESC" }, to[1].UserID);
+                Assert.Equal(("Beta", "Beta", 2), (Assert.Single(page.AssetListToUser).AssetName, Assert.Single(page.AssetListFromUser).AssetName, page.Pagger.TotalRecords));
             }
         }
     }

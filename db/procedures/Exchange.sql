@@ -21,24 +21,42 @@ LEFT JOIN DocumentTypes t ON t.DocumentTypeID = a.DocumentTypeID
 LEFT JOIN Departments d ON d.DepartmentID = a.DepartmentID
 LEFT JOIN Users u ON u.UserID = x.FromUserID //
 
--- The documents shared with user p_UserId (newest first), then those the user shared, one row a
--- document with the user names it went to (ToUserList); TotalRecords counts the rows of each set.
-CREATE PROCEDURE GetExchangedDocumentsForUserId(IN p_UserId INT)
+-- One page (p_PageIndex from 1, p_PageSize rows; 0 or less: all) of the documents shared with user
+-- p_UserId, then one page of those the user shared, one row a document with the user names it went
+-- to (ToUserList); each sorted by AssetName or, the default, by CreatedDate, DESC (the default) or
+-- ASC. TotalRecords counts the rows of each set.
+CREATE PROCEDURE GetExchangedDocumentsForUserId(IN p_UserId INT, IN p_PageIndex INT, IN p_PageSize INT,
+    IN p_SortBy VARCHAR(100), IN p_SortOrder VARCHAR(10))
 BEGIN
-    SELECT r.*, COUNT(*) OVER () AS TotalRecords FROM ExchangeRows r
-    WHERE r.ToUserID = p_UserId
-    ORDER BY r.CreatedDate DESC, r.ExchangeID DESC;
-    SELECT r.AssetID, r.AssetName, r.AssetDescription, r.BUID, r.BUName, r.CountryID, r.CountryName, r.DocumentTypeID,
-           r.DocumentTypeName, r.DepartmentName, r.DepartmentID, r.CreatedBy, r.CreatedByUserName, r.FileSize,
-           r.FileSizeInKB, MAX(r.CreatedDate) AS CreatedDate, r.AssetImageName, r.DocumentID, r.IsDraft,
-           GROUP_CONCAT(COALESCE(u.UserName, r.ToEmailId) ORDER BY r.ExchangeID SEPARATOR ', ') AS ToUserList,
-           COUNT(*) OVER () AS TotalRecords
-    FROM ExchangeRows r LEFT JOIN Users u ON u.UserID = r.ToUserID
-    WHERE r.FromUserID = p_UserId
-    GROUP BY r.AssetID, r.AssetName, r.AssetDescription, r.BUID, r.BUName, r.CountryID, r.CountryName, r.DocumentTypeID,
-             r.DocumentTypeName, r.DepartmentName, r.DepartmentID, r.CreatedBy, r.CreatedByUserName, r.FileSize,
-             r.FileSizeInKB, r.AssetImageName, r.DocumentID, r.IsDraft
-    ORDER BY MAX(r.CreatedDate) DESC, r.DocumentID DESC;
+    DECLARE v_size INT DEFAULT IF(IFNULL(p_PageSize, 0) > 0, p_PageSize, 2147483647);
+    DECLARE v_skip INT DEFAULT GREATEST(IFNULL(p_PageIndex, 1) - 1, 0) * IF(IFNULL(p_PageSize, 0) > 0, p_PageSize, 0);
+    DECLARE v_name INT DEFAULT LOWER(IFNULL(p_SortBy, '')) = 'assetname';
+    DECLARE v_asc INT DEFAULT UPPER(IFNULL(p_SortOrder, '')) = 'ASC';
+    SELECT * FROM (
+        SELECT r.*, COUNT(*) OVER () AS TotalRecords,
+               ROW_NUMBER() OVER (ORDER BY IF(v_asc, IF(v_name, r.AssetName, r.CreatedDate), NULL),
+                   IF(v_asc, NULL, IF(v_name, r.AssetName, r.CreatedDate)) DESC, r.ExchangeID DESC) AS RowNumber
+        FROM ExchangeRows r
+        WHERE r.ToUserID = p_UserId
+    ) p
+    WHERE p.RowNumber > v_skip AND p.RowNumber <= v_skip + v_size
+    ORDER BY p.RowNumber;
+    SELECT * FROM (
+        SELECT r.AssetID, r.AssetName, r.AssetDescription, r.BUID, r.BUName, r.CountryID, r.CountryName, r.DocumentTypeID,
+               r.DocumentTypeName, r.DepartmentName, r.DepartmentID, r.CreatedBy, r.CreatedByUserName, r.FileSize,
+               r.FileSizeInKB, MAX(r.CreatedDate) AS CreatedDate, r.AssetImageName, r.DocumentID, r.IsDraft,
+               GROUP_CONCAT(COALESCE(u.UserName, r.ToEmailId) ORDER BY r.ExchangeID SEPARATOR ', ') AS ToUserList,
+               COUNT(*) OVER () AS TotalRecords,
+               ROW_NUMBER() OVER (ORDER BY IF(v_asc, IF(v_name, r.AssetName, MAX(r.CreatedDate)), NULL),
+                   IF(v_asc, NULL, IF(v_name, r.AssetName, MAX(r.CreatedDate))) DESC, r.DocumentID DESC) AS RowNumber
+        FROM ExchangeRows r LEFT JOIN Users u ON u.UserID = r.ToUserID
+        WHERE r.FromUserID = p_UserId
+        GROUP BY r.AssetID, r.AssetName, r.AssetDescription, r.BUID, r.BUName, r.CountryID, r.CountryName, r.DocumentTypeID,
+                 r.DocumentTypeName, r.DepartmentName, r.DepartmentID, r.CreatedBy, r.CreatedByUserName, r.FileSize,
+                 r.FileSizeInKB, r.AssetImageName, r.DocumentID, r.IsDraft
+    ) p
+    WHERE p.RowNumber > v_skip AND p.RowNumber <= v_skip + v_size
+    ORDER BY p.RowNumber;
 END //
 
 -- A comment of p_UserId on the document p_AssetID (its FileDataID) or, without one, on draft

@@ -43,8 +43,12 @@ namespace DAL.SQL.Support
             ExchangeViewModelEntity objExchangeRoot = new ExchangeViewModelEntity();
             List<Exchange> objExchangeFromYou = new List<Exchange>();
             List<Exchange> objExchangeToYou = new List<Exchange>();
-            @params = new SqlParameter[1];
+            @params = new SqlParameter[5];
             @params[0] = new SqlParameter("@UserId", UserId);
+            @params[1] = new SqlParameter("@PageIndex", objSearchItem.PageIndex);
+            @params[2] = new SqlParameter("@PageSize", objSearchItem.PageSize);
+            @params[3] = new SqlParameter("@SortBy", objSearchItem.SortBy);
+            @params[4] = new SqlParameter("@SortOrder", objSearchItem.SortOrder);
             OpenConnection();
             DataSet dsExchange = this.ExecuteDataSet(SqlConstants.GetExchangedDocumentsForUserId, @params);
 
@@ -80,8 +84,7 @@ namespace DAL.SQL.Support
                                 CreatedOn=Convert.ToDateTime(dr["CreatedDate"])
                                 });
                             // TotalRecords is read from the first row of the result table on every
-                            // pass, so each row is expected to carry the same total. When both
-                            // tables have rows, the second table's total overwrites this one.
+                            // pass, so each row is expected to carry the same total.
                             totalRecords = Convert.ToInt32(dsExchange.Tables[0].Rows[0]["TotalRecords"]);
                         }
                     }
@@ -121,17 +124,15 @@ namespace DAL.SQL.Support
                                     SharedWithUser = Convert.ToString(dr["ToUserList"]),
                                     CreatedOn=Convert.ToDateTime(dr["CreatedDate"])
                                 });
-                                // This replaces any total taken from the first table, so the pager
-                                // reports the count of received documents whenever that table has
-                                // rows. For example, 12 shared and 5 received gives a total of 5.
-                                totalRecords = Convert.ToInt32(dsExchange.Tables[1].Rows[0]["TotalRecords"]);
+                                // Both lists are paged alike, so the one pager counts the longer of them.
+                                totalRecords = Math.Max(totalRecords, Convert.ToInt32(dsExchange.Tables[1].Rows[0]["TotalRecords"]));
                             }
                         }
                     }
                 
 
-                // The paging values are copied back from the request. Only TotalRecords comes from
-                // the database, and it stays 0 when both tables are empty.
+                // The paging values are copied back from the request, which the procedure applied.
+                // Only TotalRecords comes from the database, and it stays 0 when both tables are empty.
                 objExchangeRoot.Pagger = new Entities.ViewModelEntities.Favourite.Pagger()
                 {
                     PageIndex = objSearchItem.PageIndex,
