@@ -140,19 +140,24 @@ namespace Tests
         public void HierarchiesAreListedAsRowsAndAsNodes()
         {
             var h = MakeHierarchy();
+            // The reader jobs run one after another on one factory and leave its connection closed.
+            using var factory = db.Factory();
+            var masters = factory.GetMasterInterface();
 
-            var rows = Master(m => m.GetHierarchies()).Where(x => x.BusinessUnitID == h.BusinessUnitID).ToList();
+            var rows = masters.GetHierarchies().Where(x => x.BusinessUnitID == h.BusinessUnitID).ToList();
             Assert.Equal(new[] { (0, 0, ""), (h.FolderID, 0, "top"), (h.ParentFolderID, h.FolderID, "sub") },
                 rows.Select(x => (x.FolderID, x.ParentFolderID, x.FolderName)));
             Assert.All(rows, x => Assert.Equal((h.CountryID, h.DepartmentID, h.DocumentTypeID), (x.CountryID, x.DepartmentID, x.DocumentTypeID)));
 
-            var nodes = Master(m => m.GetNewHierarchy());
+            var nodes = masters.GetNewHierarchy();
             Assert.Contains(nodes, n => n.Type == "BusinessUnit" && n.ID == h.BusinessUnitID && n.ParentID == 0);
             Assert.Contains(nodes, n => n.Type == "Country" && n.ID == h.CountryID && n.ParentID == h.BusinessUnitID);
             Assert.Contains(nodes, n => n.Type == "Department" && n.ID == h.DepartmentID && n.ParentID == h.CountryID);
             Assert.Contains(nodes, n => n.Type == "DocumentType" && n.ID == h.DocumentTypeID && n.ParentID == h.DepartmentID);
             Assert.Contains(nodes, n => n.Type == "Folder" && n.ID == h.FolderID && n.ParentID == h.DocumentTypeID);
             Assert.Contains(nodes, n => n.Type == "Folder" && n.ID == h.ParentFolderID && n.ParentID == h.FolderID);
+            Assert.Contains(masters.GetBusinessUnits(), x => x.BusinessUnitID == h.BusinessUnitID);
+            Assert.Equal(ConnectionState.Closed, Database.State(factory));
         }
 
         [Fact]

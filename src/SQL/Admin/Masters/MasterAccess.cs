@@ -2118,19 +2118,30 @@ namespace DAL.SQL.Admin.Masters
         public IList<BusinessUnit> GetBusinessUnits()
         {
             IList<BusinessUnit> lstBU = new List<BusinessUnit>();
-            OpenConnection();
-            reader = (SqlDataReader)ExecuteReader(SqlConstants.spGetBusinessUnits);
-            if (reader.HasRows)
+            try
             {
-                while (reader.Read())
+                OpenConnection();
+                reader = (SqlDataReader)ExecuteReader(SqlConstants.spGetBusinessUnits);
+                if (reader.HasRows)
                 {
-                    BusinessUnit businessUnit = new BusinessUnit();
-                    // The ID is parsed from the column's string form, so a NULL becomes an empty
-                    // string and throws FormatException.
-                    businessUnit.BusinessUnitID = Convert.ToInt32(reader["BusinessUnitID"].ToString());
-                    businessUnit.BUName = reader["BUName"].ToString();
-                    lstBU.Add(businessUnit);
+                    while (reader.Read())
+                    {
+                        BusinessUnit businessUnit = new BusinessUnit();
+                        // The ID is parsed from the column's string form, so a NULL becomes an empty
+                        // string and throws FormatException.
+                        businessUnit.BusinessUnitID = Convert.ToInt32(reader["BusinessUnitID"].ToString());
+                        businessUnit.BUName = reader["BUName"].ToString();
+                        lstBU.Add(businessUnit);
+                    }
                 }
+            }
+            finally
+            {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
+                CloseConnection();
             }
             return lstBU;
         }
@@ -2142,6 +2153,8 @@ namespace DAL.SQL.Admin.Masters
         {
             IList<Hierarchy> hierarchies = new List<Hierarchy>();
            
+            try
+            {
                 OpenConnection();
                 reader = (SqlDataReader)ExecuteReader(SqlConstants.spGetHierarchiesForAdmin);
                 if (reader.HasRows)
@@ -2177,6 +2190,15 @@ namespace DAL.SQL.Admin.Masters
                         hierarchies.Add(hierarchy);
                     }
                 }
+            }
+            finally
+            {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
+                CloseConnection();
+            }
             return hierarchies;
         }
 
@@ -2184,21 +2206,32 @@ namespace DAL.SQL.Admin.Masters
         {
             IList<NewHierarchy> hierarchies = new List<NewHierarchy>();
 
-            OpenConnection();
-            reader = (SqlDataReader)ExecuteReader(SqlConstants.spGetNewHierarchy);
-            if (reader.HasRows)
+            try
             {
-                while (reader.Read())
+                OpenConnection();
+                reader = (SqlDataReader)ExecuteReader(SqlConstants.spGetNewHierarchy);
+                if (reader.HasRows)
                 {
-                    NewHierarchy hierarchy = new NewHierarchy();
-                    // ID and ParentID are parsed from text and must be non-NULL integers, so a
-                    // top-level entry needs a numeric ParentID.
-                    hierarchy.ID = Convert.ToInt32(reader["ID"].ToString());
-                    hierarchy.Name = reader["Name"].ToString();
-                    hierarchy.Type = reader["Type"].ToString();
-                    hierarchy.ParentID = Convert.ToInt32(reader["ParentID"].ToString());
-                    hierarchies.Add(hierarchy);
+                    while (reader.Read())
+                    {
+                        NewHierarchy hierarchy = new NewHierarchy();
+                        // ID and ParentID are parsed from text and must be non-NULL integers, so a
+                        // top-level entry needs a numeric ParentID.
+                        hierarchy.ID = Convert.ToInt32(reader["ID"].ToString());
+                        hierarchy.Name = reader["Name"].ToString();
+                        hierarchy.Type = reader["Type"].ToString();
+                        hierarchy.ParentID = Convert.ToInt32(reader["ParentID"].ToString());
+                        hierarchies.Add(hierarchy);
+                    }
                 }
+            }
+            finally
+            {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
+                CloseConnection();
             }
             return hierarchies;
         }
@@ -2220,6 +2253,7 @@ namespace DAL.SQL.Admin.Masters
 
             OpenConnection();
             DataSet dataSet = ExecuteDataSet(SqlConstants.GetOnlineImageSizeList, @params);
+            CloseConnection();
 
             // Only the first table of the data set is read.
             if (dataSet != null && dataSet.Tables[0] != null && dataSet.Tables[0].Rows.Count > 0)
@@ -2267,6 +2301,7 @@ namespace DAL.SQL.Admin.Masters
 
             OpenConnection();
             DataSet dataSet = ExecuteDataSet(SqlConstants.GetOnlineImageSizeListNew, @params);
+            CloseConnection();
 
             // Each row is one BU and country pair with a count of sizes, taken from CountSize, not
             // a single size.
@@ -2339,6 +2374,7 @@ namespace DAL.SQL.Admin.Masters
             // Read after execution, since output parameters are populated only once the command
             // completes.
             result = Convert.ToInt32(@params[2].Value);           
+            CloseConnection();
             return result;
         }
         /// <summary>
@@ -2912,6 +2948,7 @@ namespace DAL.SQL.Admin.Masters
 
             OpenConnection();
             DataSet ds = ExecuteDataSet(SqlConstants.GetGroupCatalogItems, @params);
+            CloseConnection();
             if (ds != null)
             {
                 if (ds.Tables[0] != null && ds.Tables[0].Rows.Count > 0)
@@ -2969,6 +3006,7 @@ namespace DAL.SQL.Admin.Masters
 
             OpenConnection();
             DataSet ds = ExecuteDataSet(SqlConstants.GetCatalogItems, @params);
+            CloseConnection();
             if (ds != null)
             {
                 if (ds.Tables[0] != null && ds.Tables[0].Rows.Count > 0)
