@@ -255,6 +255,7 @@ namespace Tests
                     list.lstVMUsers.Select(u => $"{u.SerialNumber} {u.UserId} {u.FirstName} {u.StatusName}"));
                 Assert.Equal(new[] { jon.UserName, ivy.UserName }, list.lstVMUsers.Select(u => u.UserName));
                 Assert.Equal(new[] { "Jon@example.org", "Ivy@example.org" }, list.lstVMUsers.Select(u => u.EmailID));
+                Assert.Equal(ConnectionState.Closed, Database.State(f));
             }
         }
 

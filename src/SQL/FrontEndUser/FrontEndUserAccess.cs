@@ -81,7 +81,14 @@ namespace DAL.SQL.FrontEndUser
             @params[11] = new SqlParameter("@AssetType", objSearchItem.AssetType);
             OpenConnection();
             var ds = new DataSet();
-            ds = ExecuteDataSet(SqlConstants.GetAllUsers, @params);
+            try
+            {
+                ds = ExecuteDataSet(SqlConstants.GetAllUsers, @params);
+            }
+            finally
+            {
+                CloseConnection();
+            }
             // The value comes back in the parameter named @PageCount but is stored as the total
             // record count. A null (unset) output converts to 0.
             objNewUsers.Pagger.TotalRecords = Convert.ToInt32(@params[9].Value);

@@ -477,7 +477,14 @@ namespace DAL.SQL.Admin.Users
             param[9].Direction = ParameterDirection.Output;
             this.OpenConnection();
             DataSet dsUsers = new DataSet();
-            dsUsers = this.ExecuteDataSet(SqlConstants.spGetAllUsersForAdmin, param);
+            try
+            {
+                dsUsers = this.ExecuteDataSet(SqlConstants.spGetAllUsersForAdmin, param);
+            }
+            finally
+            {
+                CloseConnection();
+            }
                 
             objUserViewModel.Pagger.TotalRecords = Convert.ToInt32(param[9].Value);
             if (dsUsers != null && dsUsers.Tables[0] != null && dsUsers.Tables[0].Rows.Count > 0)
@@ -519,7 +526,14 @@ namespace DAL.SQL.Admin.Users
 
             OpenConnection();
 
-            ExecuteNonQuery(SqlConstants.ChangePassword, param);
+            try
+            {
+                ExecuteNonQuery(SqlConstants.ChangePassword, param);
+            }
+            finally
+            {
+                CloseConnection();
+            }
 
             result = Convert.ToInt32(param[3].Value);
 
@@ -538,7 +552,14 @@ namespace DAL.SQL.Admin.Users
 
             OpenConnection();
 
-            ExecuteNonQuery(SqlConstants.ChangePasswordByUser, param);
+            try
+            {
+                ExecuteNonQuery(SqlConstants.ChangePasswordByUser, param);
+            }
+            finally
+            {
+                CloseConnection();
+            }
 
             result =Convert.ToInt32(param[3].Value);
 

@@ -531,9 +531,8 @@ namespace DAL.SQL.Admin.Users
         }
 
         /// <summary>
-        /// This method has no try/finally, so the connection opened here is never closed. That
-        /// holds on success and on error alike. Unlike SearchUsers, null search fields are passed
-        /// as the parameter value null rather than DBNull.
+        /// Unlike SearchUsers, null search fields are passed as the parameter value null rather
+        /// than DBNull.
         /// </summary>
         public UserViewModel GetAllUsers(UserSearchItem objSearchItem)
         {
@@ -555,7 +554,14 @@ namespace DAL.SQL.Admin.Users
 
             OpenConnection();
             DataSet dataSet = new DataSet();
-            dataSet = ExecuteDataSet(SqlConstants.GetAllUsers, @params);
+            try
+            {
+                dataSet = ExecuteDataSet(SqlConstants.GetAllUsers, @params);
+            }
+            finally
+            {
+                CloseConnection();
+            }
             // TotalRecords comes from the @PageCount output. It is read only after the data set
             // has been fully loaded.
             objUserViewModel.Pagger.TotalRecords = Convert.ToInt32(@params[9].Value);
