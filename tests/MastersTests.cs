@@ -171,6 +171,14 @@ namespace Tests
                 Assert.Equal(1, admin.DeleteDocumentType(id));
                 Assert.Equal(0, admin.GetDocumentTypeByID(id).DocumentTypeID);
                 Assert.Equal(otherId, admin.GetDocumentTypeByID(otherId).DocumentTypeID);
+
+                // In a transaction the connection stays open, so each read must close its reader.
+                factory.BeginTransaction();
+                admin = factory.GetAdminInterface();
+                Assert.Contains(admin.GetDocumentTypeList(new DocumentType { CurrentPageIndex = 1, PageSize = All }), t => t.DocumentTypeID == otherId);
+                Assert.Equal(otherId, admin.GetDocumentTypeByID(otherId).DocumentTypeID);
+                Assert.Equal(1, admin.DeleteDocumentType(otherId));
+                factory.RollbackTransaction();
             }
         }
 

@@ -180,6 +180,10 @@ namespace DAL.SQL
             }
             finally
             {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
                 CloseConnection();
             }
         }
@@ -221,6 +225,10 @@ namespace DAL.SQL
             }
             finally
             {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
                 CloseConnection();
             }
         }
