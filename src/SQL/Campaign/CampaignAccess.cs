@@ -271,6 +271,7 @@ namespace DAL.SQL.Campaign
             }
             catch (Exception)
             {
+                throw;
             }
             finally
             {
@@ -373,6 +374,7 @@ namespace DAL.SQL.Campaign
             }
             catch (Exception)
             {
+                throw;
             }
             finally
             {
