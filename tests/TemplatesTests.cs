@@ -56,6 +56,7 @@ namespace Tests
                 Assert.Equal("rights of " + name + "b", template.Description);
                 Assert.Equal(2, rights.Count);
                 Assert.All(rights, r => Assert.Equal(template.RightTemplateId, r.RightTemplateId));
+                Assert.Equal(new[] { 3, 4 }, rights.Select(r => r.RightId));
                 Assert.Equal(new[] { 11, 12, 13, 14, 15 }, new[] { rights[0].BusinessUnitID, rights[0].CountryID, rights[0].DepartmentID, rights[0].DocumentTypeID, rights[0].FolderID });
                 Assert.True(rights[0].IsRead && !rights[0].IsWrite);
                 Assert.Equal(new[] { 21, 0, 0, 0, 0 }, new[] { rights[1].BusinessUnitID, rights[1].CountryID, rights[1].DepartmentID, rights[1].DocumentTypeID, rights[1].FolderID });
