@@ -113,13 +113,7 @@ namespace DAL
 
             if (value != DBNull.Value)
             {
-                System.Runtime.Serialization.Formatters.Binary.BinaryFormatter b = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-                System.IO.MemoryStream strm = new System.IO.MemoryStream();
-                // The whole value is serialized with BinaryFormatter, so the result holds the
-                // formatter's framing around the column bytes, not only the raw bytes.
-                b.Serialize(strm, value);
-
-                binary = strm.ToArray();
+                binary = (byte[])value;
             }
 
             return binary;

@@ -150,11 +150,7 @@ namespace Tests
                 Assert.Equal("Fine", history[1].Comments);
                 Assert.Equal("Ada Lovelace", history[1].UserName);
 
-                // GetBinaryValue hands back the column serialized by BinaryFormatter: the bytes
-                // stand just before the closing record.
-                var file = documents.ReadDocumentFromDB(new DocumentDetails { DocumentID = id }).fileData;
-                Assert.Equal(bytes, file.Skip(file.Length - 1 - bytes.Length).Take(bytes.Length));
-                Assert.Equal(bytes.Length, BitConverter.ToInt32(file, file.Length - 1 - bytes.Length - 5));
+                Assert.Equal(bytes, documents.ReadDocumentFromDB(new DocumentDetails { DocumentID = id }).fileData);
 
                 var number = db.Scalar("SELECT AssetNo FROM Assets WHERE DocumentID = @p0", id).ToString();
                 var asset = documents.GetAssetDetailsByNumber(new NewDocumentDomainEntity { AssetNo = number, UserID = owner.UserID });
