@@ -656,6 +656,10 @@ namespace DAL.SQL.Admin.Masters
             }
             finally
             {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
                 CloseConnection();
             }
 
@@ -694,6 +698,10 @@ namespace DAL.SQL.Admin.Masters
             }
             finally
             {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
                 CloseConnection();
             }
         }
@@ -756,6 +764,10 @@ namespace DAL.SQL.Admin.Masters
             }
             finally
             {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
                 CloseConnection();
             }
         }
@@ -788,6 +800,10 @@ namespace DAL.SQL.Admin.Masters
             }
             finally
             {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
                 CloseConnection();
             }
         }
@@ -908,6 +924,10 @@ namespace DAL.SQL.Admin.Masters
             }
             finally
             {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
                 CloseConnection();
             }
         }
@@ -1023,6 +1043,10 @@ namespace DAL.SQL.Admin.Masters
             }
             finally
             {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
                 CloseConnection();
             }
         }
@@ -1075,6 +1099,10 @@ namespace DAL.SQL.Admin.Masters
             }
             finally
             {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
                 CloseConnection();
             }
         }
@@ -1264,6 +1292,10 @@ namespace DAL.SQL.Admin.Masters
             }
             finally
             {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
                 CloseConnection();
             }
         }
@@ -1581,6 +1613,10 @@ namespace DAL.SQL.Admin.Masters
             }
             finally
             {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
                 CloseConnection();
             }
         }
@@ -2477,6 +2513,10 @@ namespace DAL.SQL.Admin.Masters
             }
             finally
             {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
                 CloseConnection();
             }
         }
@@ -2599,6 +2639,10 @@ namespace DAL.SQL.Admin.Masters
             }
             finally
             {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
                 CloseConnection();
             }
         }
@@ -2907,6 +2951,10 @@ namespace DAL.SQL.Admin.Masters
             }
             finally
             {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
                 CloseConnection();
             }
         }
@@ -3066,6 +3114,10 @@ namespace DAL.SQL.Admin.Masters
             }
             finally
             {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
                 CloseConnection();
             }
         }
@@ -3101,6 +3153,10 @@ namespace DAL.SQL.Admin.Masters
             }
             finally
             {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
                 CloseConnection();
             }
         }
