@@ -81,6 +81,10 @@ namespace Tests
                 Assert.Equal($"BU{place.Tag}/Country{place.Tag}/Dept{place.Tag}/Type{place.Tag}", details.FolderHirarchy);
                 Assert.Equal(new[] { "Red", "Large", "spec.txt" }, details.MetadataInfo.Select(m => m.MetadataValue));
                 Assert.Equal("F1", details.MetadataInfo[2].MetadataFileID);
+                var specForm = Form(place, owner.UserID, "Spec");
+                specForm.MetadaInfoOnPagePost = new List<string> { $"file:{place.Meta2}:spec.txt:F2:txt:1 KB" };
+                var spec = documents.GetDocumentsDetailsById(new DocumentDetails { DocumentID = SaveDocument(factory, specForm).Document, UserId = owner.UserID });
+                Assert.Equal(("F2", "txt"), (spec.MetadataInfo[0].MetadataFileID, spec.MetadataInfo[0].MetadataFileExtension));
 
                 var edit = documents.GetDocumentDetailsForEdit(new NewDocumentDomainEntity { ID = id, UserID = approver.UserID });
                 Assert.Equal(place.Country, edit.CountryID);
@@ -201,6 +205,7 @@ namespace Tests
                 Assert.Equal("Leaflet-v2.docx", edit.FileName);
                 Assert.Equal("Please check", edit.TaskDescription);
                 Assert.Equal(user.UserID, edit.OwnerID);
+                Assert.Equal(0, edit.CheckedOutBy);
                 Assert.Contains(edit.lstBusinessUnit, e => (int)e.Key == place.BU);
                 var metadata = factory.GetDocumentInterface().GetDraftMetaDataDetails(new DocumentMetadataDomainEntity { DocumentTypeID = place.DocType, ID = draft }).DocumentMetaData;
                 Assert.Equal(new[] { "Red", "Large" }, metadata.Select(m => m.CtrlValue));

@@ -122,6 +122,8 @@ namespace Tests
                 var page2 = AllAssets(factory, p, 2, 1);
                 Assert.Equal(2, page2.TotalRecords);
                 Assert.Equal("Beta " + p.Tag, Assert.Single(page2.lstAsset).AssetName);
+                using (var unknown = new SQLDataAccessFactory(db.ConnectionString.Replace("Database=", "Database=unknown_")))
+                    Assert.Throws<System.Data.SqlClient.SqlException>(() => AllAssets(unknown, p, 1, 10));
 
                 var alpha = p.Assets[0];
                 var images = Images(factory, alpha);
@@ -165,7 +167,8 @@ namespace Tests
                 var p = MakePlace(factory);
                 var documents = factory.GetDocumentInterface();
 
-                var row = Assert.Single(Alone(f => f.GetDocumentInterface().GetHierarchies(new Hierarchy { UserID = p.User.UserID })), h => h.BusinessUnitID == p.BU);
+                var row = Assert.Single(documents.GetHierarchies(new Hierarchy { UserID = p.User.UserID }), h => h.BusinessUnitID == p.BU);
+                Assert.Equal(System.Data.ConnectionState.Closed, Database.State(factory));
                 Assert.Equal(new object[] { "BU " + p.Tag, p.Country, p.Department, "Type " + p.Tag, p.Top, "Folder " + p.Tag, 0 },
                              new object[] { row.BusinessUnitName, row.CountryID, row.DepartmentID, row.DocumentTypeName, row.FolderID, row.FolderName, row.ParentFolderID });
 
@@ -181,7 +184,7 @@ namespace Tests
 
                 Assert.Equal(0, documents.ReNameBUFolder(new Hierarchy { FolderID = p.Top, FolderName = "" }));
                 Assert.Equal(1, documents.ReNameBUFolder(new Hierarchy { FolderID = p.Top, FolderName = "Renamed " + p.Tag, UpdatedBy = p.User.UserID }));
-                Assert.Equal("Renamed " + p.Tag, Alone(f => f.GetDocumentInterface().GetHierarchies(new Hierarchy { UserID = p.User.UserID })).Single(h => h.BusinessUnitID == p.BU).FolderName);
+                Assert.Equal("Renamed " + p.Tag, documents.GetHierarchies(new Hierarchy { UserID = p.User.UserID }).Single(h => h.BusinessUnitID == p.BU).FolderName);
             }
         }
 
@@ -239,6 +242,7 @@ namespace Tests
                 Assert.Equal(0, Alone(f => f.GetDocumentInterface().UpdateDraftAccessRights(new TaskAccessRight { DraftID = p.Assets[0].DocumentID, AccessRights = rights.AccessRights })));
 
                 var read = documents.GetAccessRightbyDraft(0, null, draft).Where(r => r.UserGroupName.EndsWith(p.Tag)).OrderBy(r => r.UserGroupName).ToList();
+                Assert.Equal(System.Data.ConnectionState.Closed, Database.State(factory));
                 Assert.Equal(new[] { "Group " + p.Tag, "Other " + p.Tag }, read.Select(r => r.UserGroupName));
                 Assert.Equal(new[] { 1, 0, 1, 0 }, new[] { read[0].IsRead, read[0].IsWrite, read[0].IsDownload, read[0].IsComment });
                 Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { read[1].IsRead, read[1].IsWrite, read[1].IsDownload, read[1].IsComment });
@@ -273,6 +277,7 @@ namespace Tests
 
                 Assert.Equal(2, documents.AddExhangeUsers(asset, string.Join(",", emails) + ",nobody." + p.Tag + "@example.org", p.User.UserID));
                 Assert.Equal(0, documents.AddExhangeUsers(asset, emails[0], p.User.UserID));
+                Assert.Equal(System.Data.ConnectionState.Closed, Database.State(factory));
                 Assert.Equal(2, db.Id("SELECT COUNT(*) FROM ExchangeUsers WHERE AssetID = @p0 AND FromUserID = @p1 AND ToUserID IS NOT NULL", asset, p.User.UserID));
             }
         }

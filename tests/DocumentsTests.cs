@@ -205,10 +205,8 @@ namespace Tests
                 db.Execute("INSERT INTO FileExtensions (Extension, IsAllowed) VALUES (@p0, 1), (@p1, 0)", ext, refused);
                 var documents = factory.GetDocumentInterface();
 
-                // GetFolderHierarchy leaves its reader open, so it runs on a factory of its own.
-                IList<FolderHierarchy> folders;
-                using (var other = db.Factory())
-                    folders = other.GetDocumentInterface().GetFolderHierarchy(p.BU.ToString(), p.Country.ToString(), p.Department.ToString(), p.DocType.ToString(), "1");
+                var folders = documents.GetFolderHierarchy(p.BU.ToString(), p.Country.ToString(), p.Department.ToString(), p.DocType.ToString(), "1");
+                Assert.Equal(System.Data.ConnectionState.Closed, Database.State(factory));
                 Assert.Equal(new[] { (p.Top, "Top", 0), (p.Sub, "Sub", p.Top) }, folders.Select(f => (f.FolderID, f.FolderName, f.ParentFolderID)));
                 Assert.All(folders, f => Assert.Equal("Type " + p.Tag, f.DocumentTypeName));
                 Assert.Equal("Top/Sub", documents.GetFolderPath(p.DocType, p.Sub));
@@ -246,6 +244,9 @@ namespace Tests
                 search.SearchKeywords = "nothing-like-" + p.Tag;
                 var none = documents.AssetSearchInfo(search);
                 Assert.Equal((0, 0), (none.TotalRecords, none.lstAsset.Count));
+                search.MetadaInfoOnPagePost = new List<string> { $"dropdown:{p.Dropdown}:Blue" };
+                Assert.Throws<IndexOutOfRangeException>(() => documents.AssetSearchInfo(search));
+                search.MetadaInfoOnPagePost = new List<string>();
 
                 var upload = new DocumentMetadataDomainEntity { FileDataID = blue.Saved.FileDataID, UserID = user.UserID, RasterImages = new List<FileInfoDomain>(), Files = new List<FileInfoDomain> {
                     new FileInfoDomain { FileName = "front.jpg", Size = "10", FileExtension = "jpg", IsDefault = true, Height = 600, Width = 800, ImageCategory = 1, IsActive = true, VersionNo = "1.0" },

@@ -1343,7 +1343,7 @@ BEGIN
             ORDER BY c.CreatedOn DESC, c.CommentID DESC LIMIT 1) AS Comments,
            a.FileSize, a.FileSizeInKB, a.TaskDescription, a.AssetNo, a.SearchKeywords, a.AutoPublishDate,
            a.DocumentName AS AssetName, a.ExpiryDate, a.IsCheckedOut,
-           fnDocUserName(a.CheckedOutBy) AS CheckedOutUserName, COALESCE(a.CheckedOutBy, 0) AS CheckedOutBy,
+           fnDocUserName(a.CheckedOutBy) AS CheckedOutUserName, a.CheckedOutBy,
            a.CheckedOutDate, a.CreatedBy AS Owner
     FROM Assets a
     WHERE a.DocumentID = p_DraftID AND a.IsDraft = 1 AND a.IsActive = 1;

@@ -24,9 +24,6 @@ namespace DAL.SQL.FrontEndUser.Document
         /// <returns></returns>
         public AssetDomainEntity AssetSearchInfo(DocumentMetadataDomainEntity objDocInfoDomainEntity)
         {
-            // The result is built before the try, so on any failure the caller still gets a
-            // non-null entity with an empty or partial lstAsset and TotalRecords of 0, never an
-            // exception.
             var lstDocInfo = new AssetDomainEntity();
             lstDocInfo.lstAsset = new List<AssetDomainEntity>();
             try
@@ -37,9 +34,7 @@ namespace DAL.SQL.FrontEndUser.Document
                 dt.Columns.Add(new DataColumn("MetadataValueID"));
                 // Each posted entry is split on ':' and positions 1, 2 and 3 are read as metadata
                 // ID, selected text and value ID, so every entry must hold at least four parts; a
-                // shorter entry throws IndexOutOfRangeException, which the empty catch below
-                // swallows, and the caller then gets whatever rows were built so far, usually
-                // none.
+                // shorter entry throws IndexOutOfRangeException, which reaches the caller.
                 foreach (string item in objDocInfoDomainEntity.MetadaInfoOnPagePost)
                 {
                     string[] MetaDataInfoOnPostback = item.Split(':');
@@ -142,6 +137,7 @@ namespace DAL.SQL.FrontEndUser.Document
             }
             catch (Exception)
             {
+                throw;
             }
             finally
             {

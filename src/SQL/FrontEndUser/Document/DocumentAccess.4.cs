@@ -94,12 +94,11 @@ namespace DAL.SQL.FrontEndUser.Document
                     DocumentDetailEntity.Status = GetIntegerValue(reader, "IsActive");
                     DocumentDetailEntity.SearchKeyword = GetStringValue(reader, "SearchKeywords");
                     DocumentDetailEntity.IsDocumentApprover = GetIntegerValue(reader, "IsDocumentApprover");
-                    // The first metadata entry does not read MetadataFileID or
-                    // MetadataFileExtension, so those stay unset on it while later entries set
-                    // them.
                     objmetaData.MetadataName = GetStringValue(reader, "MetadataName");
                     objmetaData.MetadataType = GetStringValue(reader, "MetadataType");
                     objmetaData.MetadataValue = GetStringValue(reader, "MetadataValue");
+                    objmetaData.MetadataFileID = GetStringValue(reader, "MetadataFileID");
+                    objmetaData.MetadataFileExtension = GetStringValue(reader, "MetadataFileExtension");
                     DocumentDetailEntity.MetadataInfo.Add(objmetaData);
                     // HasRows is still true here, so this loop simply reads the remaining rows.
                     if (reader.HasRows)
@@ -237,9 +236,8 @@ namespace DAL.SQL.FrontEndUser.Document
                     reader.Close();
                 }
                 CloseConnection();
-                // Unlike the document version, ToString on a null output value throws here, which
-                // replaces any exception raised inside the try.
-                DocumentDetailEntity.FolderHirarchy = @params[1].Value.ToString();
+                // A null output value, when the procedure was never reached, becomes an empty string.
+                DocumentDetailEntity.FolderHirarchy = Convert.ToString(@params[1].Value);
             }
             return DocumentDetailEntity;
         }
@@ -358,13 +356,11 @@ namespace DAL.SQL.FrontEndUser.Document
                         objHierarchy.Type = "DocumentType";
                         try
                         {
-                            // The rethrow keeps only the message, so the original exception type
-                            // and stack trace are lost here.
                             reader = (SqlDataReader)ExecuteReader(SqlConstants.spGetAllFoldersByDocTypeIDTest, @params);
                         }
                         catch (Exception ex)
                         {
-                            throw new Exception(ex.Message);
+                            throw;
                         }
 
                     }

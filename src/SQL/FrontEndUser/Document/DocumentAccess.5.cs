@@ -440,9 +440,8 @@ namespace DAL.SQL.FrontEndUser.Document
                     objDocumentEntity.ExpiryDate = reader["ExpiryDate"] == DBNull.Value ? "" : Convert.ToDateTime(reader["ExpiryDate"]).ToShortDateString().ToString();
                     objDocumentEntity.IsCheckedOut = GetIntegerValue(reader, "IsCheckedOut");
                     objDocumentEntity.CheckedOutUserName = reader["CheckedOutUserName"] == DBNull.Value ? "" : reader["CheckedOutUserName"].ToString();
-                    // CheckedOutBy and Owner are converted without a DBNull check, so a null in
-                    // either column throws InvalidCastException.
-                    objDocumentEntity.CheckedOutBy = Convert.ToInt32(reader["CheckedOutBy"]);
+                    // A draft that is not checked out has no CheckedOutBy, which becomes 0.
+                    objDocumentEntity.CheckedOutBy = GetIntegerValue(reader, "CheckedOutBy");
                     objDocumentEntity.CheckedOutDate = reader["CheckedOutDate"] == DBNull.Value ? DateTime.MinValue : Convert.ToDateTime(reader["CheckedOutDate"]);
                     objDocumentEntity.OwnerID = Convert.ToInt32(reader["Owner"]);
                 }

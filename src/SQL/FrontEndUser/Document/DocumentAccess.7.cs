@@ -83,39 +83,51 @@ namespace DAL.SQL.FrontEndUser.Document
             @params = new SqlParameter[1];
             @params[0] = new SqlParameter("@UserID", objHier.UserID);           
 
-            OpenConnection();
-
-            reader = (SqlDataReader)ExecuteReader(SqlConstants.spGetHierarchies, @params);
-            if (reader.HasRows)
+            try
             {
-                while (reader.Read())
+                OpenConnection();
+
+                reader = (SqlDataReader)ExecuteReader(SqlConstants.spGetHierarchies, @params);
+                if (reader.HasRows)
                 {
-                    Hierarchy objHierarchy = new Hierarchy();
-                    objHierarchy.BusinessUnitID = Convert.ToInt32(reader["BusinessUnitID"].ToString());
-                    objHierarchy.BusinessUnitName = Convert.ToString(reader["BUName"].ToString());
-                    objHierarchy.CountryID = Convert.ToInt32(reader["CountryID"].ToString());
-                    objHierarchy.CountryName = Convert.ToString(reader["CountryName"].ToString());
-                    objHierarchy.DepartmentID = Convert.ToInt32(reader["DepartmentID"].ToString());
-                    objHierarchy.DepartmentName = Convert.ToString(reader["DepartmentName"].ToString());
-                    objHierarchy.DocumentTypeID = Convert.ToInt32(reader["DocumentTypeID"].ToString());
-                    objHierarchy.DocumentTypeName = Convert.ToString(reader["DocumentTypeName"].ToString());
-                    // A null FolderID becomes 0, so a row without a folder still carries its
-                    // business unit, country, department and document type.
-                    objHierarchy.FolderID = reader["FolderID"] == DBNull.Value ? 0 : Convert.ToInt32(reader["FolderID"].ToString());
-                    objHierarchy.FolderName = reader["FolderName"] == DBNull.Value ? "" : Convert.ToString(reader["FolderName"].ToString());
-                    // A null ParentFolderID is stored as 0. Callers can therefore treat 0 as a
-                    // top-level folder rather than check for null.
-                    if (reader["ParentFolderID"] != DBNull.Value)
+                    while (reader.Read())
                     {
-                        objHierarchy.ParentFolderID = Convert.ToInt32(reader["ParentFolderID"].ToString());
+                        Hierarchy objHierarchy = new Hierarchy();
+                        objHierarchy.BusinessUnitID = Convert.ToInt32(reader["BusinessUnitID"].ToString());
+                        objHierarchy.BusinessUnitName = Convert.ToString(reader["BUName"].ToString());
+                        objHierarchy.CountryID = Convert.ToInt32(reader["CountryID"].ToString());
+                        objHierarchy.CountryName = Convert.ToString(reader["CountryName"].ToString());
+                        objHierarchy.DepartmentID = Convert.ToInt32(reader["DepartmentID"].ToString());
+                        objHierarchy.DepartmentName = Convert.ToString(reader["DepartmentName"].ToString());
+                        objHierarchy.DocumentTypeID = Convert.ToInt32(reader["DocumentTypeID"].ToString());
+                        objHierarchy.DocumentTypeName = Convert.ToString(reader["DocumentTypeName"].ToString());
+                        // A null FolderID becomes 0, so a row without a folder still carries its
+                        // business unit, country, department and document type.
+                        objHierarchy.FolderID = reader["FolderID"] == DBNull.Value ? 0 : Convert.ToInt32(reader["FolderID"].ToString());
+                        objHierarchy.FolderName = reader["FolderName"] == DBNull.Value ? "" : Convert.ToString(reader["FolderName"].ToString());
+                        // A null ParentFolderID is stored as 0. Callers can therefore treat 0 as a
+                        // top-level folder rather than check for null.
+                        if (reader["ParentFolderID"] != DBNull.Value)
+                        {
+                            objHierarchy.ParentFolderID = Convert.ToInt32(reader["ParentFolderID"].ToString());
+                        }
+                        else
+                        {
+                            objHierarchy.ParentFolderID = 0;
+                        }
+                        lstFolderHierarchy.Add(objHierarchy);
                     }
-                    else
-                    {
-                        objHierarchy.ParentFolderID = 0;
-                    }
-                    lstFolderHierarchy.Add(objHierarchy);
                 }
-           }
+            }
+            finally
+            {
+                if (reader != null && !reader.IsClosed)
+                {
+                    reader.Close();
+                }
+
+                CloseConnection();
+            }
 
 
             return lstFolderHierarchy;
@@ -448,7 +460,7 @@ namespace DAL.SQL.FrontEndUser.Document
                 }
                 catch (Exception ex)
                 {
-
+                    throw;
                 }
             }
             finally
@@ -462,9 +474,6 @@ namespace DAL.SQL.FrontEndUser.Document
                 CloseConnection();
             }
 
-            // Any exception raised while reading is caught inside, so the caller gets whatever
-            // rows were added before the failure. TotalRecords then holds the total from the last
-            // row read.
             return objAsset;
         }
 
@@ -610,11 +619,18 @@ namespace DAL.SQL.FrontEndUser.Document
             @params[2] = new SqlParameter("@AssetID", AssetId);
             @params[3] = new SqlParameter("@Result", UserId);
             @params[3].Direction = ParameterDirection.Output;
-            OpenConnection();
-            ExecuteNonQuery(SqlConstants.spAddExchangeUsers, @params);
-            // The output is read after execution, and a DBNull there would make Convert.ToInt32
-            // throw.
-            result = Convert.ToInt32(@params[3].Value);
+            try
+            {
+                OpenConnection();
+                ExecuteNonQuery(SqlConstants.spAddExchangeUsers, @params);
+                // The output is read after execution, and a DBNull there would make Convert.ToInt32
+                // throw.
+                result = Convert.ToInt32(@params[3].Value);
+            }
+            finally
+            {
+                CloseConnection();
+            }
             return result;
 
         }
@@ -630,23 +646,30 @@ namespace DAL.SQL.FrontEndUser.Document
             @params[0] = new SqlParameter("@TaskId", SqlDbType.BigInt) { Value = taskId };
             @params[1] = new SqlParameter("@DocumentId", SqlDbType.BigInt) { Value = documentId != null ? (object)documentId : DBNull.Value };
             @params[2] = new SqlParameter("@DraftId", draftId != null ? (object)draftId : DBNull.Value);
-            OpenConnection();
-            DataSet dsRights = ExecuteDataSet(SqlConstants.GetUserGroupRightsByTaskId, @params);
-            // A missing or empty first table returns an empty list rather than null.
-            if (dsRights != null && dsRights.Tables.Count > 0 && dsRights.Tables[0] != null && dsRights.Tables[0].Rows.Count > 0)
+            try
             {
-                foreach (DataRow dr in dsRights.Tables[0].Rows)
+                OpenConnection();
+                DataSet dsRights = ExecuteDataSet(SqlConstants.GetUserGroupRightsByTaskId, @params);
+                // A missing or empty first table returns an empty list rather than null.
+                if (dsRights != null && dsRights.Tables.Count > 0 && dsRights.Tables[0] != null && dsRights.Tables[0].Rows.Count > 0)
                 {
-                    _AccessRights.Add(new AccessRight
+                    foreach (DataRow dr in dsRights.Tables[0].Rows)
                     {
-                        UserGroupName = Convert.ToString(dr["Name"]),
-                        UserGroupID = Convert.ToString(dr["UserGroupID"]),
-                        IsComment = dr["IsComment"] == DBNull.Value ? 0 : Convert.ToInt32(dr["IsComment"]),
-                        IsRead = dr["IsRead"] == DBNull.Value ? 0 : Convert.ToInt32(dr["IsRead"]),
-                        IsWrite = dr["IsWrite"] == DBNull.Value ? 0 : Convert.ToInt32(dr["IsWrite"]),
-                        IsDownload = dr["IsDownload"] == DBNull.Value ? 0 : Convert.ToInt32(dr["IsDownload"])
-                    });
+                        _AccessRights.Add(new AccessRight
+                        {
+                            UserGroupName = Convert.ToString(dr["Name"]),
+                            UserGroupID = Convert.ToString(dr["UserGroupID"]),
+                            IsComment = dr["IsComment"] == DBNull.Value ? 0 : Convert.ToInt32(dr["IsComment"]),
+                            IsRead = dr["IsRead"] == DBNull.Value ? 0 : Convert.ToInt32(dr["IsRead"]),
+                            IsWrite = dr["IsWrite"] == DBNull.Value ? 0 : Convert.ToInt32(dr["IsWrite"]),
+                            IsDownload = dr["IsDownload"] == DBNull.Value ? 0 : Convert.ToInt32(dr["IsDownload"])
+                        });
+                    }
                 }
+            }
+            finally
+            {
+                CloseConnection();
             }
             return _AccessRights;
         }
@@ -678,14 +701,12 @@ namespace DAL.SQL.FrontEndUser.Document
                 @params[6].Direction = ParameterDirection.Output;
                 OpenConnection();
                 ExecuteNonQuery(SqlConstants.spInsertCartNew, @params);
-                // Exceptions are caught inside, so result stays 0 when the call fails, and 0 then
-                // cannot be told apart from nothing inserted.
                 result = Convert.ToInt32(@params[6].Value);
                 
             }
             catch (Exception ex)
             {
-
+                throw;
             }
             finally
             {

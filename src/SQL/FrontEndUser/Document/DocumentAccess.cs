@@ -269,36 +269,47 @@ namespace DAL.SQL.FrontEndUser.Document
         public IList<FolderHierarchy> GetFolderHierarchy(string BUID, string CountryID, string DepartmentID, string DocumentID, string UserID)
         {
             IList<FolderHierarchy> FolderHierarchies = new List<FolderHierarchy>();
-            OpenConnection();
-            Params = new SqlParameter[5];
-            Params[0] = new SqlParameter("@BusinessUnitID", int.Parse(BUID));
-            Params[1] = new SqlParameter("@CountryID", int.Parse(CountryID));
-            Params[2] = new SqlParameter("@DepartmentID", int.Parse(DepartmentID));
-            Params[3] = new SqlParameter("@DocumentTypeID", int.Parse(DocumentID));
-            Params[4] = new SqlParameter("@UserID", int.Parse(UserID));
-            reader = (SqlDataReader)ExecuteReader(SqlConstants.spGetFolderHierarchies, Params);
-            if (reader.HasRows)
+            try
             {
-                while (reader.Read())
+                OpenConnection();
+                Params = new SqlParameter[5];
+                Params[0] = new SqlParameter("@BusinessUnitID", int.Parse(BUID));
+                Params[1] = new SqlParameter("@CountryID", int.Parse(CountryID));
+                Params[2] = new SqlParameter("@DepartmentID", int.Parse(DepartmentID));
+                Params[3] = new SqlParameter("@DocumentTypeID", int.Parse(DocumentID));
+                Params[4] = new SqlParameter("@UserID", int.Parse(UserID));
+                reader = (SqlDataReader)ExecuteReader(SqlConstants.spGetFolderHierarchies, Params);
+                if (reader.HasRows)
                 {
-                    FolderHierarchy objFolderHierarchy = new FolderHierarchy();
-                    objFolderHierarchy.DocumentTypeID = Convert.ToInt32(reader["DocumentTypeID"].ToString());
-                    objFolderHierarchy.DocumentTypeName = reader["DocumentTypeName"].ToString();
-                    objFolderHierarchy.FolderID = Convert.ToInt32(reader["FolderID"].ToString());
-                    objFolderHierarchy.FolderName = reader["FolderName"].ToString();
-                    // A NULL ParentFolderID is stored as 0, so 0 marks a top-level folder when the
-                    // tree is built from this flat list.
-                    if (reader["ParentFolderID"] != System.DBNull.Value)
+                    while (reader.Read())
                     {
-                        objFolderHierarchy.ParentFolderID = Convert.ToInt32(reader["ParentFolderID"].ToString());
-                    }
-                    else
-                    {
-                        objFolderHierarchy.ParentFolderID = 0;
-                    }
+                        FolderHierarchy objFolderHierarchy = new FolderHierarchy();
+                        objFolderHierarchy.DocumentTypeID = Convert.ToInt32(reader["DocumentTypeID"].ToString());
+                        objFolderHierarchy.DocumentTypeName = reader["DocumentTypeName"].ToString();
+                        objFolderHierarchy.FolderID = Convert.ToInt32(reader["FolderID"].ToString());
+                        objFolderHierarchy.FolderName = reader["FolderName"].ToString();
+                        // A NULL ParentFolderID is stored as 0, so 0 marks a top-level folder when the
+                        // tree is built from this flat list.
+                        if (reader["ParentFolderID"] != System.DBNull.Value)
+                        {
+                            objFolderHierarchy.ParentFolderID = Convert.ToInt32(reader["ParentFolderID"].ToString());
+                        }
+                        else
+                        {
+                            objFolderHierarchy.ParentFolderID = 0;
+                        }
 
-                    FolderHierarchies.Add(objFolderHierarchy);
+                        FolderHierarchies.Add(objFolderHierarchy);
+                    }
                 }
+            }
+            finally
+            {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
+                CloseConnection();
             }
             return FolderHierarchies;
         }
