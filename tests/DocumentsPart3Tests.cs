@@ -69,7 +69,7 @@ namespace Tests
                 UserID = p.User.UserID, CurrentPageIndex = page, PageSize = size, SortBy = "AssetName", SortOrder = "ASC", BusinessUnitIDs = p.BU.ToString()
             });
 
-        /// <summary>Runs a call on a factory of its own: GetHierarchies and UpdateDraftAccessRights leave their reader open on the connection.</summary>
+        /// <summary>Runs a call on a factory of its own: GetHierarchies leaves its reader open on the connection.</summary>
         private T Alone<T>(Func<SQLDataAccessFactory, T> call)
         {
             using (var factory = db.Factory())
@@ -235,8 +235,9 @@ namespace Tests
                 int draft = db.Id("SELECT DocumentID FROM Assets WHERE FileDataID = @p0 AND IsDraft = 1", form.FileDataID);
 
                 var rights = new TaskAccessRight { DraftID = draft, UserID = p.User.UserID, AccessRights = new List<string> { $"{p.Group},1,0,1,0", $"{other},1,1,1,1", "0,1,1,1,1" } };
-                Assert.Equal(1, Alone(f => f.GetDocumentInterface().UpdateDraftAccessRights(rights)));
-                Assert.Equal(0, Alone(f => f.GetDocumentInterface().UpdateDraftAccessRights(new TaskAccessRight { DraftID = p.Assets[0].DocumentID, AccessRights = rights.AccessRights })));
+                Assert.Equal(1, documents.UpdateDraftAccessRights(rights));
+                Assert.Equal(0, documents.UpdateDraftAccessRights(new TaskAccessRight { DraftID = p.Assets[0].DocumentID, AccessRights = rights.AccessRights }));
+                Assert.Equal(System.Data.ConnectionState.Closed, Database.State(factory));
 
                 var read = documents.GetAccessRightbyDraft(0, null, draft).Where(r => r.UserGroupName.EndsWith(p.Tag)).OrderBy(r => r.UserGroupName).ToList();
                 Assert.Equal(new[] { "Group " + p.Tag, "Other " + p.Tag }, read.Select(r => r.UserGroupName));
@@ -314,6 +315,9 @@ namespace Tests
                              new object[] { edit.BusinessUnitID, edit.DepartmentID, edit.FriendlyFileName, edit.FileNameHero, edit.FileNameCallout, edit.DueDate, edit.AutoPublishdate });
                 var right = Assert.Single(edit.AccessRight);
                 Assert.Equal(new[] { p.Group, 1, 0, 1, 0 }, new[] { int.Parse(right.UserGroupID), right.IsRead, right.IsWrite, right.IsDownload, right.IsComment });
+                var noExpiry = Campaign(p, "Draft", "Open " + p.Tag);
+                noExpiry.TaskDueDateDisplay = null;
+                Assert.Equal(new DateTime(9999, 12, 31), documents.GetCampaignBasicDetailsForEdit(new NewDocumentDomainEntity { ID = documents.SaveCampaignInfo(noExpiry).ID }).DueDate);
 
                 var meta = Assert.Single(documents.LoadCampaignMetaData(new DocumentMetadataDomainEntity { BusinessUnitID = p.BU, DepartmentID = p.Department, ID = saved.ID }).DocumentMetaData);
                 Assert.Equal("Spring " + p.Tag + " blue", meta.CtrlValue);
@@ -329,6 +333,18 @@ namespace Tests
                 var edited = documents.GetAllEditCampainAssetList(new AssetDomainEntity { UserID = p.User.UserID, SortBy = "AssetName", SortOrder = "ASC", CampaignID = saved.ID, lstAsset = new List<AssetDomainEntity>() });
                 Assert.Equal(new[] { 1, 0 }, edited.lstAsset.Select(a => a.Status));
                 Assert.Equal("Autumn " + p.Tag, documents.GetCampaignDetailsByID(new AssetDomainEntity { CampaignID = saved.ID }).CampaignName);
+
+                // When the database fails, the failure reaches the caller.
+                using (var down = new SQLDataAccessFactory(db.ConnectionString.Replace("Database=", "Database=missing_")))
+                {
+                    var none = down.GetDocumentInterface();
+                    Assert.ThrowsAny<System.Data.Common.DbException>(() => none.SaveCampaignInfo(Campaign(p, "Publish", "Down " + p.Tag)));
+                    Assert.ThrowsAny<System.Data.Common.DbException>(() => none.SaveCampaignInfoOnEdit(Campaign(p, "Draft", "Down " + p.Tag)));
+                    Assert.ThrowsAny<System.Data.Common.DbException>(() => none.GetCampaignAllAssets(new AssetDomainEntity { CampaignID = saved.ID }));
+                    Assert.ThrowsAny<System.Data.Common.DbException>(() => none.GetAllCampainAssetList(new AssetDomainEntity { BUID = p.BU }));
+                    Assert.ThrowsAny<System.Data.Common.DbException>(() => none.GetAllEditCampainAssetList(new AssetDomainEntity { CampaignID = saved.ID, lstAsset = new List<AssetDomainEntity>() }));
+                    Assert.ThrowsAny<System.Data.Common.DbException>(() => none.GetCampaignDetailsByID(new AssetDomainEntity { CampaignID = saved.ID }));
+                }
             }
         }
 
@@ -349,6 +365,8 @@ namespace Tests
                 var found = documents.GetInfoByURL(new AssetDomainEntity { UserID = p.User.UserID, UniqueCampaignName = url });
                 Assert.Equal(new object[] { id, "Url " + p.Tag, "Alpha " + p.Tag, p.Country }, new object[] { found.CampaignID, found.CampaignName, found.AssetName, found.CountryID });
                 Assert.Equal(0, documents.GetInfoByURL(new AssetDomainEntity { UniqueCampaignName = "no-such-url" }).CampaignID);
+                using (var down = new SQLDataAccessFactory(db.ConnectionString.Replace("Database=", "Database=missing_")))
+                    Assert.ThrowsAny<System.Data.Common.DbException>(() => down.GetDocumentInterface().GetInfoByURL(new AssetDomainEntity { UniqueCampaignName = url }));
             }
         }
     }

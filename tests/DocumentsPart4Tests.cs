@@ -68,6 +68,7 @@ namespace Tests
                 var documents = factory.GetDocumentInterface();
 
                 var result = documents.UpdateIsArchived(new AssetDomainEntity { IsArchived = 1, DocumentID = archived, UserID = user.UserID });
+                Assert.Equal(System.Data.ConnectionState.Closed, Database.State(factory));
                 var live = AllAssets(factory, user.UserID, bu, 0);
                 var archive = AllAssets(factory, user.UserID, bu, 1);
                 var search = documents.ArchivedAssetSearchInfo(new DocumentMetadataDomainEntity
@@ -84,6 +85,11 @@ namespace Tests
                 Assert.Equal(tag + "-old", archive.lstAsset[0].AssetName);
                 Assert.Equal(new[] { archived }, search.lstAsset.Select(a => a.DocumentID));
                 Assert.Equal(bu, search.lstAsset[0].BUID);
+                using (var down = new SQLDataAccessFactory(db.ConnectionString.Replace("Database=", "Database=missing_")))
+                {
+                    Assert.ThrowsAny<System.Data.Common.DbException>(() => down.GetDocumentInterface().UpdateIsArchived(new AssetDomainEntity { IsArchived = 1, DocumentID = kept, UserID = user.UserID }));
+                    Assert.ThrowsAny<System.Data.Common.DbException>(() => down.GetDocumentInterface().ArchivedAssetSearchInfo(new DocumentMetadataDomainEntity { UserID = user.UserID, MetadaInfoOnPagePost = new List<string>() }));
+                }
             }
         }
 
@@ -109,6 +115,7 @@ namespace Tests
                 var documents = factory.GetDocumentInterface();
 
                 Assert.Equal(1, documents.UpdateCheckOut(draft, first.UserID));
+                Assert.Equal(System.Data.ConnectionState.Closed, Database.State(factory));
                 Assert.Equal(0, documents.UpdateCheckOut(draft, second.UserID));
                 Assert.Equal(1, documents.UpdateCheckOut(draft, first.UserID));
                 Assert.Equal(0, documents.UpdateCheckOut(-1, first.UserID));
@@ -134,7 +141,9 @@ namespace Tests
                 var documents = factory.GetDocumentInterface();
                 string a = Unique("a-search"), b = Unique("b-search");
                 documents.SaveAdvanceSearch(Search(user.UserID, b, 5, "beta"));
-                documents.SaveAdvanceSearch(Search(user.UserID, a, 6, "alpha"));
+                var archivedSearch = Search(user.UserID, a, 6, "alpha");
+                archivedSearch.IsArchived = true;
+                documents.SaveAdvanceSearch(archivedSearch);
 
                 var list = documents.GetUserSearchList(new SearchList { CreatedBy = user.UserID, CurrentPageIndex = 1, PageSize = 10, SortBy = "SearchName", SortOrder = "ASC" });
                 var found = documents.GetUserSearchByID(new SearchVMEntity { SearchID = list.ListSearch[0].SearchID });
@@ -152,6 +161,9 @@ namespace Tests
                 Assert.Equal(1, documents.IsSearchNameExists(new SearchVMEntity { SearchName = a }));
                 Assert.Equal(0, documents.IsSearchNameExists(new SearchVMEntity { SearchName = Unique("free") }));
                 Assert.Equal(2, db.Id("SELECT COUNT(*) FROM UserSearchMetadata WHERE SearchID = @p0", found.SearchID));
+                Assert.Equal("1,0", db.Scalar("SELECT GROUP_CONCAT(IsArchived ORDER BY SearchName) FROM UserSearches WHERE CreatedBy = @p0", user.UserID));
+                using (var down = new SQLDataAccessFactory(db.ConnectionString.Replace("Database=", "Database=missing_")))
+                    Assert.ThrowsAny<System.Data.Common.DbException>(() => down.GetDocumentInterface().IsSearchNameExists(new SearchVMEntity { SearchName = a }));
             }
         }
 
@@ -197,6 +209,7 @@ namespace Tests
                     DraftID = draft, CreatedBy = user.UserID, ActionList = "3,5",
                     ActionTimeList = "<Times><Time>2026-01-02T10:00:00</Time><Time>2026-01-03T11:30:00</Time></Times>"
                 });
+                Assert.Equal(System.Data.ConnectionState.Closed, Database.State(factory));
                 var audit = documents.GetAuditList(new DocumentDetails { DraftID = draft });
                 var comments = documents.GetDraftCommentList(new DocumentDetails { DraftID = draft, CurrentPageIndex = 1, PageSize = 10, SortBy = "CreatedOn", SortOrder = "DESC" });
 
@@ -213,7 +226,7 @@ namespace Tests
                 Assert.Equal(colleague.UserID, comment.OwnerID);
                 Assert.Equal(colleague.UserName, comment.AssignedTo);
                 var listed = Assert.Single(comments);
-                Assert.Equal(draft, listed.CommentsID);
+                Assert.Equal(db.Id("SELECT AssignedDraftUserID FROM AssignedDraftUsers WHERE DraftID = @p0 AND Comment = 'please check'", draft), listed.CommentsID);
                 Assert.Equal("please check", listed.Comment);
                 Assert.Equal("Ada Lovelace", listed.PostedBy);
                 Assert.Equal("Ada Lovelace", listed.CommentGivenTo);
@@ -253,6 +266,7 @@ namespace Tests
                 Assert.Equal(2, documents.AddToCart(new AssetDomainEntity { UserID = user.UserID, AssetID = assetId, ImageIDList = $"{front},{back}" }));
 
                 var byName = documents.GetAssetListByAssetName(user.UserID, tag);
+                Assert.Equal(System.Data.ConnectionState.Closed, Database.State(factory));
                 var byId = documents.GetAssetListByAssetID(new AssetDomainEntity { AddedAssetList = $",{first},{second}", lstAsset = new List<AssetDomainEntity>() });
                 var metadata = documents.GetAssetMetadataByDocumentID(first);
                 var assetImages = documents.GetAssetsImagesByAssetID(new AssetDomainEntity { AssetID = assetId });
@@ -281,9 +295,12 @@ namespace Tests
                 Assert.All(cart.lstAsset, c => Assert.Equal(tag + "-1", c.AssetName));
 
                 Assert.Equal(1, documents.DeleteFromCart(cart.lstAsset[0].CartID.ToString(), user.UserID, 0));
+                Assert.Equal(System.Data.ConnectionState.Closed, Database.State(factory));
                 Assert.Equal(new[] { back }, documents.GetCartImageList(user.UserID).lstAsset.Select(c => c.ImageID));
                 Assert.Equal(1, documents.DeleteFromCart("", user.UserID, 1));
                 Assert.Empty(documents.GetCartImageList(user.UserID).lstAsset);
+                using (var down = new SQLDataAccessFactory(db.ConnectionString.Replace("Database=", "Database=missing_")))
+                    Assert.ThrowsAny<System.Data.Common.DbException>(() => down.GetDocumentInterface().GetAssetListByAssetID(new AssetDomainEntity { AddedAssetList = $",{first}", lstAsset = new List<AssetDomainEntity>() }));
             }
         }
 
@@ -323,6 +340,7 @@ namespace Tests
                     BusinessUnitID = bu, CountryID = 4, DepartmentID = 2, DocumentTypeID = 3, ID = draft
                 }).lstVMUsers.Where(u => new[] { assigned, other, reader, elsewhere }.Any(m => m.UserID == u.UserId)).ToList();
                 var groups = factory.GetDocumentInterface().GetUserGroup();
+                Assert.Equal(System.Data.ConnectionState.Closed, Database.State(factory));
 
                 Assert.Equal(new[] { assigned.UserID, other.UserID }, users.Select(u => u.UserId).OrderBy(u => u));
                 var mine = users.Single(u => u.UserId == assigned.UserID);

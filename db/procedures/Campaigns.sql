@@ -97,11 +97,12 @@ BEGIN
     SELECT UserGroupID, Name FROM UserGroups ORDER BY Name;
 END //
 
--- A campaign for editing: its fields, the business units, the user groups and its access rights.
+-- A campaign for editing: its fields (a missing expiry is 9999-12-31, as in the campaign lists),
+-- the business units, the user groups and its access rights.
 CREATE PROCEDURE spGetCampaignBasicDetailsForEdit(IN p_CampaignID INT)
 BEGIN
     SELECT BUID, DepartmentID, DocumentTypeID, CountryID, CampaignName, CampaignDescription, HeroImage,
-           CalloutImage, ExpirationOn, AutoPublishdate
+           CalloutImage, COALESCE(ExpirationOn, CAST('9999-12-31' AS DATETIME)) AS ExpirationOn, AutoPublishdate
     FROM Campaigns WHERE CampaignID = p_CampaignID;
     SELECT BusinessUnitID, BUName FROM BusinessUnits ORDER BY BUName;
     SELECT UserGroupID, Name FROM UserGroups ORDER BY Name;

@@ -16,8 +16,7 @@ namespace DAL.SQL.FrontEndUser.Document
     {
         /// <summary>
         /// Runs the asset search for one user with paging and fixed sorting, and returns the
-        /// matching assets together with the total count. Any failure yields an entity with an
-        /// empty list.
+        /// matching assets together with the total count.
         /// </summary>
         public AssetDomainEntity ArchivedAssetSearchInfo(DocumentMetadataDomainEntity objDocInfoDomainEntity)
         {
@@ -130,7 +129,9 @@ namespace DAL.SQL.FrontEndUser.Document
                 }
             }
             catch (Exception ex)
-            { }
+            {
+                throw;
+            }
             finally
             {
                 CloseConnection();
@@ -213,7 +214,7 @@ namespace DAL.SQL.FrontEndUser.Document
             }
             catch (Exception ex)
             {
-
+                throw;
             }
             finally
             {
@@ -253,7 +254,11 @@ namespace DAL.SQL.FrontEndUser.Document
             }
             catch (Exception ex)
             {
-
+                throw;
+            }
+            finally
+            {
+                this.CloseConnection();
             }
             return objAsset;
         }
@@ -264,18 +269,25 @@ namespace DAL.SQL.FrontEndUser.Document
         public int DeleteFromCart(string cartIds, int UserId, int IsAll)
         {
             int result = 0;
-            @params = new SqlParameter[4];
-            @params[0] = new SqlParameter("@CartIds", cartIds);
-            @params[1] = new SqlParameter("@UserId", UserId);
-            @params[2] = new SqlParameter("@IsAll", IsAll);
-            @params[3] = new SqlParameter("@Result", SqlDbType.BigInt);
-            @params[3].Direction = ParameterDirection.Output;
-            OpenConnection();
-            ExecuteNonQuery(SqlConstants.spDeleteFromCart, @params);
-            // Output parameter values are filled only after the command has run, so this read must
-            // stay after ExecuteNonQuery. The BigInt output is narrowed to Int32, which throws if
-            // the value exceeds Int32 range.
-            result = Convert.ToInt32(@params[3].Value);
+            try
+            {
+                @params = new SqlParameter[4];
+                @params[0] = new SqlParameter("@CartIds", cartIds);
+                @params[1] = new SqlParameter("@UserId", UserId);
+                @params[2] = new SqlParameter("@IsAll", IsAll);
+                @params[3] = new SqlParameter("@Result", SqlDbType.BigInt);
+                @params[3].Direction = ParameterDirection.Output;
+                OpenConnection();
+                ExecuteNonQuery(SqlConstants.spDeleteFromCart, @params);
+                // Output parameter values are filled only after the command has run, so this read must
+                // stay after ExecuteNonQuery. The BigInt output is narrowed to Int32, which throws if
+                // the value exceeds Int32 range.
+                result = Convert.ToInt32(@params[3].Value);
+            }
+            finally
+            {
+                CloseConnection();
+            }
             return result;
         }
 
@@ -285,16 +297,23 @@ namespace DAL.SQL.FrontEndUser.Document
         public int UpdateCheckOut(int draftId, int userId)
         {
             int result = 0;
-            @params = new SqlParameter[3];
-            @params[0] = new SqlParameter("@DraftID", draftId);
-            @params[1] = new SqlParameter("@UserID", userId);
-            @params[2] = new SqlParameter("@Result", SqlDbType.BigInt);
-            @params[2].Direction = ParameterDirection.Output;
-            OpenConnection();
-            ExecuteNonQuery(SqlConstants.spUpdateIsCheckout, @params);
-            // The output is read after execution, for the same reason as in DeleteFromCart, and is
-            // narrowed from BigInt to Int32.
-            result = Convert.ToInt32(@params[2].Value);
+            try
+            {
+                @params = new SqlParameter[3];
+                @params[0] = new SqlParameter("@DraftID", draftId);
+                @params[1] = new SqlParameter("@UserID", userId);
+                @params[2] = new SqlParameter("@Result", SqlDbType.BigInt);
+                @params[2].Direction = ParameterDirection.Output;
+                OpenConnection();
+                ExecuteNonQuery(SqlConstants.spUpdateIsCheckout, @params);
+                // The output is read after execution, for the same reason as in DeleteFromCart, and is
+                // narrowed from BigInt to Int32.
+                result = Convert.ToInt32(@params[2].Value);
+            }
+            finally
+            {
+                CloseConnection();
+            }
             return result;
         }
 
@@ -340,7 +359,7 @@ namespace DAL.SQL.FrontEndUser.Document
                 this.@params[1] = new SqlParameter("@CountryID", objDocInfoDomainEntity.CountryID);
                 this.@params[2] = new SqlParameter("@DepartmentID", objDocInfoDomainEntity.DepartmentID);
                 this.@params[3] = new SqlParameter("@DocumentTypeID", objDocInfoDomainEntity.DocumentTypeID);
-                this.@params[4] = new SqlParameter("@IsArchived", objDocInfoDomainEntity.FolderID);
+                this.@params[4] = new SqlParameter("@IsArchived", objDocInfoDomainEntity.IsArchived);
                 this.@params[5] = new SqlParameter("@SearchName", String.IsNullOrWhiteSpace(objDocInfoDomainEntity.FriendlyFileName) ? "" : objDocInfoDomainEntity.FriendlyFileName);
                 this.@params[6] = new SqlParameter("@Keyword", objDocInfoDomainEntity.SearchKeywords);
                 // A blank or whitespace-only ID is sent as SQL NULL rather than an empty string,
@@ -455,7 +474,9 @@ namespace DAL.SQL.FrontEndUser.Document
                 }
             }
             catch (Exception ex)
-            { }
+            {
+                throw;
+            }
             finally
             {
                 if (this.reader != null && this.reader.IsClosed == false)
@@ -495,7 +516,9 @@ namespace DAL.SQL.FrontEndUser.Document
                 }
             }
             catch (Exception ex)
-            { }
+            {
+                throw;
+            }
             finally
             {
                 if (this.reader != null && this.reader.IsClosed == false)
@@ -514,17 +537,24 @@ namespace DAL.SQL.FrontEndUser.Document
         public int SaveDraftAudit(DocumentDetails objDocDomainEntity)
         {
             int result = 0;
-            this.@params = new SqlParameter[4];
-            this.@params[0] = new SqlParameter("@DraftID", objDocDomainEntity.DraftID);
-            this.@params[1] = new SqlParameter("@UserID", objDocDomainEntity.CreatedBy);
-            this.@params[2] = new SqlParameter("@ActionList", objDocDomainEntity.ActionList);
-            // The XML type is set before the value so the string is sent as XML rather than as
-            // nvarchar.
-            this.@params[3] = new SqlParameter("@ActionTimeList", SqlDbType.Xml);
-            this.@params[3].Value = objDocDomainEntity.ActionTimeList;
+            try
+            {
+                this.@params = new SqlParameter[4];
+                this.@params[0] = new SqlParameter("@DraftID", objDocDomainEntity.DraftID);
+                this.@params[1] = new SqlParameter("@UserID", objDocDomainEntity.CreatedBy);
+                this.@params[2] = new SqlParameter("@ActionList", objDocDomainEntity.ActionList);
+                // The XML type is set before the value so the string is sent as XML rather than as
+                // nvarchar.
+                this.@params[3] = new SqlParameter("@ActionTimeList", SqlDbType.Xml);
+                this.@params[3].Value = objDocDomainEntity.ActionTimeList;
 
-            this.OpenConnection();
-            result = ExecuteNonQuery(SqlConstants.spSaveDraftAudit, this.@params);
+                this.OpenConnection();
+                result = ExecuteNonQuery(SqlConstants.spSaveDraftAudit, this.@params);
+            }
+            finally
+            {
+                this.CloseConnection();
+            }
 
             return result;
         }
@@ -584,40 +614,47 @@ namespace DAL.SQL.FrontEndUser.Document
         public AssetDomainEntity GetAssetListByAssetName(int UserId, string AssetName)
         {
             AssetDomainEntity objAsset = new AssetDomainEntity();
-            this.@params = new SqlParameter[2];
-            this.@params[0] = new SqlParameter("@UserID", UserId);
-            this.@params[1] = new SqlParameter("@AssetName", AssetName);
-            this.OpenConnection();
-            DataSet ds = ExecuteDataSet(SqlConstants.GetAssetsByAssetName, @params);
-            // Tables[0] throws if the procedure returns no result set. When the first table is
-            // empty, lstAsset is never assigned on the new entity.
-            if (ds != null && ds.Tables[0] != null && ds.Tables[0].Rows.Count > 0)
+            try
             {
-                objAsset.lstAsset = new List<AssetDomainEntity>();
-                foreach (DataRow dr in ds.Tables[0].Rows)
+                this.@params = new SqlParameter[2];
+                this.@params[0] = new SqlParameter("@UserID", UserId);
+                this.@params[1] = new SqlParameter("@AssetName", AssetName);
+                this.OpenConnection();
+                DataSet ds = ExecuteDataSet(SqlConstants.GetAssetsByAssetName, @params);
+                // Tables[0] throws if the procedure returns no result set. When the first table is
+                // empty, lstAsset is never assigned on the new entity.
+                if (ds != null && ds.Tables[0] != null && ds.Tables[0].Rows.Count > 0)
                 {
-                    objAsset.lstAsset.Add(
-                        new AssetDomainEntity()
-                        {
-                            BUID = Convert.ToInt32(dr["BUID"]),
-                            CountryID = Convert.ToInt32(dr["CountryID"]),
-                            DepartmentID = Convert.ToInt32(dr["DepartmentID"]),
-                            DocumentTypeID = Convert.ToInt32(dr["DocumentTypeID"]),
-                            AssetName = Convert.ToString(dr["AssetName"]),
-                            AssetID = Convert.ToString(dr["AssetID"]),
-                            Type = dr["Type"] == DBNull.Value ? 0 : Convert.ToInt32(dr["Type"]),
-                            ImageID = Convert.ToInt32(dr["ImageID"]),
-                            ImageName = dr["ImageName"] == DBNull.Value ? String.Empty : Convert.ToString(dr["ImageName"]),
-                            ExtensionID = dr["ExtensionID"] == DBNull.Value ? 0 : Convert.ToInt32(dr["ExtensionID"]),
-                            Extension = dr["Extension"] == DBNull.Value ? String.Empty : Convert.ToString(dr["Extension"]),
-                            DocumentTypeName = dr["DocumentTypeName"] == DBNull.Value ? String.Empty : Convert.ToString(dr["DocumentTypeName"]),
-                            AssetNo = dr["AssetNo"] == DBNull.Value ? 0 : Convert.ToInt64(dr["AssetNo"]),
-                            DocumentID = Convert.ToInt32(dr["DocumentID"]),
-                            BUName = Convert.ToString(dr["BUName"]),
-                            CountryName = Convert.ToString(dr["CountryName"])
-                        }
-                       );
+                    objAsset.lstAsset = new List<AssetDomainEntity>();
+                    foreach (DataRow dr in ds.Tables[0].Rows)
+                    {
+                        objAsset.lstAsset.Add(
+                            new AssetDomainEntity()
+                            {
+                                BUID = Convert.ToInt32(dr["BUID"]),
+                                CountryID = Convert.ToInt32(dr["CountryID"]),
+                                DepartmentID = Convert.ToInt32(dr["DepartmentID"]),
+                                DocumentTypeID = Convert.ToInt32(dr["DocumentTypeID"]),
+                                AssetName = Convert.ToString(dr["AssetName"]),
+                                AssetID = Convert.ToString(dr["AssetID"]),
+                                Type = dr["Type"] == DBNull.Value ? 0 : Convert.ToInt32(dr["Type"]),
+                                ImageID = Convert.ToInt32(dr["ImageID"]),
+                                ImageName = dr["ImageName"] == DBNull.Value ? String.Empty : Convert.ToString(dr["ImageName"]),
+                                ExtensionID = dr["ExtensionID"] == DBNull.Value ? 0 : Convert.ToInt32(dr["ExtensionID"]),
+                                Extension = dr["Extension"] == DBNull.Value ? String.Empty : Convert.ToString(dr["Extension"]),
+                                DocumentTypeName = dr["DocumentTypeName"] == DBNull.Value ? String.Empty : Convert.ToString(dr["DocumentTypeName"]),
+                                AssetNo = dr["AssetNo"] == DBNull.Value ? 0 : Convert.ToInt64(dr["AssetNo"]),
+                                DocumentID = Convert.ToInt32(dr["DocumentID"]),
+                                BUName = Convert.ToString(dr["BUName"]),
+                                CountryName = Convert.ToString(dr["CountryName"])
+                            }
+                           );
+                    }
                 }
+            }
+            finally
+            {
+                this.CloseConnection();
             }
             return objAsset;
         }
@@ -628,21 +665,28 @@ namespace DAL.SQL.FrontEndUser.Document
         public List<AccessRight> GetUserGroup()
         {
             List<AccessRight> result = new List<AccessRight>();
-            this.OpenConnection();
-            DataTable dt = ExecuteDataTable(SqlConstants.GetAllUserGroup);
-            // When no groups exist, the result is an empty list, never null.
-            if (dt.Rows.Count > 0)
+            try
             {
-                foreach (DataRow dr in dt.Rows)
+                this.OpenConnection();
+                DataTable dt = ExecuteDataTable(SqlConstants.GetAllUserGroup);
+                // When no groups exist, the result is an empty list, never null.
+                if (dt.Rows.Count > 0)
                 {
-                    result.Add(
-                        new AccessRight()
-                        {
-                            UserGroupName = Convert.ToString(dr["Name"]),
-                            UserGroupID = Convert.ToString(dr["UserGroupID"])
-                        }
-                       );
+                    foreach (DataRow dr in dt.Rows)
+                    {
+                        result.Add(
+                            new AccessRight()
+                            {
+                                UserGroupName = Convert.ToString(dr["Name"]),
+                                UserGroupID = Convert.ToString(dr["UserGroupID"])
+                            }
+                           );
+                    }
                 }
+            }
+            finally
+            {
+                this.CloseConnection();
             }
             return result;
         }

@@ -36,11 +36,9 @@ namespace DAL.SQL.FrontEndUser.Document
                 {
                     while (reader.Read())
                     {
-                        // CommentsID is filled from the DraftID column, so every comment on the
-                        // page carries the same draft number, not a per-comment key.
                         lstComment.Add(new CommentDetails()
                         {
-                            CommentsID = Convert.ToInt32(reader["DraftID"]),
+                            CommentsID = Convert.ToInt32(reader["AssignedDraftUserID"]),
                             PostedBy = Convert.ToString(reader["CommentBy"]),
                             Comment = Convert.ToString(reader["Comment"]),
                             CommentGivenTo = Convert.ToString(reader["CommentGivenTo"]),
@@ -154,7 +152,7 @@ namespace DAL.SQL.FrontEndUser.Document
             }
             catch (Exception)
             {
-
+                throw;
             }
             finally
             {

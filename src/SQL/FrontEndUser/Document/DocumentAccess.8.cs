@@ -217,14 +217,27 @@ namespace DAL.SQL.FrontEndUser.Document
             // columns must match the table type the stored procedure declares.
             @params[2].SqlDbType = SqlDbType.Structured;
 
-            OpenConnection();
-            SqlDataReader reader = (SqlDataReader)ExecuteReader(SqlConstants.UpdateDraftAccessRight, @params);
-
-            if (reader != null && reader.Read())
+            try
             {
-                // A NULL result maps to 0, which is also the value returned when the procedure
-                // produces no row.
-                result = reader["result"] == DBNull.Value ? 0 : Convert.ToInt32(reader["result"]);
+                OpenConnection();
+                reader = (SqlDataReader)ExecuteReader(SqlConstants.UpdateDraftAccessRight, @params);
+
+                if (reader != null && reader.Read())
+                {
+                    // A NULL result maps to 0, which is also the value returned when the procedure
+                    // produces no row.
+                    result = reader["result"] == DBNull.Value ? 0 : Convert.ToInt32(reader["result"]);
+                }
+            }
+            finally
+            {
+                // Close the SQL reader object
+                if (reader != null && !reader.IsClosed)
+                {
+                    reader.Close();
+                }
+
+                CloseConnection();
             }
 
             return result;
@@ -612,6 +625,7 @@ namespace DAL.SQL.FrontEndUser.Document
             catch (Exception ex)
             {
                 string msg = ex.Message;
+                throw;
             }
             finally
             {
@@ -704,6 +718,7 @@ namespace DAL.SQL.FrontEndUser.Document
             catch (Exception ex)
             {
                 string msg = ex.Message;
+                throw;
             }
             finally
             {

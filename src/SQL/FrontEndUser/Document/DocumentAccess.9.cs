@@ -73,6 +73,7 @@ namespace DAL.SQL.FrontEndUser.Document
             }
             catch (Exception ex)
             {
+                throw;
             }
             finally
             {
@@ -84,8 +85,6 @@ namespace DAL.SQL.FrontEndUser.Document
                 
             }
             
-            // If the query throws, the catch above returns the entity quietly with an empty or
-            // partly filled lstAsset and whatever TotalRecords was set before the failure.
             return objAsset;
         }
         /// <summary>
@@ -148,7 +147,7 @@ namespace DAL.SQL.FrontEndUser.Document
             }
             catch (Exception ex)
             {
-
+                throw;
             }
             finally
             {
@@ -163,8 +162,7 @@ namespace DAL.SQL.FrontEndUser.Document
 
         /// <summary>
         /// Unlike the other list methods, this one does not create lstAsset, so the caller must set
-        /// it beforehand; otherwise the first row throws inside the try and the catch returns the
-        /// entity unchanged.
+        /// it beforehand; otherwise the first row throws NullReferenceException to the caller.
         /// </summary>
         public AssetDomainEntity GetAllEditCampainAssetList(AssetDomainEntity objAsset)
         {
@@ -212,7 +210,7 @@ namespace DAL.SQL.FrontEndUser.Document
             }
             catch (Exception ex)
             {
-
+                throw;
             }
             finally
             {
@@ -292,7 +290,7 @@ namespace DAL.SQL.FrontEndUser.Document
             }
             catch (Exception ex)
             {
-
+                throw;
             }
             finally
             {
@@ -369,7 +367,7 @@ namespace DAL.SQL.FrontEndUser.Document
             }
             catch (Exception ex)
             {
-
+                throw;
             }
             finally
             {
