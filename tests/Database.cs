@@ -57,7 +57,7 @@ namespace Tests
             return user;
         }
 
-        /// <summary>Calls one master job on a factory of its own (some jobs leave their reader open).</summary>
+        /// <summary>Calls one master job on a factory of its own.</summary>
         public T Master<T>(Func<IMasterAccess, T> job)
         {
             using (var factory = Factory()) return job(factory.GetMasterInterface());

@@ -69,13 +69,6 @@ namespace Tests
                 UserID = p.User.UserID, CurrentPageIndex = page, PageSize = size, SortBy = "AssetName", SortOrder = "ASC", BusinessUnitIDs = p.BU.ToString()
             });
 
-        /// <summary>Runs a call on a factory of its own: GetHierarchies leaves its reader open on the connection.</summary>
-        private T Alone<T>(Func<SQLDataAccessFactory, T> call)
-        {
-            using (var factory = db.Factory())
-                return call(factory);
-        }
-
         private List<ImageDetails> Images(SQLDataAccessFactory factory, AssetDomainEntity asset) =>
             factory.GetDocumentInterface().GetImageDetails(new DocumentDetails { DocumentID = asset.DocumentID }).lstImageDetail;
 

@@ -23,7 +23,7 @@ namespace Tests
 
         private static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N");
 
-        /// <summary>Calls one job on a factory of its own (some jobs leave their reader open).</summary>
+        /// <summary>Calls one job on a factory of its own.</summary>
         private T Master<T>(Func<IMasterAccess, T> job) => db.Master(job);
 
         private int SaveBusinessUnit(int id, string name, params int[] countries) =>
