@@ -86,6 +86,13 @@ namespace Tests
                 Assert.Equal((spring, 2, "Published", new DateTime(9999, 12, 31), s.Owner.UserID), (first.CampaignID, first.TotalRecords, first.CampaignStatusName, first.ExpireDate, first.PublishedBy));
                 Assert.Equal(new[] { place + alpha.Asset + "/thumbnail_a1.jpg", place + beta.Asset + "/thumbnail_b1.jpg" }, page.lstImageAsset.Select(i => i.ImagePath));
                 Assert.All(page.lstImageAsset, i => Assert.Equal(spring, i.CampaignId));
+
+                // When the database fails, the failure reaches the caller.
+                using (var down = new DAL.SQLDataAccessFactory(db.ConnectionString.Replace("Database=", "Database=missing_")))
+                {
+                    Assert.ThrowsAny<System.Data.Common.DbException>(() => down.GetCampaignInterface().GetCampaignAllURL(new AssetDomainEntity { UniqueCampaignName = url, CurrentPageIndex = 1, PageSize = 10 }));
+                    Assert.ThrowsAny<System.Data.Common.DbException>(() => down.GetCampaignInterface().GetCampaignListByStatusID(Search(viewer.UserID, 2)));
+                }
             }
         }
     }
