@@ -34,7 +34,7 @@ namespace Tests
             Owner = db.AddUser(factory, 0, true), Approver = db.AddUser(factory, 0, true), Other = db.AddUser(factory, 0, true)
         }, new Metadata[0]);
 
-        /// <summary>Saves a document as the owner (a new version when taskId is given); returns its DocumentID and TaskID.</summary>
+        /// <summary>Saves a document as the owner (a new version when taskId is given; no due date when due is DateTime.MinValue); returns its DocumentID and TaskID.</summary>
         private (int Document, int Task) Save(SQLDataAccessFactory factory, Place p, string name, string approvers = null,
             DateTime? due = null, DateTime? expiry = null, int taskId = 0, string comment = null, string level2 = null)
         {
@@ -44,7 +44,7 @@ namespace Tests
                 FolderID = p.Sub, FileName = name + ".pdf", FriendlyFileName = name, FileExt = "pdf",
                 FileSize = "1 MB", FileSizeInKB = 1024, WorkFlowLabels = approvers == null ? "0" : level2 == null ? "1" : "2", Label1Approvers = approvers, Label2Approvers = level2,
                 UserID = p.Owner.UserID, ID = taskId, TaskName = "Approve " + name, TaskDescription = "Check " + name,
-                TaskDueDateDisplay = (due ?? DateTime.Today.AddYears(1)).ToString("yyyy-MM-dd"), DocumentDescription = "About " + name,
+                TaskDueDateDisplay = due == DateTime.MinValue ? null : (due ?? DateTime.Today.AddYears(1)).ToString("yyyy-MM-dd"), DocumentDescription = "About " + name,
                 Comment = comment, MetadaInfoOnPagePost = new List<string>(), UserMetadataInfo = new List<string>(),
                 AccessRights = new List<string>(), AutoPublishDate = DateTime.Today, ExpiryDate = expiry ?? DateTime.Today.AddYears(5)
             };
@@ -87,6 +87,11 @@ namespace Tests
                 Assert.Equal(10, page.Count);
                 Assert.DoesNotContain(page, t => t.TaskTaskID == beta.Task);
                 Assert.All(page, t => Assert.Equal(11, t.TaskCount));
+                Assert.All(page, t => Assert.Equal(2, t.TaskPageCount));
+
+                var undated = Save(factory, p, "Undated " + p.Tag, approvers: p.Approver.UserID.ToString(), due: DateTime.MinValue);
+                Assert.Equal(DateTime.MinValue, dashboard.GetTaskItems(p.Approver.UserID.ToString()).lstTaskDetailNode.Single(t => t.TaskTaskID == undated.Task).TaskDueDate);
+                Assert.Equal(DateTime.MinValue, dashboard.GetSortedTaskItems(p.Approver.UserID.ToString(), "Title", "0").lstTaskDetailNode.Single(t => t.TaskTaskID == undated.Task).TaskDueDate);
             }
         }
 
@@ -202,6 +207,11 @@ namespace Tests
                 var sorted = dashboard.GetSortedNotificationItems(p.Owner.UserID.ToString(), "Title", "0", 1).lstNotificationNode;
                 Assert.Equal(new[] { "Alpha " + p.Tag + ".pdf", "Beta " + p.Tag + ".pdf" }, sorted.Select(n => n.DocumentName));
                 Assert.Empty(dashboard.GetSortedNotificationItems(p.Owner.UserID.ToString(), "Nothing", "0", 1).lstNotificationNode);
+
+                // With eleven notifications every item carries the page count of the total.
+                for (int i = 0; i < 9; i++) Save(factory, p, "More " + i + " " + p.Tag);
+                Assert.All(dashboard.GetNotificationItems(p.Owner.UserID.ToString(), 0, 1).lstNotificationNode, n => Assert.Equal(2, n.PageCount));
+                Assert.Equal(2, dashboard.GetDashboardNotificationItems(p.Owner.UserID.ToString(), 1, 1).lstNotificationNode.Single().PageCount);
             }
         }
 
@@ -228,6 +238,12 @@ namespace Tests
                 Assert.Equal(new[] { "Alpha " + p.Tag + ".pdf" }, page.lstNotificationNode.Select(n => n.DocumentName));
                 Assert.Equal(new object[] { 3, "Approved", alpha.Document }, new object[] { page.Pagger.TotalRecords, page.lstNotificationNode[0].NotificationType, page.lstNotificationNode[0].Document_Task_ID });
                 Assert.Empty(factory.GetNotificationInterface().GetNotificationData(p.Other.UserID.ToString(), search).lstNotificationNode);
+
+                // With eleven notifications every item carries the page count of the total.
+                for (int i = 0; i < 8; i++) Save(factory, p, "More " + i + " " + p.Tag);
+                Assert.All(factory.GetNotificationInterface().GetNotificationItems(user, 2, 1).lstNotificationNode, n => Assert.Equal(2, n.PageCount));
+                Assert.Equal(2, factory.GetNotificationInterface().GetNotificationData(user, 5, 2).lstNotificationNode.Single().PageCount);
+                Assert.All(factory.GetNotificationInterface().GetNotificationData(user, search).lstNotificationNode, n => Assert.Equal(2, n.PageCount));
             }
         }
 
@@ -347,6 +363,13 @@ namespace Tests
                 Assert.DoesNotContain(factory.GetAlertInterface().GetAlertMail().lstAlertNode, a => a.TaskID == soon.Task);
                 Assert.True(factory.GetAlertInterface().UpdateAlertMailData(overdue.Task, true));
                 Assert.DoesNotContain(factory.GetAlertInterface().GetAlertMail().lstAlertNode, a => a.TaskID == overdue.Task);
+
+                // With eleven alerts every alert carries the page count of the total.
+                for (int i = 0; i < 8; i++) Save(factory, p, "Due " + i + " " + p.Tag, approvers: approver, due: DateTime.Today.AddDays(9));
+                var eleven = factory.GetAlertInterface().GetAlertItems(new AlertViewModelEntity.AlertItems { UserID = p.Approver.UserID, CurrentPageIndex = 1, PageSize = 20 }).lstAlertNode;
+                Assert.Equal(11, eleven.Count);
+                Assert.All(eleven, a => Assert.Equal(2, a.PageCount));
+                Assert.All(factory.GetDashboardInterface().GetAlertItems(approver, 2).lstAlertNode, a => Assert.Equal(2, a.PageCount));
             }
         }
     }

@@ -16,6 +16,7 @@ namespace Tests
         private readonly Database db;
         private readonly string tag = Guid.NewGuid().ToString("N").Substring(0, 10);
         private int bu, country, department, docType, topFolder, subFolder, group, metadata;
+        private string due = "2030-01-31";
 
         public TasksTests(Database db)
         {
@@ -42,7 +43,7 @@ namespace Tests
                 FolderID = subFolder, FileName = name + ".pdf", FriendlyFileName = name, FileExt = "pdf", FileSize = "2 MB", FileSizeInKB = 2048,
                 WorkFlowLabels = levels.Length.ToString(), Label1Approvers = levels.ElementAtOrDefault(0)?.UserID.ToString(),
                 Label2Approvers = levels.ElementAtOrDefault(1)?.UserID.ToString(), UserID = owner.UserID, TaskName = "Approve " + name,
-                TaskDueDateDisplay = "2030-01-31", TaskDescription = "Check " + name, DocumentDescription = "About " + name, Comment = "Please check " + name,
+                TaskDueDateDisplay = due, TaskDescription = "Check " + name, DocumentDescription = "About " + name, Comment = "Please check " + name,
                 MetadaInfoOnPagePost = new List<string> { $"text:{metadata}:{name}-code:0", $"file:{metadata}:spec.txt:F{tag}:txt:1 KB" },
                 UserMetadataInfo = new List<string>(), AccessRights = new List<string> { group + ",1,0,1,1" },
                 AutoPublishDate = DateTime.Today, ExpiryDate = DateTime.Today.AddYears(5)
@@ -96,6 +97,15 @@ namespace Tests
                 Assert.All(sorted, t => Assert.Equal((3, 2, "pdf"), (t.Selected, t.TaskCount, t.PhysicalFileName.Substring(t.PhysicalFileName.Length - 3))));
                 Assert.Equal(new[] { "Alpha " + tag, "Beta " + tag }, tasks.sortTaskDetail(approver.UserID.ToString(), "TaskName", "0", 1).lstTaskDetailNode.Select(t => t.TaskTitle));
                 Assert.Empty(tasks.sortTaskDetail(approver.UserID.ToString(), "Nothing", "0", 1).lstTaskDetailNode);
+
+                // Eleven tasks, one with no due date: every item carries the page count of the total.
+                for (int i = 0; i < 8; i++) Save(factory, owner, "More " + i + " " + tag, approver);
+                due = null;
+                var undated = Save(factory, owner, "Undated " + tag, approver);
+                var byDate = tasks.sortTaskDetail(approver.UserID.ToString(), "CreatedOn", "0", 1).lstTaskDetailNode;
+                Assert.Equal(DateTime.MinValue, byDate.Single(t => t.TaskTaskID == undated.Task).TaskDueDate);
+                Assert.All(byDate, t => Assert.Equal(2, t.TaskPageCount));
+                Assert.All(tasks.GetTaskDetail(new TaskItems { UserID = approver.UserID, PageNo = 1, PageSize = TaskPageSize, SearchKeyword = tag }).lstTaskDetailNode, t => Assert.Equal(2, t.TaskPageCount));
             }
         }
 
@@ -268,10 +278,9 @@ namespace Tests
                 int other = db.SaveUserGroup("Other " + tag);
                 var rights = new TaskAccessRight { TaskId = saved.Task, UserID = owner.UserID, AccessRights = new List<string> { $"{group},1,1,0,0", $"{other},1,0,1,1", "0,1,1,1,1", null } };
 
-                using (var alone = db.Factory())
-                    Assert.Equal(1, alone.GetTaskInterface().UpdateTaskAccessRights(rights));
-                using (var alone = db.Factory())
-                    Assert.Equal(0, alone.GetTaskInterface().UpdateTaskAccessRights(new TaskAccessRight { TaskId = -1, AccessRights = rights.AccessRights }));
+                Assert.Equal(1, factory.GetTaskInterface().UpdateTaskAccessRights(rights));
+                Assert.Equal(System.Data.ConnectionState.Closed, Database.State(factory));
+                Assert.Equal(0, factory.GetTaskInterface().UpdateTaskAccessRights(new TaskAccessRight { TaskId = -1, AccessRights = rights.AccessRights }));
 
                 var read = factory.GetTaskInterface().GetAccessRight(saved.Task).Where(r => r.UserGroupName.EndsWith(tag)).OrderBy(r => r.UserGroupName).ToList();
                 Assert.Equal(new[] { ("Group " + tag, 1, 1, 0, 0), ("Other " + tag, 1, 0, 1, 1) }, read.Select(r => (r.UserGroupName, r.IsRead, r.IsWrite, r.IsDownload, r.IsComment)));

@@ -63,12 +63,12 @@ namespace DAL.SQL.FrontEndUser.Alert
                     objAlert.lstAlertNode.Add(new AlertViewModelEntity.clsAlert
                     {
                         TaskName = Convert.ToString(dtRow["TASKNAME"] != DBNull.Value ? dtRow["TASKNAME"] : string.Empty),
-                        DueDate = Convert.ToDateTime(dtRow["DUEDATE"] != DBNull.Value ? dtRow["DUEDATE"] : ""),
+                        DueDate = Convert.ToDateTime(dtRow["DUEDATE"] != DBNull.Value ? dtRow["DUEDATE"] : DateTime.MinValue),
                         Description = Convert.ToString(dtRow["DESCRIPTION"] != DBNull.Value ? dtRow["DESCRIPTION"] : ""),
                         TaskID = Convert.ToInt32(dtRow["TASKID"] != DBNull.Value ? dtRow["TASKID"] : 0),
                         TaskCount = dt.Rows.Count,
                         PageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                        PageCount = Convert.ToInt32(Math.Ceiling((count / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                        PageCount = Convert.ToInt32(Math.Ceiling((Convert.ToInt32(dtRow["ALERTCOUNT"] != DBNull.Value ? dtRow["ALERTCOUNT"] : 0) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                         TotalAlert = Convert.ToInt32(dtRow["ALERTCOUNT"] != DBNull.Value ? dtRow["ALERTCOUNT"] : 0),
                         IsAlert=Convert.ToInt32(dtRow["IsAlert"] != DBNull.Value?dtRow["IsAlert"]:0)
                     });
@@ -200,6 +200,7 @@ namespace DAL.SQL.FrontEndUser.Alert
             }
             finally
             {
+                if (reader != null && !reader.IsClosed) reader.Close();
                 CloseConnection();
             }
             return objAlert;

@@ -54,8 +54,8 @@ namespace DAL.SQL.FrontEndUser.Dashboard
 
                 myTaskTable = (DataTable)ExecuteDataTable(SqlConstants.spGetTaskDetailData, @params);
 
-                // Counts the rows read so far. Each item's TaskPageCount is worked out from this
-                // running count, not from the total.
+                // Counts the rows read so far. Each item's TaskPageCount is worked out from the
+                // total, TotalCount, not from this count.
                 int rowcounter = 0;
                 // Every row of the result becomes one task item. An empty result gives an empty
                 // list, not null.
@@ -65,14 +65,14 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                     Items.lstTaskDetailNode.Add(new TaskViewModelEntity.clsTaskDetail()
                     {
                         TaskTitle = Convert.ToString(drv["DocumentName"] != DBNull.Value ? drv["DocumentName"] : " "),
-                        TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"] != DBNull.Value ? drv["CreatedOn"] : ""), //component for Date Time
+                        TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"] != DBNull.Value ? drv["CreatedOn"] : DateTime.MinValue), //component for Date Time
                         TaskCreatedBy = Convert.ToString(drv["UserName"] != DBNull.Value ? drv["UserName"] : " "),
                         TaskStatus = Convert.ToString(drv["TaskStatusName"] != DBNull.Value ? drv["TaskStatusName"] : " "),
                         TaskCheckedOutBy = Convert.ToString(drv["CheckedOutBy"] != DBNull.Value ? drv["CheckedOutBy"] : " "),
                         TaskCheckStatus = false,
                         TaskCount = Convert.ToInt32(drv["TotalCount"]),
                         TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                        TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(rowcounter / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                        TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                         TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                         TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                         TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -83,10 +83,10 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                         TaskFolderHierarchy = "",
                         TaskFileDataID = Convert.ToString(drv["FILEDATAID"] != DBNull.Value ? drv["FILEDATAID"] : " "),
                         TaskFileExtensionID = Convert.ToString(drv["FILEEXTENSIONID"] != DBNull.Value ? drv["FILEEXTENSIONID"] : "0"),
-                        TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : ""),
+                        TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : DateTime.MinValue),
                         TaskTaskName = Convert.ToString(drv["TASKNAME"] != DBNull.Value ? drv["TASKNAME"] : " "),
-                        TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : " "),
-                        TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : " ")
+                        TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : 0),
+                        TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : DateTime.MinValue)
                     });
                 }
 
@@ -139,9 +139,8 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                     // on TaskStatusName and "TaskName" on TASKNAME.
                     myTaskTable.DefaultView.Sort = "DocumentName ASC";
 
-                    // PageCount on each item grows with its position in the sorted view. With
-                    // PageSize 10 and 23 rows, rows 1 to 10 get 1, rows 11 to 20 get 2 and rows 21
-                    // to 23 get 3, so only the last item holds the full page count.
+                    // PageCount on each item is the page count of the total, TotalCount. With
+                    // PageSize 10 and 23 tasks, every item gets 3.
                     int rowCnt = 0;
 
                     foreach (DataRowView drv in myTaskTable.DefaultView)
@@ -150,14 +149,14 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                         Items.lstTaskDetailNode.Add(new TaskViewModelEntity.clsTaskDetail()
                         {
                             TaskTitle = Convert.ToString(drv["DocumentName"] != DBNull.Value ? drv["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"].ToString()), //component for Date Time
+                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"] != DBNull.Value ? drv["CreatedOn"] : DateTime.MinValue), //component for Date Time
                             TaskCreatedBy = Convert.ToString(drv["UserName"] != DBNull.Value ? drv["UserName"] : " "),
                             TaskStatus = Convert.ToString(drv["TaskStatusName"] != DBNull.Value ? drv["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(drv["CheckedOutBy"] != DBNull.Value ? drv["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(rowCnt / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -168,10 +167,10 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(drv["FILEDATAID"] != DBNull.Value ? drv["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(drv["FILEEXTENSIONID"] != DBNull.Value ? drv["FILEEXTENSIONID"] : "0"),
-                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(drv["TASKNAME"] != DBNull.Value ? drv["TASKNAME"] : " "),
-                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : " ")
+                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : DateTime.MinValue)
                         });
                     }
 
@@ -187,14 +186,14 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                         Items.lstTaskDetailNode.Add(new TaskViewModelEntity.clsTaskDetail()
                         {
                             TaskTitle = Convert.ToString(drv["DocumentName"] != DBNull.Value ? drv["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"].ToString()), //component for Date Time
+                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"] != DBNull.Value ? drv["CreatedOn"] : DateTime.MinValue), //component for Date Time
                             TaskCreatedBy = Convert.ToString(drv["UserName"] != DBNull.Value ? drv["UserName"] : " "),
                             TaskStatus = Convert.ToString(drv["TaskStatusName"] != DBNull.Value ? drv["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(drv["CheckedOutBy"] != DBNull.Value ? drv["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(rowCnt / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -205,10 +204,10 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(drv["FILEDATAID"] != DBNull.Value ? drv["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(drv["FILEEXTENSIONID"] != DBNull.Value ? drv["FILEEXTENSIONID"] : "0"),
-                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(drv["TASKNAME"] != DBNull.Value ? drv["TASKNAME"] : " "),
-                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : " ")
+                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : DateTime.MinValue)
                         });
                     }
                 }
@@ -224,14 +223,14 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                         Items.lstTaskDetailNode.Add(new TaskViewModelEntity.clsTaskDetail()
                         {
                             TaskTitle = Convert.ToString(drv["DocumentName"] != DBNull.Value ? drv["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"].ToString()), //component for Date Time
+                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"] != DBNull.Value ? drv["CreatedOn"] : DateTime.MinValue), //component for Date Time
                             TaskCreatedBy = Convert.ToString(drv["UserName"] != DBNull.Value ? drv["UserName"] : " "),
                             TaskStatus = Convert.ToString(drv["TaskStatusName"] != DBNull.Value ? drv["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(drv["CheckedOutBy"] != DBNull.Value ? drv["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(rowCnt / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -242,10 +241,10 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(drv["FILEDATAID"] != DBNull.Value ? drv["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(drv["FILEEXTENSIONID"] != DBNull.Value ? drv["FILEEXTENSIONID"] : "0"),
-                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(drv["TASKNAME"] != DBNull.Value ? drv["TASKNAME"] : " "),
-                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : " ")
+                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : DateTime.MinValue)
                         });
                     }
                 }
@@ -261,14 +260,14 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                         Items.lstTaskDetailNode.Add(new TaskViewModelEntity.clsTaskDetail()
                         {
                             TaskTitle = Convert.ToString(drv["DocumentName"] != DBNull.Value ? drv["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"].ToString()), //component for Date Time
+                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"] != DBNull.Value ? drv["CreatedOn"] : DateTime.MinValue), //component for Date Time
                             TaskCreatedBy = Convert.ToString(drv["UserName"] != DBNull.Value ? drv["UserName"] : " "),
                             TaskStatus = Convert.ToString(drv["TaskStatusName"] != DBNull.Value ? drv["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(drv["CheckedOutBy"] != DBNull.Value ? drv["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(rowCnt / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -279,10 +278,10 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(drv["FILEDATAID"] != DBNull.Value ? drv["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(drv["FILEEXTENSIONID"] != DBNull.Value ? drv["FILEEXTENSIONID"] : "0"),
-                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(drv["TASKNAME"] != DBNull.Value ? drv["TASKNAME"] : " "),
-                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : " ")
+                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : DateTime.MinValue)
                         });
                     }
                 }
@@ -299,14 +298,14 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                         Items.lstTaskDetailNode.Add(new TaskViewModelEntity.clsTaskDetail()
                         {
                             TaskTitle = Convert.ToString(drv["DocumentName"] != DBNull.Value ? drv["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"].ToString()), //component for Date Time
+                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"] != DBNull.Value ? drv["CreatedOn"] : DateTime.MinValue), //component for Date Time
                             TaskCreatedBy = Convert.ToString(drv["UserName"] != DBNull.Value ? drv["UserName"] : " "),
                             TaskStatus = Convert.ToString(drv["TaskStatusName"] != DBNull.Value ? drv["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(drv["CheckedOutBy"] != DBNull.Value ? drv["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(rowCnt / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -317,10 +316,10 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(drv["FILEDATAID"] != DBNull.Value ? drv["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(drv["FILEEXTENSIONID"] != DBNull.Value ? drv["FILEEXTENSIONID"] : "0"),
-                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(drv["TASKNAME"] != DBNull.Value ? drv["TASKNAME"] : " "),
-                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : " ")
+                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : DateTime.MinValue)
                         });
                     }
                 }
@@ -336,14 +335,14 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                         Items.lstTaskDetailNode.Add(new TaskViewModelEntity.clsTaskDetail()
                         {
                             TaskTitle = Convert.ToString(drv["DocumentName"] != DBNull.Value ? drv["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"].ToString()), //component for Date Time
+                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"] != DBNull.Value ? drv["CreatedOn"] : DateTime.MinValue), //component for Date Time
                             TaskCreatedBy = Convert.ToString(drv["UserName"] != DBNull.Value ? drv["UserName"] : " "),
                             TaskStatus = Convert.ToString(drv["TaskStatusName"] != DBNull.Value ? drv["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(drv["CheckedOutBy"] != DBNull.Value ? drv["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(rowCnt / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -354,10 +353,10 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(drv["FILEDATAID"] != DBNull.Value ? drv["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(drv["FILEEXTENSIONID"] != DBNull.Value ? drv["FILEEXTENSIONID"] : "0"),
-                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(drv["TASKNAME"] != DBNull.Value ? drv["TASKNAME"] : " "),
-                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : " ")
+                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : DateTime.MinValue)
                         });
                     }
                 }
@@ -374,14 +373,14 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                         Items.lstTaskDetailNode.Add(new TaskViewModelEntity.clsTaskDetail()
                         {
                             TaskTitle = Convert.ToString(drv["DocumentName"] != DBNull.Value ? drv["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"].ToString()), //component for Date Time
+                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"] != DBNull.Value ? drv["CreatedOn"] : DateTime.MinValue), //component for Date Time
                             TaskCreatedBy = Convert.ToString(drv["UserName"] != DBNull.Value ? drv["UserName"] : " "),
                             TaskStatus = Convert.ToString(drv["TaskStatusName"] != DBNull.Value ? drv["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(drv["CheckedOutBy"] != DBNull.Value ? drv["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(rowCnt / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -392,10 +391,10 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(drv["FILEDATAID"] != DBNull.Value ? drv["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(drv["FILEEXTENSIONID"] != DBNull.Value ? drv["FILEEXTENSIONID"] : "0"),
-                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(drv["TASKNAME"] != DBNull.Value ? drv["TASKNAME"] : " "),
-                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : " ")
+                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : DateTime.MinValue)
                         });
                     }
                 }
@@ -411,14 +410,14 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                         Items.lstTaskDetailNode.Add(new TaskViewModelEntity.clsTaskDetail()
                         {
                             TaskTitle = Convert.ToString(drv["DocumentName"] != DBNull.Value ? drv["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"].ToString()), //component for Date Time
+                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"] != DBNull.Value ? drv["CreatedOn"] : DateTime.MinValue), //component for Date Time
                             TaskCreatedBy = Convert.ToString(drv["UserName"] != DBNull.Value ? drv["UserName"] : " "),
                             TaskStatus = Convert.ToString(drv["TaskStatusName"] != DBNull.Value ? drv["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(drv["CheckedOutBy"] != DBNull.Value ? drv["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(rowCnt / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -429,10 +428,10 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(drv["FILEDATAID"] != DBNull.Value ? drv["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(drv["FILEEXTENSIONID"] != DBNull.Value ? drv["FILEEXTENSIONID"] : "0"),
-                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(drv["TASKNAME"] != DBNull.Value ? drv["TASKNAME"] : " "),
-                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : " ")
+                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : DateTime.MinValue)
                         });
                     }
                 }
@@ -448,14 +447,14 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                         Items.lstTaskDetailNode.Add(new TaskViewModelEntity.clsTaskDetail()
                         {
                             TaskTitle = Convert.ToString(drv["DocumentName"] != DBNull.Value ? drv["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"].ToString()), //component for Date Time
+                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"] != DBNull.Value ? drv["CreatedOn"] : DateTime.MinValue), //component for Date Time
                             TaskCreatedBy = Convert.ToString(drv["UserName"] != DBNull.Value ? drv["UserName"] : " "),
                             TaskStatus = Convert.ToString(drv["TaskStatusName"] != DBNull.Value ? drv["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(drv["CheckedOutBy"] != DBNull.Value ? drv["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(rowCnt / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -466,10 +465,10 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(drv["FILEDATAID"] != DBNull.Value ? drv["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(drv["FILEEXTENSIONID"] != DBNull.Value ? drv["FILEEXTENSIONID"] : "0"),
-                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(drv["TASKNAME"] != DBNull.Value ? drv["TASKNAME"] : " "),
-                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : " ")
+                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : DateTime.MinValue)
                         });
                     }
                 }
@@ -485,14 +484,14 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                         Items.lstTaskDetailNode.Add(new TaskViewModelEntity.clsTaskDetail()
                         {
                             TaskTitle = Convert.ToString(drv["DocumentName"] != DBNull.Value ? drv["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"].ToString()), //component for Date Time
+                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"] != DBNull.Value ? drv["CreatedOn"] : DateTime.MinValue), //component for Date Time
                             TaskCreatedBy = Convert.ToString(drv["UserName"] != DBNull.Value ? drv["UserName"] : " "),
                             TaskStatus = Convert.ToString(drv["TaskStatusName"] != DBNull.Value ? drv["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(drv["CheckedOutBy"] != DBNull.Value ? drv["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(rowCnt / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -503,10 +502,10 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(drv["FILEDATAID"] != DBNull.Value ? drv["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(drv["FILEEXTENSIONID"] != DBNull.Value ? drv["FILEEXTENSIONID"] : "0"),
-                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(drv["TASKNAME"] != DBNull.Value ? drv["TASKNAME"] : " "),
-                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : " ")
+                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : DateTime.MinValue)
                         });
                     }
                 }
@@ -522,14 +521,14 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                         Items.lstTaskDetailNode.Add(new TaskViewModelEntity.clsTaskDetail()
                         {
                             TaskTitle = Convert.ToString(drv["DocumentName"] != DBNull.Value ? drv["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"].ToString()), //component for Date Time
+                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"] != DBNull.Value ? drv["CreatedOn"] : DateTime.MinValue), //component for Date Time
                             TaskCreatedBy = Convert.ToString(drv["UserName"] != DBNull.Value ? drv["UserName"] : " "),
                             TaskStatus = Convert.ToString(drv["TaskStatusName"] != DBNull.Value ? drv["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(drv["CheckedOutBy"] != DBNull.Value ? drv["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(rowCnt / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -540,10 +539,10 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(drv["FILEDATAID"] != DBNull.Value ? drv["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(drv["FILEEXTENSIONID"] != DBNull.Value ? drv["FILEEXTENSIONID"] : "0"),
-                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(drv["TASKNAME"] != DBNull.Value ? drv["TASKNAME"] : " "),
-                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : " ")
+                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : DateTime.MinValue)
                         });
                     }
                 }
@@ -559,14 +558,14 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                         Items.lstTaskDetailNode.Add(new TaskViewModelEntity.clsTaskDetail()
                         {
                             TaskTitle = Convert.ToString(drv["DocumentName"] != DBNull.Value ? drv["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"].ToString()), //component for Date Time
+                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"] != DBNull.Value ? drv["CreatedOn"] : DateTime.MinValue), //component for Date Time
                             TaskCreatedBy = Convert.ToString(drv["UserName"] != DBNull.Value ? drv["UserName"] : " "),
                             TaskStatus = Convert.ToString(drv["TaskStatusName"] != DBNull.Value ? drv["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(drv["CheckedOutBy"] != DBNull.Value ? drv["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(rowCnt / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -577,10 +576,10 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(drv["FILEDATAID"] != DBNull.Value ? drv["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(drv["FILEEXTENSIONID"] != DBNull.Value ? drv["FILEEXTENSIONID"] : "0"),
-                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(drv["TASKNAME"] != DBNull.Value ? drv["TASKNAME"] : " "),
-                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : " ")
+                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : DateTime.MinValue)
                         });
                     }
                 }
@@ -596,14 +595,14 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                         Items.lstTaskDetailNode.Add(new TaskViewModelEntity.clsTaskDetail()
                         {
                             TaskTitle = Convert.ToString(drv["DocumentName"] != DBNull.Value ? drv["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"].ToString()), //component for Date Time
+                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"] != DBNull.Value ? drv["CreatedOn"] : DateTime.MinValue), //component for Date Time
                             TaskCreatedBy = Convert.ToString(drv["UserName"] != DBNull.Value ? drv["UserName"] : " "),
                             TaskStatus = Convert.ToString(drv["TaskStatusName"] != DBNull.Value ? drv["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(drv["CheckedOutBy"] != DBNull.Value ? drv["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(rowCnt / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -614,10 +613,10 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(drv["FILEDATAID"] != DBNull.Value ? drv["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(drv["FILEEXTENSIONID"] != DBNull.Value ? drv["FILEEXTENSIONID"] : "0"),
-                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(drv["TASKNAME"] != DBNull.Value ? drv["TASKNAME"] : " "),
-                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : " ")
+                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : DateTime.MinValue)
                         });
                     }
                 }
@@ -633,14 +632,14 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                         Items.lstTaskDetailNode.Add(new TaskViewModelEntity.clsTaskDetail()
                         {
                             TaskTitle = Convert.ToString(drv["DocumentName"] != DBNull.Value ? drv["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"].ToString()), //component for Date Time
+                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"] != DBNull.Value ? drv["CreatedOn"] : DateTime.MinValue), //component for Date Time
                             TaskCreatedBy = Convert.ToString(drv["UserName"] != DBNull.Value ? drv["UserName"] : " "),
                             TaskStatus = Convert.ToString(drv["TaskStatusName"] != DBNull.Value ? drv["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(drv["CheckedOutBy"] != DBNull.Value ? drv["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(rowCnt / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -651,10 +650,10 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(drv["FILEDATAID"] != DBNull.Value ? drv["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(drv["FILEEXTENSIONID"] != DBNull.Value ? drv["FILEEXTENSIONID"] : "0"),
-                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(drv["TASKNAME"] != DBNull.Value ? drv["TASKNAME"] : " "),
-                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : " ")
+                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : DateTime.MinValue)
                         });
                     }
                 }
@@ -671,14 +670,14 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                         Items.lstTaskDetailNode.Add(new TaskViewModelEntity.clsTaskDetail()
                         {
                             TaskTitle = Convert.ToString(drv["DocumentName"] != DBNull.Value ? drv["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"].ToString()), //component for Date Time
+                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"] != DBNull.Value ? drv["CreatedOn"] : DateTime.MinValue), //component for Date Time
                             TaskCreatedBy = Convert.ToString(drv["UserName"] != DBNull.Value ? drv["UserName"] : " "),
                             TaskStatus = Convert.ToString(drv["TaskStatusName"] != DBNull.Value ? drv["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(drv["CheckedOutBy"] != DBNull.Value ? drv["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(rowCnt / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -689,10 +688,10 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(drv["FILEDATAID"] != DBNull.Value ? drv["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(drv["FILEEXTENSIONID"] != DBNull.Value ? drv["FILEEXTENSIONID"] : "0"),
-                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(drv["TASKNAME"] != DBNull.Value ? drv["TASKNAME"] : " "),
-                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : " ")
+                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : DateTime.MinValue)
                         });
                     }
                 }
@@ -708,14 +707,14 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                         Items.lstTaskDetailNode.Add(new TaskViewModelEntity.clsTaskDetail()
                         {
                             TaskTitle = Convert.ToString(drv["DocumentName"] != DBNull.Value ? drv["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"].ToString()), //component for Date Time
+                            TaskCretedOn = Convert.ToDateTime(drv["CreatedOn"] != DBNull.Value ? drv["CreatedOn"] : DateTime.MinValue), //component for Date Time
                             TaskCreatedBy = Convert.ToString(drv["UserName"] != DBNull.Value ? drv["UserName"] : " "),
                             TaskStatus = Convert.ToString(drv["TaskStatusName"] != DBNull.Value ? drv["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(drv["CheckedOutBy"] != DBNull.Value ? drv["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(rowCnt / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -726,10 +725,10 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(drv["FILEDATAID"] != DBNull.Value ? drv["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(drv["FILEEXTENSIONID"] != DBNull.Value ? drv["FILEEXTENSIONID"] : "0"),
-                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(drv["TASKNAME"] != DBNull.Value ? drv["TASKNAME"] : " "),
-                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : " ")
+                            TaskStatusID = Convert.ToInt32(drv["TASKSTATUSID"] != DBNull.Value ? drv["TASKSTATUSID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : DateTime.MinValue)
                         });
                     }
                 }
@@ -761,27 +760,32 @@ namespace DAL.SQL.FrontEndUser.Dashboard
         /// </summary>
         public string GetFolderName(int folderID)
         {
-            // The connection is opened here without a try/finally, so an exception from the query
-            // skips any close inside this method.
-            OpenConnection();
-
-            SqlParameter @params = new SqlParameter("@FolderID ", folderID);
-
-            DataTable dt = (DataTable)ExecuteDataTable(SqlConstants.spGetFolderHierarchy, @params);
-            String folderName = string.Empty;
-            int position;
-
-            // Walks backwards so that the last row comes first in the path.
-            for (int i = dt.Rows.Count - 1; i >= 0; i--)
+            try
             {
-                position = i;
-                // Row 0 is the final element, so it gets no separator after it.
-                if ((position) > 0)
-                    folderName = folderName + Convert.ToString(dt.Rows[i][0]) + ">";
-                else
-                    folderName += Convert.ToString(dt.Rows[i][0]);
+                OpenConnection();
+
+                SqlParameter @params = new SqlParameter("@FolderID ", folderID);
+
+                DataTable dt = (DataTable)ExecuteDataTable(SqlConstants.spGetFolderHierarchy, @params);
+                String folderName = string.Empty;
+                int position;
+
+                // Walks backwards so that the last row comes first in the path.
+                for (int i = dt.Rows.Count - 1; i >= 0; i--)
+                {
+                    position = i;
+                    // Row 0 is the final element, so it gets no separator after it.
+                    if ((position) > 0)
+                        folderName = folderName + Convert.ToString(dt.Rows[i][0]) + ">";
+                    else
+                        folderName += Convert.ToString(dt.Rows[i][0]);
+                }
+                return folderName;
             }
-            return folderName;
+            finally
+            {
+                CloseConnection();
+            }
         }
 
         #endregion
@@ -807,8 +811,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                 myNotificationTable = (DataTable)ExecuteDataTable(SqlConstants.spGetNotificationData, @params);
 
 
-                // As with tasks, PageCount is computed from the running row index, so it grows
-                // across the list and only the last item holds the full count.
+                // As with tasks, PageCount is computed from the total, TOTALNOTIFICATION.
                 int rowcounter = 0;
                 // Sorts the whole result by date, newest first. The column must exist in the
                 // result or setting Sort throws.
@@ -821,15 +824,15 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                         DocumentName = Convert.ToString(drv["PHYSICALFILENAME"] != DBNull.Value ? drv["PHYSICALFILENAME"] : ""),
                         NotificationDescription = Convert.ToString(drv["MESSAGE"] != DBNull.Value ? drv["MESSAGE"] : ""),
                         Approved_Rejected_Published_By = Convert.ToString(drv["APPROVED_REJECTED_PUBLISHED_BY"] != DBNull.Value ? drv["APPROVED_REJECTED_PUBLISHED_BY"] : ""),
-                        Approved_Rejected_Published_On = Convert.ToDateTime(drv["APPROVED_REJECTED_PUBLISHED_ON"].ToString()),
+                        Approved_Rejected_Published_On = Convert.ToDateTime(drv["APPROVED_REJECTED_PUBLISHED_ON"] != DBNull.Value ? drv["APPROVED_REJECTED_PUBLISHED_ON"] : DateTime.MinValue),
                         Document_Task_ID = Convert.ToInt32(drv["TASK_DOCUMENT_ID"] != DBNull.Value ? drv["TASK_DOCUMENT_ID"] : 0),
                         NotificationDataType = Convert.ToString(drv["NOTIFICATIONTABLE"] != DBNull.Value ? drv["NOTIFICATIONTABLE"] : ""),
                         MailSent = Convert.ToBoolean(drv["MAILSENTSTATUS"] != DBNull.Value ? drv["MAILSENTSTATUS"] : false),
-                        UserID = Convert.ToInt32(drv["USERID"] != DBNull.Value ? drv["USERID"] : ""),
+                        UserID = Convert.ToInt32(drv["USERID"] != DBNull.Value ? drv["USERID"] : 0),
                         EmailID = Convert.ToString(drv["EMAILID"] != DBNull.Value ? drv["EMAILID"] : ""),
                         NotificationCount = Convert.ToInt32(drv["TOTALNOTIFICATION"] != DBNull.Value ? drv["TOTALNOTIFICATION"] : 0),
                         PageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                        PageCount = Convert.ToInt32(Math.Ceiling((double)(rowcounter / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                        PageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TOTALNOTIFICATION"] != DBNull.Value ? drv["TOTALNOTIFICATION"] : 0) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                         SelectedPage = selectedPage
                     });
                 }
@@ -877,12 +880,12 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                     {
                         DocumentName = Convert.ToString(drv["PHYSICALFILENAME"] != DBNull.Value ? drv["PHYSICALFILENAME"] : ""),
                         Approved_Rejected_Published_By = Convert.ToString(drv["USERNAME"] != DBNull.Value ? drv["USERNAME"] : ""),
-                        Approved_Rejected_Published_On = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : ""),
+                        Approved_Rejected_Published_On = Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : DateTime.MinValue),
                         Document_Task_ID = Convert.ToInt32(drv["DOCUMENTID"] != DBNull.Value ? drv["DOCUMENTID"] : 0),
                         //DashBoard Criteria Values
                         NotificationCount = int.Parse(@params[2].Value.ToString()),
                         PageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                        PageCount = Convert.ToInt32(Math.Ceiling((double)(rowcounter / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                        PageCount = Convert.ToInt32(Math.Ceiling((double)(int.Parse(@params[2].Value.ToString()) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                         SelectedPage = selectedPage,
                         NotificationType = Convert.ToString(drv["NotificationType"])
                     });
@@ -927,11 +930,11 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             DocumentName = Convert.ToString(drv["PHYSICALFILENAME"] != DBNull.Value ? drv["PHYSICALFILENAME"] : ""),
                             NotificationDescription = Convert.ToString(drv["MESSAGE"] != DBNull.Value ? drv["MESSAGE"] : ""),
                             Approved_Rejected_Published_By = Convert.ToString(drv["APPROVED_REJECTED_PUBLISHED_BY"] != DBNull.Value ? drv["APPROVED_REJECTED_PUBLISHED_BY"] : ""),
-                            Approved_Rejected_Published_On = Convert.ToDateTime(drv["APPROVED_REJECTED_PUBLISHED_ON"].ToString()),
+                            Approved_Rejected_Published_On = Convert.ToDateTime(drv["APPROVED_REJECTED_PUBLISHED_ON"] != DBNull.Value ? drv["APPROVED_REJECTED_PUBLISHED_ON"] : DateTime.MinValue),
                             Document_Task_ID = Convert.ToInt32(drv["TASK_DOCUMENT_ID"] != DBNull.Value ? drv["TASK_DOCUMENT_ID"] : 0),
                             NotificationDataType = Convert.ToString(drv["NOTIFICATIONTABLE"] != DBNull.Value ? drv["NOTIFICATIONTABLE"] : ""),
                             MailSent = Convert.ToBoolean(drv["MAILSENTSTATUS"] != DBNull.Value ? drv["MAILSENTSTATUS"] : false),
-                            UserID = Convert.ToInt32(drv["USERID"] != DBNull.Value ? drv["USERID"] : ""),
+                            UserID = Convert.ToInt32(drv["USERID"] != DBNull.Value ? drv["USERID"] : 0),
                             EmailID = Convert.ToString(drv["EMAILID"] != DBNull.Value ? drv["EMAILID"] : ""),
                             NotificationCount = Convert.ToInt32(drv["TOTALNOTIFICATION"] != DBNull.Value ? drv["TOTALNOTIFICATION"] : 0),
                             SelectedPage = selectedPage
@@ -950,11 +953,11 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             DocumentName = Convert.ToString(drv["PHYSICALFILENAME"] != DBNull.Value ? drv["PHYSICALFILENAME"] : ""),
                             NotificationDescription = Convert.ToString(drv["MESSAGE"] != DBNull.Value ? drv["MESSAGE"] : ""),
                             Approved_Rejected_Published_By = Convert.ToString(drv["APPROVED_REJECTED_PUBLISHED_BY"] != DBNull.Value ? drv["APPROVED_REJECTED_PUBLISHED_BY"] : ""),
-                            Approved_Rejected_Published_On = Convert.ToDateTime(drv["APPROVED_REJECTED_PUBLISHED_ON"].ToString()),
+                            Approved_Rejected_Published_On = Convert.ToDateTime(drv["APPROVED_REJECTED_PUBLISHED_ON"] != DBNull.Value ? drv["APPROVED_REJECTED_PUBLISHED_ON"] : DateTime.MinValue),
                             Document_Task_ID = Convert.ToInt32(drv["TASK_DOCUMENT_ID"] != DBNull.Value ? drv["TASK_DOCUMENT_ID"] : 0),
                             NotificationDataType = Convert.ToString(drv["NOTIFICATIONTABLE"] != DBNull.Value ? drv["NOTIFICATIONTABLE"] : ""),
                             MailSent = Convert.ToBoolean(drv["MAILSENTSTATUS"] != DBNull.Value ? drv["MAILSENTSTATUS"] : false),
-                            UserID = Convert.ToInt32(drv["USERID"] != DBNull.Value ? drv["USERID"] : ""),
+                            UserID = Convert.ToInt32(drv["USERID"] != DBNull.Value ? drv["USERID"] : 0),
                             EmailID = Convert.ToString(drv["EMAILID"] != DBNull.Value ? drv["EMAILID"] : ""),
                             NotificationCount = Convert.ToInt32(drv["TOTALNOTIFICATION"] != DBNull.Value ? drv["TOTALNOTIFICATION"] : 0),
                             SelectedPage = selectedPage
@@ -973,11 +976,11 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             DocumentName = Convert.ToString(drv["PHYSICALFILENAME"] != DBNull.Value ? drv["PHYSICALFILENAME"] : ""),
                             NotificationDescription = Convert.ToString(drv["MESSAGE"] != DBNull.Value ? drv["MESSAGE"] : ""),
                             Approved_Rejected_Published_By = Convert.ToString(drv["APPROVED_REJECTED_PUBLISHED_BY"] != DBNull.Value ? drv["APPROVED_REJECTED_PUBLISHED_BY"] : ""),
-                            Approved_Rejected_Published_On = Convert.ToDateTime(drv["APPROVED_REJECTED_PUBLISHED_ON"].ToString()),
+                            Approved_Rejected_Published_On = Convert.ToDateTime(drv["APPROVED_REJECTED_PUBLISHED_ON"] != DBNull.Value ? drv["APPROVED_REJECTED_PUBLISHED_ON"] : DateTime.MinValue),
                             Document_Task_ID = Convert.ToInt32(drv["TASK_DOCUMENT_ID"] != DBNull.Value ? drv["TASK_DOCUMENT_ID"] : 0),
                             NotificationDataType = Convert.ToString(drv["NOTIFICATIONTABLE"] != DBNull.Value ? drv["NOTIFICATIONTABLE"] : ""),
                             MailSent = Convert.ToBoolean(drv["MAILSENTSTATUS"] != DBNull.Value ? drv["MAILSENTSTATUS"] : false),
-                            UserID = Convert.ToInt32(drv["USERID"] != DBNull.Value ? drv["USERID"] : ""),
+                            UserID = Convert.ToInt32(drv["USERID"] != DBNull.Value ? drv["USERID"] : 0),
                             EmailID = Convert.ToString(drv["EMAILID"] != DBNull.Value ? drv["EMAILID"] : ""),
                             NotificationCount = Convert.ToInt32(drv["TOTALNOTIFICATION"] != DBNull.Value ? drv["TOTALNOTIFICATION"] : 0),
                             SelectedPage = selectedPage
@@ -996,11 +999,11 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             DocumentName = Convert.ToString(drv["PHYSICALFILENAME"] != DBNull.Value ? drv["PHYSICALFILENAME"] : ""),
                             NotificationDescription = Convert.ToString(drv["MESSAGE"] != DBNull.Value ? drv["MESSAGE"] : ""),
                             Approved_Rejected_Published_By = Convert.ToString(drv["APPROVED_REJECTED_PUBLISHED_BY"] != DBNull.Value ? drv["APPROVED_REJECTED_PUBLISHED_BY"] : ""),
-                            Approved_Rejected_Published_On = Convert.ToDateTime(drv["APPROVED_REJECTED_PUBLISHED_ON"].ToString()),
+                            Approved_Rejected_Published_On = Convert.ToDateTime(drv["APPROVED_REJECTED_PUBLISHED_ON"] != DBNull.Value ? drv["APPROVED_REJECTED_PUBLISHED_ON"] : DateTime.MinValue),
                             Document_Task_ID = Convert.ToInt32(drv["TASK_DOCUMENT_ID"] != DBNull.Value ? drv["TASK_DOCUMENT_ID"] : 0),
                             NotificationDataType = Convert.ToString(drv["NOTIFICATIONTABLE"] != DBNull.Value ? drv["NOTIFICATIONTABLE"] : ""),
                             MailSent = Convert.ToBoolean(drv["MAILSENTSTATUS"] != DBNull.Value ? drv["MAILSENTSTATUS"] : false),
-                            UserID = Convert.ToInt32(drv["USERID"] != DBNull.Value ? drv["USERID"] : ""),
+                            UserID = Convert.ToInt32(drv["USERID"] != DBNull.Value ? drv["USERID"] : 0),
                             EmailID = Convert.ToString(drv["EMAILID"] != DBNull.Value ? drv["EMAILID"] : ""),
                             NotificationCount = Convert.ToInt32(drv["TOTALNOTIFICATION"] != DBNull.Value ? drv["TOTALNOTIFICATION"] : 0),
                             SelectedPage = selectedPage
@@ -1117,6 +1120,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
             }
             finally
             {
+                if (reader != null && !reader.IsClosed) reader.Close();
                 CloseConnection();
             }
         }
@@ -1152,15 +1156,14 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                     AlertViewModelEntity.clsAlert alertItem = new AlertViewModelEntity.clsAlert()
                     {
                         TaskName = Convert.ToString(drv["TASKNAME"] != DBNull.Value ? drv["TASKNAME"] : ""),
-                        DueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : ""),
+                        DueDate = Convert.ToDateTime(drv["DUEDATE"] != DBNull.Value ? drv["DUEDATE"] : DateTime.MinValue),
                         Description = Convert.ToString(drv["DESCRIPTION"] != DBNull.Value ? drv["DESCRIPTION"] : ""),
                         TaskID = Convert.ToInt32(drv["TASKID"] != DBNull.Value ? drv["TASKID"] : 0),
                         TaskCount = myAlertTable.Rows.Count
                     };
                     ((EntitiesBase)alertItem).PageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString());
-                    // Grows with the row index, as in the task lists, so only the last alert holds
-                    // the full page count.
-                    alertItem.PageCount = Convert.ToInt32(Math.Ceiling((double)(rowcounter / float.Parse(ConfigurationManager.AppSettings["PageSize"]))));
+                    // The page count of the total, ALERTCOUNT, as in the task lists.
+                    alertItem.PageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["ALERTCOUNT"] != DBNull.Value ? drv["ALERTCOUNT"] : 0) / float.Parse(ConfigurationManager.AppSettings["PageSize"]))));
                     alertItem.Selected = selectedPage;
                     alertItem.TotalAlert = Convert.ToInt32(drv["ALERTCOUNT"] != DBNull.Value ? drv["ALERTCOUNT"] : 0);
                     alertItem.IsAlert = Convert.ToInt32(drv["IsAlert"] != DBNull.Value ? drv["IsAlert"] : 0);
@@ -1263,6 +1266,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
             }
             finally
             {
+                if (reader != null && !reader.IsClosed) reader.Close();
                 CloseConnection();
             }
             return objAssetDocument;

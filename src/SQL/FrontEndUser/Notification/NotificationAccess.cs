@@ -51,7 +51,7 @@ namespace DAL.SQL.FrontEndUser.Notification
                         
                         DocumentName = System.Convert.ToString(drv["PHYSICALFILENAME"] != DBNull.Value ? drv["PHYSICALFILENAME"] : ""),                        
                         Approved_Rejected_Published_By = System.Convert.ToString(drv["USERNAME"] != DBNull.Value ? drv["USERNAME"] : ""),
-                        Approved_Rejected_Published_On = System.Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : ""),
+                        Approved_Rejected_Published_On = System.Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : DateTime.MinValue),
                         Document_Task_ID = System.Convert.ToInt32(drv["DOCUMENTID"] != DBNull.Value ? drv["DOCUMENTID"] : 0),
                         EmailID = System.Convert.ToString(drv["EMAILID"] != DBNull.Value ? drv["EMAILID"] : ""),
                         NotificationCount = int.Parse(@params[0].Value.ToString()),
@@ -181,19 +181,18 @@ namespace DAL.SQL.FrontEndUser.Notification
 
                 foreach (DataRowView drv in dt.DefaultView)
                 {
-                    // Row fields use an empty string, 0 or false when the column is DBNull. The
-                    // published-on column has no guard, and an empty string from DBNull fails to
-                    // convert to DateTime.
+                    // Row fields use an empty string, 0, false or DateTime.MinValue when the
+                    // column is DBNull.
                     objNotification.lstNotificationNode.Add(new NotificationViewModelEntity.clsNotification
                     {
                         DocumentName = System.Convert.ToString(drv["PHYSICALFILENAME"] != DBNull.Value ? drv["PHYSICALFILENAME"] : ""),
                         NotificationDescription = System.Convert.ToString(drv["MESSAGE"] != DBNull.Value ? drv["MESSAGE"] : ""),
                         Approved_Rejected_Published_By = System.Convert.ToString(drv["APPROVED_REJECTED_PUBLISHED_BY"] != DBNull.Value ? drv["APPROVED_REJECTED_PUBLISHED_BY"] : ""),
-                        Approved_Rejected_Published_On = System.Convert.ToDateTime(drv["APPROVED_REJECTED_PUBLISHED_ON"].ToString()),
+                        Approved_Rejected_Published_On = System.Convert.ToDateTime(drv["APPROVED_REJECTED_PUBLISHED_ON"] != DBNull.Value ? drv["APPROVED_REJECTED_PUBLISHED_ON"] : DateTime.MinValue),
                         Document_Task_ID = System.Convert.ToInt32(drv["TASK_DOCUMENT_ID"] != DBNull.Value ? drv["TASK_DOCUMENT_ID"] : 0),
                         NotificationDataType = System.Convert.ToString(drv["NOTIFICATIONTABLE"] != DBNull.Value ? drv["NOTIFICATIONTABLE"] : ""),
                         MailSent = System.Convert.ToBoolean(drv["MAILSENTSTATUS"] != DBNull.Value ? drv["MAILSENTSTATUS"] : false),
-                        UserID = System.Convert.ToInt32(drv["USERID"] != DBNull.Value ? drv["USERID"] : ""),
+                        UserID = System.Convert.ToInt32(drv["USERID"] != DBNull.Value ? drv["USERID"] : 0),
                         EmailID = System.Convert.ToString(drv["EMAILID"] != DBNull.Value ? drv["EMAILID"] : ""),
                         NotificationID = System.Convert.ToInt32(drv["TASKNOTIFICATIONID"] != DBNull.Value ? drv["TASKNOTIFICATIONID"] : 0)
                     });
@@ -278,15 +277,15 @@ namespace DAL.SQL.FrontEndUser.Notification
                         DocumentName = System.Convert.ToString(drv["PHYSICALFILENAME"] != DBNull.Value ? drv["PHYSICALFILENAME"] : ""),
                         NotificationDescription = System.Convert.ToString(drv["MESSAGE"] != DBNull.Value ? drv["MESSAGE"] : ""),
                         Approved_Rejected_Published_By = System.Convert.ToString(drv["APPROVED_REJECTED_PUBLISHED_BY"] != DBNull.Value ? drv["APPROVED_REJECTED_PUBLISHED_BY"] : ""),
-                        Approved_Rejected_Published_On = System.Convert.ToDateTime(drv["APPROVED_REJECTED_PUBLISHED_ON"].ToString()),
+                        Approved_Rejected_Published_On = System.Convert.ToDateTime(drv["APPROVED_REJECTED_PUBLISHED_ON"] != DBNull.Value ? drv["APPROVED_REJECTED_PUBLISHED_ON"] : DateTime.MinValue),
                         Document_Task_ID = System.Convert.ToInt32(drv["TASK_DOCUMENT_ID"] != DBNull.Value ? drv["TASK_DOCUMENT_ID"] : 0),
                         NotificationDataType = System.Convert.ToString(drv["NOTIFICATIONTABLE"] != DBNull.Value ? drv["NOTIFICATIONTABLE"] : ""),
                         MailSent = System.Convert.ToBoolean(drv["MAILSENTSTATUS"] != DBNull.Value ? drv["MAILSENTSTATUS"] : false),
-                        UserID = System.Convert.ToInt32(drv["USERID"] != DBNull.Value ? drv["USERID"] : ""),
+                        UserID = System.Convert.ToInt32(drv["USERID"] != DBNull.Value ? drv["USERID"] : 0),
                         EmailID = System.Convert.ToString(drv["EMAILID"] != DBNull.Value ? drv["EMAILID"] : ""),
                         NotificationCount = System.Convert.ToInt32(drv["TOTALNOTIFICATION"] != DBNull.Value ? drv["TOTALNOTIFICATION"] : 0),
                         PageSize = int.Parse(ConfigurationManager.AppSettings.Get("PageSize").ToString()),
-                        PageCount = System.Convert.ToInt32(Math.Ceiling((double)(count / float.Parse(ConfigurationManager.AppSettings.Get("PageSize"))))),
+                        PageCount = System.Convert.ToInt32(Math.Ceiling((double)(System.Convert.ToInt32(drv["TOTALNOTIFICATION"] != DBNull.Value ? drv["TOTALNOTIFICATION"] : 0) / float.Parse(ConfigurationManager.AppSettings.Get("PageSize"))))),
                         SelectedPage = selectedPage
                     });
                 }
@@ -330,11 +329,11 @@ namespace DAL.SQL.FrontEndUser.Notification
                     {
                         DocumentName = System.Convert.ToString(drv["PHYSICALFILENAME"] != DBNull.Value ? drv["PHYSICALFILENAME"] : ""),                        
                         Approved_Rejected_Published_By = System.Convert.ToString(drv["USERNAME"] != DBNull.Value ? drv["USERNAME"] : ""),
-                        Approved_Rejected_Published_On = System.Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : ""),
+                        Approved_Rejected_Published_On = System.Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : DateTime.MinValue),
                         Document_Task_ID = System.Convert.ToInt32(drv["DOCUMENTID"] != DBNull.Value ? drv["DOCUMENTID"] : 0),
                         NotificationCount = int.Parse(@params[2].Value.ToString()),
                         PageSize = int.Parse(ConfigurationManager.AppSettings.Get("PageSize").ToString()),
-                        PageCount = System.Convert.ToInt32(Math.Ceiling((double)(count / float.Parse(ConfigurationManager.AppSettings.Get("PageSize"))))),
+                        PageCount = System.Convert.ToInt32(Math.Ceiling((double)(int.Parse(@params[2].Value.ToString()) / float.Parse(ConfigurationManager.AppSettings.Get("PageSize"))))),
                         SelectedPage = selectedPage
                     });
                 }
@@ -382,11 +381,11 @@ namespace DAL.SQL.FrontEndUser.Notification
                     {
                         DocumentName = System.Convert.ToString(drv["PHYSICALFILENAME"] != DBNull.Value ? drv["PHYSICALFILENAME"] : ""),
                         Approved_Rejected_Published_By = System.Convert.ToString(drv["USERNAME"] != DBNull.Value ? drv["USERNAME"] : ""),
-                        Approved_Rejected_Published_On = System.Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : ""),
+                        Approved_Rejected_Published_On = System.Convert.ToDateTime(drv["UPDATEDON"] != DBNull.Value ? drv["UPDATEDON"] : DateTime.MinValue),
                         Document_Task_ID = System.Convert.ToInt32(drv["DOCUMENTID"] != DBNull.Value ? drv["DOCUMENTID"] : 0),
                         NotificationCount = int.Parse(@params[5].Value.ToString()),
                         PageSize = int.Parse(ConfigurationManager.AppSettings.Get("PageSize").ToString()),
-                        PageCount = System.Convert.ToInt32(Math.Ceiling((double)(count / float.Parse(ConfigurationManager.AppSettings.Get("PageSize"))))),
+                        PageCount = System.Convert.ToInt32(Math.Ceiling((double)(int.Parse(@params[5].Value.ToString()) / float.Parse(ConfigurationManager.AppSettings.Get("PageSize"))))),
                         NotificationType = System.Convert.ToString(drv["NotificationType"])
                     });
                 }

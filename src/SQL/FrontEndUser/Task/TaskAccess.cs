@@ -153,10 +153,9 @@ namespace DAL.SQL.FrontEndUser.Task
                     // TaskPageSize comes from appSettings. If the key is missing, ToString on null
                     // throws and the whole call fails.
                     obTaskDetail.TaskPageSize = int.Parse(ConfigurationManager.AppSettings["TaskPageSize"].ToString());
-                    // The running row number divided by the page size, rounded up, is the page
-                    // this row falls on within the returned set. With a size of 10, rows 1 to 10
-                    // get 1 and row 11 gets 2. Float division is used so the ceiling works.
-                    obTaskDetail.TaskPageCount = Convert.ToInt32(Math.Ceiling((index / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"]))));
+                    // The total divided by the page size, rounded up, is the number of pages.
+                    // Float division is used so the ceiling works.
+                    obTaskDetail.TaskPageCount = Convert.ToInt32(Math.Ceiling((obTaskDetail.TaskCount / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"]))));
                     obTaskDetail.TaskBUName = Convert.ToString(dataRowView["BUName"] != DBNull.Value ? dataRowView["BUName"] : " ");
                     obTaskDetail.TaskCountryName = Convert.ToString(dataRowView["CountryName"] != DBNull.Value ? dataRowView["CountryName"] : " ");
                     obTaskDetail.TaskDepartmentName = Convert.ToString(dataRowView["DepartmentName"] != DBNull.Value ? dataRowView["DepartmentName"] : " ");
@@ -171,9 +170,7 @@ namespace DAL.SQL.FrontEndUser.Task
                     obTaskDetail.TaskFileExtensionID = "";
                     obTaskDetail.TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : DateTime.MinValue);
                     obTaskDetail.TaskTaskName = Convert.ToString(dataRowView["TaskName"] != DBNull.Value ? dataRowView["TaskName"] : " ");
-                    // A null status id falls back to " ", which Convert.ToInt32 cannot parse, so
-                    // such a row throws FormatException.
-                    obTaskDetail.TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : " ");
+                    obTaskDetail.TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : 0);
                     obTaskDetail.TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : DateTime.MinValue);
                     obTaskDetail.PhysicalFileName = Convert.ToString(dataRowView["PhysicalFileName"] != DBNull.Value ? dataRowView["PhysicalFileName"] : " ");
 
@@ -202,33 +199,40 @@ namespace DAL.SQL.FrontEndUser.Task
         /// <summary>
         /// Builds a breadcrumb such as "Root&gt;Sub&gt;Leaf" from the hierarchy rows, walking them
         /// from last to first. Row 0 ends the string and gets no trailing '&gt;'. No rows gives an
-        /// empty string. The connection opened here is not closed in this method.
+        /// empty string.
         /// </summary>
         public string GetFolderName(int folderID)
         {
-            OpenConnection();
-            _params = new SqlParameter[1];
-            // The parameter name has a trailing space; the lookup on the server goes by this exact
-            // string.
-            _params[0] = new SqlParameter("@FolderID ", folderID);
-            DataTable dtFoldetHierarchy = ExecuteDataTable(SqlConstants.spGetFolderHierarchy, _params);
-            string FolderHierarchy = string.Empty;
-            int temp = 0;
-            // Walks backwards so that the last row returned comes first in the path.
-            for (int i = dtFoldetHierarchy.Rows.Count - 1; i >= 0; i--)
+            try
             {
-                temp = i;
-                // temp is only a copy of i; the test keeps a separator off the final element.
-                if (temp > 0)
+                OpenConnection();
+                _params = new SqlParameter[1];
+                // The parameter name has a trailing space; the lookup on the server goes by this exact
+                // string.
+                _params[0] = new SqlParameter("@FolderID ", folderID);
+                DataTable dtFoldetHierarchy = ExecuteDataTable(SqlConstants.spGetFolderHierarchy, _params);
+                string FolderHierarchy = string.Empty;
+                int temp = 0;
+                // Walks backwards so that the last row returned comes first in the path.
+                for (int i = dtFoldetHierarchy.Rows.Count - 1; i >= 0; i--)
                 {
-                    FolderHierarchy = FolderHierarchy + dtFoldetHierarchy.Rows[i][0].ToString() + ">";
+                    temp = i;
+                    // temp is only a copy of i; the test keeps a separator off the final element.
+                    if (temp > 0)
+                    {
+                        FolderHierarchy = FolderHierarchy + dtFoldetHierarchy.Rows[i][0].ToString() + ">";
+                    }
+                    else
+                    {
+                        FolderHierarchy = FolderHierarchy + dtFoldetHierarchy.Rows[i][0].ToString();
+                    }
                 }
-                else
-                {
-                    FolderHierarchy = FolderHierarchy + dtFoldetHierarchy.Rows[i][0].ToString();
-                }
+                return FolderHierarchy;
             }
-            return FolderHierarchy;
+            finally
+            {
+                CloseConnection();
+            }
         }
 
         /// <summary>
@@ -263,20 +267,18 @@ namespace DAL.SQL.FrontEndUser.Task
                     {
                         index++;
                         // Here TaskCount is the number of rows loaded and not a server TotalCount.
-                        // A null CreatedOn or DueDate falls back to an empty string, which
-                        // Convert.ToDateTime turns into DateTime.MinValue. A null UpdatedOn falls
-                        // back to " ", which throws.
+                        // A null CreatedOn, DueDate or UpdatedOn reads as DateTime.MinValue.
                         objTaskDetail.lstTaskDetailNode.Add(new clsTaskDetail
                         {
                             TaskTitle = Convert.ToString(dataRowView["DocumentName"] != DBNull.Value ? dataRowView["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : ""),
+                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : DateTime.MinValue),
                             TaskCreatedBy = Convert.ToString(dataRowView["UserName"] != DBNull.Value ? dataRowView["UserName"] : " "),
                             TaskStatus = Convert.ToString(dataRowView["TaskStatusName"] != DBNull.Value ? dataRowView["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(dataRowView["CheckedOutBy"] != DBNull.Value ? dataRowView["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = (objDataTable.Rows.Count),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["TaskPageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((index / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((objDataTable.Rows.Count / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
                             TaskBUName = Convert.ToString(dataRowView["BUName"] != DBNull.Value ? dataRowView["BUName"] : " "),
                             TaskCountryName = Convert.ToString(dataRowView["CountryName"] != DBNull.Value ? dataRowView["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(dataRowView["DepartmentName"] != DBNull.Value ? dataRowView["DepartmentName"] : " "),
@@ -287,10 +289,10 @@ namespace DAL.SQL.FrontEndUser.Task
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(dataRowView["FILEDATAID"] != DBNull.Value ? dataRowView["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(dataRowView["FILEEXTENSIONID"] != DBNull.Value ? dataRowView["FILEEXTENSIONID"] : 0),
-                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(dataRowView["TaskName"] != DBNull.Value ? dataRowView["TaskName"] : " "),
-                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : " "),
+                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : DateTime.MinValue),
                             PhysicalFileName = Convert.ToString(dataRowView["PhysicalFileName"] != DBNull.Value ? dataRowView["PhysicalFileName"] : " "),
                             Selected = selectedPage
                         });
@@ -308,14 +310,14 @@ namespace DAL.SQL.FrontEndUser.Task
                         objTaskDetail.lstTaskDetailNode.Add(new clsTaskDetail
                         {
                             TaskTitle = Convert.ToString(dataRowView["DocumentName"] != DBNull.Value ? dataRowView["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : ""),
+                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : DateTime.MinValue),
                             TaskCreatedBy = Convert.ToString(dataRowView["UserName"] != DBNull.Value ? dataRowView["UserName"] : " "),
                             TaskStatus = Convert.ToString(dataRowView["TaskStatusName"] != DBNull.Value ? dataRowView["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(dataRowView["CheckedOutBy"] != DBNull.Value ? dataRowView["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = (objDataTable.Rows.Count),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["TaskPageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((index / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((objDataTable.Rows.Count / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
                             TaskBUName = Convert.ToString(dataRowView["BUName"] != DBNull.Value ? dataRowView["BUName"] : " "),
                             TaskCountryName = Convert.ToString(dataRowView["CountryName"] != DBNull.Value ? dataRowView["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(dataRowView["DepartmentName"] != DBNull.Value ? dataRowView["DepartmentName"] : " "),
@@ -326,10 +328,10 @@ namespace DAL.SQL.FrontEndUser.Task
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(dataRowView["FILEDATAID"] != DBNull.Value ? dataRowView["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(dataRowView["FILEEXTENSIONID"] != DBNull.Value ? dataRowView["FILEEXTENSIONID"] : 0),
-                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(dataRowView["TaskName"] != DBNull.Value ? dataRowView["TaskName"] : " "),
-                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : " "),
+                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : DateTime.MinValue),
                             PhysicalFileName = Convert.ToString(dataRowView["PhysicalFileName"] != DBNull.Value ? dataRowView["PhysicalFileName"] : " "),
                             Selected = selectedPage
                         });
@@ -346,14 +348,14 @@ namespace DAL.SQL.FrontEndUser.Task
                         objTaskDetail.lstTaskDetailNode.Add(new clsTaskDetail
                         {
                             TaskTitle = Convert.ToString(dataRowView["DocumentName"] != DBNull.Value ? dataRowView["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : ""),
+                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : DateTime.MinValue),
                             TaskCreatedBy = Convert.ToString(dataRowView["UserName"] != DBNull.Value ? dataRowView["UserName"] : " "),
                             TaskStatus = Convert.ToString(dataRowView["TaskStatusName"] != DBNull.Value ? dataRowView["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(dataRowView["CheckedOutBy"] != DBNull.Value ? dataRowView["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = (objDataTable.Rows.Count),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["TaskPageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((index / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((objDataTable.Rows.Count / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
                             TaskBUName = Convert.ToString(dataRowView["BUName"] != DBNull.Value ? dataRowView["BUName"] : " "),
                             TaskCountryName = Convert.ToString(dataRowView["CountryName"] != DBNull.Value ? dataRowView["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(dataRowView["DepartmentName"] != DBNull.Value ? dataRowView["DepartmentName"] : " "),
@@ -364,10 +366,10 @@ namespace DAL.SQL.FrontEndUser.Task
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(dataRowView["FILEDATAID"] != DBNull.Value ? dataRowView["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(dataRowView["FILEEXTENSIONID"] != DBNull.Value ? dataRowView["FILEEXTENSIONID"] : 0),
-                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(dataRowView["TaskName"] != DBNull.Value ? dataRowView["TaskName"] : " "),
-                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : " "),
+                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : DateTime.MinValue),
                             PhysicalFileName = Convert.ToString(dataRowView["PhysicalFileName"] != DBNull.Value ? dataRowView["PhysicalFileName"] : " "),
                             Selected = selectedPage
                         });
@@ -384,14 +386,14 @@ namespace DAL.SQL.FrontEndUser.Task
                         objTaskDetail.lstTaskDetailNode.Add(new clsTaskDetail
                         {
                             TaskTitle = Convert.ToString(dataRowView["DocumentName"] != DBNull.Value ? dataRowView["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : ""),
+                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : DateTime.MinValue),
                             TaskCreatedBy = Convert.ToString(dataRowView["UserName"] != DBNull.Value ? dataRowView["UserName"] : " "),
                             TaskStatus = Convert.ToString(dataRowView["TaskStatusName"] != DBNull.Value ? dataRowView["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(dataRowView["CheckedOutBy"] != DBNull.Value ? dataRowView["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = (objDataTable.Rows.Count),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["TaskPageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((index / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((objDataTable.Rows.Count / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
                             TaskBUName = Convert.ToString(dataRowView["BUName"] != DBNull.Value ? dataRowView["BUName"] : " "),
                             TaskCountryName = Convert.ToString(dataRowView["CountryName"] != DBNull.Value ? dataRowView["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(dataRowView["DepartmentName"] != DBNull.Value ? dataRowView["DepartmentName"] : " "),
@@ -402,10 +404,10 @@ namespace DAL.SQL.FrontEndUser.Task
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(dataRowView["FILEDATAID"] != DBNull.Value ? dataRowView["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(dataRowView["FILEEXTENSIONID"] != DBNull.Value ? dataRowView["FILEEXTENSIONID"] : 0),
-                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(dataRowView["TaskName"] != DBNull.Value ? dataRowView["TaskName"] : " "),
-                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : " "),
+                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : DateTime.MinValue),
                             PhysicalFileName = Convert.ToString(dataRowView["PhysicalFileName"] != DBNull.Value ? dataRowView["PhysicalFileName"] : " "),
                             Selected = selectedPage
                         });
@@ -422,14 +424,14 @@ namespace DAL.SQL.FrontEndUser.Task
                         objTaskDetail.lstTaskDetailNode.Add(new clsTaskDetail
                         {
                             TaskTitle = Convert.ToString(dataRowView["DocumentName"] != DBNull.Value ? dataRowView["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : ""),
+                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : DateTime.MinValue),
                             TaskCreatedBy = Convert.ToString(dataRowView["UserName"] != DBNull.Value ? dataRowView["UserName"] : " "),
                             TaskStatus = Convert.ToString(dataRowView["TaskStatusName"] != DBNull.Value ? dataRowView["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(dataRowView["CheckedOutBy"] != DBNull.Value ? dataRowView["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = (objDataTable.Rows.Count),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["TaskPageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((index / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((objDataTable.Rows.Count / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
                             TaskBUName = Convert.ToString(dataRowView["BUName"] != DBNull.Value ? dataRowView["BUName"] : " "),
                             TaskCountryName = Convert.ToString(dataRowView["CountryName"] != DBNull.Value ? dataRowView["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(dataRowView["DepartmentName"] != DBNull.Value ? dataRowView["DepartmentName"] : " "),
@@ -440,10 +442,10 @@ namespace DAL.SQL.FrontEndUser.Task
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(dataRowView["FILEDATAID"] != DBNull.Value ? dataRowView["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(dataRowView["FILEEXTENSIONID"] != DBNull.Value ? dataRowView["FILEEXTENSIONID"] : 0),
-                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(dataRowView["TaskName"] != DBNull.Value ? dataRowView["TaskName"] : " "),
-                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : " "),
+                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : DateTime.MinValue),
                             PhysicalFileName = Convert.ToString(dataRowView["PhysicalFileName"] != DBNull.Value ? dataRowView["PhysicalFileName"] : " "),
                             Selected = selectedPage
                         });
@@ -460,14 +462,14 @@ namespace DAL.SQL.FrontEndUser.Task
                         objTaskDetail.lstTaskDetailNode.Add(new clsTaskDetail
                         {
                             TaskTitle = Convert.ToString(dataRowView["DocumentName"] != DBNull.Value ? dataRowView["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : ""),
+                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : DateTime.MinValue),
                             TaskCreatedBy = Convert.ToString(dataRowView["UserName"] != DBNull.Value ? dataRowView["UserName"] : " "),
                             TaskStatus = Convert.ToString(dataRowView["TaskStatusName"] != DBNull.Value ? dataRowView["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(dataRowView["CheckedOutBy"] != DBNull.Value ? dataRowView["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = (objDataTable.Rows.Count),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["TaskPageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((index / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((objDataTable.Rows.Count / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
                             TaskBUName = Convert.ToString(dataRowView["BUName"] != DBNull.Value ? dataRowView["BUName"] : " "),
                             TaskCountryName = Convert.ToString(dataRowView["CountryName"] != DBNull.Value ? dataRowView["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(dataRowView["DepartmentName"] != DBNull.Value ? dataRowView["DepartmentName"] : " "),
@@ -478,10 +480,10 @@ namespace DAL.SQL.FrontEndUser.Task
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(dataRowView["FILEDATAID"] != DBNull.Value ? dataRowView["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(dataRowView["FILEEXTENSIONID"] != DBNull.Value ? dataRowView["FILEEXTENSIONID"] : 0),
-                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(dataRowView["TaskName"] != DBNull.Value ? dataRowView["TaskName"] : " "),
-                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : " "),
+                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : DateTime.MinValue),
                             PhysicalFileName = Convert.ToString(dataRowView["PhysicalFileName"] != DBNull.Value ? dataRowView["PhysicalFileName"] : " "),
                             Selected = selectedPage
                         });
@@ -498,14 +500,14 @@ namespace DAL.SQL.FrontEndUser.Task
                         objTaskDetail.lstTaskDetailNode.Add(new clsTaskDetail
                         {
                             TaskTitle = Convert.ToString(dataRowView["DocumentName"] != DBNull.Value ? dataRowView["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : ""),
+                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : DateTime.MinValue),
                             TaskCreatedBy = Convert.ToString(dataRowView["UserName"] != DBNull.Value ? dataRowView["UserName"] : " "),
                             TaskStatus = Convert.ToString(dataRowView["TaskStatusName"] != DBNull.Value ? dataRowView["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(dataRowView["CheckedOutBy"] != DBNull.Value ? dataRowView["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = (objDataTable.Rows.Count),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["TaskPageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((index / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((objDataTable.Rows.Count / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
                             TaskBUName = Convert.ToString(dataRowView["BUName"] != DBNull.Value ? dataRowView["BUName"] : " "),
                             TaskCountryName = Convert.ToString(dataRowView["CountryName"] != DBNull.Value ? dataRowView["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(dataRowView["DepartmentName"] != DBNull.Value ? dataRowView["DepartmentName"] : " "),
@@ -516,10 +518,10 @@ namespace DAL.SQL.FrontEndUser.Task
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(dataRowView["FILEDATAID"] != DBNull.Value ? dataRowView["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(dataRowView["FILEEXTENSIONID"] != DBNull.Value ? dataRowView["FILEEXTENSIONID"] : 0),
-                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(dataRowView["TaskName"] != DBNull.Value ? dataRowView["TaskName"] : " "),
-                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : " "),
+                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : DateTime.MinValue),
                             PhysicalFileName = Convert.ToString(dataRowView["PhysicalFileName"] != DBNull.Value ? dataRowView["PhysicalFileName"] : " "),
                             Selected = selectedPage
                         });
@@ -536,14 +538,14 @@ namespace DAL.SQL.FrontEndUser.Task
                         objTaskDetail.lstTaskDetailNode.Add(new clsTaskDetail
                         {
                             TaskTitle = Convert.ToString(dataRowView["DocumentName"] != DBNull.Value ? dataRowView["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : ""),
+                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : DateTime.MinValue),
                             TaskCreatedBy = Convert.ToString(dataRowView["UserName"] != DBNull.Value ? dataRowView["UserName"] : " "),
                             TaskStatus = Convert.ToString(dataRowView["TaskStatusName"] != DBNull.Value ? dataRowView["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(dataRowView["CheckedOutBy"] != DBNull.Value ? dataRowView["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = (objDataTable.Rows.Count),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["TaskPageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((index / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((objDataTable.Rows.Count / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
                             TaskBUName = Convert.ToString(dataRowView["BUName"] != DBNull.Value ? dataRowView["BUName"] : " "),
                             TaskCountryName = Convert.ToString(dataRowView["CountryName"] != DBNull.Value ? dataRowView["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(dataRowView["DepartmentName"] != DBNull.Value ? dataRowView["DepartmentName"] : " "),
@@ -554,10 +556,10 @@ namespace DAL.SQL.FrontEndUser.Task
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(dataRowView["FILEDATAID"] != DBNull.Value ? dataRowView["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(dataRowView["FILEEXTENSIONID"] != DBNull.Value ? dataRowView["FILEEXTENSIONID"] : 0),
-                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(dataRowView["TaskName"] != DBNull.Value ? dataRowView["TaskName"] : " "),
-                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : " "),
+                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : DateTime.MinValue),
                             PhysicalFileName = Convert.ToString(dataRowView["PhysicalFileName"] != DBNull.Value ? dataRowView["PhysicalFileName"] : " "),
                             Selected = selectedPage
                         });
@@ -574,14 +576,14 @@ namespace DAL.SQL.FrontEndUser.Task
                         objTaskDetail.lstTaskDetailNode.Add(new clsTaskDetail
                         {
                             TaskTitle = Convert.ToString(dataRowView["DocumentName"] != DBNull.Value ? dataRowView["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : ""),
+                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : DateTime.MinValue),
                             TaskCreatedBy = Convert.ToString(dataRowView["UserName"] != DBNull.Value ? dataRowView["UserName"] : " "),
                             TaskStatus = Convert.ToString(dataRowView["TaskStatusName"] != DBNull.Value ? dataRowView["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(dataRowView["CheckedOutBy"] != DBNull.Value ? dataRowView["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = (objDataTable.Rows.Count),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["TaskPageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((index / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((objDataTable.Rows.Count / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
                             TaskBUName = Convert.ToString(dataRowView["BUName"] != DBNull.Value ? dataRowView["BUName"] : " "),
                             TaskCountryName = Convert.ToString(dataRowView["CountryName"] != DBNull.Value ? dataRowView["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(dataRowView["DepartmentName"] != DBNull.Value ? dataRowView["DepartmentName"] : " "),
@@ -592,10 +594,10 @@ namespace DAL.SQL.FrontEndUser.Task
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(dataRowView["FILEDATAID"] != DBNull.Value ? dataRowView["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(dataRowView["FILEEXTENSIONID"] != DBNull.Value ? dataRowView["FILEEXTENSIONID"] : 0),
-                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(dataRowView["TaskName"] != DBNull.Value ? dataRowView["TaskName"] : " "),
-                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : " "),
+                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : DateTime.MinValue),
                             PhysicalFileName = Convert.ToString(dataRowView["PhysicalFileName"] != DBNull.Value ? dataRowView["PhysicalFileName"] : " "),
                             Selected = selectedPage
                         });
@@ -612,14 +614,14 @@ namespace DAL.SQL.FrontEndUser.Task
                         objTaskDetail.lstTaskDetailNode.Add(new clsTaskDetail
                         {
                             TaskTitle = Convert.ToString(dataRowView["DocumentName"] != DBNull.Value ? dataRowView["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : ""),
+                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : DateTime.MinValue),
                             TaskCreatedBy = Convert.ToString(dataRowView["UserName"] != DBNull.Value ? dataRowView["UserName"] : " "),
                             TaskStatus = Convert.ToString(dataRowView["TaskStatusName"] != DBNull.Value ? dataRowView["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(dataRowView["CheckedOutBy"] != DBNull.Value ? dataRowView["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = (objDataTable.Rows.Count),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["TaskPageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((index / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((objDataTable.Rows.Count / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
                             TaskBUName = Convert.ToString(dataRowView["BUName"] != DBNull.Value ? dataRowView["BUName"] : " "),
                             TaskCountryName = Convert.ToString(dataRowView["CountryName"] != DBNull.Value ? dataRowView["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(dataRowView["DepartmentName"] != DBNull.Value ? dataRowView["DepartmentName"] : " "),
@@ -630,10 +632,10 @@ namespace DAL.SQL.FrontEndUser.Task
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(dataRowView["FILEDATAID"] != DBNull.Value ? dataRowView["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(dataRowView["FILEEXTENSIONID"] != DBNull.Value ? dataRowView["FILEEXTENSIONID"] : 0),
-                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(dataRowView["TaskName"] != DBNull.Value ? dataRowView["TaskName"] : " "),
-                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : " "),
+                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : DateTime.MinValue),
                             PhysicalFileName = Convert.ToString(dataRowView["PhysicalFileName"] != DBNull.Value ? dataRowView["PhysicalFileName"] : " "),
                             Selected = selectedPage
                         });
@@ -651,14 +653,14 @@ namespace DAL.SQL.FrontEndUser.Task
                         objTaskDetail.lstTaskDetailNode.Add(new clsTaskDetail
                         {
                             TaskTitle = Convert.ToString(dataRowView["DocumentName"] != DBNull.Value ? dataRowView["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : ""),
+                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : DateTime.MinValue),
                             TaskCreatedBy = Convert.ToString(dataRowView["UserName"] != DBNull.Value ? dataRowView["UserName"] : " "),
                             TaskStatus = Convert.ToString(dataRowView["TaskStatusName"] != DBNull.Value ? dataRowView["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(dataRowView["CheckedOutBy"] != DBNull.Value ? dataRowView["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = (objDataTable.Rows.Count),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["TaskPageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((index / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((objDataTable.Rows.Count / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
                             TaskBUName = Convert.ToString(dataRowView["BUName"] != DBNull.Value ? dataRowView["BUName"] : " "),
                             TaskCountryName = Convert.ToString(dataRowView["CountryName"] != DBNull.Value ? dataRowView["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(dataRowView["DepartmentName"] != DBNull.Value ? dataRowView["DepartmentName"] : " "),
@@ -669,10 +671,10 @@ namespace DAL.SQL.FrontEndUser.Task
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(dataRowView["FILEDATAID"] != DBNull.Value ? dataRowView["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(dataRowView["FILEEXTENSIONID"] != DBNull.Value ? dataRowView["FILEEXTENSIONID"] : 0),
-                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(dataRowView["TaskName"] != DBNull.Value ? dataRowView["TaskName"] : " "),
-                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : " "),
+                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : DateTime.MinValue),
                             PhysicalFileName = Convert.ToString(dataRowView["PhysicalFileName"] != DBNull.Value ? dataRowView["PhysicalFileName"] : " "),
                             Selected = selectedPage
                         });
@@ -689,14 +691,14 @@ namespace DAL.SQL.FrontEndUser.Task
                         objTaskDetail.lstTaskDetailNode.Add(new clsTaskDetail
                         {
                             TaskTitle = Convert.ToString(dataRowView["DocumentName"] != DBNull.Value ? dataRowView["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : ""),
+                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : DateTime.MinValue),
                             TaskCreatedBy = Convert.ToString(dataRowView["UserName"] != DBNull.Value ? dataRowView["UserName"] : " "),
                             TaskStatus = Convert.ToString(dataRowView["TaskStatusName"] != DBNull.Value ? dataRowView["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(dataRowView["CheckedOutBy"] != DBNull.Value ? dataRowView["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = (objDataTable.Rows.Count),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["TaskPageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((index / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((objDataTable.Rows.Count / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
                             TaskBUName = Convert.ToString(dataRowView["BUName"] != DBNull.Value ? dataRowView["BUName"] : " "),
                             TaskCountryName = Convert.ToString(dataRowView["CountryName"] != DBNull.Value ? dataRowView["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(dataRowView["DepartmentName"] != DBNull.Value ? dataRowView["DepartmentName"] : " "),
@@ -707,10 +709,10 @@ namespace DAL.SQL.FrontEndUser.Task
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(dataRowView["FILEDATAID"] != DBNull.Value ? dataRowView["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(dataRowView["FILEEXTENSIONID"] != DBNull.Value ? dataRowView["FILEEXTENSIONID"] : 0),
-                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(dataRowView["TaskName"] != DBNull.Value ? dataRowView["TaskName"] : " "),
-                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : " "),
+                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : DateTime.MinValue),
                             PhysicalFileName = Convert.ToString(dataRowView["PhysicalFileName"] != DBNull.Value ? dataRowView["PhysicalFileName"] : " "),
                             Selected = selectedPage
                         });
@@ -727,14 +729,14 @@ namespace DAL.SQL.FrontEndUser.Task
                         objTaskDetail.lstTaskDetailNode.Add(new clsTaskDetail
                         {
                             TaskTitle = Convert.ToString(dataRowView["DocumentName"] != DBNull.Value ? dataRowView["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : ""),
+                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : DateTime.MinValue),
                             TaskCreatedBy = Convert.ToString(dataRowView["UserName"] != DBNull.Value ? dataRowView["UserName"] : " "),
                             TaskStatus = Convert.ToString(dataRowView["TaskStatusName"] != DBNull.Value ? dataRowView["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(dataRowView["CheckedOutBy"] != DBNull.Value ? dataRowView["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = (objDataTable.Rows.Count),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["TaskPageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((index / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((objDataTable.Rows.Count / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
                             TaskBUName = Convert.ToString(dataRowView["BUName"] != DBNull.Value ? dataRowView["BUName"] : " "),
                             TaskCountryName = Convert.ToString(dataRowView["CountryName"] != DBNull.Value ? dataRowView["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(dataRowView["DepartmentName"] != DBNull.Value ? dataRowView["DepartmentName"] : " "),
@@ -745,10 +747,10 @@ namespace DAL.SQL.FrontEndUser.Task
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(dataRowView["FILEDATAID"] != DBNull.Value ? dataRowView["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(dataRowView["FILEEXTENSIONID"] != DBNull.Value ? dataRowView["FILEEXTENSIONID"] : 0),
-                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(dataRowView["TaskName"] != DBNull.Value ? dataRowView["TaskName"] : " "),
-                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : " "),
+                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : DateTime.MinValue),
                             PhysicalFileName = Convert.ToString(dataRowView["PhysicalFileName"] != DBNull.Value ? dataRowView["PhysicalFileName"] : " "),
                             Selected = selectedPage
                         });
@@ -765,14 +767,14 @@ namespace DAL.SQL.FrontEndUser.Task
                         objTaskDetail.lstTaskDetailNode.Add(new clsTaskDetail
                         {
                             TaskTitle = Convert.ToString(dataRowView["DocumentName"] != DBNull.Value ? dataRowView["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : ""),
+                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : DateTime.MinValue),
                             TaskCreatedBy = Convert.ToString(dataRowView["UserName"] != DBNull.Value ? dataRowView["UserName"] : " "),
                             TaskStatus = Convert.ToString(dataRowView["TaskStatusName"] != DBNull.Value ? dataRowView["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(dataRowView["CheckedOutBy"] != DBNull.Value ? dataRowView["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = (objDataTable.Rows.Count),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["TaskPageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((index / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((objDataTable.Rows.Count / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
                             TaskBUName = Convert.ToString(dataRowView["BUName"] != DBNull.Value ? dataRowView["BUName"] : " "),
                             TaskCountryName = Convert.ToString(dataRowView["CountryName"] != DBNull.Value ? dataRowView["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(dataRowView["DepartmentName"] != DBNull.Value ? dataRowView["DepartmentName"] : " "),
@@ -783,10 +785,10 @@ namespace DAL.SQL.FrontEndUser.Task
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(dataRowView["FILEDATAID"] != DBNull.Value ? dataRowView["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(dataRowView["FILEEXTENSIONID"] != DBNull.Value ? dataRowView["FILEEXTENSIONID"] : 0),
-                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(dataRowView["TaskName"] != DBNull.Value ? dataRowView["TaskName"] : " "),
-                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : " "),
+                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : DateTime.MinValue),
                             PhysicalFileName = Convert.ToString(dataRowView["PhysicalFileName"] != DBNull.Value ? dataRowView["PhysicalFileName"] : " "),
                             Selected = selectedPage
                         });
@@ -803,14 +805,14 @@ namespace DAL.SQL.FrontEndUser.Task
                         objTaskDetail.lstTaskDetailNode.Add(new clsTaskDetail
                         {
                             TaskTitle = Convert.ToString(dataRowView["DocumentName"] != DBNull.Value ? dataRowView["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : ""),
+                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : DateTime.MinValue),
                             TaskCreatedBy = Convert.ToString(dataRowView["UserName"] != DBNull.Value ? dataRowView["UserName"] : " "),
                             TaskStatus = Convert.ToString(dataRowView["TaskStatusName"] != DBNull.Value ? dataRowView["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(dataRowView["CheckedOutBy"] != DBNull.Value ? dataRowView["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = (objDataTable.Rows.Count),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["TaskPageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((index / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((objDataTable.Rows.Count / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
                             TaskBUName = Convert.ToString(dataRowView["BUName"] != DBNull.Value ? dataRowView["BUName"] : " "),
                             TaskCountryName = Convert.ToString(dataRowView["CountryName"] != DBNull.Value ? dataRowView["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(dataRowView["DepartmentName"] != DBNull.Value ? dataRowView["DepartmentName"] : " "),
@@ -821,10 +823,10 @@ namespace DAL.SQL.FrontEndUser.Task
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(dataRowView["FILEDATAID"] != DBNull.Value ? dataRowView["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(dataRowView["FILEEXTENSIONID"] != DBNull.Value ? dataRowView["FILEEXTENSIONID"] : 0),
-                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(dataRowView["TaskName"] != DBNull.Value ? dataRowView["TaskName"] : " "),
-                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : " "),
+                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : DateTime.MinValue),
                             PhysicalFileName = Convert.ToString(dataRowView["PhysicalFileName"] != DBNull.Value ? dataRowView["PhysicalFileName"] : " "),
 
                             Selected = selectedPage
@@ -842,14 +844,14 @@ namespace DAL.SQL.FrontEndUser.Task
                         objTaskDetail.lstTaskDetailNode.Add(new clsTaskDetail
                         {
                             TaskTitle = Convert.ToString(dataRowView["DocumentName"] != DBNull.Value ? dataRowView["DocumentName"] : " "),
-                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : ""),
+                            TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : DateTime.MinValue),
                             TaskCreatedBy = Convert.ToString(dataRowView["UserName"] != DBNull.Value ? dataRowView["UserName"] : " "),
                             TaskStatus = Convert.ToString(dataRowView["TaskStatusName"] != DBNull.Value ? dataRowView["TaskStatusName"] : " "),
                             TaskCheckedOutBy = Convert.ToString(dataRowView["CheckedOutBy"] != DBNull.Value ? dataRowView["CheckedOutBy"] : " "),
                             TaskCheckStatus = false,
                             TaskCount = (objDataTable.Rows.Count),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["TaskPageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((index / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((objDataTable.Rows.Count / float.Parse(ConfigurationManager.AppSettings["TaskPageSize"])))),
                             TaskBUName = Convert.ToString(dataRowView["BUName"] != DBNull.Value ? dataRowView["BUName"] : " "),
                             TaskCountryName = Convert.ToString(dataRowView["CountryName"] != DBNull.Value ? dataRowView["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(dataRowView["DepartmentName"] != DBNull.Value ? dataRowView["DepartmentName"] : " "),
@@ -860,10 +862,10 @@ namespace DAL.SQL.FrontEndUser.Task
                             TaskFolderHierarchy = "",
                             TaskFileDataID = Convert.ToString(dataRowView["FILEDATAID"] != DBNull.Value ? dataRowView["FILEDATAID"] : " "),
                             TaskFileExtensionID = Convert.ToString(dataRowView["FILEEXTENSIONID"] != DBNull.Value ? dataRowView["FILEEXTENSIONID"] : 0),
-                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : ""),
+                            TaskDueDate = Convert.ToDateTime(dataRowView["DUEDATE"] != DBNull.Value ? dataRowView["DUEDATE"] : DateTime.MinValue),
                             TaskTaskName = Convert.ToString(dataRowView["TaskName"] != DBNull.Value ? dataRowView["TaskName"] : " "),
-                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : " "),
-                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : " "),
+                            TaskStatusID = Convert.ToInt32(dataRowView["TaskStatusID"] != DBNull.Value ? dataRowView["TaskStatusID"] : 0),
+                            TaskUpdatedOn = Convert.ToDateTime(dataRowView["UpdatedOn"] != DBNull.Value ? dataRowView["UpdatedOn"] : DateTime.MinValue),
                             PhysicalFileName = Convert.ToString(dataRowView["PhysicalFileName"] != DBNull.Value ? dataRowView["PhysicalFileName"] : " "),
 
                             Selected = selectedPage
@@ -1005,10 +1007,10 @@ namespace DAL.SQL.FrontEndUser.Task
                 if (_reader != null)
                     _reader.Close();
                 CloseConnection();
-                // Reads the outputs even when an exception is being thrown. A null output on line
-                // 907 would throw from this finally block and hide the first exception.
+                // Reads the outputs even when an exception is being thrown; an output that was
+                // never filled reads as 0 or an empty string.
                 TaskEntity.IsApprovedOrRejected = Convert.ToInt32(_params[1].Value);
-                TaskEntity.FolderHirarchy = _params[2].Value.ToString();
+                TaskEntity.FolderHirarchy = Convert.ToString(_params[2].Value);
             }
             return TaskEntity;
         }
@@ -1322,12 +1324,12 @@ namespace DAL.SQL.FrontEndUser.Task
                 if (_reader != null)
                     _reader.Close();
                 // The outputs are read after the reader has been closed, which is when SqlClient
-                // fills them in. A null output here throws from the finally block.
-                TaskDetailEntity.Level1Approvers = _params[1].Value.ToString();
-                TaskDetailEntity.Level2Approvers = _params[2].Value.ToString();
-                TaskDetailEntity.Level3Approvers = _params[3].Value.ToString();
-                TaskDetailEntity.Level4Approvers = _params[4].Value.ToString();
-                TaskDetailEntity.Level5Approvers = _params[5].Value.ToString();
+                // fills them in. An output that was never filled reads as an empty string.
+                TaskDetailEntity.Level1Approvers = Convert.ToString(_params[1].Value);
+                TaskDetailEntity.Level2Approvers = Convert.ToString(_params[2].Value);
+                TaskDetailEntity.Level3Approvers = Convert.ToString(_params[3].Value);
+                TaskDetailEntity.Level4Approvers = Convert.ToString(_params[4].Value);
+                TaskDetailEntity.Level5Approvers = Convert.ToString(_params[5].Value);
                 CloseConnection();
             }
             return TaskDetailEntity;
@@ -1511,28 +1513,36 @@ namespace DAL.SQL.FrontEndUser.Task
 
         /// <summary>
         /// Replaces a task's group rights with the table-valued parameter built below and returns
-        /// the procedure's "result" column, or 0 when there is no row. The reader opened here is
-        /// not closed in this method.
+        /// the procedure's "result" column, or 0 when there is no row.
         /// </summary>
         public int UpdateTaskAccessRights(TaskAccessRight objTask)
         {
             int result = 0;
-            DataTable dt = GetAccessRightsTable(objTask);
-            _params = new SqlParameter[4];
-            _params[0] = new SqlParameter("@TaskID", objTask.TaskId);
-            _params[1] = new SqlParameter("@UserID", objTask.UserID);
-            _params[2] = new SqlParameter("@AccessRights", dt);
-            // Structured is required for a DataTable to be sent as a table-valued parameter. The
-            // column order must match the table type on the server.
-            _params[2].SqlDbType = SqlDbType.Structured;
-            _params[3] = new SqlParameter("@DocumentID", objTask.DocumentID);
-            OpenConnection();
-            SqlDataReader objSqlDataReader = (SqlDataReader)ExecuteReader(SqlConstants.UpdateTaskAccessRight, _params);
-            if (objSqlDataReader != null && objSqlDataReader.Read())
+            SqlDataReader objSqlDataReader = null;
+            try
             {
-                result = (objSqlDataReader["result"] == DBNull.Value) ? 0 : Convert.ToInt32(objSqlDataReader["result"]);
+                DataTable dt = GetAccessRightsTable(objTask);
+                _params = new SqlParameter[4];
+                _params[0] = new SqlParameter("@TaskID", objTask.TaskId);
+                _params[1] = new SqlParameter("@UserID", objTask.UserID);
+                _params[2] = new SqlParameter("@AccessRights", dt);
+                // Structured is required for a DataTable to be sent as a table-valued parameter. The
+                // column order must match the table type on the server.
+                _params[2].SqlDbType = SqlDbType.Structured;
+                _params[3] = new SqlParameter("@DocumentID", objTask.DocumentID);
+                OpenConnection();
+                objSqlDataReader = (SqlDataReader)ExecuteReader(SqlConstants.UpdateTaskAccessRight, _params);
+                if (objSqlDataReader != null && objSqlDataReader.Read())
+                {
+                    result = (objSqlDataReader["result"] == DBNull.Value) ? 0 : Convert.ToInt32(objSqlDataReader["result"]);
+                }
+                return result;
             }
-            return result;
+            finally
+            {
+                if (objSqlDataReader != null && !objSqlDataReader.IsClosed) objSqlDataReader.Close();
+                CloseConnection();
+            }
         }
 
         /// <summary>
@@ -1577,34 +1587,40 @@ namespace DAL.SQL.FrontEndUser.Task
 
         /// <summary>
         /// Loads the group rights for a task, document or draft. Unused ids default to 0. Returns
-        /// an empty list when the first table is missing or has no rows. The connection opened here
-        /// is not closed in this method.
+        /// an empty list when the first table is missing or has no rows.
         /// </summary>
         public List<AccessRight> GetAccessRight(int taskId, int documentId = 0, int draftId = 0)
         {
             List<AccessRight> lstTaskAccessRight = new List<AccessRight>();
-            _params = new SqlParameter[3];
-            _params[0] = new SqlParameter("@TaskId", taskId);
-            _params[1] = new SqlParameter("@DocumentId", documentId);
-            _params[2] = new SqlParameter("@DraftId", draftId);
-            OpenConnection();
-            DataSet _dataSet = ExecuteDataSet(SqlConstants.GetUserGroupRightsByTaskId, _params);
-            if (_dataSet != null && _dataSet.Tables.Count > 0 && _dataSet.Tables[0] != null && _dataSet.Tables[0].Rows.Count > 0)
+            try
             {
-                foreach (DataRow dr in _dataSet.Tables[0].Rows)
+                _params = new SqlParameter[3];
+                _params[0] = new SqlParameter("@TaskId", taskId);
+                _params[1] = new SqlParameter("@DocumentId", documentId);
+                _params[2] = new SqlParameter("@DraftId", draftId);
+                OpenConnection();
+                DataSet _dataSet = ExecuteDataSet(SqlConstants.GetUserGroupRightsByTaskId, _params);
+                if (_dataSet != null && _dataSet.Tables.Count > 0 && _dataSet.Tables[0] != null && _dataSet.Tables[0].Rows.Count > 0)
                 {
-                    lstTaskAccessRight.Add(new AccessRight
+                    foreach (DataRow dr in _dataSet.Tables[0].Rows)
                     {
-                        UserGroupName = Convert.ToString(dr["Name"]),
-                        UserGroupID = Convert.ToString(dr["UserGroupID"]),
-                        IsComment = dr["IsComment"] == DBNull.Value ? 0 : Convert.ToInt32(dr["IsComment"]),
-                        IsRead = dr["IsRead"] == DBNull.Value ? 0 : Convert.ToInt32(dr["IsRead"]),
-                        IsWrite = dr["IsWrite"] == DBNull.Value ? 0 : Convert.ToInt32(dr["IsWrite"]),
-                        IsDownload = dr["IsDownload"] == DBNull.Value ? 0 : Convert.ToInt32(dr["IsDownload"])
-                    });
+                        lstTaskAccessRight.Add(new AccessRight
+                        {
+                            UserGroupName = Convert.ToString(dr["Name"]),
+                            UserGroupID = Convert.ToString(dr["UserGroupID"]),
+                            IsComment = dr["IsComment"] == DBNull.Value ? 0 : Convert.ToInt32(dr["IsComment"]),
+                            IsRead = dr["IsRead"] == DBNull.Value ? 0 : Convert.ToInt32(dr["IsRead"]),
+                            IsWrite = dr["IsWrite"] == DBNull.Value ? 0 : Convert.ToInt32(dr["IsWrite"]),
+                            IsDownload = dr["IsDownload"] == DBNull.Value ? 0 : Convert.ToInt32(dr["IsDownload"])
+                        });
+                    }
                 }
+                return lstTaskAccessRight;
             }
-            return lstTaskAccessRight;
+            finally
+            {
+                CloseConnection();
+            }
         }
 
         /// <summary>
@@ -1710,9 +1726,8 @@ namespace DAL.SQL.FrontEndUser.Task
                     clsTaskDetail obTaskDetail = new clsTaskDetail();
 
                     obTaskDetail.TaskTaskName = Convert.ToString(dataRowView["DocumentName"] != DBNull.Value ? dataRowView["DocumentName"] : " ");
-                    // A null CreatedOn falls back to an empty string, which Convert.ToDateTime
-                    // turns into DateTime.MinValue.
-                    obTaskDetail.TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : "");
+                    // A null CreatedOn reads as DateTime.MinValue.
+                    obTaskDetail.TaskCretedOn = Convert.ToDateTime(dataRowView["CreatedOn"] != DBNull.Value ? dataRowView["CreatedOn"] : DateTime.MinValue);
                     obTaskDetail.TaskCreatedBy = Convert.ToString(dataRowView["Createdby"] != DBNull.Value ? dataRowView["Createdby"] : " ");
                     obTaskDetail.TaskStatus = Convert.ToString(dataRowView["TaskStatusName"] != DBNull.Value ? dataRowView["TaskStatusName"] : " ");
                     obTaskDetail.TaskTaskID = Convert.ToInt32(dataRowView["DraftID"] != DBNull.Value ? dataRowView["DraftID"] : "0");
