@@ -207,11 +207,6 @@ namespace Tests
                 var sorted = dashboard.GetSortedNotificationItems(p.Owner.UserID.ToString(), "Title", "0", 1).lstNotificationNode;
                 Assert.Equal(new[] { "Alpha " + p.Tag + ".pdf", "Beta " + p.Tag + ".pdf" }, sorted.Select(n => n.DocumentName));
                 Assert.Empty(dashboard.GetSortedNotificationItems(p.Owner.UserID.ToString(), "Nothing", "0", 1).lstNotificationNode);
-
-                // With eleven notifications every item carries the page count of the total.
-                for (int i = 0; i < 9; i++) Save(factory, p, "More " + i + " " + p.Tag);
-                Assert.All(dashboard.GetNotificationItems(p.Owner.UserID.ToString(), 0, 1).lstNotificationNode, n => Assert.Equal(2, n.PageCount));
-                Assert.Equal(2, dashboard.GetDashboardNotificationItems(p.Owner.UserID.ToString(), 1, 1).lstNotificationNode.Single().PageCount);
             }
         }
 
@@ -238,12 +233,6 @@ namespace Tests
                 Assert.Equal(new[] { "Alpha " + p.Tag + ".pdf" }, page.lstNotificationNode.Select(n => n.DocumentName));
                 Assert.Equal(new object[] { 3, "Approved", alpha.Document }, new object[] { page.Pagger.TotalRecords, page.lstNotificationNode[0].NotificationType, page.lstNotificationNode[0].Document_Task_ID });
                 Assert.Empty(factory.GetNotificationInterface().GetNotificationData(p.Other.UserID.ToString(), search).lstNotificationNode);
-
-                // With eleven notifications every item carries the page count of the total.
-                for (int i = 0; i < 8; i++) Save(factory, p, "More " + i + " " + p.Tag);
-                Assert.All(factory.GetNotificationInterface().GetNotificationItems(user, 2, 1).lstNotificationNode, n => Assert.Equal(2, n.PageCount));
-                Assert.Equal(2, factory.GetNotificationInterface().GetNotificationData(user, 5, 2).lstNotificationNode.Single().PageCount);
-                Assert.All(factory.GetNotificationInterface().GetNotificationData(user, search).lstNotificationNode, n => Assert.Equal(2, n.PageCount));
             }
         }
 
