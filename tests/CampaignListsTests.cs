@@ -88,7 +88,7 @@ namespace Tests
                 Assert.All(page.lstImageAsset, i => Assert.Equal(spring, i.CampaignId));
 
                 // When the database fails, the failure reaches the caller.
-                using (var down = new DAL.SQLDataAccessFactory(db.ConnectionString.Replace("Database=", "Database=missing_")))
+                using (var down = db.Missing())
                 {
                     Assert.ThrowsAny<System.Data.Common.DbException>(() => down.GetCampaignInterface().GetCampaignAllURL(new AssetDomainEntity { UniqueCampaignName = url, CurrentPageIndex = 1, PageSize = 10 }));
                     Assert.ThrowsAny<System.Data.Common.DbException>(() => down.GetCampaignInterface().GetCampaignListByStatusID(Search(viewer.UserID, 2)));

@@ -30,6 +30,9 @@ namespace Tests
 
         public SQLDataAccessFactory Factory() => new SQLDataAccessFactory(ConnectionString);
 
+        /// <summary>A factory whose database does not exist, so every call fails on the server.</summary>
+        public SQLDataAccessFactory Missing() => new SQLDataAccessFactory(ConnectionString.Replace("Database=", "Database=missing_"));
+
         /// <summary>The state of the factory's one connection, which a job outside a transaction leaves closed.</summary>
         public static System.Data.ConnectionState State(SQLDataAccessFactory factory) =>
             ((System.Data.IDbConnection)typeof(AbstractDataAccessFactory).GetProperty("Connection", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(factory)).State;

@@ -115,7 +115,7 @@ namespace Tests
                 var page2 = AllAssets(factory, p, 2, 1);
                 Assert.Equal(2, page2.TotalRecords);
                 Assert.Equal("Beta " + p.Tag, Assert.Single(page2.lstAsset).AssetName);
-                using (var unknown = new SQLDataAccessFactory(db.ConnectionString.Replace("Database=", "Database=unknown_")))
+                using (var unknown = db.Missing())
                     Assert.Throws<System.Data.SqlClient.SqlException>(() => AllAssets(unknown, p, 1, 10));
 
                 var alpha = p.Assets[0];
@@ -333,7 +333,7 @@ namespace Tests
                 Assert.Equal("Autumn " + p.Tag, documents.GetCampaignDetailsByID(new AssetDomainEntity { CampaignID = saved.ID }).CampaignName);
 
                 // When the database fails, the failure reaches the caller.
-                using (var down = new SQLDataAccessFactory(db.ConnectionString.Replace("Database=", "Database=missing_")))
+                using (var down = db.Missing())
                 {
                     var none = down.GetDocumentInterface();
                     Assert.ThrowsAny<System.Data.Common.DbException>(() => none.SaveCampaignInfo(Campaign(p, "Publish", "Down " + p.Tag)));
@@ -363,7 +363,7 @@ namespace Tests
                 var found = documents.GetInfoByURL(new AssetDomainEntity { UserID = p.User.UserID, UniqueCampaignName = url });
                 Assert.Equal(new object[] { id, "Url " + p.Tag, "Alpha " + p.Tag, p.Country }, new object[] { found.CampaignID, found.CampaignName, found.AssetName, found.CountryID });
                 Assert.Equal(0, documents.GetInfoByURL(new AssetDomainEntity { UniqueCampaignName = "no-such-url" }).CampaignID);
-                using (var down = new SQLDataAccessFactory(db.ConnectionString.Replace("Database=", "Database=missing_")))
+                using (var down = db.Missing())
                     Assert.ThrowsAny<System.Data.Common.DbException>(() => down.GetDocumentInterface().GetInfoByURL(new AssetDomainEntity { UniqueCampaignName = url }));
             }
         }

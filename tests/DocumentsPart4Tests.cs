@@ -85,7 +85,7 @@ namespace Tests
                 Assert.Equal(tag + "-old", archive.lstAsset[0].AssetName);
                 Assert.Equal(new[] { archived }, search.lstAsset.Select(a => a.DocumentID));
                 Assert.Equal(bu, search.lstAsset[0].BUID);
-                using (var down = new SQLDataAccessFactory(db.ConnectionString.Replace("Database=", "Database=missing_")))
+                using (var down = db.Missing())
                 {
                     Assert.ThrowsAny<System.Data.Common.DbException>(() => down.GetDocumentInterface().UpdateIsArchived(new AssetDomainEntity { IsArchived = 1, DocumentID = kept, UserID = user.UserID }));
                     Assert.ThrowsAny<System.Data.Common.DbException>(() => down.GetDocumentInterface().ArchivedAssetSearchInfo(new DocumentMetadataDomainEntity { UserID = user.UserID, MetadaInfoOnPagePost = new List<string>() }));
@@ -162,7 +162,7 @@ namespace Tests
                 Assert.Equal(0, documents.IsSearchNameExists(new SearchVMEntity { SearchName = Unique("free") }));
                 Assert.Equal(2, db.Id("SELECT COUNT(*) FROM UserSearchMetadata WHERE SearchID = @p0", found.SearchID));
                 Assert.Equal("1,0", db.Scalar("SELECT GROUP_CONCAT(IsArchived ORDER BY SearchName) FROM UserSearches WHERE CreatedBy = @p0", user.UserID));
-                using (var down = new SQLDataAccessFactory(db.ConnectionString.Replace("Database=", "Database=missing_")))
+                using (var down = db.Missing())
                     Assert.ThrowsAny<System.Data.Common.DbException>(() => down.GetDocumentInterface().IsSearchNameExists(new SearchVMEntity { SearchName = a }));
             }
         }
@@ -299,7 +299,7 @@ namespace Tests
                 Assert.Equal(new[] { back }, documents.GetCartImageList(user.UserID).lstAsset.Select(c => c.ImageID));
                 Assert.Equal(1, documents.DeleteFromCart("", user.UserID, 1));
                 Assert.Empty(documents.GetCartImageList(user.UserID).lstAsset);
-                using (var down = new SQLDataAccessFactory(db.ConnectionString.Replace("Database=", "Database=missing_")))
+                using (var down = db.Missing())
                     Assert.ThrowsAny<System.Data.Common.DbException>(() => down.GetDocumentInterface().GetAssetListByAssetID(new AssetDomainEntity { AddedAssetList = $",{first}", lstAsset = new List<AssetDomainEntity>() }));
             }
         }
