@@ -77,6 +77,7 @@ namespace Tests
                 edit.Description = null;
                 edit.Status = 0;
                 edit.TemplateRights.RemoveAt(0);
+                edit.TemplateRights[0].RightId = 0;
 
                 Assert.Equal(4, templates.SaveRightTemplate(edit));
                 Assert.Equal(0, templates.SaveRightTemplate(NewRightTemplate(name + "y", int.MaxValue)));
@@ -84,7 +85,7 @@ namespace Tests
                 Assert.Equal(name + "x", template.TemplateName);
                 Assert.Equal("", template.Description);
                 Assert.Equal(0, template.Status);
-                Assert.Equal(21, templates.GetRigthsInRightTemplate(id).Single().BusinessUnitID);
+                Assert.Equal(new[] { 21, 0 }, templates.GetRigthsInRightTemplate(id).Select(r => new[] { r.BusinessUnitID, r.RightId }).Single());
                 Assert.Empty(templates.GetRigthsInRightTemplate(int.MaxValue));
                 Assert.Null(templates.GetRightTemplate(new RightTemplate { RightTemplateId = int.MaxValue }).TemplateName);
                 Assert.Equal(1, templates.GetRightTemplateList(RightList(name)).TotalCount);

@@ -243,7 +243,7 @@ namespace DAL.SQL.Admin.Templates
                         RightsInTemplate.Add(new RightsInRightTemplate
                         {
                             RightTemplateId = Convert.ToInt32(dataTable.Rows[i]["RightTemplateId"]),
-                            RightId = Convert.ToInt32(dataTable.Rows[i]["RightsID"]),
+                            RightId = (dataTable.Rows[i].IsNull("RightsID")) ? 0 : Convert.ToInt32(dataTable.Rows[i]["RightsID"]),
                             BusinessUnitID = (dataTable.Rows[i].IsNull("BUID")) ? 0 : Convert.ToInt32(dataTable.Rows[i]["BUID"]),
                             CountryID = (dataTable.Rows[i].IsNull("CountryID")) ? 0 : Convert.ToInt32(dataTable.Rows[i]["CountryID"]),
                             DepartmentID = (dataTable.Rows[i].IsNull("DepartmentID")) ? 0 : Convert.ToInt32(dataTable.Rows[i]["DepartmentID"]),
