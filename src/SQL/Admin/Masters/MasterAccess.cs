@@ -2404,13 +2404,19 @@ namespace DAL.SQL.Admin.Masters
 
             #endregion
 
-            OpenConnection();
-            ExecuteNonQuery(SqlConstants.spCheckOnlineImage, @params);
+            try
+            {
+                OpenConnection();
+                ExecuteNonQuery(SqlConstants.spCheckOnlineImage, @params);
 
-            // Read after execution, since output parameters are populated only once the command
-            // completes.
-            result = Convert.ToInt32(@params[2].Value);           
-            CloseConnection();
+                // Read after execution, since output parameters are populated only once the command
+                // completes.
+                result = Convert.ToInt32(@params[2].Value);
+            }
+            finally
+            {
+                CloseConnection();
+            }
             return result;
         }
         /// <summary>
