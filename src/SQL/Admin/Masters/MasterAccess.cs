@@ -1351,7 +1351,7 @@ namespace DAL.SQL.Admin.Masters
                     foreach (int item in objDepartment.SelectedDocTypes)
                     {
                         dr = dt.NewRow();
-                        dr["DocumentTypeID"] = Convert.ToInt32(item);
+                        dr["DocumentTypeID"] = item;
                         dt.Rows.Add(dr);
                     }
                 }
@@ -1498,7 +1498,7 @@ namespace DAL.SQL.Admin.Masters
                     foreach (int item in objBU.SelectedCountries)
                     {
                         dr = dt.NewRow();
-                        dr["CountryID"] = Convert.ToInt32(item);
+                        dr["CountryID"] = item;
                         dt.Rows.Add(dr);
                     }
                 }
