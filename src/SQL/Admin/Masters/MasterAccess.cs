@@ -2008,7 +2008,7 @@ namespace DAL.SQL.Admin.Masters
         public IList<UserGroup> GetAllActiveUserGroup()
         {
             DataTable dt = new DataTable();
-            List<UserGroup> lstRightsInUserGroup = new List<UserGroup>();
+            List<UserGroup> lstUserGroups = new List<UserGroup>();
             try
             {
                 @params = new SqlParameter[1];
@@ -2023,7 +2023,7 @@ namespace DAL.SQL.Admin.Masters
                 {
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
-                        lstRightsInUserGroup.Add(new UserGroup()
+                        lstUserGroups.Add(new UserGroup()
                         {
                             UserGroupId = Convert.ToInt32(dt.Rows[i]["UserGroupID"]),                            
                             Name = dt.Rows[i]["Name"].ToString(),
@@ -2031,7 +2031,7 @@ namespace DAL.SQL.Admin.Masters
                         });
                     }
                 }
-                return lstRightsInUserGroup;
+                return lstUserGroups;
             }
             finally
             {
@@ -2296,18 +2296,18 @@ namespace DAL.SQL.Admin.Masters
             {
                 foreach (DataRow drow in dataSet.Tables[0].Rows)
                 {
-                    OnLineImageSizes os = new OnLineImageSizes();
-                    os.OnlineImageID = Convert.ToInt32(drow["OnlineImageID"]);
-                    os.RowNumber = Convert.ToInt32(drow["RowNumber"]);
-                    os.Height = Convert.ToString(drow["Height"]);
-                    os.Width = Convert.ToString(drow["Width"]);
-                    os.ImgPrefix = Convert.ToString(drow["ImagePrefix"]);
+                    OnLineImageSizes objSize = new OnLineImageSizes();
+                    objSize.OnlineImageID = Convert.ToInt32(drow["OnlineImageID"]);
+                    objSize.RowNumber = Convert.ToInt32(drow["RowNumber"]);
+                    objSize.Height = Convert.ToString(drow["Height"]);
+                    objSize.Width = Convert.ToString(drow["Width"]);
+                    objSize.ImgPrefix = Convert.ToString(drow["ImagePrefix"]);
                     // A NULL BU or country becomes 0.
-                    os.BUID = drow["BUID"] != DBNull.Value ? Convert.ToInt32(drow["BUID"]) : 0;
-                    os.CountryID = drow["CountryID"] != DBNull.Value ? Convert.ToInt32(drow["CountryID"]) : 0;
-                    os.BUName = Convert.ToString(drow["BUName"]);
-                    os.CountryName = Convert.ToString(drow["CountryName"]);
-                    lstOnlineImageSize.Add(os);
+                    objSize.BUID = drow["BUID"] != DBNull.Value ? Convert.ToInt32(drow["BUID"]) : 0;
+                    objSize.CountryID = drow["CountryID"] != DBNull.Value ? Convert.ToInt32(drow["CountryID"]) : 0;
+                    objSize.BUName = Convert.ToString(drow["BUName"]);
+                    objSize.CountryName = Convert.ToString(drow["CountryName"]);
+                    lstOnlineImageSize.Add(objSize);
                     // TotalRecords and TotalCount both take the per-row total. The last row's
                     // value stands, and both stay at their defaults when no rows return.
                     objReturn.TotalRecords = Convert.ToInt32(drow["TotalRecords"]);
@@ -2345,14 +2345,14 @@ namespace DAL.SQL.Admin.Masters
             {
                 foreach (DataRow drow in dataSet.Tables[0].Rows)
                 {
-                    OnLineImageSizes os = new OnLineImageSizes();                    
-                    os.RowNumber = Convert.ToInt32(drow["RowNumber"]);
-                    os.OnlineImageCount = Convert.ToInt32(drow["CountSize"]);                    
-                    os.BUID = drow["BUID"] != DBNull.Value ? Convert.ToInt32(drow["BUID"]) : 0;
-                    os.CountryID = drow["CountryID"] != DBNull.Value ? Convert.ToInt32(drow["CountryID"]) : 0;
-                    os.BUName = Convert.ToString(drow["BUName"]);
-                    os.CountryName = Convert.ToString(drow["CountryName"]);
-                    lstOnlineImageSize.Add(os);
+                    OnLineImageSizes objSize = new OnLineImageSizes();                    
+                    objSize.RowNumber = Convert.ToInt32(drow["RowNumber"]);
+                    objSize.OnlineImageCount = Convert.ToInt32(drow["CountSize"]);                    
+                    objSize.BUID = drow["BUID"] != DBNull.Value ? Convert.ToInt32(drow["BUID"]) : 0;
+                    objSize.CountryID = drow["CountryID"] != DBNull.Value ? Convert.ToInt32(drow["CountryID"]) : 0;
+                    objSize.BUName = Convert.ToString(drow["BUName"]);
+                    objSize.CountryName = Convert.ToString(drow["CountryName"]);
+                    lstOnlineImageSize.Add(objSize);
                     // Both totals take the value repeated on each row, and the last one wins.
                     objReturn.TotalRecords = Convert.ToInt32(drow["TotalRecords"]);
                     objReturn.TotalCount = Convert.ToInt32(drow["TotalRecords"]);
