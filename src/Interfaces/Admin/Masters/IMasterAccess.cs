@@ -41,7 +41,7 @@ namespace DAL.Interfaces.Admin.Masters
         /// <summary>
         /// function to save the country details
         /// </summary>
-        int SaveCountry(CountryDetails Language);
+        int SaveCountry(CountryDetails Country);
         /// <summary>
         /// function to Get the country list Values
         /// </summary>
@@ -192,7 +192,7 @@ namespace DAL.Interfaces.Admin.Masters
         /// </summary>
         IList<Metadata> GetAllCatalogMetadataGroup(string CatalogMetadataIds = null);
         MetaDataAssociation GetGroupCatalogItems(int GroupID, int Sequence);
-        MetaDataAssociation GetCatalogItems(MetaDataAssociation CatalogMetadataId);
+        MetaDataAssociation GetCatalogItems(MetaDataAssociation objMetaDataAssociation);
         /// <summary>
         /// The metadata value is passed as a string, not an int id.
         /// </summary>
