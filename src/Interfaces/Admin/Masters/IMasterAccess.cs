@@ -196,7 +196,7 @@ namespace DAL.Interfaces.Admin.Masters
         /// <summary>
         /// The metadata value is passed as a string, not an int id.
         /// </summary>
-        bool IsSequenceExists(string objMetadata);
+        bool IsSequenceExists(string metadataInGroup);
         /// <summary>
         /// Takes the entity id, its type and a proposed name and returns an int result.
         /// </summary>

@@ -3098,13 +3098,13 @@ namespace DAL.SQL.Admin.Masters
         /// <summary>
         /// Asks whether the given metadata sequence already exists for a group.
         /// </summary>
-        public bool IsSequenceExists(string objMetadata)
+        public bool IsSequenceExists(string metadataInGroup)
         {
             try
             {
                 bool result = true;
                 @params = new SqlParameter[1];
-                @params[0] = new SqlParameter("@MetadataInGroup", objMetadata);
+                @params[0] = new SqlParameter("@MetadataInGroup", metadataInGroup);
                 OpenConnection();
                 reader = (SqlDataReader)ExecuteReader(SqlConstants.spCheckMetadataSequence, @params);
                 if (reader.HasRows)
