@@ -93,7 +93,7 @@ namespace DAL.Interfaces.Admin.Masters
         int SaveDocumentTypeMetadata(Metadata objMetadata);
         Metadata GetDocumentTypeMetadata(int MetadataID);
         LstMetaData GetMetadataList(LstMetaData objLstMetadataItems);
-        DropDownMaster GetDropDownValues(DropDownMaster objLstMetadataItems);
+        DropDownMaster GetDropDownValues(DropDownMaster objDropDownMaster);
         #endregion MetaData
 
         #region "Department"
@@ -172,7 +172,7 @@ namespace DAL.Interfaces.Admin.Masters
         int SaveCatalogMetadata(Metadata objMetadata);
         Metadata GetCatalogMetadata(int MetadataID);
         LstMetaData GetCatalogMetadataList(LstMetaData objLstMetadataItems);
-        DropDownMaster GetCatalogDropDownValues(DropDownMaster objLstMetadataItems);
+        DropDownMaster GetCatalogDropDownValues(DropDownMaster objDropDownMaster);
         IList<Metadata> GetCatalogMetaDataList(bool IsActive = true);
         DropDownMaster GetCatalogDropDownValueList(int CatalogDropDownID);
         int ActiveInactiveCatalogMetadata(Metadata objMetadata);
@@ -183,7 +183,7 @@ namespace DAL.Interfaces.Admin.Masters
 
         int SaveCatalogMetadataGroup(MetaDataAssociation Associations);
         ListCatalogMetadataGroup GetCatalogMetadataGroupList(ListCatalogMetadataGroup objLstMetadataItems);
-        CatalogMetadata GetMetadataGroupByID(CatalogMetadata objLstMetadataItems);
+        CatalogMetadata GetMetadataGroupByID(CatalogMetadata objCatalogMetadata);
         MetaDataAssociation GetMetadataAssociations(MetaDataAssociation objParam);
         int ActiveInactiveCatalogGroup(CatalogMetadata objMetadata);
         /// <summary>

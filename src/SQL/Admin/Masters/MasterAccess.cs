@@ -1149,31 +1149,31 @@ namespace DAL.SQL.Admin.Masters
             }
         }
 
-        public DropDownMaster GetDropDownValues(DropDownMaster objLstMetadataItems)
+        public DropDownMaster GetDropDownValues(DropDownMaster objDropDownMaster)
         {
             DataTable dt = new DataTable();
-            objLstMetadataItems.Values = new List<DropdownValues>();
+            objDropDownMaster.Values = new List<DropdownValues>();
             try
             {
                 @params = new SqlParameter[5];
-                @params[0] = new SqlParameter("@DropdownID", objLstMetadataItems.DropDownID);
-                @params[1] = new SqlParameter("@PageIndex", objLstMetadataItems.CurrentPageIndex);
-                @params[2] = new SqlParameter("@PageSize", objLstMetadataItems.PageSize);
-                @params[3] = new SqlParameter("@SortBy", objLstMetadataItems.SortBy);
-                @params[4] = new SqlParameter("@SortOrder", objLstMetadataItems.SortOrder ?? (object)DBNull.Value);
+                @params[0] = new SqlParameter("@DropdownID", objDropDownMaster.DropDownID);
+                @params[1] = new SqlParameter("@PageIndex", objDropDownMaster.CurrentPageIndex);
+                @params[2] = new SqlParameter("@PageSize", objDropDownMaster.PageSize);
+                @params[3] = new SqlParameter("@SortBy", objDropDownMaster.SortBy);
+                @params[4] = new SqlParameter("@SortOrder", objDropDownMaster.SortOrder ?? (object)DBNull.Value);
 
                 OpenConnection();
                 dt = ExecuteDataTable(SqlConstants.spGetDropdownValue, @params);
                 if (dt.Rows.Count > 0)
                 {
-                    objLstMetadataItems.TotalCount = Convert.ToInt32(dt.Rows[0]["TotalRecords"]);
+                    objDropDownMaster.TotalCount = Convert.ToInt32(dt.Rows[0]["TotalRecords"]);
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
                         // DropDownName repeats on every row, and the last assignment stands. It is
                         // left unset when the page is empty.
-                        objLstMetadataItems.DropDownName = dt.Rows[i]["DropDownName"].ToString();
+                        objDropDownMaster.DropDownName = dt.Rows[i]["DropDownName"].ToString();
 
-                        objLstMetadataItems.Values.Add(new DropdownValues()
+                        objDropDownMaster.Values.Add(new DropdownValues()
                         {
                             DropDownValueID = Convert.ToInt32(dt.Rows[i]["DropDownValueID"]),
                             
@@ -1185,7 +1185,7 @@ namespace DAL.SQL.Admin.Masters
                         });
                     }
                 }
-                return objLstMetadataItems;
+                return objDropDownMaster;
             }
             finally
             {
@@ -2572,31 +2572,31 @@ namespace DAL.SQL.Admin.Masters
             }
         }
 
-        public DropDownMaster GetCatalogDropDownValues(DropDownMaster objLstMetadataItems)
+        public DropDownMaster GetCatalogDropDownValues(DropDownMaster objDropDownMaster)
         {
             DataTable dt = new DataTable();
-            objLstMetadataItems.Values = new List<DropdownValues>();
+            objDropDownMaster.Values = new List<DropdownValues>();
             try
             {
                 @params = new SqlParameter[5];
-                @params[0] = new SqlParameter("@CatalogDropdownID", objLstMetadataItems.DropDownID);
-                @params[1] = new SqlParameter("@PageIndex", objLstMetadataItems.CurrentPageIndex);
-                @params[2] = new SqlParameter("@PageSize", objLstMetadataItems.PageSize);
-                @params[3] = new SqlParameter("@SortBy", objLstMetadataItems.SortBy);
-                @params[4] = new SqlParameter("@SortOrder", objLstMetadataItems.SortOrder ?? (object)DBNull.Value);
+                @params[0] = new SqlParameter("@CatalogDropdownID", objDropDownMaster.DropDownID);
+                @params[1] = new SqlParameter("@PageIndex", objDropDownMaster.CurrentPageIndex);
+                @params[2] = new SqlParameter("@PageSize", objDropDownMaster.PageSize);
+                @params[3] = new SqlParameter("@SortBy", objDropDownMaster.SortBy);
+                @params[4] = new SqlParameter("@SortOrder", objDropDownMaster.SortOrder ?? (object)DBNull.Value);
 
                 OpenConnection();
                 dt = ExecuteDataTable(SqlConstants.spGetCatalogDropdownValue, @params);
                 if (dt.Rows.Count > 0)
                 {
-                    objLstMetadataItems.TotalCount = Convert.ToInt32(dt.Rows[0]["TotalRecords"]);
+                    objDropDownMaster.TotalCount = Convert.ToInt32(dt.Rows[0]["TotalRecords"]);
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
                         // The dropdown name comes from whichever row is read last, since each row
                         // carries it.
-                        objLstMetadataItems.DropDownName = dt.Rows[i]["DropDownName"].ToString();
+                        objDropDownMaster.DropDownName = dt.Rows[i]["DropDownName"].ToString();
 
-                        objLstMetadataItems.Values.Add(new DropdownValues()
+                        objDropDownMaster.Values.Add(new DropdownValues()
                         {
                             DropDownValueID = Convert.ToInt32(dt.Rows[i]["CatalogDropDownValueID"]),
 
@@ -2608,7 +2608,7 @@ namespace DAL.SQL.Admin.Masters
                         });
                     }
                 }
-                return objLstMetadataItems;
+                return objDropDownMaster;
             }
             finally
             {
@@ -2659,8 +2659,8 @@ namespace DAL.SQL.Admin.Masters
         public DropDownMaster GetCatalogDropDownValueList(int CatalogDropDownID)
         {
             DataTable dt = new DataTable();
-            DropDownMaster objLstMetadataItems = new DropDownMaster();
-            objLstMetadataItems.Values = new List<DropdownValues>();
+            DropDownMaster objDropDownMaster = new DropDownMaster();
+            objDropDownMaster.Values = new List<DropdownValues>();
             try
             {
                 @params = new SqlParameter[1];
@@ -2674,9 +2674,9 @@ namespace DAL.SQL.Admin.Masters
                     {
                         // Each row repeats the dropdown name. An empty result leaves DropDownName
                         // unset.
-                        objLstMetadataItems.DropDownName = dt.Rows[i]["DropDownName"].ToString();
+                        objDropDownMaster.DropDownName = dt.Rows[i]["DropDownName"].ToString();
 
-                        objLstMetadataItems.Values.Add(new DropdownValues()
+                        objDropDownMaster.Values.Add(new DropdownValues()
                         {
                             DropDownValueID = Convert.ToInt32(dt.Rows[i]["CatalogDropDownValueID"]),
                             Text = dt.Rows[i]["Text"].ToString(),
@@ -2684,7 +2684,7 @@ namespace DAL.SQL.Admin.Masters
                         });
                     }
                 }
-                return objLstMetadataItems;
+                return objDropDownMaster;
             }
             finally
             {
@@ -2875,34 +2875,34 @@ namespace DAL.SQL.Admin.Masters
         /// <summary>
         /// Loads a catalog group together with its member metadata.
         /// </summary>
-        public CatalogMetadata GetMetadataGroupByID(CatalogMetadata objLstMetadataItems)
+        public CatalogMetadata GetMetadataGroupByID(CatalogMetadata objCatalogMetadata)
         {
             DataTable dt = new DataTable();
-            objLstMetadataItems.ListMetadataInCatalog = new List<Metadata>();
+            objCatalogMetadata.ListMetadataInCatalog = new List<Metadata>();
             try
             {
                 @params = new SqlParameter[1];
-                @params[0] = new SqlParameter("@CatalogGroupID", objLstMetadataItems.CatalogGroupID);
+                @params[0] = new SqlParameter("@CatalogGroupID", objCatalogMetadata.CatalogGroupID);
                 OpenConnection();
                 dt = ExecuteDataTable(SqlConstants.spGetCatalogGroupById, @params);
                 if (dt.Rows.Count > 0)
                 {
                     // The group header is read from row 0. Each row repeats it and adds one
                     // metadata member, listed in the loop below.
-                    objLstMetadataItems.CatalogGroupID = Convert.ToInt32(dt.Rows[0]["GroupID"]);
-                    objLstMetadataItems.GroupName = Convert.ToString(dt.Rows[0]["GroupName"]);
-                    objLstMetadataItems.Description = Convert.ToString(dt.Rows[0]["Description"]);
-                    objLstMetadataItems.Status = Convert.ToInt32(dt.Rows[0]["Status"]);
+                    objCatalogMetadata.CatalogGroupID = Convert.ToInt32(dt.Rows[0]["GroupID"]);
+                    objCatalogMetadata.GroupName = Convert.ToString(dt.Rows[0]["GroupName"]);
+                    objCatalogMetadata.Description = Convert.ToString(dt.Rows[0]["Description"]);
+                    objCatalogMetadata.Status = Convert.ToInt32(dt.Rows[0]["Status"]);
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
-                        objLstMetadataItems.ListMetadataInCatalog.Add(new Metadata()
+                        objCatalogMetadata.ListMetadataInCatalog.Add(new Metadata()
                         {
                             MetadataID = Convert.ToInt32(dt.Rows[i]["CatalogMetadataID"]),
                             MetadataName = dt.Rows[i]["MetadataName"].ToString()
                         });
                     }
                 }
-                return objLstMetadataItems;
+                return objCatalogMetadata;
             }
             finally
             {
