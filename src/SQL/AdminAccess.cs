@@ -67,9 +67,7 @@ namespace DAL.SQL
                     @params[4] = new SqlParameter("@UpdatedBy", objDocumentType.UpdatedBy);
 
                     OpenConnection();
-                    // The result is cast to int, so the value ExecuteNonQuery returns must be a
-                    // boxed int, or the cast throws.
-                    returnValue = (int)ExecuteNonQuery(SqlConstants.spUpdateDocumentType, @params);
+                    returnValue = ExecuteNonQuery(SqlConstants.spUpdateDocumentType, @params);
                 }
                 else
                 {
@@ -80,7 +78,7 @@ namespace DAL.SQL
                     @params[3] = new SqlParameter("@CreatedBy", objDocumentType.CreatedBy);
 
                     OpenConnection();
-                    returnValue = (int)ExecuteNonQuery(SqlConstants.spSaveDocumentType, @params);
+                    returnValue = ExecuteNonQuery(SqlConstants.spSaveDocumentType, @params);
                 }
             }
             finally
@@ -249,7 +247,7 @@ namespace DAL.SQL
 
                 // The affected-row count, or whatever the procedure reports, is passed straight
                 // back to the caller.
-                returnValue = (int)ExecuteNonQuery(SqlConstants.spDeleteDocumentType, @params);
+                returnValue = ExecuteNonQuery(SqlConstants.spDeleteDocumentType, @params);
             }
             finally
             {
