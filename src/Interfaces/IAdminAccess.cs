@@ -17,7 +17,7 @@ namespace DAL.Interfaces
         /// <summary>
         /// Returns an int result from the save; what that number means is up to the implementation.
         /// </summary>
-        int SaveDocumentType(DocumentType objDocumentTypeVMEntity);
+        int SaveDocumentType(DocumentType objDocumentType);
         int DeleteDocumentType(int DocumentTypeID);
         #endregion
     }
