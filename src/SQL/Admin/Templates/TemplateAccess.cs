@@ -102,7 +102,7 @@ namespace DAL.SQL.Admin.Templates
                 @params[5].Value = dataTable;
 
                 OpenConnection();
-                ret = (int)ExecuteNonQuery(SqlConstants.spSaveRightTemplate, @params);
+                ret = ExecuteNonQuery(SqlConstants.spSaveRightTemplate, @params);
             }
             finally
             {
@@ -136,7 +136,7 @@ namespace DAL.SQL.Admin.Templates
                 @params[5] = new SqlParameter("@SearchBy", (objListRights.SearchBy != null) ? (object)objListRights.SearchBy : DBNull.Value);
 
                 OpenConnection();
-                dataTable = (DataTable)ExecuteDataTable(SqlConstants.spGetRightTemplateList, @params);
+                dataTable = ExecuteDataTable(SqlConstants.spGetRightTemplateList, @params);
 
                 // With no rows, TotalCount keeps whatever value the caller passed in.
                 if (dataTable.Rows.Count > 0)
@@ -234,7 +234,7 @@ namespace DAL.SQL.Admin.Templates
                 @params[0] = new SqlParameter("@RightTemplateID", RightTemplateID);
 
                 OpenConnection();
-                dataTable = (DataTable)ExecuteDataTable(SqlConstants.spGetRightsInRightTemplate, @params);
+                dataTable = ExecuteDataTable(SqlConstants.spGetRightsInRightTemplate, @params);
 
                 if (dataTable.Rows.Count > 0)
                 {
@@ -346,7 +346,7 @@ namespace DAL.SQL.Admin.Templates
 
 
                 OpenConnection();
-                ret = (int)ExecuteNonQuery(SqlConstants.spSaveDocTypeTemplate, @params);
+                ret = ExecuteNonQuery(SqlConstants.spSaveDocTypeTemplate, @params);
             }
             finally
             {
@@ -368,7 +368,7 @@ namespace DAL.SQL.Admin.Templates
                 @params[2] = new SqlParameter("@CreatedBy", objTemplate.CreatedBy);
 
                 OpenConnection();
-                ret = (int)ExecuteNonQuery(SqlConstants.spActiveInactiveDocumentTypeTemplate, @params);
+                ret = ExecuteNonQuery(SqlConstants.spActiveInactiveDocumentTypeTemplate, @params);
             }
             finally
             {
@@ -394,7 +394,7 @@ namespace DAL.SQL.Admin.Templates
                 @params[5] = new SqlParameter("@IsActive", (isActive) ? 1 : 0);
 
                 OpenConnection();
-                dataTable = (DataTable)ExecuteDataTable(SqlConstants.spGetDocumentTypeTemplateList, @params);
+                dataTable = ExecuteDataTable(SqlConstants.spGetDocumentTypeTemplateList, @params);
 
                 if (dataTable.Rows.Count > 0)
                 {
@@ -523,7 +523,7 @@ namespace DAL.SQL.Admin.Templates
                 @params = new SqlParameter[1];
                 @params[0] = new SqlParameter("@DocumentTypeTemplateID", DoctypeTemplateID);
                 OpenConnection();
-                dataTable = (DataTable)ExecuteDataTable(SqlConstants.spGetFoldersInDocTypeTemplate, @params);
+                dataTable = ExecuteDataTable(SqlConstants.spGetFoldersInDocTypeTemplate, @params);
 
                 if (dataTable.Rows.Count > 0)
                 {
@@ -589,7 +589,7 @@ namespace DAL.SQL.Admin.Templates
                 @params[5].Value = dataTable;
 
                 OpenConnection();
-                ret = (int)ExecuteNonQuery(SqlConstants.spSaveDepartmentTemplate, @params);
+                ret = ExecuteNonQuery(SqlConstants.spSaveDepartmentTemplate, @params);
             }
             finally
             {
@@ -618,7 +618,7 @@ namespace DAL.SQL.Admin.Templates
                 @params[4] = new SqlParameter("@SearchBy", (objListDeptTemplates.SearchBy != null) ? (object)objListDeptTemplates.SearchBy : DBNull.Value);
 
                 OpenConnection();
-                dataTable = (DataTable)ExecuteDataTable(SqlConstants.spGetDepartmentTemplateList, @params);
+                dataTable = ExecuteDataTable(SqlConstants.spGetDepartmentTemplateList, @params);
 
                 if (dataTable.Rows.Count > 0)
                 {
@@ -708,7 +708,7 @@ namespace DAL.SQL.Admin.Templates
                 @params[0] = new SqlParameter("@DepartmentTemplateID", DeptTemplateID);
                 @params[1] = new SqlParameter("@NotIn", (NotIn) ? 1 : 0);
                 OpenConnection();
-                dataTable = (DataTable)ExecuteDataTable(SqlConstants.spGetDocTypeInDepartmentTemplate, @params);
+                dataTable = ExecuteDataTable(SqlConstants.spGetDocTypeInDepartmentTemplate, @params);
 
                 if (dataTable.Rows.Count > 0)
                 {
@@ -742,7 +742,7 @@ namespace DAL.SQL.Admin.Templates
                 @params[2] = new SqlParameter("@CreatedBy", objTemplate.CreatedBy);
 
                 OpenConnection();
-                ret = (int)ExecuteNonQuery(SqlConstants.spActiveInactiveDepartmentTemplate, @params);
+                ret = ExecuteNonQuery(SqlConstants.spActiveInactiveDepartmentTemplate, @params);
             }
             finally
             {
