@@ -46,7 +46,7 @@ namespace DAL.SQL.Admin.Templates
         /// </summary>
         public int SaveRightTemplate(RightTemplate objRightsTemplate)
         {
-            int ret = 0;
+            int returnValue = 0;
 
             try
             {
@@ -102,14 +102,14 @@ namespace DAL.SQL.Admin.Templates
                 @params[5].Value = dataTable;
 
                 OpenConnection();
-                ret = ExecuteNonQuery(SqlConstants.spSaveRightTemplate, @params);
+                returnValue = ExecuteNonQuery(SqlConstants.spSaveRightTemplate, @params);
             }
             finally
             {
                 CloseConnection();
             }
 
-            return ret;
+            return returnValue;
         }
 
         /// <summary>
@@ -273,7 +273,7 @@ namespace DAL.SQL.Admin.Templates
         /// </summary>
         public int SaveDocTypeTemplate(DocTypeTemplate objTemplate)
         {
-            int ret = 0;
+            int returnValue = 0;
 
             try
             {
@@ -295,21 +295,21 @@ namespace DAL.SQL.Admin.Templates
                 // When Folders is null, an empty folder table is sent.
                 if (objTemplate.Folders != null)
                 {
-                    foreach (Folder r2 in objTemplate.Folders)
+                    foreach (Folder folder in objTemplate.Folders)
                     {
 
                         // Folders with a blank name are dropped without notice, so the saved tree
                         // can hold fewer folders than the input. A child whose parent was dropped
                         // still refers to that parent's id.
-                        if (!string.IsNullOrWhiteSpace(r2.FolderName))
+                        if (!string.IsNullOrWhiteSpace(folder.FolderName))
                         {
                             var dataRow = dataTable.NewRow();
-                            dataRow["UniqueFolderID"] = r2.UniqueFolderID;
+                            dataRow["UniqueFolderID"] = folder.UniqueFolderID;
                             // A parent id of 0 marks a root folder and is stored as NULL. For
                             // example, folder 5 under 0 goes as parent NULL, and folder 6 under 5
                             // goes as parent 5.
-                            dataRow["UniqueParentFolderID"] = (r2.UniqueParentFolderID == 0) ? (object)DBNull.Value : r2.UniqueParentFolderID;
-                            dataRow["FolderName"] = r2.FolderName;
+                            dataRow["UniqueParentFolderID"] = (folder.UniqueParentFolderID == 0) ? (object)DBNull.Value : folder.UniqueParentFolderID;
+                            dataRow["FolderName"] = folder.FolderName;
                             dataTable.Rows.Add(dataRow);
                         }
                     }
@@ -322,43 +322,43 @@ namespace DAL.SQL.Admin.Templates
 
 
                 //Row MetadataInDocumentTypeTemplate
-                var dataTable2 = new DataTable();
-                dataTable2.Columns.Add(new DataColumn("MetadataID", typeof(int)));
-                dataTable2.Columns.Add(new DataColumn("IsRequired", typeof(int)));
-                dataTable2.Columns.Add(new DataColumn("IsCatalog", typeof(int)));
+                var metadataTable = new DataTable();
+                metadataTable.Columns.Add(new DataColumn("MetadataID", typeof(int)));
+                metadataTable.Columns.Add(new DataColumn("IsRequired", typeof(int)));
+                metadataTable.Columns.Add(new DataColumn("IsCatalog", typeof(int)));
 
                 // When MetadataInfo is null, an empty metadata table is sent.
                 if (objTemplate.MetadataInfo != null)
                 {
-                    foreach (Metadata r3 in objTemplate.MetadataInfo)
+                    foreach (Metadata metadata in objTemplate.MetadataInfo)
                     {
-                        var dataRow = dataTable2.NewRow();
-                        dataRow["MetadataID"] = r3.MetadataID;
+                        var dataRow = metadataTable.NewRow();
+                        dataRow["MetadataID"] = metadata.MetadataID;
                         // IsMondatory on the entity maps to the IsRequired column as 1 or 0.
-                        dataRow["IsRequired"] = (r3.IsMondatory) ? 1 : 0;
-                        dataRow["IsCatalog"] = r3.IsCatalog;
-                        dataTable2.Rows.Add(dataRow);
+                        dataRow["IsRequired"] = (metadata.IsMondatory) ? 1 : 0;
+                        dataRow["IsCatalog"] = metadata.IsCatalog;
+                        metadataTable.Rows.Add(dataRow);
                     }
 
                 }
 
-                @params[6] = new SqlParameter("@MetadataInDocumentTypeTemplate", dataTable2) { SqlDbType = SqlDbType.Structured };
+                @params[6] = new SqlParameter("@MetadataInDocumentTypeTemplate", metadataTable) { SqlDbType = SqlDbType.Structured };
 
 
                 OpenConnection();
-                ret = ExecuteNonQuery(SqlConstants.spSaveDocTypeTemplate, @params);
+                returnValue = ExecuteNonQuery(SqlConstants.spSaveDocTypeTemplate, @params);
             }
             finally
             {
                 CloseConnection();
             }
 
-            return ret;
+            return returnValue;
         }
 
         public int ActiveInactiveDocTypeTemplate(DocTypeTemplate objTemplate)
         {
-            int ret = 0;
+            int returnValue = 0;
 
             try
             {
@@ -368,14 +368,14 @@ namespace DAL.SQL.Admin.Templates
                 @params[2] = new SqlParameter("@CreatedBy", objTemplate.CreatedBy);
 
                 OpenConnection();
-                ret = ExecuteNonQuery(SqlConstants.spActiveInactiveDocumentTypeTemplate, @params);
+                returnValue = ExecuteNonQuery(SqlConstants.spActiveInactiveDocumentTypeTemplate, @params);
             }
             finally
             {
                 CloseConnection();
             }
 
-            return ret;
+            return returnValue;
         }
 
         public ListDocTypeTemplate GetDocTypeTemplateList(ListDocTypeTemplate objListTemplates, bool isActive = false)
@@ -553,7 +553,7 @@ namespace DAL.SQL.Admin.Templates
         /// </summary>
         public int SaveDepartmentTemplate(DepartmentTemplate objDeptTemplate)
         {
-            int ret = 0;
+            int returnValue = 0;
 
             try
             {
@@ -589,14 +589,14 @@ namespace DAL.SQL.Admin.Templates
                 @params[5].Value = dataTable;
 
                 OpenConnection();
-                ret = ExecuteNonQuery(SqlConstants.spSaveDepartmentTemplate, @params);
+                returnValue = ExecuteNonQuery(SqlConstants.spSaveDepartmentTemplate, @params);
             }
             finally
             {
                 CloseConnection();
             }
 
-            return ret;
+            return returnValue;
         }
 
         /// <summary>
@@ -732,7 +732,7 @@ namespace DAL.SQL.Admin.Templates
 
         public int ActiveInactiveDepartmentTemplate(DepartmentTemplate objTemplate)
         {
-            int ret = 0;
+            int returnValue = 0;
 
             try
             {
@@ -742,14 +742,14 @@ namespace DAL.SQL.Admin.Templates
                 @params[2] = new SqlParameter("@CreatedBy", objTemplate.CreatedBy);
 
                 OpenConnection();
-                ret = ExecuteNonQuery(SqlConstants.spActiveInactiveDepartmentTemplate, @params);
+                returnValue = ExecuteNonQuery(SqlConstants.spActiveInactiveDepartmentTemplate, @params);
             }
             finally
             {
                 CloseConnection();
             }
 
-            return ret;
+            return returnValue;
         }
         #endregion
     }
