@@ -38,7 +38,7 @@ namespace DAL.SQL.Admin.Users
                 param[3] = new SqlParameter("@Address", objlstUser.Address);
                 param[4] = new SqlParameter("@PhoneNo", objlstUser.PhoneNo);
                 param[5] = new SqlParameter("@EmailID", objlstUser.EmailID);
-                param[6] = new SqlParameter("@Status", (object)1);
+                param[6] = new SqlParameter("@Status", 1);
                 param[6].DbType = DbType.Int32;
                 param[7] = new SqlParameter("@CreatedBy", objlstUser.CreatedBy);
                 param[7].DbType = DbType.Int32;
@@ -361,7 +361,7 @@ namespace DAL.SQL.Admin.Users
                     foreach (string str in allValues)
                     {
                         valuesArray = str.Split(';');
-                        string SqlQuery = string.Format("Insert into DynamicControl values ('{0}','{1}')", valuesArray[0].ToString().Replace("'", "''"), valuesArray[1].ToString().Replace("'", "''"));
+                        string SqlQuery = string.Format("Insert into DynamicControl values ('{0}','{1}')", valuesArray[0].Replace("'", "''"), valuesArray[1].Replace("'", "''"));
                         OpenConnection();
                         ExecuteNonQuery(SqlQuery);
 
@@ -371,7 +371,7 @@ namespace DAL.SQL.Admin.Users
                 else
                 {
                     values = Value.Split(';');
-                    string sqlQuery = string.Format("Insert into DynamicControl values ('{0}','{1}')", values[0].ToString().Replace("'", "''"), values[1].ToString().Replace("'", "''"));
+                    string sqlQuery = string.Format("Insert into DynamicControl values ('{0}','{1}')", values[0].Replace("'", "''"), values[1].Replace("'", "''"));
                     OpenConnection();
                     ExecuteNonQuery(sqlQuery);
                     return "record saved sucessfully";
