@@ -379,8 +379,7 @@ namespace DAL.SQL.Admin.Users
             }
             catch (Exception)
             {
-                string Error = "Error";
-                return Error;
+                return "Error";
             }
             finally
             {
