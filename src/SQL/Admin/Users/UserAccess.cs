@@ -86,7 +86,7 @@ namespace DAL.SQL.Admin.Users
 
         public List<User> SearchUsers(string sortBy, string Sorder, int PageNo, int pageSize, string UserName, string firstName, string lastName, string email, out double recordCount)
         {
-            DataTable ds = new DataTable();
+            DataTable dt = new DataTable();
             User objUserList = new User();
             objUserList.lstUsers = new List<User>();
             try
@@ -106,19 +106,19 @@ namespace DAL.SQL.Admin.Users
                 param[8].Direction = ParameterDirection.Output;
 
                 OpenConnection();
-                ds = ExecuteDataTable(SqlConstants.SP_SearchUser, param);
+                dt = ExecuteDataTable(SqlConstants.SP_SearchUser, param);
                 recordCount = Convert.ToDouble(param[8].Value);
-                for (int i = 0; i < ds.Rows.Count; i++)
+                for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     objUserList.lstUsers.Add(new User
                     {
-                        SerialNumber = Convert.ToInt32(ds.Rows[i]["RowNumber"]),
-                        UserID = Convert.ToInt32(ds.Rows[i]["userID"]),
-                        UserName = ds.Rows[i]["userName"].ToString(),
-                        FirstName = ds.Rows[i]["FirstName"].ToString(),
-                        LastName = ds.Rows[i]["LastName"].ToString(),
-                        EmailID = ds.Rows[i]["Email"].ToString(),
-                        Status = Convert.ToInt32(ds.Rows[i]["Status"]),
+                        SerialNumber = Convert.ToInt32(dt.Rows[i]["RowNumber"]),
+                        UserID = Convert.ToInt32(dt.Rows[i]["userID"]),
+                        UserName = dt.Rows[i]["userName"].ToString(),
+                        FirstName = dt.Rows[i]["FirstName"].ToString(),
+                        LastName = dt.Rows[i]["LastName"].ToString(),
+                        EmailID = dt.Rows[i]["Email"].ToString(),
+                        Status = Convert.ToInt32(dt.Rows[i]["Status"]),
                     });
                 }
                 return objUserList.lstUsers;
@@ -319,22 +319,22 @@ namespace DAL.SQL.Admin.Users
            
             List<FolderStructure> objlstFolderStructure = new List<FolderStructure>();
             FolderStructure objFolderStructure;
-            DataTable ds = new DataTable();
+            DataTable dt = new DataTable();
             try
             {
                 param = new SqlParameter[1];
                 param[0] = new SqlParameter("@DepartmentID", DepatId);
                 param[0].DbType= DbType.Int32;
                 OpenConnection();
-                ds = ExecuteDataTable(SqlConstants.SP_FolderStructure, param);
-                for (int i = 0; i < ds.Rows.Count; i++)
+                dt = ExecuteDataTable(SqlConstants.SP_FolderStructure, param);
+                for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     objFolderStructure = new FolderStructure();
-                    objFolderStructure.FolderID = Convert.ToInt32(ds.Rows[i]["FolderID"]);
-                    objFolderStructure.ParentFolderID = Convert.ToInt32(ds.Rows[i]["ParentFolderID"]);
-                    objFolderStructure.FolderName = ds.Rows[i]["Folder Name"].ToString();
-                    objFolderStructure.ParentFolderName = ds.Rows[i]["ParentFolderName"].ToString();
-                    objFolderStructure.DepartmentID = Convert.ToInt32(ds.Rows[i]["DepartmentID"]);
+                    objFolderStructure.FolderID = Convert.ToInt32(dt.Rows[i]["FolderID"]);
+                    objFolderStructure.ParentFolderID = Convert.ToInt32(dt.Rows[i]["ParentFolderID"]);
+                    objFolderStructure.FolderName = dt.Rows[i]["Folder Name"].ToString();
+                    objFolderStructure.ParentFolderName = dt.Rows[i]["ParentFolderName"].ToString();
+                    objFolderStructure.DepartmentID = Convert.ToInt32(dt.Rows[i]["DepartmentID"]);
                     objlstFolderStructure.Add(objFolderStructure);
 
                 }
