@@ -380,14 +380,14 @@ namespace DAL.SQL.Admin.Users
                     {
                         abcvalue = item.Split(';');
                         OpenConnection();
-                        InsertDynamicControl(abcvalue[0].ToString(), abcvalue[1].ToString());
+                        InsertDynamicControl(abcvalue[0], abcvalue[1]);
                     }
                 }
                 else
                 {
                     controlvalue = Value.Split(';');
                     OpenConnection();
-                    InsertDynamicControl(controlvalue[0].ToString(), controlvalue[1].ToString());
+                    InsertDynamicControl(controlvalue[0], controlvalue[1]);
                 }
             }
             catch (Exception)
