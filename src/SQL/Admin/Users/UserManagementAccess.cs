@@ -367,7 +367,7 @@ namespace DAL.SQL.Admin.Users
         public string InsertControlValue(string Value)
         {
             string[] controlvalue = null;
-            string[] abcvalue = null;
+            string[] pairValues = null;
             try
             {
                 OpenConnection();
@@ -378,9 +378,9 @@ namespace DAL.SQL.Admin.Users
                     string[] splitarray = Value.Split('$');
                     foreach (string item in splitarray)
                     {
-                        abcvalue = item.Split(';');
+                        pairValues = item.Split(';');
                         OpenConnection();
-                        InsertDynamicControl(abcvalue[0], abcvalue[1]);
+                        InsertDynamicControl(pairValues[0], pairValues[1]);
                     }
                 }
                 else
