@@ -11,7 +11,7 @@ namespace DAL.Interfaces.UserManagement
     /// </summary>
     public interface IUser
     {
-        int AddADUserIntoDB(User objlstUser);
+        int AddADUserIntoDB(User objUser);
         string IsAuthenticated(string userName);
         /// <summary>
         /// recordCount is an out parameter that returns the total number of matches, separate from

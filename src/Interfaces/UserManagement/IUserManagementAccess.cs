@@ -12,7 +12,7 @@ namespace DAL.Interfaces.UserManagement
     /// </summary>
     public interface IUserManagementAccess
     {
-        int AddADUserIntoDB(User objlstUser);
+        int AddADUserIntoDB(User objUser);
         string IsAuthenticated(string userName);
         /// <summary>
         /// recordCount is a double out parameter that returns the total match count for paging.

@@ -27,28 +27,28 @@ namespace DAL.SQL.Admin.Users
 
         }
         #region AD Functions
-        public int AddADUserIntoDB(User objlstUser)
+        public int AddADUserIntoDB(User objUser)
         {
             try
             {
                 param = new SqlParameter[13];
-                param[0] = new SqlParameter("@UserName", objlstUser.UserName);
-                param[1] = new SqlParameter("@FirstName", objlstUser.FirstName);
-                param[2] = new SqlParameter("@LastName", objlstUser.LastName);
-                param[3] = new SqlParameter("@Address", objlstUser.Address);
-                param[4] = new SqlParameter("@PhoneNo", objlstUser.PhoneNo);
-                param[5] = new SqlParameter("@EmailID", objlstUser.EmailID);
+                param[0] = new SqlParameter("@UserName", objUser.UserName);
+                param[1] = new SqlParameter("@FirstName", objUser.FirstName);
+                param[2] = new SqlParameter("@LastName", objUser.LastName);
+                param[3] = new SqlParameter("@Address", objUser.Address);
+                param[4] = new SqlParameter("@PhoneNo", objUser.PhoneNo);
+                param[5] = new SqlParameter("@EmailID", objUser.EmailID);
                 param[6] = new SqlParameter("@Status", 1);
                 param[6].DbType = DbType.Int32;
-                param[7] = new SqlParameter("@CreatedBy", objlstUser.CreatedBy);
+                param[7] = new SqlParameter("@CreatedBy", objUser.CreatedBy);
                 param[7].DbType = DbType.Int32;
-                param[8] = new SqlParameter("@UserTypeId", objlstUser.UserTypeId);
+                param[8] = new SqlParameter("@UserTypeId", objUser.UserTypeId);
                 param[8].DbType = DbType.Int32;
                 param[9] = new SqlParameter("@OutResult", SqlDbType.Int);
                 param[9].Direction = ParameterDirection.Output;
-                param[10] = new SqlParameter("@SelectedDateFormat", objlstUser.SelectedDateFormat);
-                param[11] = new SqlParameter("@UserGroupID", objlstUser.UserGroupID);
-                param[12] = new SqlParameter("@Password", objlstUser.Password);
+                param[10] = new SqlParameter("@SelectedDateFormat", objUser.SelectedDateFormat);
+                param[11] = new SqlParameter("@UserGroupID", objUser.UserGroupID);
+                param[12] = new SqlParameter("@Password", objUser.Password);
                 OpenConnection();
                 ExecuteNonQuery(SqlConstants.SP_AddADUserIntoDB, param);
                 return Convert.ToInt32(param[9].Value);

@@ -35,9 +35,9 @@ namespace DAL.SQL.Admin.Users
         /// <summary>
         /// This function is used to Add Session user in Database, if as an AD user is logging for the first time from the AD.
         /// </summary>
-        /// <param name="objlstUser"></param>
+        /// <param name="objUser"></param>
         /// <returns></returns>
-        public int AddADUserIntoDB(User objlstUser)
+        public int AddADUserIntoDB(User objUser)
         {
             try
             {
@@ -45,24 +45,24 @@ namespace DAL.SQL.Admin.Users
                 // Adding or reordering parameters means updating the index on the return line as
                 // well.
                 @params = new SqlParameter[12];
-                @params[0] = new SqlParameter("@UserName", objlstUser.UserName);
-                @params[1] = new SqlParameter("@FirstName", objlstUser.FirstName);
-                @params[2] = new SqlParameter("@LastName", objlstUser.LastName);
-                @params[3] = new SqlParameter("@Address", objlstUser.Address);
-                @params[4] = new SqlParameter("@PhoneNo", objlstUser.PhoneNo);
-                @params[5] = new SqlParameter("@EmailID", objlstUser.EmailID);
+                @params[0] = new SqlParameter("@UserName", objUser.UserName);
+                @params[1] = new SqlParameter("@FirstName", objUser.FirstName);
+                @params[2] = new SqlParameter("@LastName", objUser.LastName);
+                @params[3] = new SqlParameter("@Address", objUser.Address);
+                @params[4] = new SqlParameter("@PhoneNo", objUser.PhoneNo);
+                @params[5] = new SqlParameter("@EmailID", objUser.EmailID);
                 // New directory users are always inserted with Status 1, whatever Status the
                 // entity carries.
                 @params[6] = new SqlParameter("@Status", 1);
                 @params[6].DbType = DbType.Int32;
-                @params[7] = new SqlParameter("@CreatedBy", objlstUser.CreatedBy);
+                @params[7] = new SqlParameter("@CreatedBy", objUser.CreatedBy);
                 @params[7].DbType = DbType.Int32;
-                @params[8] = new SqlParameter("@UserTypeId", objlstUser.UserTypeId);
+                @params[8] = new SqlParameter("@UserTypeId", objUser.UserTypeId);
                 @params[8].DbType = DbType.Int32;
                 @params[9] = new SqlParameter("@OutResult", SqlDbType.Int);
                 @params[9].Direction = ParameterDirection.Output;
-                @params[10] = new SqlParameter("@SelectedDateFormat", objlstUser.SelectedDateFormat);
-                @params[11] = new SqlParameter("@UserGroupID", objlstUser.UserGroupID);
+                @params[10] = new SqlParameter("@SelectedDateFormat", objUser.SelectedDateFormat);
+                @params[11] = new SqlParameter("@UserGroupID", objUser.UserGroupID);
 
 
                 OpenConnection();
