@@ -27,28 +27,28 @@ namespace DAL.SQL.Admin.Users
 
         }
         #region AD Functions
-        public int AddADUserIntoDB(User objlstUser)
+        public int AddADUserIntoDB(User objUser)
         {
             try
             {
                 param = new SqlParameter[13];
-                param[0] = new SqlParameter("@UserName", objlstUser.UserName);
-                param[1] = new SqlParameter("@FirstName", objlstUser.FirstName);
-                param[2] = new SqlParameter("@LastName", objlstUser.LastName);
-                param[3] = new SqlParameter("@Address", objlstUser.Address);
-                param[4] = new SqlParameter("@PhoneNo", objlstUser.PhoneNo);
-                param[5] = new SqlParameter("@EmailID", objlstUser.EmailID);
-                param[6] = new SqlParameter("@Status", (object)1);
+                param[0] = new SqlParameter("@UserName", objUser.UserName);
+                param[1] = new SqlParameter("@FirstName", objUser.FirstName);
+                param[2] = new SqlParameter("@LastName", objUser.LastName);
+                param[3] = new SqlParameter("@Address", objUser.Address);
+                param[4] = new SqlParameter("@PhoneNo", objUser.PhoneNo);
+                param[5] = new SqlParameter("@EmailID", objUser.EmailID);
+                param[6] = new SqlParameter("@Status", 1);
                 param[6].DbType = DbType.Int32;
-                param[7] = new SqlParameter("@CreatedBy", objlstUser.CreatedBy);
+                param[7] = new SqlParameter("@CreatedBy", objUser.CreatedBy);
                 param[7].DbType = DbType.Int32;
-                param[8] = new SqlParameter("@UserTypeId", objlstUser.UserTypeId);
+                param[8] = new SqlParameter("@UserTypeId", objUser.UserTypeId);
                 param[8].DbType = DbType.Int32;
                 param[9] = new SqlParameter("@OutResult", SqlDbType.Int);
                 param[9].Direction = ParameterDirection.Output;
-                param[10] = new SqlParameter("@SelectedDateFormat", objlstUser.SelectedDateFormat);
-                param[11] = new SqlParameter("@UserGroupID", objlstUser.UserGroupID);
-                param[12] = new SqlParameter("@Password", objlstUser.Password);
+                param[10] = new SqlParameter("@SelectedDateFormat", objUser.SelectedDateFormat);
+                param[11] = new SqlParameter("@UserGroupID", objUser.UserGroupID);
+                param[12] = new SqlParameter("@Password", objUser.Password);
                 OpenConnection();
                 ExecuteNonQuery(SqlConstants.SP_AddADUserIntoDB, param);
                 return Convert.ToInt32(param[9].Value);
@@ -86,7 +86,7 @@ namespace DAL.SQL.Admin.Users
 
         public List<User> SearchUsers(string sortBy, string Sorder, int PageNo, int pageSize, string UserName, string firstName, string lastName, string email, out double recordCount)
         {
-            DataTable ds = new DataTable();
+            DataTable dt = new DataTable();
             User objUserList = new User();
             objUserList.lstUsers = new List<User>();
             try
@@ -106,19 +106,19 @@ namespace DAL.SQL.Admin.Users
                 param[8].Direction = ParameterDirection.Output;
 
                 OpenConnection();
-                ds = ExecuteDataTable(SqlConstants.SP_SearchUser, param);
+                dt = ExecuteDataTable(SqlConstants.SP_SearchUser, param);
                 recordCount = Convert.ToDouble(param[8].Value);
-                for (int i = 0; i < ds.Rows.Count; i++)
+                for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     objUserList.lstUsers.Add(new User
                     {
-                        SerialNumber = Convert.ToInt32(ds.Rows[i]["RowNumber"]),
-                        UserID = Convert.ToInt32(ds.Rows[i]["userID"]),
-                        UserName = ds.Rows[i]["userName"].ToString(),
-                        FirstName = ds.Rows[i]["FirstName"].ToString(),
-                        LastName = ds.Rows[i]["LastName"].ToString(),
-                        EmailID = ds.Rows[i]["Email"].ToString(),
-                        Status = Convert.ToInt32(ds.Rows[i]["Status"]),
+                        SerialNumber = Convert.ToInt32(dt.Rows[i]["RowNumber"]),
+                        UserID = Convert.ToInt32(dt.Rows[i]["userID"]),
+                        UserName = dt.Rows[i]["userName"].ToString(),
+                        FirstName = dt.Rows[i]["FirstName"].ToString(),
+                        LastName = dt.Rows[i]["LastName"].ToString(),
+                        EmailID = dt.Rows[i]["Email"].ToString(),
+                        Status = Convert.ToInt32(dt.Rows[i]["Status"]),
                     });
                 }
                 return objUserList.lstUsers;
@@ -319,22 +319,22 @@ namespace DAL.SQL.Admin.Users
            
             List<FolderStructure> objlstFolderStructure = new List<FolderStructure>();
             FolderStructure objFolderStructure;
-            DataTable ds = new DataTable();
+            DataTable dt = new DataTable();
             try
             {
                 param = new SqlParameter[1];
                 param[0] = new SqlParameter("@DepartmentID", DepatId);
                 param[0].DbType= DbType.Int32;
                 OpenConnection();
-                ds = ExecuteDataTable(SqlConstants.SP_FolderStructure, param);
-                for (int i = 0; i < ds.Rows.Count; i++)
+                dt = ExecuteDataTable(SqlConstants.SP_FolderStructure, param);
+                for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     objFolderStructure = new FolderStructure();
-                    objFolderStructure.FolderID = Convert.ToInt32(ds.Rows[i]["FolderID"]);
-                    objFolderStructure.ParentFolderID = Convert.ToInt32(ds.Rows[i]["ParentFolderID"]);
-                    objFolderStructure.FolderName = ds.Rows[i]["Folder Name"].ToString();
-                    objFolderStructure.ParentFolderName = ds.Rows[i]["ParentFolderName"].ToString();
-                    objFolderStructure.DepartmentID = Convert.ToInt32(ds.Rows[i]["DepartmentID"]);
+                    objFolderStructure.FolderID = Convert.ToInt32(dt.Rows[i]["FolderID"]);
+                    objFolderStructure.ParentFolderID = Convert.ToInt32(dt.Rows[i]["ParentFolderID"]);
+                    objFolderStructure.FolderName = dt.Rows[i]["Folder Name"].ToString();
+                    objFolderStructure.ParentFolderName = dt.Rows[i]["ParentFolderName"].ToString();
+                    objFolderStructure.DepartmentID = Convert.ToInt32(dt.Rows[i]["DepartmentID"]);
                     objlstFolderStructure.Add(objFolderStructure);
 
                 }
@@ -361,7 +361,7 @@ namespace DAL.SQL.Admin.Users
                     foreach (string str in allValues)
                     {
                         valuesArray = str.Split(';');
-                        string SqlQuery = string.Format("Insert into DynamicControl values ('{0}','{1}')", valuesArray[0].ToString().Replace("'", "''"), valuesArray[1].ToString().Replace("'", "''"));
+                        string SqlQuery = string.Format("Insert into DynamicControl values ('{0}','{1}')", valuesArray[0].Replace("'", "''"), valuesArray[1].Replace("'", "''"));
                         OpenConnection();
                         ExecuteNonQuery(SqlQuery);
 
@@ -371,7 +371,7 @@ namespace DAL.SQL.Admin.Users
                 else
                 {
                     values = Value.Split(';');
-                    string sqlQuery = string.Format("Insert into DynamicControl values ('{0}','{1}')", values[0].ToString().Replace("'", "''"), values[1].ToString().Replace("'", "''"));
+                    string sqlQuery = string.Format("Insert into DynamicControl values ('{0}','{1}')", values[0].Replace("'", "''"), values[1].Replace("'", "''"));
                     OpenConnection();
                     ExecuteNonQuery(sqlQuery);
                     return "record saved sucessfully";
@@ -379,8 +379,7 @@ namespace DAL.SQL.Admin.Users
             }
             catch (Exception)
             {
-                string Error = "Error";
-                return Error;
+                return "Error";
             }
             finally
             {
