@@ -14,6 +14,6 @@ namespace DAL.Interfaces.Test_Search
         bool DELETEDOCUMENTINDEX(int intDocumentID);
         DataTable GetDistinctMetaData();
         DataTable GetBusinessUnitsList(int intUserID);
-        DataTable GETDOCUMENTONRIGHTS(int intUserID, string strBUName, string strCountryName, string strBusinessUnitName, string strDocumentTypeName);
+        DataTable GETDOCUMENTONRIGHTS(int intUserID, string strBUName, string strCountryName, string strDepartmentName, string strDocumentTypeName);
     }
 }

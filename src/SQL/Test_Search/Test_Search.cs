@@ -57,7 +57,7 @@ namespace DAL.SQL.Test_Search
         /// </summary>
         public DataTable GetBusinessUnitsList(int intUserID)
         {
-            DataTable dtDBname = new DataTable();
+            DataTable dtBusinessUnits = new DataTable();
             try
             {
                 @params = new SqlParameter[]{                                                           
@@ -68,8 +68,8 @@ namespace DAL.SQL.Test_Search
 
                 OpenConnection();
 
-                dtDBname = ExecuteDataTable(SqlConstants.USP_GETBUSINESSUNITS, @params);
-                return dtDBname;
+                dtBusinessUnits = ExecuteDataTable(SqlConstants.USP_GETBUSINESSUNITS, @params);
+                return dtBusinessUnits;
             }
             finally
             {
@@ -112,15 +112,15 @@ namespace DAL.SQL.Test_Search
 
         public DataTable GetDistinctMetaData()
         {
-            DataTable dtDocIDs = new DataTable();
+            DataTable dtMetaData = new DataTable();
             try
             {
                 @params = new SqlParameter[]{
                 
                                            };
                 OpenConnection();
-                dtDocIDs = ExecuteDataTable(SqlConstants.usp_GetDistinctMetaData, @params);
-                return dtDocIDs;
+                dtMetaData = ExecuteDataTable(SqlConstants.usp_GetDistinctMetaData, @params);
+                return dtMetaData;
             }
             finally
             {
@@ -135,7 +135,6 @@ namespace DAL.SQL.Test_Search
         public bool DELETEDOCUMENTINDEX(int intDocumentID)
         {
             bool blnresults = false;
-            DataTable dtDocuments = new DataTable();
             try
             {
                 @params = new SqlParameter[]{                                                           
@@ -163,7 +162,7 @@ namespace DAL.SQL.Test_Search
         }
 
 
-        public DataTable GETDOCUMENTONRIGHTS(int intUserID, string strBUName,string strCountryName, string strBusinessUnitName, string strDocumentTypeName)
+        public DataTable GETDOCUMENTONRIGHTS(int intUserID, string strBUName,string strCountryName, string strDepartmentName, string strDocumentTypeName)
         {
             DataTable dtDocuments = new DataTable();
             try
@@ -180,9 +179,9 @@ namespace DAL.SQL.Test_Search
                 @params[0].Value = intUserID;
                 @params[1].Value = strBUName;
                 @params[2].Value = strCountryName;
-                // The argument named strBusinessUnitName fills the @DepartmentName parameter; the
-                // order of the arguments decides which filter gets which value.
-                @params[3].Value = strBusinessUnitName;
+                // The filters are filled by position, so the order of the arguments decides which
+                // filter gets which value.
+                @params[3].Value = strDepartmentName;
                 @params[4].Value = strDocumentTypeName;
 
 
