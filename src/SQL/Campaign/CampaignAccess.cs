@@ -45,7 +45,6 @@ namespace DAL.SQL.Campaign
         {
             CampaignViewModelEntity objCampaignViewModel = new CampaignViewModelEntity();
             List<CampaignBase> lstCampaign = new List<CampaignBase>();
-            List<CampaignBase> lstCampaignToBePublish = new List<CampaignBase>();
             @params = new SqlParameter[5];
             @params[0] = new SqlParameter("@UserId", objSearchItem.UserId);
             @params[1] = new SqlParameter("@CampaignStatusId", objSearchItem.CampaignStatusID);
@@ -92,7 +91,7 @@ namespace DAL.SQL.Campaign
         {
 
             CampaignViewModelEntity objCampaignViewModel = new CampaignViewModelEntity();
-            List<CampaignBase> lstCampaimgn = new List<CampaignBase>();
+            List<CampaignBase> lstCampaign = new List<CampaignBase>();
             @params = new SqlParameter[7];
             @params[0] = new SqlParameter("@UserId", objSearch.UserId);
             @params[1] = new SqlParameter("@PageIndex", objSearch.PageIndex);
@@ -108,7 +107,7 @@ namespace DAL.SQL.Campaign
             {
                 foreach (DataRow dr in objDataSet.Tables[0].Rows)
                 {
-                    lstCampaimgn.Add(new CampaignBase
+                    lstCampaign.Add(new CampaignBase
                     {
                         CampaignID = Convert.ToInt32(dr["CampaignID"]),
                         BUID = Convert.ToInt32(dr["BUID"]),
@@ -142,12 +141,12 @@ namespace DAL.SQL.Campaign
                 SortBy = objSearch.SortBy,
                 SortOrder = objSearch.SortOrder,
             };
-            objCampaignViewModel.lstCampaign = lstCampaimgn;
+            objCampaignViewModel.lstCampaign = lstCampaign;
             return objCampaignViewModel;
         }
         public CampaignBase GetCampaignDownloadImage(int CampaignID, int UserID)
         {
-            CampaignBase objCampaignImage = new CampaignBase();
+            CampaignBase objCampaign = new CampaignBase();
             List<CampaignImage> lstAssetImage = new List<CampaignImage>();
             @params = new SqlParameter[2];
             @params[0] = new SqlParameter("@CampaignID", CampaignID);
@@ -173,7 +172,7 @@ namespace DAL.SQL.Campaign
                     objCallOutImage.ImageId = 100100;
                     objCallOutImage.ImageId =100101;
                     // Every campaign row overwrites the name, so the last row read decides it.
-                    objCampaignImage.CampaignName = Convert.ToString(drCampaign["CampaignName"]);
+                    objCampaign.CampaignName = Convert.ToString(drCampaign["CampaignName"]);
                     // The second table holds the high-resolution assets. This loop sits inside the
                     // loop over campaign rows, so the asset list gets one full copy of those rows
                     // for each row in the first table.
@@ -202,7 +201,7 @@ namespace DAL.SQL.Campaign
                             // This is the same folder as ImagePath, but it ends in the version
                             // number instead of the file name. For example, VersionNo "2" gives
                             // "3/5/2/7/A12/2".
-                            objCampaignHighresImage.AssetImagePath = Convert.ToInt32(dr["BUID"]) + "/" + Convert.ToInt32(dr["CountryID"]) + "/" + Convert.ToInt32(dr["DepartmentID"]) + "/" + Convert.ToInt32(dr["DocumentTypeID"]) + "/" + Convert.ToString(dr["AssetID"]) + "/" + Convert.ToString(objCampaignHighresImage.VersionNo);
+                            objCampaignHighresImage.AssetImagePath = Convert.ToInt32(dr["BUID"]) + "/" + Convert.ToInt32(dr["CountryID"]) + "/" + Convert.ToInt32(dr["DepartmentID"]) + "/" + Convert.ToInt32(dr["DocumentTypeID"]) + "/" + Convert.ToString(dr["AssetID"]) + "/" + objCampaignHighresImage.VersionNo;
                             lstAssetImage.Add(objCampaignHighresImage);
                         }
                         
@@ -210,10 +209,10 @@ namespace DAL.SQL.Campaign
                 }
 
             }
-            objCampaignImage.lstAssetImage = lstAssetImage;
+            objCampaign.lstAssetImage = lstAssetImage;
 
 
-            return objCampaignImage;
+            return objCampaign;
         }
         public AssetDomainEntity GetCampaignAllURL(AssetDomainEntity objAsset)
         {
@@ -291,10 +290,10 @@ namespace DAL.SQL.Campaign
         }
         public CampaignViewModelEntity GetCampaignListByStatusID(CampaignSearchItem objSearch)
         {
-            CampaignViewModelEntity objCampainListDomainEntity = new CampaignViewModelEntity();
+            CampaignViewModelEntity objCampaignViewModel = new CampaignViewModelEntity();
             // Created before the query, so the caller always gets a list even when the query
             // returns nothing.
-            objCampainListDomainEntity.lstCampaignWithImages = new List<CampaignBase>();
+            objCampaignViewModel.lstCampaignWithImages = new List<CampaignBase>();
 
             try
             {
@@ -316,7 +315,7 @@ namespace DAL.SQL.Campaign
                 {
                     while (this.reader.Read())
                     {
-                        objCampainListDomainEntity.lstCampaignWithImages.Add(new CampaignBase
+                        objCampaignViewModel.lstCampaignWithImages.Add(new CampaignBase
                         {
                             TotalRecords = Convert.ToInt32(this.reader["TotalRecords"]),
                             CampaignID = Convert.ToInt32(this.reader["CampaignID"]),
@@ -352,11 +351,11 @@ namespace DAL.SQL.Campaign
                      // The list is created only when thumbnail rows exist. With no images,
                      // lstImageAsset stays null rather than empty, while lstCampaignWithImages is
                      // always a list.
-                     objCampainListDomainEntity.lstImageAsset = new List<CampaignImage>();
+                     objCampaignViewModel.lstImageAsset = new List<CampaignImage>();
 
                      while (this.reader.Read())
                      {
-                         objCampainListDomainEntity.lstImageAsset.Add(new CampaignImage
+                         objCampaignViewModel.lstImageAsset.Add(new CampaignImage
                          {
                              ImageId = Convert.ToInt32(this.reader["ImageID"]),
                              AssetId = Convert.ToString(this.reader["AssetID"]),
@@ -385,7 +384,7 @@ namespace DAL.SQL.Campaign
 
                 this.CloseConnection();
             }
-            return objCampainListDomainEntity;
+            return objCampaignViewModel;
         }
     }
 }
