@@ -41,8 +41,8 @@ namespace DAL.SQL.Support
         public ExchangeViewModelEntity GetExchangeItemList(ExchangeSearchItem objSearchItem,int UserId)
         {
             ExchangeViewModelEntity objExchangeRoot = new ExchangeViewModelEntity();
-            List<Exchange> objExchangeFromYou = new List<Exchange>();
             List<Exchange> objExchangeToYou = new List<Exchange>();
+            List<Exchange> objExchangeFromYou = new List<Exchange>();
             @params = new SqlParameter[5];
             @params[0] = new SqlParameter("@UserId", UserId);
             @params[1] = new SqlParameter("@PageIndex", objSearchItem.PageIndex);
@@ -61,7 +61,7 @@ namespace DAL.SQL.Support
                     {
                         foreach (DataRow dr in dsExchange.Tables[0].Rows)
                         {
-                            objExchangeFromYou.Add(new Exchange
+                            objExchangeToYou.Add(new Exchange
                             {
                                 AssetId = Convert.ToString(dr["AssetID"]),
                                 AssetName = Convert.ToString(dr["AssetName"]),
@@ -88,10 +88,9 @@ namespace DAL.SQL.Support
                             totalRecords = Convert.ToInt32(dsExchange.Tables[0].Rows[0]["TotalRecords"]);
                         }
                     }
-                    // Rows from the first result table are put into AssetListToUser even though
-                    // the local list is named "from you", so the list names and the property names
-                    // run opposite ways.
-                    objExchangeRoot.AssetListToUser = objExchangeFromYou;
+                    // The first result table holds the assets shared with the user, the second
+                    // those the user shared with others.
+                    objExchangeRoot.AssetListToUser = objExchangeToYou;
                 }
                 // Tables[1] is read without checking how many tables came back. If the procedure
                 // returns only one table, indexing throws rather than returning null.
@@ -101,7 +100,7 @@ namespace DAL.SQL.Support
                         {
                             foreach (DataRow dr in dsExchange.Tables[1].Rows)
                             {
-                                objExchangeToYou.Add(new Exchange
+                                objExchangeFromYou.Add(new Exchange
                                 {
                                     AssetId = Convert.ToString(dr["AssetID"]),
                                     AssetName = Convert.ToString(dr["AssetName"]),
@@ -143,7 +142,7 @@ namespace DAL.SQL.Support
                 };
                 // AssetListFromUser is only assigned when the data set is not null, so a null data
                 // set returns an entity with both lists unset.
-                objExchangeRoot.AssetListFromUser = objExchangeToYou;
+                objExchangeRoot.AssetListFromUser = objExchangeFromYou;
                 
             }
             return objExchangeRoot;
@@ -212,10 +211,10 @@ namespace DAL.SQL.Support
             List<ExchangeEmailNotification> objEmail;
             objEmail = new List<ExchangeEmailNotification>();
             OpenConnection();
-            DataTable odt = ExecuteDataTable(SqlConstants.spGetExchangeEmailData);
-            if (odt != null && odt.Rows.Count > 0)
+            DataTable dtEmailData = ExecuteDataTable(SqlConstants.spGetExchangeEmailData);
+            if (dtEmailData != null && dtEmailData.Rows.Count > 0)
             {
-                foreach (DataRow dr in odt.Rows)
+                foreach (DataRow dr in dtEmailData.Rows)
                 {
 
                     objEmail.Add(new ExchangeEmailNotification
@@ -262,10 +261,10 @@ namespace DAL.SQL.Support
             @params = new SqlParameter[1];
             @params[0] = new SqlParameter("@AssetID", assetID);
             OpenConnection();
-            DataSet odt = ExecuteDataSet(SqlConstants.GetExchangeCommentsbyAssetID, @params);
-            if (odt != null && odt.Tables[0] != null && odt.Tables[0].Rows.Count > 0)
+            DataSet dsComments = ExecuteDataSet(SqlConstants.GetExchangeCommentsbyAssetID, @params);
+            if (dsComments != null && dsComments.Tables[0] != null && dsComments.Tables[0].Rows.Count > 0)
             {
-                foreach (DataRow dr in odt.Tables[0].Rows)
+                foreach (DataRow dr in dsComments.Tables[0].Rows)
                 {
                     assetExchangeCommentList.Add(new ExchangeCommentDetail
                     {
