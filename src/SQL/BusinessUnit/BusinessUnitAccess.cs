@@ -182,7 +182,6 @@ namespace DAL.SQL.BusinessUnit
             // Returns whatever ExecuteNonQuery reports as the affected row count. A value of 0
             // means no unit matched the given ID.
             int result = 0;
-            LstBusinessUnitItems lstBUItem = new LstBusinessUnitItems() { LstBusinessUnitItem = new List<BusinessUnitItem>() };
             try
             {
                 // These parameter names must match the stored procedure's declared names character
