@@ -9,10 +9,10 @@ namespace Entities.ViewModelEntities.Favourite
         {
         }
 
-        public KeyValue(string p0, string p1)
+        public KeyValue(string key, string value)
         {
-            Key = p0;
-            Value = p1;
+            Key = key;
+            Value = value;
         }
 
         public string Key { get; set; }

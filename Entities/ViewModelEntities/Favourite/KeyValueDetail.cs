@@ -9,11 +9,11 @@ namespace Entities.ViewModelEntities.Favourite
         {
         }
 
-        public KeyValueDetail(string p0, string p1, string p2)
+        public KeyValueDetail(string key, string value, string detail)
         {
-            Key = p0;
-            Value = p1;
-            Detail = p2;
+            Key = key;
+            Value = value;
+            Detail = detail;
         }
 
         public string Key { get; set; }
