@@ -58,19 +58,15 @@ namespace DAL.SQL.FrontEndUser.Task
         /// <returns></returns>
         public string CheckOutTask(string userID, string CheckedTask)
         {
-            TaskItems objTaskItems = new TaskItems();
-            objTaskItems.lstTaskDetailNode = new List<clsTaskDetail>();
             string returnResult = string.Empty;
-            DataTable dtTask = new DataTable();
             DataTable dtCheckOut = new DataTable();
             try
             {
                 _params = new SqlParameter[2];
-                // The task id is parsed here and again for taskId on line 52 with the same rule. A
-                // non-numeric remainder throws FormatException before any database call is made.
+                // The task id is the part after the first '-'. A non-numeric remainder throws
+                // FormatException before any database call is made.
                 _params[0] = new SqlParameter("@TASK_ID", int.Parse(CheckedTask.Remove(0, CheckedTask.IndexOf('-') + 1)));
                 _params[1] = new SqlParameter("@USER_ID", int.Parse(userID));
-                int taskId = int.Parse(CheckedTask.Remove(0, CheckedTask.IndexOf('-') + 1));
 
                 OpenConnection();
                 dtCheckOut = ExecuteDataTable(SqlConstants.spGetCheckedOutData, _params);
@@ -1420,8 +1416,7 @@ namespace DAL.SQL.FrontEndUser.Task
                 OpenConnection();
                 ExecuteNonQuery(SqlConstants.SP_UpdateIscheckedOutByTaskId, _params);
                 // The output value can be read here because ExecuteNonQuery has finished.
-                string result = Convert.ToString(_params[2].Value);
-                return result;
+                return Convert.ToString(_params[2].Value);
             }
             finally
             {
