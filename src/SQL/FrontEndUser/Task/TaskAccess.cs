@@ -33,7 +33,7 @@ namespace DAL.SQL.FrontEndUser.Task
         /// <summary>
         /// The last DataSet loaded by the paged list methods. It stays around between calls.
         /// </summary>
-        private DataSet _dataTable;
+        private DataSet _dataSet;
         /// <summary>
         /// Holds the rows loaded by GetApproversForEmail.
         /// </summary>
@@ -115,12 +115,12 @@ namespace DAL.SQL.FrontEndUser.Task
                 _params[2] = new SqlParameter("@PageSize", objTaskDetail.PageSize);
                 _params[3] = new SqlParameter("@SearchKeyword", objTaskDetail.SearchKeyword);
                 _params[4] = new SqlParameter("@SortBy", objTaskDetail.SortBy);
-                _dataTable = ExecuteDataSet(SqlConstants.spGetTaskDetailDataNew, _params);
+                _dataSet = ExecuteDataSet(SqlConstants.spGetTaskDetailDataNew, _params);
                 // Each row carries the overall match count in TotalCount, so the first row is read
                 // for the pager total. An empty page leaves the total at 0.
-                if (_dataTable.Tables[0].Rows.Count > 0)
+                if (_dataSet.Tables[0].Rows.Count > 0)
                 {
-                    objTaskDetail.TotalRecord = Convert.ToInt32(_dataTable.Tables[0].Rows[0]["TotalCount"]);
+                    objTaskDetail.TotalRecord = Convert.ToInt32(_dataSet.Tables[0].Rows[0]["TotalCount"]);
                 }
                 else
                 {
@@ -128,7 +128,7 @@ namespace DAL.SQL.FrontEndUser.Task
                 }
                 // Only the first result table is read; any other tables the procedure returns are
                 // ignored.
-                objDataTable = _dataTable.Tables[0];
+                objDataTable = _dataSet.Tables[0];
                 int index = 0;
 
                 // DefaultView has no sort set, so rows keep the order the procedure returned them
@@ -1594,10 +1594,10 @@ namespace DAL.SQL.FrontEndUser.Task
                 _params[1] = new SqlParameter("@DocumentId", documentId);
                 _params[2] = new SqlParameter("@DraftId", draftId);
                 OpenConnection();
-                DataSet _dataSet = ExecuteDataSet(SqlConstants.GetUserGroupRightsByTaskId, _params);
-                if (_dataSet != null && _dataSet.Tables.Count > 0 && _dataSet.Tables[0] != null && _dataSet.Tables[0].Rows.Count > 0)
+                DataSet dataSet = ExecuteDataSet(SqlConstants.GetUserGroupRightsByTaskId, _params);
+                if (dataSet != null && dataSet.Tables.Count > 0 && dataSet.Tables[0] != null && dataSet.Tables[0].Rows.Count > 0)
                 {
-                    foreach (DataRow dr in _dataSet.Tables[0].Rows)
+                    foreach (DataRow dr in dataSet.Tables[0].Rows)
                     {
                         lstTaskAccessRight.Add(new AccessRight
                         {
@@ -1701,17 +1701,17 @@ namespace DAL.SQL.FrontEndUser.Task
                 _params[2] = new SqlParameter("@PageSize", objTaskDetail.PageSize);
                 _params[3] = new SqlParameter("@SearchKeyword", objTaskDetail.SearchKeyword);
                 _params[4] = new SqlParameter("@SortBy", objTaskDetail.SortBy);
-                _dataTable = ExecuteDataSet(SqlConstants.spGetAssignedDraftList, _params);
+                _dataSet = ExecuteDataSet(SqlConstants.spGetAssignedDraftList, _params);
                 // The total match count is taken from the first row. With no rows it is set to 0.
-                if (_dataTable.Tables[0].Rows.Count > 0)
+                if (_dataSet.Tables[0].Rows.Count > 0)
                 {
-                    objTaskDetail.TotalRecord = Convert.ToInt32(_dataTable.Tables[0].Rows[0]["TotalCount"]);
+                    objTaskDetail.TotalRecord = Convert.ToInt32(_dataSet.Tables[0].Rows[0]["TotalCount"]);
                 }
                 else
                 {
                     objTaskDetail.TotalRecord = 0;
                 }
-                objDataTable = _dataTable.Tables[0];
+                objDataTable = _dataSet.Tables[0];
                 int index = 0;
 
                 foreach (DataRowView dataRowView in objDataTable.DefaultView)
