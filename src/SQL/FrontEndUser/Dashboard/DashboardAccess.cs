@@ -768,14 +768,12 @@ namespace DAL.SQL.FrontEndUser.Dashboard
 
                 DataTable dt = (DataTable)ExecuteDataTable(SqlConstants.spGetFolderHierarchy, @params);
                 String folderName = string.Empty;
-                int position;
 
                 // Walks backwards so that the last row comes first in the path.
                 for (int i = dt.Rows.Count - 1; i >= 0; i--)
                 {
-                    position = i;
                     // Row 0 is the final element, so it gets no separator after it.
-                    if ((position) > 0)
+                    if (i > 0)
                         folderName = folderName + Convert.ToString(dt.Rows[i][0]) + ">";
                     else
                         folderName += Convert.ToString(dt.Rows[i][0]);

@@ -208,13 +208,11 @@ namespace DAL.SQL.FrontEndUser.Task
                 _params[0] = new SqlParameter("@FolderID ", folderID);
                 DataTable dtFoldetHierarchy = ExecuteDataTable(SqlConstants.spGetFolderHierarchy, _params);
                 string FolderHierarchy = string.Empty;
-                int temp = 0;
                 // Walks backwards so that the last row returned comes first in the path.
                 for (int i = dtFoldetHierarchy.Rows.Count - 1; i >= 0; i--)
                 {
-                    temp = i;
-                    // temp is only a copy of i; the test keeps a separator off the final element.
-                    if (temp > 0)
+                    // Row 0 is the final element, so it gets no separator after it.
+                    if (i > 0)
                     {
                         FolderHierarchy = FolderHierarchy + dtFoldetHierarchy.Rows[i][0].ToString() + ">";
                     }
