@@ -52,7 +52,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                 // Always asks the procedure for page 1.
                 this.@params[1] = new SqlParameter("@PAGE_ID ", 1);
 
-                myTaskTable = (DataTable)ExecuteDataTable(SqlConstants.spGetTaskDetailData, @params);
+                myTaskTable = ExecuteDataTable(SqlConstants.spGetTaskDetailData, @params);
 
                 // Counts the rows read so far. Each item's TaskPageCount is worked out from the
                 // total, TotalCount, not from this count.
@@ -72,7 +72,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                         TaskCheckStatus = false,
                         TaskCount = Convert.ToInt32(drv["TotalCount"]),
                         TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                        TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                        TaskPageCount = Convert.ToInt32(Math.Ceiling((Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                         TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                         TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                         TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -128,7 +128,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
 
                 // The procedure returns page 1 unsorted, so sorting here only reorders the rows of
                 // that page.
-                myTaskTable = (DataTable)ExecuteDataTable(SqlConstants.spGetTaskDetailData, @params);
+                myTaskTable = ExecuteDataTable(SqlConstants.spGetTaskDetailData, @params);
 
                 // Only one of the branches below can match, because each tests a distinct pair of
                 // SortBy and SortOrder.
@@ -156,7 +156,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -193,7 +193,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -230,7 +230,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -267,7 +267,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -305,7 +305,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -342,7 +342,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -380,7 +380,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -417,7 +417,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -454,7 +454,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -491,7 +491,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -528,7 +528,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -565,7 +565,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -602,7 +602,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -639,7 +639,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -677,7 +677,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -714,7 +714,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                             TaskCheckStatus = false,
                             TaskCount = Convert.ToInt32(drv["TotalCount"]),
                             TaskPageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                            TaskPageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                            TaskPageCount = Convert.ToInt32(Math.Ceiling((Convert.ToInt32(drv["TotalCount"]) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                             TaskBUName = Convert.ToString(drv["BUName"] != DBNull.Value ? drv["BUName"] : " "),
                             TaskCountryName = Convert.ToString(drv["CountryName"] != DBNull.Value ? drv["CountryName"] : " "),
                             TaskDepartmentName = Convert.ToString(drv["DepartmentName"] != DBNull.Value ? drv["DepartmentName"] : " "),
@@ -766,7 +766,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
 
                 SqlParameter @params = new SqlParameter("@FolderID ", folderID);
 
-                DataTable dt = (DataTable)ExecuteDataTable(SqlConstants.spGetFolderHierarchy, @params);
+                DataTable dt = ExecuteDataTable(SqlConstants.spGetFolderHierarchy, @params);
                 String folderName = string.Empty;
 
                 // Walks backwards so that the last row comes first in the path.
@@ -806,7 +806,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                 this.@params[0] = new SqlParameter("@USER_ID", int.Parse(userID));
                 this.@params[1] = new SqlParameter("@COUNTER", counter);
 
-                myNotificationTable = (DataTable)ExecuteDataTable(SqlConstants.spGetNotificationData, @params);
+                myNotificationTable = ExecuteDataTable(SqlConstants.spGetNotificationData, @params);
 
 
                 // As with tasks, PageCount is computed from the total, TOTALNOTIFICATION.
@@ -830,7 +830,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                         EmailID = Convert.ToString(drv["EMAILID"] != DBNull.Value ? drv["EMAILID"] : ""),
                         NotificationCount = Convert.ToInt32(drv["TOTALNOTIFICATION"] != DBNull.Value ? drv["TOTALNOTIFICATION"] : 0),
                         PageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                        PageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["TOTALNOTIFICATION"] != DBNull.Value ? drv["TOTALNOTIFICATION"] : 0) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                        PageCount = Convert.ToInt32(Math.Ceiling((Convert.ToInt32(drv["TOTALNOTIFICATION"] != DBNull.Value ? drv["TOTALNOTIFICATION"] : 0) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                         SelectedPage = selectedPage
                     });
                 }
@@ -866,7 +866,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                 this.@params[2].Direction = ParameterDirection.Output;
                 // The result is fully loaded into the DataTable before the loop, so the output
                 // value is available when the rows are read.
-                myNotificationTable = (DataTable)ExecuteDataTable(SqlConstants.spGetDashboardNotification, @params);
+                myNotificationTable = ExecuteDataTable(SqlConstants.spGetDashboardNotification, @params);
 
                 int rowcounter = 0;
                 // If there are no rows, the output parameter is never read and no total is
@@ -883,7 +883,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                         //DashBoard Criteria Values
                         NotificationCount = int.Parse(@params[2].Value.ToString()),
                         PageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString()),
-                        PageCount = Convert.ToInt32(Math.Ceiling((double)(int.Parse(@params[2].Value.ToString()) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
+                        PageCount = Convert.ToInt32(Math.Ceiling((int.Parse(@params[2].Value.ToString()) / float.Parse(ConfigurationManager.AppSettings["PageSize"])))),
                         SelectedPage = selectedPage,
                         NotificationType = Convert.ToString(drv["NotificationType"])
                     });
@@ -915,7 +915,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                 this.@params = new SqlParameter[1];
                 this.@params[0] = new SqlParameter("@USER_ID", int.Parse(userID));
 
-                myNotificationTable = (DataTable)ExecuteDataTable(SqlConstants.spGetNotificationData, @params);
+                myNotificationTable = ExecuteDataTable(SqlConstants.spGetNotificationData, @params);
 
                 if ((SortBy == "Title") && (int.Parse(SortOrder) == 0))
                 {
@@ -1041,7 +1041,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                 OpenConnection();
                 this.@params = new SqlParameter[1];
                 this.@params[0] = new SqlParameter("@USER_ID ", int.Parse(userID));
-                myCommentTable = (DataTable)ExecuteDataTable(SqlConstants.spGetUserCommentData, @params);
+                myCommentTable = ExecuteDataTable(SqlConstants.spGetUserCommentData, @params);
 
                 foreach (DataRowView drv in myCommentTable.DefaultView)
                 {
@@ -1145,7 +1145,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                 this.@params[1] = new SqlParameter("@DAY_INTERVAL ", int.Parse(ConfigurationManager.AppSettings["AlertPageSize"]));
                 // Declared by type only and given no value or output direction.
                 this.@params[2] = new SqlParameter("@COUNTER ", SqlDbType.BigInt);
-                myAlertTable = (DataTable)ExecuteDataTable(SqlConstants.spGetAlertData, @params);
+                myAlertTable = ExecuteDataTable(SqlConstants.spGetAlertData, @params);
 
                 int rowcounter = 0;
                 foreach (DataRowView drv in myAlertTable.DefaultView)
@@ -1159,9 +1159,9 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                         TaskID = Convert.ToInt32(drv["TASKID"] != DBNull.Value ? drv["TASKID"] : 0),
                         TaskCount = myAlertTable.Rows.Count
                     };
-                    ((EntitiesBase)alertItem).PageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString());
+                    alertItem.PageSize = int.Parse(ConfigurationManager.AppSettings["PageSize"].ToString());
                     // The page count of the total, ALERTCOUNT, as in the task lists.
-                    alertItem.PageCount = Convert.ToInt32(Math.Ceiling((double)(Convert.ToInt32(drv["ALERTCOUNT"] != DBNull.Value ? drv["ALERTCOUNT"] : 0) / float.Parse(ConfigurationManager.AppSettings["PageSize"]))));
+                    alertItem.PageCount = Convert.ToInt32(Math.Ceiling((Convert.ToInt32(drv["ALERTCOUNT"] != DBNull.Value ? drv["ALERTCOUNT"] : 0) / float.Parse(ConfigurationManager.AppSettings["PageSize"]))));
                     alertItem.Selected = selectedPage;
                     alertItem.TotalAlert = Convert.ToInt32(drv["ALERTCOUNT"] != DBNull.Value ? drv["ALERTCOUNT"] : 0);
                     alertItem.IsAlert = Convert.ToInt32(drv["IsAlert"] != DBNull.Value ? drv["IsAlert"] : 0);
@@ -1197,7 +1197,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                 @params[0] = new SqlParameter("@UserID",SqlDbType.BigInt);
                 @params[1] = new SqlParameter("@StartDate", objEvent.startDate);
                 @params[2] = new SqlParameter("@EndDate", objEvent.endDate);
-                myCalEvents = (DataTable)ExecuteDataTable(SqlConstants.spGetCalendarEvents, @params);
+                myCalEvents = ExecuteDataTable(SqlConstants.spGetCalendarEvents, @params);
                 foreach (DataRow dr in myCalEvents.Rows)
                 {
                     objCalEvents.Add(new CalendarEvents()
@@ -1249,7 +1249,7 @@ namespace DAL.SQL.FrontEndUser.Dashboard
                         objAssetDocument.AssetName = GetStringValue(reader, "FriendlyFileName");
                         objAssetDocument.CampaignDescription = GetStringValue(reader, "DocumentDescription");
                         objAssetDocument.ImageName = GetStringValue(reader, "ImageName");
-                        ((EntitiesBase)objAssetDocument).CreatedOn = GetDateTimeValue(reader, "CreatedOn");
+                        objAssetDocument.CreatedOn = GetDateTimeValue(reader, "CreatedOn");
                         objAssetDocument.AssetID =GetStringValue(reader, "FileDataID");
                         // AssetNo is read as an int and widened to long, so values beyond the int
                         // range cannot come through this path.
