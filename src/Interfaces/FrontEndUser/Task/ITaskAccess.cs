@@ -14,7 +14,7 @@ namespace DAL.Interfaces.FrontEndUser.Task
     public interface ITaskAccess
     {
         TaskViewModelEntity.TaskItems GetTaskDetail(TaskViewModelEntity.TaskItems objTaskDetail);
-        string CheckOutTask(string userID, string strMessage);
+        string CheckOutTask(string userID, string CheckedTask);
         TaskViewModelEntity.TaskItems sortTaskDetail(string userID, string SortBy, string SortOrder, int selectedPage);
         TaskDetail getTaskByTaskId(TaskDetail TaskDetailEntity);
         TaskDetail getCommentsByDocumentId(TaskDetail TaskDetailEntity);
