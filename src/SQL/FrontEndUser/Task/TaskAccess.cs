@@ -250,7 +250,7 @@ namespace DAL.SQL.FrontEndUser.Task
                 _params[1] = new SqlParameter("@PAGE_ID ", SqlDbType.BigInt);
                 objDataTable = ExecuteDataTable(SqlConstants.spGetTaskDetailData, _params);
                 // Each branch sets the sort and then maps rows in the same way. A field change
-                // must be made in all fourteen branches.
+                // must be made in all sixteen branches.
                 if (SortBy == "Title" && int.Parse(SortOrder) == 0)
                 {
                     // The sort is applied to the DataTable's DefaultView, so enumerating that view
