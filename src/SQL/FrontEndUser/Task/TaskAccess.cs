@@ -33,7 +33,7 @@ namespace DAL.SQL.FrontEndUser.Task
         /// <summary>
         /// The last DataSet loaded by the paged list methods. It stays around between calls.
         /// </summary>
-        private DataSet _dataTable;
+        private DataSet _dataSet;
         /// <summary>
         /// Holds the rows loaded by GetApproversForEmail.
         /// </summary>
@@ -58,19 +58,15 @@ namespace DAL.SQL.FrontEndUser.Task
         /// <returns></returns>
         public string CheckOutTask(string userID, string CheckedTask)
         {
-            TaskItems objTaskItems = new TaskItems();
-            objTaskItems.lstTaskDetailNode = new List<clsTaskDetail>();
             string returnResult = string.Empty;
-            DataTable dtTask = new DataTable();
             DataTable dtCheckOut = new DataTable();
             try
             {
                 _params = new SqlParameter[2];
-                // The task id is parsed here and again for taskId on line 52 with the same rule. A
-                // non-numeric remainder throws FormatException before any database call is made.
+                // The task id is the part after the first '-'. A non-numeric remainder throws
+                // FormatException before any database call is made.
                 _params[0] = new SqlParameter("@TASK_ID", int.Parse(CheckedTask.Remove(0, CheckedTask.IndexOf('-') + 1)));
                 _params[1] = new SqlParameter("@USER_ID", int.Parse(userID));
-                int taskId = int.Parse(CheckedTask.Remove(0, CheckedTask.IndexOf('-') + 1));
 
                 OpenConnection();
                 dtCheckOut = ExecuteDataTable(SqlConstants.spGetCheckedOutData, _params);
@@ -119,12 +115,12 @@ namespace DAL.SQL.FrontEndUser.Task
                 _params[2] = new SqlParameter("@PageSize", objTaskDetail.PageSize);
                 _params[3] = new SqlParameter("@SearchKeyword", objTaskDetail.SearchKeyword);
                 _params[4] = new SqlParameter("@SortBy", objTaskDetail.SortBy);
-                _dataTable = ExecuteDataSet(SqlConstants.spGetTaskDetailDataNew, _params);
+                _dataSet = ExecuteDataSet(SqlConstants.spGetTaskDetailDataNew, _params);
                 // Each row carries the overall match count in TotalCount, so the first row is read
                 // for the pager total. An empty page leaves the total at 0.
-                if (_dataTable.Tables[0].Rows.Count > 0)
+                if (_dataSet.Tables[0].Rows.Count > 0)
                 {
-                    objTaskDetail.TotalRecord = Convert.ToInt32(_dataTable.Tables[0].Rows[0]["TotalCount"]);
+                    objTaskDetail.TotalRecord = Convert.ToInt32(_dataSet.Tables[0].Rows[0]["TotalCount"]);
                 }
                 else
                 {
@@ -132,7 +128,7 @@ namespace DAL.SQL.FrontEndUser.Task
                 }
                 // Only the first result table is read; any other tables the procedure returns are
                 // ignored.
-                objDataTable = _dataTable.Tables[0];
+                objDataTable = _dataSet.Tables[0];
                 int index = 0;
 
                 // DefaultView has no sort set, so rows keep the order the procedure returned them
@@ -212,13 +208,11 @@ namespace DAL.SQL.FrontEndUser.Task
                 _params[0] = new SqlParameter("@FolderID ", folderID);
                 DataTable dtFoldetHierarchy = ExecuteDataTable(SqlConstants.spGetFolderHierarchy, _params);
                 string FolderHierarchy = string.Empty;
-                int temp = 0;
                 // Walks backwards so that the last row returned comes first in the path.
                 for (int i = dtFoldetHierarchy.Rows.Count - 1; i >= 0; i--)
                 {
-                    temp = i;
-                    // temp is only a copy of i; the test keeps a separator off the final element.
-                    if (temp > 0)
+                    // Row 0 is the final element, so it gets no separator after it.
+                    if (i > 0)
                     {
                         FolderHierarchy = FolderHierarchy + dtFoldetHierarchy.Rows[i][0].ToString() + ">";
                     }
@@ -256,7 +250,7 @@ namespace DAL.SQL.FrontEndUser.Task
                 _params[1] = new SqlParameter("@PAGE_ID ", SqlDbType.BigInt);
                 objDataTable = ExecuteDataTable(SqlConstants.spGetTaskDetailData, _params);
                 // Each branch sets the sort and then maps rows in the same way. A field change
-                // must be made in all fourteen branches.
+                // must be made in all sixteen branches.
                 if (SortBy == "Title" && int.Parse(SortOrder) == 0)
                 {
                     // The sort is applied to the DataTable's DefaultView, so enumerating that view
@@ -1420,8 +1414,7 @@ namespace DAL.SQL.FrontEndUser.Task
                 OpenConnection();
                 ExecuteNonQuery(SqlConstants.SP_UpdateIscheckedOutByTaskId, _params);
                 // The output value can be read here because ExecuteNonQuery has finished.
-                string result = Convert.ToString(_params[2].Value);
-                return result;
+                return Convert.ToString(_params[2].Value);
             }
             finally
             {
@@ -1599,10 +1592,10 @@ namespace DAL.SQL.FrontEndUser.Task
                 _params[1] = new SqlParameter("@DocumentId", documentId);
                 _params[2] = new SqlParameter("@DraftId", draftId);
                 OpenConnection();
-                DataSet _dataSet = ExecuteDataSet(SqlConstants.GetUserGroupRightsByTaskId, _params);
-                if (_dataSet != null && _dataSet.Tables.Count > 0 && _dataSet.Tables[0] != null && _dataSet.Tables[0].Rows.Count > 0)
+                DataSet dataSet = ExecuteDataSet(SqlConstants.GetUserGroupRightsByTaskId, _params);
+                if (dataSet != null && dataSet.Tables.Count > 0 && dataSet.Tables[0] != null && dataSet.Tables[0].Rows.Count > 0)
                 {
-                    foreach (DataRow dr in _dataSet.Tables[0].Rows)
+                    foreach (DataRow dr in dataSet.Tables[0].Rows)
                     {
                         lstTaskAccessRight.Add(new AccessRight
                         {
@@ -1706,17 +1699,17 @@ namespace DAL.SQL.FrontEndUser.Task
                 _params[2] = new SqlParameter("@PageSize", objTaskDetail.PageSize);
                 _params[3] = new SqlParameter("@SearchKeyword", objTaskDetail.SearchKeyword);
                 _params[4] = new SqlParameter("@SortBy", objTaskDetail.SortBy);
-                _dataTable = ExecuteDataSet(SqlConstants.spGetAssignedDraftList, _params);
+                _dataSet = ExecuteDataSet(SqlConstants.spGetAssignedDraftList, _params);
                 // The total match count is taken from the first row. With no rows it is set to 0.
-                if (_dataTable.Tables[0].Rows.Count > 0)
+                if (_dataSet.Tables[0].Rows.Count > 0)
                 {
-                    objTaskDetail.TotalRecord = Convert.ToInt32(_dataTable.Tables[0].Rows[0]["TotalCount"]);
+                    objTaskDetail.TotalRecord = Convert.ToInt32(_dataSet.Tables[0].Rows[0]["TotalCount"]);
                 }
                 else
                 {
                     objTaskDetail.TotalRecord = 0;
                 }
-                objDataTable = _dataTable.Tables[0];
+                objDataTable = _dataSet.Tables[0];
                 int index = 0;
 
                 foreach (DataRowView dataRowView in objDataTable.DefaultView)
