@@ -80,7 +80,6 @@ namespace DAL.SQL.FrontEndUser.Notification
         /// </summary>
         public NotificationViewModelEntity.NotificationItems GetTaskNotificationItems()
         {
-            NotificationViewModelEntity objNotificationViewModelEntity = new NotificationViewModelEntity();
             NotificationViewModelEntity.NotificationItems objNotification = new NotificationViewModelEntity.NotificationItems();
             NotificationViewModelEntity.clsNotification objItem = null;
             List<NotificationViewModelEntity.clsNotification> lstItems = new List<NotificationViewModelEntity.clsNotification>();
@@ -564,7 +563,6 @@ namespace DAL.SQL.FrontEndUser.Notification
         /// </summary>
         public NotificationViewModelEntity.NotificationItems GetDraftAssignedNotificationItems()
         {
-            NotificationViewModelEntity objNotificationViewModelEntity = new NotificationViewModelEntity();
             NotificationViewModelEntity.NotificationItems objNotification = new NotificationViewModelEntity.NotificationItems();
             NotificationViewModelEntity.clsNotification objItem = null;
             List<NotificationViewModelEntity.clsNotification> lstItems = new List<NotificationViewModelEntity.clsNotification>();
