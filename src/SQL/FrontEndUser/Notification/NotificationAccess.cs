@@ -284,7 +284,7 @@ namespace DAL.SQL.FrontEndUser.Notification
                         EmailID = System.Convert.ToString(drv["EMAILID"] != DBNull.Value ? drv["EMAILID"] : ""),
                         NotificationCount = System.Convert.ToInt32(drv["TOTALNOTIFICATION"] != DBNull.Value ? drv["TOTALNOTIFICATION"] : 0),
                         PageSize = int.Parse(ConfigurationManager.AppSettings.Get("PageSize").ToString()),
-                        PageCount = System.Convert.ToInt32(Math.Ceiling((double)(System.Convert.ToInt32(drv["TOTALNOTIFICATION"] != DBNull.Value ? drv["TOTALNOTIFICATION"] : 0) / float.Parse(ConfigurationManager.AppSettings.Get("PageSize"))))),
+                        PageCount = System.Convert.ToInt32(Math.Ceiling((System.Convert.ToInt32(drv["TOTALNOTIFICATION"] != DBNull.Value ? drv["TOTALNOTIFICATION"] : 0) / float.Parse(ConfigurationManager.AppSettings.Get("PageSize"))))),
                         SelectedPage = selectedPage
                     });
                 }
@@ -332,7 +332,7 @@ namespace DAL.SQL.FrontEndUser.Notification
                         Document_Task_ID = System.Convert.ToInt32(drv["DOCUMENTID"] != DBNull.Value ? drv["DOCUMENTID"] : 0),
                         NotificationCount = int.Parse(@params[2].Value.ToString()),
                         PageSize = int.Parse(ConfigurationManager.AppSettings.Get("PageSize").ToString()),
-                        PageCount = System.Convert.ToInt32(Math.Ceiling((double)(int.Parse(@params[2].Value.ToString()) / float.Parse(ConfigurationManager.AppSettings.Get("PageSize"))))),
+                        PageCount = System.Convert.ToInt32(Math.Ceiling((int.Parse(@params[2].Value.ToString()) / float.Parse(ConfigurationManager.AppSettings.Get("PageSize"))))),
                         SelectedPage = selectedPage
                     });
                 }
@@ -384,7 +384,7 @@ namespace DAL.SQL.FrontEndUser.Notification
                         Document_Task_ID = System.Convert.ToInt32(drv["DOCUMENTID"] != DBNull.Value ? drv["DOCUMENTID"] : 0),
                         NotificationCount = int.Parse(@params[5].Value.ToString()),
                         PageSize = int.Parse(ConfigurationManager.AppSettings.Get("PageSize").ToString()),
-                        PageCount = System.Convert.ToInt32(Math.Ceiling((double)(int.Parse(@params[5].Value.ToString()) / float.Parse(ConfigurationManager.AppSettings.Get("PageSize"))))),
+                        PageCount = System.Convert.ToInt32(Math.Ceiling((int.Parse(@params[5].Value.ToString()) / float.Parse(ConfigurationManager.AppSettings.Get("PageSize"))))),
                         NotificationType = System.Convert.ToString(drv["NotificationType"])
                     });
                 }
