@@ -387,8 +387,7 @@ namespace DAL.SQL.Favourite
             @params = new SqlParameter[1];
             @params[0] = new SqlParameter("@UserId", UserId);
             OpenConnection();
-            DataSet dsFavFolders = ExecuteDataSet(SqlConstants.spGetAllFavFolder, @params);
-            return dsFavFolders;
+            return ExecuteDataSet(SqlConstants.spGetAllFavFolder, @params);
         }
         #endregion
 
@@ -405,8 +404,7 @@ namespace DAL.SQL.Favourite
             @params[0] = new SqlParameter("@UserId", UserId);
             OpenConnection();
             // This constant has no "sp" prefix, unlike the others; it is used as it stands.
-            DataSet dsFavFolders = ExecuteDataSet(SqlConstants.GetAllPopFavFolders, @params);
-            return dsFavFolders;
+            return ExecuteDataSet(SqlConstants.GetAllPopFavFolders, @params);
         }
 
         #endregion
@@ -792,7 +790,6 @@ namespace DAL.SQL.Favourite
         {
             // count receives the affected-row count from ExecuteNonQuery; it reflects SET NOCOUNT
             // in the procedure, where -1 means counting was off.
-            FavouriteDocuments favouriteDocs = new FavouriteDocuments();
             int count=0;
             ResultSet objResult = new ResultSet();
             @params = new SqlParameter[3];           
