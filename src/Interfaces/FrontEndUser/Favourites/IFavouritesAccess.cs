@@ -12,8 +12,8 @@ namespace DAL.Interfaces.FrontEndUser.Favourites
     /// </summary>
     public interface IFavouritesAccess
     {
-        FavouriteItems GetFavouriteItems(string userName);
-        FavouriteItems GetSortedFavouriteItems(string userName, string SortBy, string SortOrder);
+        FavouriteItems GetFavouriteItems(string userId);
+        FavouriteItems GetSortedFavouriteItems(string userId, string SortBy, string SortOrder);
 
         FavouriteDocuments GetFavouriteItemList(CommonSearchItem objSearchItem);
         ResultSet CreateNewFavFolder(Folder objFolder, int UserId);
