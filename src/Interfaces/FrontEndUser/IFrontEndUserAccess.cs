@@ -9,6 +9,6 @@ namespace DAL.Interfaces.FrontEndUser
         /// The search item carries the filters for the user list.
         /// </summary>
         UserViewModel GetAllUsers(UserSearchItem objSearchItem);
-        UserViewModel GetDraftUserDetails(NewDocumentDomainEntity objNewDocumentVMEntity);
+        UserViewModel GetDraftUserDetails(NewDocumentDomainEntity objNewDocumentDomainEntity);
     }
 }

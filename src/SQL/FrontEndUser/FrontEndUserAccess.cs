@@ -131,18 +131,18 @@ namespace DAL.SQL.FrontEndUser
         /// <summary>
         /// To Get user Details of Draft Users
         /// </summary>
-        /// <param name="objNewDocumentVMEntity"></param>
+        /// <param name="objNewDocumentDomainEntity"></param>
         /// <returns></returns>
-        public UserViewModel GetDraftUserDetails(NewDocumentDomainEntity objNewDocumentVMEntity)
+        public UserViewModel GetDraftUserDetails(NewDocumentDomainEntity objNewDocumentDomainEntity)
         {
             var objNewUsers = new UserViewModel();
             var lstSysUsers = new List<UserManagementViewModelEntities>();
             @params = new SqlParameter[5];
-            @params[0] = new SqlParameter("@BUID", objNewDocumentVMEntity.BusinessUnitID);
-            @params[1] = new SqlParameter("@CountryID", objNewDocumentVMEntity.CountryID);
-            @params[2] = new SqlParameter("@DepartmentID", objNewDocumentVMEntity.DepartmentID);
-            @params[3] = new SqlParameter("@DocumentTypeID", objNewDocumentVMEntity.DocumentTypeID);
-            @params[4] = new SqlParameter("@DraftID", objNewDocumentVMEntity.ID);
+            @params[0] = new SqlParameter("@BUID", objNewDocumentDomainEntity.BusinessUnitID);
+            @params[1] = new SqlParameter("@CountryID", objNewDocumentDomainEntity.CountryID);
+            @params[2] = new SqlParameter("@DepartmentID", objNewDocumentDomainEntity.DepartmentID);
+            @params[3] = new SqlParameter("@DocumentTypeID", objNewDocumentDomainEntity.DocumentTypeID);
+            @params[4] = new SqlParameter("@DraftID", objNewDocumentDomainEntity.ID);
             OpenConnection();
             var ds = new DataSet();
             // Unlike GetAllUsers, this call sends no paging parameters and reads no output
@@ -163,7 +163,7 @@ namespace DAL.SQL.FrontEndUser
                         LastName = Convert.ToString(dataRow["LastName"]),
                         EmailID = Convert.ToString(dataRow["EmailID"]),
                         IsAssigned = Convert.ToInt32(dataRow["IsAssigned"]),
-                        IsDraft = objNewDocumentVMEntity.ID
+                        IsDraft = objNewDocumentDomainEntity.ID
                     });
                 }
             }
