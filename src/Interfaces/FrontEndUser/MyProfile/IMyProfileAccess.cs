@@ -9,6 +9,6 @@ namespace DAL.Interfaces.FrontEndUser.MyProfile
     public interface IMyProfileAccess
     {
         User UserGetById(int userid);
-        int UpdateUserDetails(User userViewModelEntity);
+        int UpdateUserDetails(User userEntity);
     }
 }
