@@ -80,7 +80,6 @@ namespace DAL.SQL.FrontEndUser.Notification
         /// </summary>
         public NotificationViewModelEntity.NotificationItems GetTaskNotificationItems()
         {
-            NotificationViewModelEntity objNotificationViewModelEntity = new NotificationViewModelEntity();
             NotificationViewModelEntity.NotificationItems objNotification = new NotificationViewModelEntity.NotificationItems();
             NotificationViewModelEntity.clsNotification objItem = null;
             List<NotificationViewModelEntity.clsNotification> lstItems = new List<NotificationViewModelEntity.clsNotification>();
@@ -285,7 +284,7 @@ namespace DAL.SQL.FrontEndUser.Notification
                         EmailID = System.Convert.ToString(drv["EMAILID"] != DBNull.Value ? drv["EMAILID"] : ""),
                         NotificationCount = System.Convert.ToInt32(drv["TOTALNOTIFICATION"] != DBNull.Value ? drv["TOTALNOTIFICATION"] : 0),
                         PageSize = int.Parse(ConfigurationManager.AppSettings.Get("PageSize").ToString()),
-                        PageCount = System.Convert.ToInt32(Math.Ceiling((double)(System.Convert.ToInt32(drv["TOTALNOTIFICATION"] != DBNull.Value ? drv["TOTALNOTIFICATION"] : 0) / float.Parse(ConfigurationManager.AppSettings.Get("PageSize"))))),
+                        PageCount = System.Convert.ToInt32(Math.Ceiling((System.Convert.ToInt32(drv["TOTALNOTIFICATION"] != DBNull.Value ? drv["TOTALNOTIFICATION"] : 0) / float.Parse(ConfigurationManager.AppSettings.Get("PageSize"))))),
                         SelectedPage = selectedPage
                     });
                 }
@@ -333,7 +332,7 @@ namespace DAL.SQL.FrontEndUser.Notification
                         Document_Task_ID = System.Convert.ToInt32(drv["DOCUMENTID"] != DBNull.Value ? drv["DOCUMENTID"] : 0),
                         NotificationCount = int.Parse(@params[2].Value.ToString()),
                         PageSize = int.Parse(ConfigurationManager.AppSettings.Get("PageSize").ToString()),
-                        PageCount = System.Convert.ToInt32(Math.Ceiling((double)(int.Parse(@params[2].Value.ToString()) / float.Parse(ConfigurationManager.AppSettings.Get("PageSize"))))),
+                        PageCount = System.Convert.ToInt32(Math.Ceiling((int.Parse(@params[2].Value.ToString()) / float.Parse(ConfigurationManager.AppSettings.Get("PageSize"))))),
                         SelectedPage = selectedPage
                     });
                 }
@@ -385,7 +384,7 @@ namespace DAL.SQL.FrontEndUser.Notification
                         Document_Task_ID = System.Convert.ToInt32(drv["DOCUMENTID"] != DBNull.Value ? drv["DOCUMENTID"] : 0),
                         NotificationCount = int.Parse(@params[5].Value.ToString()),
                         PageSize = int.Parse(ConfigurationManager.AppSettings.Get("PageSize").ToString()),
-                        PageCount = System.Convert.ToInt32(Math.Ceiling((double)(int.Parse(@params[5].Value.ToString()) / float.Parse(ConfigurationManager.AppSettings.Get("PageSize"))))),
+                        PageCount = System.Convert.ToInt32(Math.Ceiling((int.Parse(@params[5].Value.ToString()) / float.Parse(ConfigurationManager.AppSettings.Get("PageSize"))))),
                         NotificationType = System.Convert.ToString(drv["NotificationType"])
                     });
                 }
@@ -564,7 +563,6 @@ namespace DAL.SQL.FrontEndUser.Notification
         /// </summary>
         public NotificationViewModelEntity.NotificationItems GetDraftAssignedNotificationItems()
         {
-            NotificationViewModelEntity objNotificationViewModelEntity = new NotificationViewModelEntity();
             NotificationViewModelEntity.NotificationItems objNotification = new NotificationViewModelEntity.NotificationItems();
             NotificationViewModelEntity.clsNotification objItem = null;
             List<NotificationViewModelEntity.clsNotification> lstItems = new List<NotificationViewModelEntity.clsNotification>();
