@@ -57,10 +57,10 @@ namespace DAL.Interfaces.FrontEndUser.Document
         int ValidateFileExtension(string ExtensionID);
         NewDocumentDomainEntity GetAllApprovers(NewDocumentDomainEntity objNewDocumentDomainEntity);
         /// <summary>
-        /// The business unit, country, department, document and user identifiers are all passed as
+        /// The business unit, country, department, document type and user identifiers are all passed as
         /// strings, so callers convert numeric IDs before the call.
         /// </summary>
-        IList<FolderHierarchy> GetFolderHierarchy(string BUID, string CountryID, string DepartmentID, string DocumentID, string UserID);
+        IList<FolderHierarchy> GetFolderHierarchy(string BUID, string CountryID, string DepartmentID, string DocumentTypeID, string UserID);
 
         DocumentDetails getCommentsByDocumentId(DocumentDetails DocumentDetailEntity);
 

@@ -266,7 +266,7 @@ namespace DAL.SQL.FrontEndUser.Document
         /// All five ids arrive as strings and go through int.Parse, so a null or non-numeric value
         /// throws before the procedure is called.
         /// </summary>
-        public IList<FolderHierarchy> GetFolderHierarchy(string BUID, string CountryID, string DepartmentID, string DocumentID, string UserID)
+        public IList<FolderHierarchy> GetFolderHierarchy(string BUID, string CountryID, string DepartmentID, string DocumentTypeID, string UserID)
         {
             IList<FolderHierarchy> FolderHierarchies = new List<FolderHierarchy>();
             try
@@ -276,7 +276,7 @@ namespace DAL.SQL.FrontEndUser.Document
                 Params[0] = new SqlParameter("@BusinessUnitID", int.Parse(BUID));
                 Params[1] = new SqlParameter("@CountryID", int.Parse(CountryID));
                 Params[2] = new SqlParameter("@DepartmentID", int.Parse(DepartmentID));
-                Params[3] = new SqlParameter("@DocumentTypeID", int.Parse(DocumentID));
+                Params[3] = new SqlParameter("@DocumentTypeID", int.Parse(DocumentTypeID));
                 Params[4] = new SqlParameter("@UserID", int.Parse(UserID));
                 reader = (SqlDataReader)ExecuteReader(SqlConstants.spGetFolderHierarchies, Params);
                 if (reader.HasRows)
