@@ -49,7 +49,7 @@ namespace DAL.SQL.FrontEndUser.Document
         {
             DocumentItems lstDocument = new DocumentItems();
             lstDocument.lstDocumentNode = new List<clsDocument>();
-            DataTable dt = new DataTable();
+            DataTable dt;
 
             try
             {
@@ -155,7 +155,7 @@ namespace DAL.SQL.FrontEndUser.Document
         {
             DocumentItems lstDocument = new DocumentItems();
             lstDocument.lstDocumentNode = new List<clsDocument>();
-            DataTable dt = new DataTable();
+            DataTable dt;
             try
             {
                 OpenConnection();
