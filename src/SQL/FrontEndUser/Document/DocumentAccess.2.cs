@@ -591,36 +591,36 @@ namespace DAL.SQL.FrontEndUser.Document
                     }
                 }
 
-                string deleteImageNames = "";
-                string deleteRasterImageNames = "";
+                string deleteAssetImgIds = "";
+                string deleteRasterImgIds = "";
                 if (!string.IsNullOrWhiteSpace(objDocInfoDomainEntity.deleteImgIds)) {
                     // Each item is "id:flag". A flag of "1" sends the id to the raster list, any
                     // other flag to the asset list. "a:0,b:1,c:0" gives asset ids "a,c" and raster
                     // ids "b". Items without a colon throw an index error.
                     string[] deleteImgIds = objDocInfoDomainEntity.deleteImgIds.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                    foreach (string fileIds in deleteImgIds) {
-                        arrMetadataAndValue = fileIds.Split(':');
+                    foreach (string fileId in deleteImgIds) {
+                        arrMetadataAndValue = fileId.Split(':');
                         if(arrMetadataAndValue[1].ToLower()!="1")
                         {
-                            deleteImageNames = deleteImageNames + "," + arrMetadataAndValue[0];
+                            deleteAssetImgIds = deleteAssetImgIds + "," + arrMetadataAndValue[0];
                         }
                         else
                         {
-                            deleteRasterImageNames = deleteRasterImageNames + "," + arrMetadataAndValue[0];
+                            deleteRasterImgIds = deleteRasterImgIds + "," + arrMetadataAndValue[0];
                         }
                         
                     }
 
                     // Every id was appended with a leading comma, so the first character is
                     // dropped to leave a plain comma-separated list.
-                    if (!string.IsNullOrWhiteSpace(deleteImageNames))
+                    if (!string.IsNullOrWhiteSpace(deleteAssetImgIds))
                     {
-                        deleteImageNames = deleteImageNames.Substring(1);
+                        deleteAssetImgIds = deleteAssetImgIds.Substring(1);
                     }
 
-                    if (!string.IsNullOrWhiteSpace(deleteRasterImageNames))
+                    if (!string.IsNullOrWhiteSpace(deleteRasterImgIds))
                     {
-                        deleteRasterImageNames = deleteRasterImageNames.Substring(1);
+                        deleteRasterImgIds = deleteRasterImgIds.Substring(1);
                     }
                 }
 
@@ -633,10 +633,10 @@ namespace DAL.SQL.FrontEndUser.Document
                     // raster list. A value that itself contains a colon is cut at its first colon,
                     // so only the part before it is kept.
                     string[] urls = objDocInfoDomainEntity.PublicUrlImages.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                    foreach (string Urls in urls)
+                    foreach (string url in urls)
                     {
                         
-                        arrMetadataAndValue = Urls.Split(':');
+                        arrMetadataAndValue = url.Split(':');
                         if (arrMetadataAndValue[1].ToLower() != "1")
                         {
                             images = images + "," + arrMetadataAndValue[0];
@@ -705,8 +705,8 @@ namespace DAL.SQL.FrontEndUser.Document
                     new SqlParameter("@ArrpoversLevel3", objDocInfoDomainEntity.Label3Approvers==null ?"":objDocInfoDomainEntity.Label3Approvers ),
                     new SqlParameter("@ArrpoversLevel4", objDocInfoDomainEntity.Label4Approvers==null?"":objDocInfoDomainEntity.Label4Approvers ),
                     new SqlParameter("@ArrpoversLevel5", objDocInfoDomainEntity.Label5Approvers==null? "":objDocInfoDomainEntity.Label5Approvers ),
-                    new SqlParameter("@AssetImgIds", deleteImageNames),
-                    new SqlParameter("@RasterImgIds", deleteRasterImageNames),
+                    new SqlParameter("@AssetImgIds", deleteAssetImgIds),
+                    new SqlParameter("@RasterImgIds", deleteRasterImgIds),
                     new SqlParameter("@IsAuthorise", DbType.Int32) {Direction = ParameterDirection.Output },
                     new SqlParameter("@TaskDescription", objDocInfoDomainEntity.TaskDescription),
                     new SqlParameter("@AssetPublicUrl", images),
