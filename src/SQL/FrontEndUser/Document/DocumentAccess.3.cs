@@ -236,7 +236,7 @@ namespace DAL.SQL.FrontEndUser.Document
                     dr["Width"] = oFile.Width;
                     dr["FileCategory"] = oFile.ImageCategory;
                     dr["IsActive"] = oFile.IsActive;
-                    dr["VersionNo"] = string.IsNullOrWhiteSpace(oFile.VersionNo) ? "" : oFile.VersionNo.ToString();
+                    dr["VersionNo"] = string.IsNullOrWhiteSpace(oFile.VersionNo) ? "" : oFile.VersionNo;
                     dt.Rows.Add(dr);
                 }
                 @params = new SqlParameter[3];
@@ -681,18 +681,18 @@ namespace DAL.SQL.FrontEndUser.Document
                 reader = (SqlDataReader)ExecuteReader(SqlConstants.SP_GetTaskVersionByTaskId, @params);
                 if (reader.HasRows)
                 {
-                    TaskVersion DocumentDetailsEntity = null;
+                    TaskVersion TaskVersionEntity = null;
                     while (reader.Read())
                     {
-                        DocumentDetailsEntity = new TaskVersion();
-                        DocumentDetailsEntity.Id = GetIntegerValue(reader, "Id");
-                        DocumentDetailsEntity.VersionNo = GetStringValue(reader, "VersionNo");
-                        DocumentDetailsEntity.CreatedOn = GetDateTimeValue(reader, "CreatedOn");
-                        DocumentDetailsEntity.DocumentName = GetStringValue(reader, "DocumentName");
-                        DocumentDetailsEntity.FileDataID = GetStringValue(reader, "FileDataId");
-                        DocumentDetailsEntity.FileExt = GetStringValue(reader, "FileExtn");
-                        DocumentDetailsEntity.VersionType = GetStringValue(reader, "Type");
-                        DocumentDetailEntity.lstTaskVersion.Add(DocumentDetailsEntity);
+                        TaskVersionEntity = new TaskVersion();
+                        TaskVersionEntity.Id = GetIntegerValue(reader, "Id");
+                        TaskVersionEntity.VersionNo = GetStringValue(reader, "VersionNo");
+                        TaskVersionEntity.CreatedOn = GetDateTimeValue(reader, "CreatedOn");
+                        TaskVersionEntity.DocumentName = GetStringValue(reader, "DocumentName");
+                        TaskVersionEntity.FileDataID = GetStringValue(reader, "FileDataId");
+                        TaskVersionEntity.FileExt = GetStringValue(reader, "FileExtn");
+                        TaskVersionEntity.VersionType = GetStringValue(reader, "Type");
+                        DocumentDetailEntity.lstTaskVersion.Add(TaskVersionEntity);
                     }
                 }
                 return DocumentDetailEntity;
