@@ -323,17 +323,17 @@ namespace DAL.SQL.FrontEndUser.Document
                         else if (i == 4)
                         {
                             Int32 EntityID = Convert.ToInt32(Type[Type.Length - 1]);
-                            @params[4] = new SqlParameter("@" + TotalValues[4], Convert.ToInt32(EntityID));
+                            @params[4] = new SqlParameter("@" + TotalValues[4], EntityID);
                             i = i + 1;
                             break;
                         }
                     }
 
-                    @params[i] = new SqlParameter("@PageIndex", Convert.ToInt32(objHierarchy.CurrentPageIndex));
-                    @params[i + 1] = new SqlParameter("@PageSize", Convert.ToInt32(objHierarchy.PageSize));
-                    @params[i + 2] = new SqlParameter("@SortBy", Convert.ToString(objHierarchy.SortBy));
-                    @params[i + 3] = new SqlParameter("@SortOrder", Convert.ToString(objHierarchy.SortOrder));
-                    @params[i + 4] = new SqlParameter("@UserID", Convert.ToInt32(objHierarchy.UserID));
+                    @params[i] = new SqlParameter("@PageIndex", objHierarchy.CurrentPageIndex);
+                    @params[i + 1] = new SqlParameter("@PageSize", objHierarchy.PageSize);
+                    @params[i + 2] = new SqlParameter("@SortBy", objHierarchy.SortBy);
+                    @params[i + 3] = new SqlParameter("@SortOrder", objHierarchy.SortOrder);
+                    @params[i + 4] = new SqlParameter("@UserID", objHierarchy.UserID);
                     string body = "";
 
                     if (objHierarchy.EntityName == "BusinessUnit")
@@ -638,7 +638,7 @@ namespace DAL.SQL.FrontEndUser.Document
                     objDocumentEntity.DocumentDescription = GetStringValue(reader, "DocumentDescription");
                     // The expiry date is a short date string in the current culture, or empty when
                     // the column is null.
-                    objDocumentEntity.ExpiryDate = reader["ExpiryDate"] == DBNull.Value ? "" : Convert.ToDateTime(reader["ExpiryDate"]).ToShortDateString().ToString();
+                    objDocumentEntity.ExpiryDate = reader["ExpiryDate"] == DBNull.Value ? "" : Convert.ToDateTime(reader["ExpiryDate"]).ToShortDateString();
                     // IsApprover is converted directly, so a null value in that column throws
                     // here.
                     objDocumentEntity.IsApprover = Convert.ToInt32(reader["IsApprover"]);
