@@ -295,11 +295,11 @@ namespace DAL.SQL.FrontEndUser.Document
                     // values, position by position, so both must split on '_' into the same order
                     // and TypeHirarchy needs at least as many segments as are used; for example
                     // "A_B" with "3_7" gives @A=3 and @B=7.
-                    string[] TotalValues = objHierarchy.TypeHirarchy.Split('_');
-                    string[] Type = objHierarchy.TypeID.Split('_');
+                    string[] ParamNames = objHierarchy.TypeHirarchy.Split('_');
+                    string[] TypeIDs = objHierarchy.TypeID.Split('_');
 
                     int i = 0;
-                    if (Type.Length > 4)
+                    if (TypeIDs.Length > 4)
                     {
                         @params = null;
                         // Ten slots are five hierarchy parameters plus five for paging, sorting
@@ -314,16 +314,16 @@ namespace DAL.SQL.FrontEndUser.Document
                         // plus five for paging, sorting and the user, so every slot is filled; for
                         // example three segments give eight slots, with paging starting at index
                         // 3.
-                        @params = new SqlParameter[Type.Length + 5];
+                        @params = new SqlParameter[TypeIDs.Length + 5];
                     }
-                    for (i = 0; i < Type.Length; i++)
+                    for (i = 0; i < TypeIDs.Length; i++)
                     {
                         if (i < 4)
-                            @params[i] = new SqlParameter("@" + TotalValues[i], Convert.ToInt32(Type[i]));
+                            @params[i] = new SqlParameter("@" + ParamNames[i], Convert.ToInt32(TypeIDs[i]));
                         else if (i == 4)
                         {
-                            Int32 EntityID = Convert.ToInt32(Type[Type.Length - 1]);
-                            @params[4] = new SqlParameter("@" + TotalValues[4], EntityID);
+                            Int32 EntityID = Convert.ToInt32(TypeIDs[TypeIDs.Length - 1]);
+                            @params[4] = new SqlParameter("@" + ParamNames[4], EntityID);
                             i = i + 1;
                             break;
                         }
@@ -334,21 +334,21 @@ namespace DAL.SQL.FrontEndUser.Document
                     @params[i + 2] = new SqlParameter("@SortBy", objHierarchy.SortBy);
                     @params[i + 3] = new SqlParameter("@SortOrder", objHierarchy.SortOrder);
                     @params[i + 4] = new SqlParameter("@UserID", objHierarchy.UserID);
-                    string body = "";
+                    string childEntityType = "";
 
                     if (objHierarchy.EntityName == "BusinessUnit")
                     {
-                        body = "Country";
+                        childEntityType = "Country";
                         reader = (SqlDataReader)ExecuteReader(SqlConstants.spGetAllCountryByBUID, @params);
                     }
                     else if (objHierarchy.EntityName == "Country")
                     {
-                        body = "Department";
+                        childEntityType = "Department";
                         reader = (SqlDataReader)ExecuteReader(SqlConstants.spGetAllDepartmentByCountryID, @params);
                     }
                     else if (objHierarchy.EntityName == "Department")
                     {
-                        body = "DocumentType";
+                        childEntityType = "DocumentType";
                         reader = (SqlDataReader)ExecuteReader(SqlConstants.spGetAllDocTypeByDeptID, @params);
                     }
                     else if (objHierarchy.EntityName == "DocumentType")
@@ -388,7 +388,7 @@ namespace DAL.SQL.FrontEndUser.Document
                             // level name, while folder-level rows also carry file details.
                             if (objHierarchy.EntityName != "DocumentType" && objHierarchy.EntityName != "Parent" && objHierarchy.EntityName != "SubFolder")
                             {
-                                objHierarchys.EntityType = body;
+                                objHierarchys.EntityType = childEntityType;
                             }
                             else
                             {
@@ -547,23 +547,23 @@ namespace DAL.SQL.FrontEndUser.Document
                 reader = (SqlDataReader)ExecuteReader(SqlConstants.SP_GetTaskApprovalLevelByDocumentId, @params);
 
                 // Each row becomes one history entry in the order the procedure returns it.
-                WorkFlowHistory objworkFlowHistoryList = null;
+                WorkFlowHistory objWorkFlowHistory = null;
                 if (reader.HasRows)
                 {
                     if (reader.HasRows)
                     {
                         while (reader.Read())
                         {
-                            objworkFlowHistoryList = new WorkFlowHistory();
-                            objworkFlowHistoryList.TaskId = GetIntegerValue(reader, "TaskId");
-                            objworkFlowHistoryList.UniqueFlowid = GetStringValue(reader, "UniqueFlowid");
-                            objworkFlowHistoryList.EventType = GetStringValue(reader, "EventType");
+                            objWorkFlowHistory = new WorkFlowHistory();
+                            objWorkFlowHistory.TaskId = GetIntegerValue(reader, "TaskId");
+                            objWorkFlowHistory.UniqueFlowid = GetStringValue(reader, "UniqueFlowid");
+                            objWorkFlowHistory.EventType = GetStringValue(reader, "EventType");
                             // The UserId column is stored as the display user name.
-                            objworkFlowHistoryList.UserName = GetStringValue(reader, "UserId");
-                            objworkFlowHistoryList.Date = GetDateTimeValue(reader, "Date");
-                            objworkFlowHistoryList.Description = GetStringValue(reader, "Description");
-                            objworkFlowHistoryList.Comments = GetStringValue(reader, "Comments");
-                            DocumentDetailEntity.lstWorkflowhistory.Add(objworkFlowHistoryList);
+                            objWorkFlowHistory.UserName = GetStringValue(reader, "UserId");
+                            objWorkFlowHistory.Date = GetDateTimeValue(reader, "Date");
+                            objWorkFlowHistory.Description = GetStringValue(reader, "Description");
+                            objWorkFlowHistory.Comments = GetStringValue(reader, "Comments");
+                            DocumentDetailEntity.lstWorkflowhistory.Add(objWorkFlowHistory);
 
                         }
                     }
