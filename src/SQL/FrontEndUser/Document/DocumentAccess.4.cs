@@ -212,8 +212,7 @@ namespace DAL.SQL.FrontEndUser.Document
                     {
                         while (reader.Read())
                         {
-                            ExchangeCommentDetail objComment;
-                            lstComment.Add(objComment = new ExchangeCommentDetail
+                            lstComment.Add(new ExchangeCommentDetail
                             {
                                 AssetID = Convert.ToString(reader["AssetID"]),
                                 Comment = Convert.ToString(reader["Comment"]),
@@ -594,7 +593,7 @@ namespace DAL.SQL.FrontEndUser.Document
                 @params[3] = new SqlParameter("@FileDataID", objDocInfoDomainEntity.FileDataID);
 
                 OpenConnection();
-                string Result = (string)ExecuteScalar(SqlConstants.spSaveDocumentInDraft, @params);
+                ExecuteScalar(SqlConstants.spSaveDocumentInDraft, @params);
 
             }
             finally
