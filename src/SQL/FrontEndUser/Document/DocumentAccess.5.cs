@@ -35,33 +35,33 @@ namespace DAL.SQL.FrontEndUser.Document
                 // IndexOutOfRangeException.
                 foreach (string strMetaDataValues in objDocInfoDomainEntity.MetadaInfoOnPagePost)
                 {
-                    string[] metatData = strMetaDataValues.Split(':');
+                    string[] metaData = strMetaDataValues.Split(':');
                     DataRow drMetaDataValues = dtMetaDataValues.NewRow();
-                    drMetaDataValues["MetadataID"] = metatData[1];
+                    drMetaDataValues["MetadataID"] = metaData[1];
 
                     // A value of "select" in any letter case is the unselected dropdown
                     // placeholder, so it is stored as an empty string rather than as the literal
                     // text.
-                    if (metatData[2].ToLower() != "select")
+                    if (metaData[2].ToLower() != "select")
                     {
-                        drMetaDataValues["MetadataValues"] = metatData[2];
+                        drMetaDataValues["MetadataValues"] = metaData[2];
                     }
                     else
                     {
                         drMetaDataValues["MetadataValues"] = "";
                     }
-                    drMetaDataValues["MetadataValueID"] = metatData[3];
+                    drMetaDataValues["MetadataValueID"] = metaData[3];
                     // The catalog group is optional: with five or fewer parts the column stays
                     // null. For example "m:12:Red:7:x:3" fills CatalogGroupID with 3.
-                    if (metatData.Length > 5)
+                    if (metaData.Length > 5)
                     {
-                        drMetaDataValues["CatalogGroupID"] = metatData[5];
+                        drMetaDataValues["CatalogGroupID"] = metaData[5];
                     }
                     // The label is written only when a seventh part exists and is not empty, so a
                     // trailing empty part leaves the column null instead of an empty string.
-                    if (metatData.Length > 6 && !string.IsNullOrEmpty(metatData[6]))
+                    if (metaData.Length > 6 && !string.IsNullOrEmpty(metaData[6]))
                     {
-                        drMetaDataValues["AssetMetadataLabel"] = metatData[6];
+                        drMetaDataValues["AssetMetadataLabel"] = metaData[6];
                     }
                     dtMetaDataValues.Rows.Add(drMetaDataValues);
                 }
@@ -183,18 +183,18 @@ namespace DAL.SQL.FrontEndUser.Document
                 // table has only four columns.
                 foreach (string strMetaDataValues in objDocInfoDomainEntity.MetadaInfoOnPagePost)
                 {
-                    string[] metatData = strMetaDataValues.Split(new char[] { ':' });
-                    if (metatData[0].ToLower() != "file" )
+                    string[] metaData = strMetaDataValues.Split(new char[] { ':' });
+                    if (metaData[0].ToLower() != "file" )
                     {
                         DataRow drMetaDataValues = dtMetaDataValues.NewRow();
-                        if (metatData[2].ToLower() != "select")
+                        if (metaData[2].ToLower() != "select")
                         {
-                            drMetaDataValues["MetadataID"] = metatData[1];
-                            drMetaDataValues["MetadataValues"] = metatData[2];
-                            drMetaDataValues["MetadataValueID"] = metatData[3];
-                            if (metatData.Length > 5)
+                            drMetaDataValues["MetadataID"] = metaData[1];
+                            drMetaDataValues["MetadataValues"] = metaData[2];
+                            drMetaDataValues["MetadataValueID"] = metaData[3];
+                            if (metaData.Length > 5)
                             {
-                                drMetaDataValues["CatalogGroupID"] = metatData[5];
+                                drMetaDataValues["CatalogGroupID"] = metaData[5];
                             }
                             dtMetaDataValues.Rows.Add(drMetaDataValues);
                         }
