@@ -437,7 +437,7 @@ namespace DAL.SQL.FrontEndUser.Document
                     objDocumentEntity.AssetName = GetStringValue(reader, "AssetName");
                     // The expiry date becomes a short-date string in the current culture, or ""
                     // when null.
-                    objDocumentEntity.ExpiryDate = reader["ExpiryDate"] == DBNull.Value ? "" : Convert.ToDateTime(reader["ExpiryDate"]).ToShortDateString().ToString();
+                    objDocumentEntity.ExpiryDate = reader["ExpiryDate"] == DBNull.Value ? "" : Convert.ToDateTime(reader["ExpiryDate"]).ToShortDateString();
                     objDocumentEntity.IsCheckedOut = GetIntegerValue(reader, "IsCheckedOut");
                     objDocumentEntity.CheckedOutUserName = reader["CheckedOutUserName"] == DBNull.Value ? "" : reader["CheckedOutUserName"].ToString();
                     // A draft that is not checked out has no CheckedOutBy, which becomes 0.
