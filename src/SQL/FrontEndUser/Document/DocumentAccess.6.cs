@@ -371,9 +371,9 @@ namespace DAL.SQL.FrontEndUser.Document
                     objDocumentEntity.VersionNo = GetStringValue(reader, "VersionNo");
                     // DBNull becomes an empty string, and otherwise only the short date part is
                     // kept, so the time is lost.
-                    objDocumentEntity.AutoPublishdate = reader["AutoPublishDate"] ==DBNull.Value ? "" : Convert.ToDateTime(reader["AutoPublishDate"]).ToShortDateString().ToString();                   
+                    objDocumentEntity.AutoPublishdate = reader["AutoPublishDate"] ==DBNull.Value ? "" : Convert.ToDateTime(reader["AutoPublishDate"]).ToShortDateString();                   
                     objDocumentEntity.SearchKeywords = GetStringValue(reader, "SearchKeywords");
-                    objDocumentEntity.ExpiryDate = reader["ExpiryDate"] == DBNull.Value ? "" : Convert.ToDateTime(reader["ExpiryDate"]).ToShortDateString().ToString();
+                    objDocumentEntity.ExpiryDate = reader["ExpiryDate"] == DBNull.Value ? "" : Convert.ToDateTime(reader["ExpiryDate"]).ToShortDateString();
                     
                 }
             }
