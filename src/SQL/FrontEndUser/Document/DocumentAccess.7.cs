@@ -38,7 +38,7 @@ namespace DAL.SQL.FrontEndUser.Document
 
                     // The return value is whatever ExecuteNonQuery reports for the update
                     // procedure.
-                    returnValue = Convert.ToInt32(ExecuteNonQuery(SqlConstants.spUpdateBUListFolderName, @params));
+                    returnValue = ExecuteNonQuery(SqlConstants.spUpdateBUListFolderName, @params);
 
                 }
 
@@ -94,17 +94,17 @@ namespace DAL.SQL.FrontEndUser.Document
                     {
                         Hierarchy objHierarchy = new Hierarchy();
                         objHierarchy.BusinessUnitID = Convert.ToInt32(reader["BusinessUnitID"].ToString());
-                        objHierarchy.BusinessUnitName = Convert.ToString(reader["BUName"].ToString());
+                        objHierarchy.BusinessUnitName = reader["BUName"].ToString();
                         objHierarchy.CountryID = Convert.ToInt32(reader["CountryID"].ToString());
-                        objHierarchy.CountryName = Convert.ToString(reader["CountryName"].ToString());
+                        objHierarchy.CountryName = reader["CountryName"].ToString();
                         objHierarchy.DepartmentID = Convert.ToInt32(reader["DepartmentID"].ToString());
-                        objHierarchy.DepartmentName = Convert.ToString(reader["DepartmentName"].ToString());
+                        objHierarchy.DepartmentName = reader["DepartmentName"].ToString();
                         objHierarchy.DocumentTypeID = Convert.ToInt32(reader["DocumentTypeID"].ToString());
-                        objHierarchy.DocumentTypeName = Convert.ToString(reader["DocumentTypeName"].ToString());
+                        objHierarchy.DocumentTypeName = reader["DocumentTypeName"].ToString();
                         // A null FolderID becomes 0, so a row without a folder still carries its
                         // business unit, country, department and document type.
                         objHierarchy.FolderID = reader["FolderID"] == DBNull.Value ? 0 : Convert.ToInt32(reader["FolderID"].ToString());
-                        objHierarchy.FolderName = reader["FolderName"] == DBNull.Value ? "" : Convert.ToString(reader["FolderName"].ToString());
+                        objHierarchy.FolderName = reader["FolderName"] == DBNull.Value ? "" : reader["FolderName"].ToString();
                         // A null ParentFolderID is stored as 0. Callers can therefore treat 0 as a
                         // top-level folder rather than check for null.
                         if (reader["ParentFolderID"] != DBNull.Value)
@@ -505,8 +505,7 @@ namespace DAL.SQL.FrontEndUser.Document
                 ExecuteNonQuery(SqlConstants.SP_UpdateStatusBYDocId, @params);
 
                 // A DBNull output becomes an empty string through Convert.ToString.
-                string status = Convert.ToString(@params[2].Value);
-                return status;
+                return Convert.ToString(@params[2].Value);
             }
             finally
             {
