@@ -549,7 +549,6 @@ namespace DAL.SQL.FrontEndUser.Document
                     objDocInfoDomainEntity.FileDataID = Guid.NewGuid().ToString();
                 }
 
-                Guid onjVersionGroupId = Guid.NewGuid();
 
                 #region Metadata
 
@@ -582,8 +581,8 @@ namespace DAL.SQL.FrontEndUser.Document
                 }
                 #endregion
 
-                // The metadata entity is passed where a TaskAccessRight is expected, so it carries
-                // the same AccessRights list and follows the same comma format.
+                // This is the DocumentMetadataDomainEntity overload of GetAccessRightsTable; its
+                // AccessRights list follows the same comma format as a TaskAccessRight's.
                 DataTable oTable = GetAccessRightsTable(objDocInfoDomainEntity);
 
                 @params = new SqlParameter[17];
@@ -624,7 +623,6 @@ namespace DAL.SQL.FrontEndUser.Document
 
             catch (Exception ex)
             {
-                string msg = ex.Message;
                 throw;
             }
             finally
@@ -654,7 +652,6 @@ namespace DAL.SQL.FrontEndUser.Document
                     objDocInfoDomainEntity.FileDataID = Guid.NewGuid().ToString();
                 }
 
-                Guid onjVersionGroupId = Guid.NewGuid();
 
                 #region Metadata
 
@@ -717,7 +714,6 @@ namespace DAL.SQL.FrontEndUser.Document
 
             catch (Exception ex)
             {
-                string msg = ex.Message;
                 throw;
             }
             finally
