@@ -395,8 +395,8 @@ namespace DAL.SQL.FrontEndUser.Document
                 
                 if (!string.IsNullOrWhiteSpace(PublicUrlImages))
                 {
-                    String[] PiblicImageUrlValues = PublicUrlImages.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                    foreach (var ImageValue in PiblicImageUrlValues)
+                    String[] PublicImageUrlValues = PublicUrlImages.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                    foreach (var ImageValue in PublicImageUrlValues)
                     {
                         // An entry with no colon has no second element, and tempArray[1] then
                         // throws; this method has no catch, so the error reaches the caller.
