@@ -394,7 +394,7 @@ namespace DAL.SQL.FrontEndUser.Document
         /// </summary>
         public SearchList GetUserSearchList(SearchList objSearchList)
         {
-            DataTable dtSearchList = new DataTable();
+            DataTable dtSearchList;
             objSearchList.ListSearch = new List<SearchVMEntity>();
             try
             {
