@@ -618,8 +618,9 @@ END //
 
 DELIMITER ;
 
--- Documents, part 2 (DocumentAccess.4 to .6): document and draft details, reading a stored
--- file, the workspace hierarchy, drafts, editing documents and documents in their tasks,
+-- Documents, part 2 (DocumentAccess.DetailsAndHierarchy, .UpdatesAndDraftEdit and
+-- .DraftsAndTaskEdit): document and draft details, reading a stored file, the workspace
+-- hierarchy, drafts, editing documents and documents in their tasks,
 -- personal documents. Drafts are Assets rows with IsDraft 1; a draft's id is its DocumentID.
 DELIMITER //
 
