@@ -74,7 +74,7 @@ namespace DAL.Interfaces.FrontEndUser.Document
         DocumentDetails GetTaskVesionByID(DocumentDetails DocumentDetailEntity);
         int SaveDocumentComment(DocumentViewModelEntity DocumentDetailVME);
 
-        DocumentDetails GetImageDetails(DocumentDetails TaskDetailEntity);
+        DocumentDetails GetImageDetails(DocumentDetails DocumentDetailEntity);
         Hierarchy GetWorkSpaceHierarchy(Hierarchy objHierarchy);
         int CreateHierarchyFolder(Hierarchy objHierarchy);
         int DeleteHierarchyFolder(Hierarchy objHierarchy);

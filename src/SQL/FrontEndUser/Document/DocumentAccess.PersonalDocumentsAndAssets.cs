@@ -316,26 +316,26 @@ namespace DAL.SQL.FrontEndUser.Document
         /// Replaces lstImageDetail with the images the procedure returns for the document, file and
         /// version, then returns the same entity.
         /// </summary>
-        public DocumentDetails GetImageDetails(DocumentDetails TaskDetailEntity)
+        public DocumentDetails GetImageDetails(DocumentDetails DocumentDetailEntity)
         {
 
             // The list is created before the try block, so the caller gets an empty list, not
             // null, even when the query returns no rows.
-            TaskDetailEntity.lstImageDetail = new List<ImageDetails>();
+            DocumentDetailEntity.lstImageDetail = new List<ImageDetails>();
             try
             {
 
                 @params = new SqlParameter[3];
 
                 @params[0] = new SqlParameter("@DocId", SqlDbType.Int);
-                @params[0].Value = (TaskDetailEntity.DocumentID);
-                @params[1] = new SqlParameter("@FileDataID", TaskDetailEntity.FileDataID);
+                @params[0].Value = (DocumentDetailEntity.DocumentID);
+                @params[1] = new SqlParameter("@FileDataID", DocumentDetailEntity.FileDataID);
                 @params[2] = new SqlParameter("@VersionNo", SqlDbType.VarChar, 10);
 
                 // Only a non-null VersionNo gives the parameter a value. The parameter is still
                 // sent either way.
-                if (TaskDetailEntity.VersionNo != null)
-                    @params[2].Value = TaskDetailEntity.VersionNo;
+                if (DocumentDetailEntity.VersionNo != null)
+                    @params[2].Value = DocumentDetailEntity.VersionNo;
 
                 OpenConnection();
 
@@ -365,7 +365,7 @@ namespace DAL.SQL.FrontEndUser.Document
                         objDetails.Type = GetIntegerValue(reader, "Type");
                         objDetails.PublicUrlCreated = GetIntegerValue(reader, "PublicUrlCreated");
 
-                        TaskDetailEntity.lstImageDetail.Add(objDetails);
+                        DocumentDetailEntity.lstImageDetail.Add(objDetails);
                       
 
                     }
@@ -383,7 +383,7 @@ namespace DAL.SQL.FrontEndUser.Document
                 CloseConnection();
             }
 
-            return TaskDetailEntity;
+            return DocumentDetailEntity;
         }
 
         /// <summary>
